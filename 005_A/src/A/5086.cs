@@ -1,0 +1,1009 @@
+using System;
+using System.Windows.Forms;
+using System.Drawing;
+using System.Collections;
+using System.Diagnostics;
+using System.Text;
+using PriviRex;
+using Microsoft.Win32;
+
+namespace A
+{
+	/// <summary>
+	/// An owner-drawn bar with three titles that open context menus. MainForm must be set before
+	/// any title is clicked, since ShowMenu and the item handlers use it.
+	/// </summary>
+	public class SkinMenuBar : System.Windows.Forms.UserControl
+	{
+		#region Data members
+
+		private System.Collections.ArrayList menuTitles = null;
+		private SkinMenuTitle hoverTitle = null;
+		private bool outlineHighlight = false;
+		private AZ mainForm = null;
+		private Image barImage = null;
+		private Point menuOffset = Point.Empty;
+		private Color highlightColor = Color.FromArgb( 100, 100, 200, 255 );
+		private Color borderColor = Color.FromArgb( 128, 128, 128 );
+		private ContextMenu titleMenu = null;
+		private MenuItem titleExitItem = null;
+		private ContextMenu playerMenu = null;
+		private ContextMenu helpMenu = null;
+		private MenuItem titleSeparator3 = null;
+		private MenuItem playerOption1Item = null;
+		private MenuItem playerOption2Item = null;
+		private MenuItem helpOpenItem = null;
+		private MenuItem playerToolsItem1 = null;
+		private MenuItem titleOpenItem = null;
+		private MenuItem helpLinkItem4 = null;
+		private MenuItem helpLinkItem2 = null;
+		private MenuItem helpSeparator1 = null;
+		private MenuItem helpSeparator2 = null;
+		private MenuItem playerOption3Item = null;
+		private MenuItem playerToolsItem3 = null;
+		private MenuItem playerSeparator2 = null;
+		private MenuItem playerToolsItem4 = null;
+		private MenuItem playerToolsItem2 = null;
+		private MenuItem helpInfoItem1 = null;
+		private MenuItem helpSeparator3 = null;
+		private MenuItem helpInfoItem2 = null;
+		private MenuItem helpInfoItem3 = null;
+		private MenuItem helpLinkItem3 = null;
+		private MenuItem playerSeparator1 = null;
+		private MenuItem helpSystemInfoItem = null;
+		private MenuItem playerInfoItem1 = null;
+		private MenuItem playerToolsItem = null;
+		private MenuItem playerInfoItem2 = null;
+		private MenuItem helpLinkItem1 = null;
+		private MenuItem titleSeparator1 = null;
+		private MenuItem titleInfoItem3 = null;
+		private MenuItem titleInfoItem1 = null;
+		private MenuItem titleSeparator2 = null;
+		private MenuItem titleInfoItem2 = null;
+		private MenuItem playerRegistryItem = null;
+		// Required designer variable
+		private System.ComponentModel.Container components = null;
+
+		#endregion
+
+		#region Constructor
+
+		public SkinMenuBar()
+		{
+			menuTitles = new System.Collections.ArrayList();
+			// This call is required by the Windows.Forms Designer.
+			InitializeComponent();
+			// To avoid flicker
+			SetStyle( ControlStyles.DoubleBuffer, true );
+			SetStyle( ControlStyles.AllPaintingInWmPaint, true );
+			SetStyle( ControlStyles.UserPaint, true );
+			SetStyle( ControlStyles.ResizeRedraw, true );
+			SetStyle( ControlStyles.SupportsTransparentBackColor, true );
+			BackColor = Color.Transparent;
+			// Initialize list
+			SkinMenuTitle titleItem = new SkinMenuTitle( WN.MX(7715), titleMenu );
+			// The three menus are created by InitializeComponent, so that call must run before
+			// this. A title built earlier would hold a null menu.
+			SkinMenuTitle playerItem = new SkinMenuTitle( WN.MX(7732), playerMenu );
+			SkinMenuTitle helpItem = new SkinMenuTitle( WN.MX(7743), helpMenu );
+			// Add order is screen order, because Paint lays the titles out left to right from x =
+			// 0.
+			int titleIndex = menuTitles.Add( titleItem );
+			int playerIndex = menuTitles.Add( playerItem );
+			int helpIndex = menuTitles.Add( helpItem );
+			// Set default values
+			mainForm = null;
+			outlineHighlight = false;
+			barImage = null;
+			menuOffset = Point.Empty;
+			highlightColor = Color.FromArgb( 100, 100, 200, 255 );
+			borderColor = Color.FromArgb( 128, 128, 128 );		
+		}
+
+		#endregion
+	
+		#region Properties
+
+		public bool OutlineHighlight
+		{
+			get { return outlineHighlight; }
+			set
+			{
+				outlineHighlight = value;
+				// Turning outlining off goes through ResetHighlight, so titles no longer under the
+				// cursor lose their highlight.
+				if( outlineHighlight == true )
+				{
+					Invalidate();
+				}
+				else
+				{
+					ResetHighlight();
+				}
+			}
+		}
+
+		public AZ MainForm
+		{
+			get { return mainForm; }
+			set { mainForm = value; }
+		}
+
+		public Image BarImage
+		{
+			get { return barImage; }
+			set { barImage = value; }
+		}
+
+		public Color HighlightColor
+		{
+			get { return highlightColor; }
+			set
+			{
+				highlightColor = value;
+				// Titles keep their own default colors until this setter pushes the value to each
+				// one.
+				foreach( SkinMenuTitle title in menuTitles )
+				{
+					title.HighlightColor = highlightColor;
+				}
+				Invalidate();
+			}
+		}
+
+		public Color BorderColor
+		{
+			get { return borderColor; }
+			set
+			{
+				borderColor = value;
+				foreach( SkinMenuTitle title in menuTitles )
+				{
+					title.BorderColor = borderColor;
+				}
+				Invalidate();
+			}
+		}
+
+		#endregion
+
+		#region Finalizer methods
+		/// <summary> 
+		/// Clean up any resources being used.
+		/// </summary>
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
+				if(components != null)
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose( disposing );
+		}
+		#endregion
+
+		#region UI Building methods
+
+		private void InitializeComponent()
+		{
+			this.titleMenu = new System.Windows.Forms.ContextMenu();
+			this.titleOpenItem = new System.Windows.Forms.MenuItem();
+			this.titleSeparator1 = new System.Windows.Forms.MenuItem();
+			this.titleInfoItem1 = new System.Windows.Forms.MenuItem();
+			this.titleSeparator2 = new System.Windows.Forms.MenuItem();
+			this.titleInfoItem2 = new System.Windows.Forms.MenuItem();
+			this.titleInfoItem3 = new System.Windows.Forms.MenuItem();
+			this.titleSeparator3 = new System.Windows.Forms.MenuItem();
+			this.titleExitItem = new System.Windows.Forms.MenuItem();
+
+			this.playerMenu = new System.Windows.Forms.ContextMenu();
+			this.playerOption1Item = new System.Windows.Forms.MenuItem();
+			this.playerOption2Item = new System.Windows.Forms.MenuItem();
+			this.playerOption3Item = new System.Windows.Forms.MenuItem();
+			this.playerSeparator1 = new System.Windows.Forms.MenuItem();
+			this.playerToolsItem = new System.Windows.Forms.MenuItem();
+			this.playerToolsItem1 = new System.Windows.Forms.MenuItem();
+			this.playerToolsItem2 = new System.Windows.Forms.MenuItem();
+			this.playerToolsItem3 = new System.Windows.Forms.MenuItem();
+			this.playerToolsItem4 = new System.Windows.Forms.MenuItem();
+			this.playerSeparator2 = new System.Windows.Forms.MenuItem();
+			this.playerInfoItem1 = new System.Windows.Forms.MenuItem();
+			this.playerInfoItem2 = new System.Windows.Forms.MenuItem();
+			
+			this.helpMenu = new System.Windows.Forms.ContextMenu();
+			this.helpOpenItem = new System.Windows.Forms.MenuItem();
+			this.helpSeparator1 = new System.Windows.Forms.MenuItem();
+			this.helpLinkItem1 = new System.Windows.Forms.MenuItem();
+			this.helpSeparator2 = new System.Windows.Forms.MenuItem();
+			this.helpLinkItem2 = new System.Windows.Forms.MenuItem();
+			this.helpInfoItem1 = new System.Windows.Forms.MenuItem();
+			this.helpInfoItem2 = new System.Windows.Forms.MenuItem();
+			this.helpInfoItem3 = new System.Windows.Forms.MenuItem();
+			this.helpSeparator3 = new System.Windows.Forms.MenuItem();
+			this.helpLinkItem3 = new System.Windows.Forms.MenuItem();
+			this.helpSystemInfoItem = new System.Windows.Forms.MenuItem();
+			this.helpLinkItem4 = new System.Windows.Forms.MenuItem();
+			this.playerRegistryItem = new System.Windows.Forms.MenuItem();
+
+			this.SuspendLayout();
+
+			// Title menu
+			this.titleMenu.MenuItems.AddRange( new System.Windows.Forms.MenuItem[] {
+																				this.titleOpenItem,
+																				this.titleSeparator1,
+																				this.titleInfoItem1,
+																				this.titleSeparator2,
+																				this.titleInfoItem2,
+																				this.titleInfoItem3,
+																				this.titleSeparator3,
+																				this.titleExitItem} );
+
+			this.titleOpenItem.Index = 0;
+			this.titleOpenItem.Text = WN.MX(3171);
+			this.titleOpenItem.Click += new System.EventHandler(this.titleOpenItem_Click);
+
+			this.titleSeparator1.Index = 1;
+			this.titleSeparator1.Text = WN.MX(3202);
+
+			this.titleInfoItem1.Index = 2;
+			this.titleInfoItem1.Text = WN.MX(3205);
+			this.titleInfoItem1.Click += new System.EventHandler(this.titleInfoItem1_Click);
+
+			this.titleSeparator2.Index = 3;
+			this.titleSeparator2.Text = WN.MX(3202);
+
+			this.titleInfoItem2.Index = 4;
+			this.titleInfoItem2.Text = WN.MX(3226);
+			this.titleInfoItem2.Click += new System.EventHandler(this.titleInfoItem2_Click);
+
+			this.titleInfoItem3.Index = 5;
+			this.titleInfoItem3.Text = WN.MX(3259);
+			this.titleInfoItem3.Click += new System.EventHandler(this.titleInfoItem3_Click);
+
+			this.titleSeparator3.Index = 6;
+			this.titleSeparator3.Text = WN.MX(3202);
+
+			this.titleExitItem.Index = 7;
+			this.titleExitItem.Text = WN.MX(3302);
+			this.titleExitItem.Click += new System.EventHandler(this.titleExitItem_Click);
+
+			// Player menu
+			this.playerMenu.MenuItems.AddRange( new System.Windows.Forms.MenuItem[] {
+																				this.playerOption1Item,
+																				this.playerOption2Item,
+																				this.playerOption3Item,
+																				this.playerRegistryItem,
+																				this.playerSeparator1,
+																				this.playerToolsItem,
+																				this.playerSeparator2,
+																				this.playerInfoItem1,
+																				this.playerInfoItem2} );
+			this.playerMenu.Popup += new System.EventHandler(this.playerMenu_Popup);
+
+			this.playerOption1Item.Checked = true;
+			this.playerOption1Item.Index = 0;
+			this.playerOption1Item.Text = WN.MX(3313);
+			this.playerOption1Item.Click += new System.EventHandler(this.playerOption1Item_Click);
+
+			this.playerOption2Item.Checked = true;
+			this.playerOption2Item.Index = 1;
+			this.playerOption2Item.Text = WN.MX(3332);
+			this.playerOption2Item.Click += new System.EventHandler(this.playerOption2Item_Click);
+
+			this.playerOption3Item.Index = 2;
+			this.playerOption3Item.Text = WN.MX(3347);
+			this.playerOption3Item.Click += new System.EventHandler(this.playerOption3Item_Click);
+
+			this.playerSeparator1.Index = 4;
+			this.playerSeparator1.Text = WN.MX(3202);
+
+			this.playerToolsItem.Index = 5;
+			this.playerToolsItem.MenuItems.AddRange( new System.Windows.Forms.MenuItem[] {
+																				this.playerToolsItem1,
+																				this.playerToolsItem2,
+																				this.playerToolsItem3,
+																				this.playerToolsItem4} );
+			this.playerToolsItem.Text = WN.MX(3380);
+
+			this.playerToolsItem1.Index = 0;
+			this.playerToolsItem1.Text = WN.MX(3411);
+			this.playerToolsItem1.Click += new System.EventHandler(this.playerToolsItem1_Click);
+
+			this.playerToolsItem2.Index = 1;
+			this.playerToolsItem2.Text = WN.MX(3452);
+			this.playerToolsItem2.Click += new System.EventHandler(this.playerToolsItem2_Click);
+
+			this.playerToolsItem3.Index = 2;
+			this.playerToolsItem3.Text = WN.MX(3501);
+			this.playerToolsItem3.Click += new System.EventHandler(this.playerToolsItem3_Click);
+
+			this.playerToolsItem4.Index = 3;
+			this.playerToolsItem4.Text = WN.MX(3540);
+			this.playerToolsItem4.Click += new System.EventHandler(this.playerToolsItem4_Click);
+
+			this.playerSeparator2.Index = 6;
+			this.playerSeparator2.Text = WN.MX(3202);
+
+			this.playerInfoItem1.Index = 7;
+			this.playerInfoItem1.Text = WN.MX(3571);
+			this.playerInfoItem1.Click += new System.EventHandler(this.playerInfoItem1_Click);
+
+			this.playerInfoItem2.Index = 8;
+			this.playerInfoItem2.Text = WN.MX(3620);
+			this.playerInfoItem2.Click += new System.EventHandler(this.playerInfoItem2_Click);
+
+			// Popup menu
+			this.helpMenu.MenuItems.AddRange( new System.Windows.Forms.MenuItem[] {
+																				this.helpOpenItem,
+																				this.helpSeparator1,
+																				this.helpLinkItem1,
+																				this.helpSeparator2,
+																				this.helpLinkItem2,
+																				this.helpInfoItem1,
+																				this.helpInfoItem2,
+																				this.helpInfoItem3,
+																				this.helpSeparator3,
+																				this.helpLinkItem3,
+																				this.helpSystemInfoItem,
+																				this.helpLinkItem4} );
+
+			this.helpOpenItem.Index = 0;
+			this.helpOpenItem.Text = WN.MX(3641);
+			this.helpOpenItem.Click += new System.EventHandler(this.helpOpenItem_Click);
+
+			this.helpSeparator1.Index = 1;
+			this.helpSeparator1.Text = WN.MX(3202);
+
+			this.helpLinkItem1.Index = 2;
+			this.helpLinkItem1.Text = WN.MX(3660);
+			this.helpLinkItem1.Click += new System.EventHandler(this.helpLinkItem1_Click);
+
+			this.helpSeparator2.Index = 3;
+			this.helpSeparator2.Text = WN.MX(3202);
+
+			this.helpLinkItem2.Index = 4;
+			this.helpLinkItem2.Text = WN.MX(3719);
+			this.helpLinkItem2.Click += new System.EventHandler(this.helpLinkItem2_Click);
+
+			this.helpInfoItem1.Index = 5;
+			this.helpInfoItem1.Text = WN.MX(3774);
+			this.helpInfoItem1.Click += new System.EventHandler(this.helpInfoItem1_Click);
+
+			this.helpInfoItem2.Index = 6;
+			this.helpInfoItem2.Text = WN.MX(3821);
+			this.helpInfoItem2.Click += new System.EventHandler(this.helpInfoItem2_Click);
+
+			this.helpInfoItem3.Index = 7;
+			this.helpInfoItem3.Text = WN.MX(3872);
+			this.helpInfoItem3.Click += new System.EventHandler(this.helpInfoItem3_Click);
+
+			this.helpSeparator3.Index = 8;
+			this.helpSeparator3.Text = WN.MX(3202);
+
+			this.helpLinkItem3.Index = 9;
+			this.helpLinkItem3.Text = WN.MX(3907);
+			this.helpLinkItem3.Click += new System.EventHandler(this.helpLinkItem3_Click);
+
+			this.helpSystemInfoItem.Index = 10;
+			this.helpSystemInfoItem.Text = WN.MX(3940);
+			this.helpSystemInfoItem.Click += new System.EventHandler(this.helpSystemInfoItem_Click);
+
+			this.helpLinkItem4.Index = 11;
+			this.helpLinkItem4.Text = WN.MX(3981);
+			this.helpLinkItem4.Click += new System.EventHandler(this.helpLinkItem4_Click);
+
+			this.playerRegistryItem.Index = 3;
+			this.playerRegistryItem.Text = WN.MX(3998);
+			this.playerRegistryItem.Click += new System.EventHandler(this.playerRegistryItem_Click);
+
+			this.Name = WN.MX(4051);
+			this.Size = new System.Drawing.Size(216, 24);
+			this.VisibleChanged += new System.EventHandler(this.SkinMenuBar_VisibleChanged);
+			this.Load += new System.EventHandler(this.SkinMenuBar_Load);
+			this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.SkinMenuBar_MouseDown);
+			this.Move += new System.EventHandler(this.SkinMenuBar_Move);
+			this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.SkinMenuBar_MouseMove);
+			this.FontChanged += new System.EventHandler(this.SkinMenuBar_FontChanged);
+			this.ForeColorChanged += new System.EventHandler(this.SkinMenuBar_ForeColorChanged);
+			this.Paint += new System.Windows.Forms.PaintEventHandler(this.SkinMenuBar_Paint);
+			this.MouseLeave += new System.EventHandler(this.SkinMenuBar_MouseLeave);
+			this.ResumeLayout( false );
+		}
+		#endregion
+
+		/// <summary>
+		/// Redraw control
+		/// </summary>
+		private void SkinMenuBar_Paint( object sender, System.Windows.Forms.PaintEventArgs e )
+		{
+			// Background
+			if( barImage != null )
+			{
+				e.Graphics.DrawImage( barImage, 0, 0, ClientRectangle.Width + 3, barImage.Height );
+			}
+			// Contents
+			int left = 0;
+			foreach( SkinMenuTitle title in menuTitles )
+			{
+				left = title.Draw( e.Graphics, left, outlineHighlight );
+			}
+		}
+
+		/// <summary>
+		/// Detects mouse-down events over the menu items and the title
+		/// </summary>
+		private void SkinMenuBar_MouseDown( object sender, System.Windows.Forms.MouseEventArgs e )
+		{
+			foreach( SkinMenuTitle title in menuTitles )
+			{
+				if( title.HitTest( new Point( e.X, e.Y ) ) == true )
+				{
+					title.Highlighted = true;
+					// mainForm becomes the menu's owner, so it must be set through MainForm first.
+					// The break means at most one menu opens per click.
+					title.ShowMenu( mainForm, menuOffset );
+					break;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Detects mouse-over events over menu items
+		/// </summary>
+		private void SkinMenuBar_MouseMove( object sender, System.Windows.Forms.MouseEventArgs e )
+		{
+			foreach( SkinMenuTitle title in menuTitles )
+			{
+				if( title.HitTest( new Point( e.X, e.Y ) ) == true )
+				{
+					// Repaint only when a title's state changes, not on every mouse move.
+					if( title.Highlighted == false )
+					{
+						hoverTitle = title;
+						title.Highlighted = true;
+						Invalidate();
+					}
+				}
+				else
+				{
+					if( title.Highlighted == true )
+					{
+						title.Highlighted = false;
+						Invalidate();
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Detects when the mouse has left the popup menu, so it can be collapsed
+		/// </summary>
+		private void SkinMenuBar_MouseLeave( object sender, System.EventArgs e )
+		{
+			// In outline mode the highlights are left as they are when the mouse leaves.
+			if( outlineHighlight == false )
+			{
+				ResetHighlight();
+			}
+		}
+
+		/// <summary>
+		/// Solves some mouse-leave problems not deteced by the mouse leave event
+		/// </summary>
+		private void ResetHighlight()
+		{
+			// This uses the real cursor position rather than an event's, and clears only the
+			// highlighted titles the cursor is no longer over. If anything below throws,
+			// highlights stay as they are, nothing is repainted and the error is discarded.
+			Point screenPoint = Control.MousePosition;
+			try
+			{
+				Point clientPoint = PointToClient( screenPoint );
+				foreach( SkinMenuTitle title in menuTitles )
+				{
+					if( title.Highlighted == true )
+					{
+						if( title.HitTest( clientPoint ) == false )
+						{
+							title.Highlighted = false;
+						}
+					}
+				}
+				Invalidate();
+			}
+			catch
+			{
+			}
+		}
+
+		private void SkinMenuBar_Move( object sender, System.EventArgs e )
+		{
+			Point location = this.Location;
+			// This keeps the menu position in step with the bar when it moves.
+			menuOffset = location;
+		}
+
+		private void SkinMenuBar_Load( object sender, System.EventArgs e )
+		{
+			menuOffset = this.Location;
+		}
+
+		private void titleExitItem_Click( object sender, System.EventArgs e )
+		{
+			QB.MX.XX( this );
+		}
+
+		private void SkinMenuBar_FontChanged( object sender, System.EventArgs e )
+		{
+			// Titles start with their own 8-point sans-serif font and follow the bar's Font only
+			// after it changes. A title that has already been drawn keeps the bounds it measured
+			// earlier.
+			foreach( SkinMenuTitle title in menuTitles )
+			{
+				title.Font = this.Font;
+			}
+		}
+
+		private void SkinMenuBar_ForeColorChanged( object sender, System.EventArgs e )
+		{
+			foreach( SkinMenuTitle title in menuTitles )
+			{
+				title.ForeColor = this.ForeColor;
+			}
+		}
+
+		private void playerToolsItem1_Click( object sender, System.EventArgs e )
+		{
+			mainForm.LX( false );
+		}
+
+		private void helpOpenItem_Click( object sender, System.EventArgs e )
+		{
+			mainForm.HX();
+			mainForm.DX();
+		}
+
+		private void titleOpenItem_Click( object sender, System.EventArgs e )
+		{
+			mainForm.ZX();
+			mainForm.DX();
+		}
+
+		private void SkinMenuBar_VisibleChanged( object sender, System.EventArgs e )
+		{
+			// Hiding the bar drops the background image, so BarImage must be set again for it to
+			// show after the bar reappears.
+			if ( this.Visible == false )
+				barImage = null;
+		}
+
+		private void playerMenu_Popup( object sender, System.EventArgs e )
+		{
+			// The checks are re-read from XH.MX each time the menu opens, so they follow changes
+			// made elsewhere.
+			playerOption1Item.Checked = XH.MX.LX;
+			playerOption2Item.Checked = XH.MX.TX;
+			playerOption3Item.Checked = XH.MX.XX;
+			// Prepare menu
+			mainForm.acj();
+			// Everything is enabled first and then narrowed. With PH.MX.MX null, tools items 2, 3
+			// and 4 are off. Otherwise items 2 and 4 are off when mainForm.aci() returns false.
+			// Tools item 1 is never disabled here.
+			playerToolsItem2.Enabled = true;
+			playerToolsItem4.Enabled = true;
+			playerToolsItem3.Enabled = true;
+			if( PH.MX.MX != null )
+			{
+				playerToolsItem2.Enabled = true;
+				if( mainForm.aci() == false )
+				{
+					playerToolsItem2.Enabled = false;
+					playerToolsItem4.Enabled = false;
+				}
+			}
+			else
+			{
+				playerToolsItem2.Enabled = false;
+				playerToolsItem4.Enabled = false;
+				playerToolsItem3.Enabled = false;
+			}
+			// This is read from the registry on every popup, not cached.
+			playerRegistryItem.Checked = IsRegistryOptionSet();
+		}
+
+		private void playerOption1Item_Click( object sender, System.EventArgs e )
+		{
+			// The check takes the state mainForm.acd() returns rather than being flipped here.
+			playerOption1Item.Checked = mainForm.acd();
+		}
+
+		private void playerOption2Item_Click( object sender, System.EventArgs e )
+		{
+			playerOption2Item.Checked = mainForm.acg();
+		}
+
+		private void helpLinkItem3_Click( object sender, System.EventArgs e )
+		{
+			int version = NZ.q_;
+			string browser = AT.bf;
+			// Placeholder {0} takes the browser string and {1} the version number.
+			string url = string.Format( WN.MX(4090), browser, version );
+			FB.MX( this, url );
+		}
+
+		private void helpLinkItem4_Click( object sender, System.EventArgs e )
+		{
+			int version = NZ.q_;
+			string browser = AT.bf;
+			string url = string.Format( WN.MX(4220), browser, version );
+			FB.MX( mainForm, url );
+		}
+
+		private void helpLinkItem2_Click( object sender, System.EventArgs e )
+		{
+			int version = NZ.q_;
+			string browser = AT.bf;
+			string url = string.Format( WN.MX(4378), browser, version );
+			FB.MX( mainForm, url );
+		}
+
+		private void playerOption3Item_Click( object sender, System.EventArgs e )
+		{
+			// Unlike options 1 and 2, this toggles the check locally and passes the new state to
+			// mainForm.
+			playerOption3Item.Checked = !playerOption3Item.Checked;
+			mainForm.TX( playerOption3Item.Checked );
+		}
+
+		private void playerToolsItem3_Click( object sender, System.EventArgs e )
+		{
+			mainForm.GX();
+		}
+
+		private void playerToolsItem4_Click( object sender, System.EventArgs e )
+		{
+			mainForm.AX();
+		}
+
+		private void playerToolsItem2_Click( object sender, System.EventArgs e )
+		{
+			mainForm.SX();
+		}
+
+		private void helpInfoItem1_Click( object sender, System.EventArgs e )
+		{
+			ZZ IUDialog = new ZZ();
+			IUDialog.MX = WN.MX(4473);
+			IUDialog.p_ = WN.MX(4508);
+			IUDialog.MX = mainForm;
+			DialogResult res = IUDialog.ShowDialog();
+		}
+
+		private void helpInfoItem2_Click( object sender, System.EventArgs e )
+		{
+			ZZ IUDialog = new ZZ();
+			IUDialog.MX = WN.MX(4810);
+			IUDialog.p_ = WN.MX(4859);
+			IUDialog.MX = mainForm;
+			DialogResult res = IUDialog.ShowDialog();
+		}
+
+		private void helpInfoItem3_Click( object sender, System.EventArgs e )
+		{
+			ZZ IUDialog = new ZZ();
+			IUDialog.MX = WN.MX(5103);
+			IUDialog.p_ = WN.MX(5136);
+			IUDialog.MX = mainForm;
+			DialogResult res = IUDialog.ShowDialog();
+		}
+
+		private void helpSystemInfoItem_Click( object sender, System.EventArgs e )
+		{
+			GH Util = new GH();
+			Util.MX( WN.MX( 964 ), WN.MX( 964 ), false );
+			string dot = WN.MX(5472);
+			StringBuilder sb = new StringBuilder();
+			sb.Append( Environment.NewLine );
+			sb.Append( Environment.NewLine );
+			sb.Append( Application.ProductName );
+			sb.Append( WN.MX(5513) );
+			sb.Append( Application.ProductVersion );
+			sb.Append( Environment.NewLine );
+			sb.Append( WN.MX(5526) );
+			sb.Append( Environment.OSVersion );
+			sb.Append( Environment.NewLine );
+			sb.Append( WN.MX(5535) );
+			// Environment.Version is the runtime version, not the application's.
+			sb.Append( Environment.Version );
+			sb.Append( Environment.NewLine );
+			sb.Append( WN.MX(5558) );
+			sb.Append( dot );
+			Util.XX( WN.MX(5571), sb.ToString() );
+		}
+
+		private void playerInfoItem1_Click( object sender, System.EventArgs e )
+		{
+			ZZ IUDialog = new ZZ();
+			IUDialog.MX = WN.MX(5620);
+			IUDialog.p_ = WN.MX(5661);
+			IUDialog.MX = mainForm;
+			DialogResult res = IUDialog.ShowDialog();
+		}
+
+		private void playerInfoItem2_Click( object sender, System.EventArgs e )
+		{
+			ZZ IUDialog = new ZZ();
+			IUDialog.MX = WN.MX(6031);
+			IUDialog.p_ = WN.MX(6056);
+			IUDialog.MX = mainForm;
+			DialogResult res = IUDialog.ShowDialog();
+		}
+
+		private void helpLinkItem1_Click( object sender, System.EventArgs e )
+		{
+			int version = NZ.q_;
+			string browser = AT.bf;
+			string url = string.Format( WN.MX(6376), browser, version );
+			FB.MX( mainForm, url );
+		}
+
+		private void titleInfoItem1_Click( object sender, System.EventArgs e )
+		{
+			ZZ IUDialog = new ZZ();
+			IUDialog.MX = WN.MX(6530);
+			IUDialog.p_ = WN.MX(6597);
+			IUDialog.MX = mainForm;
+			IUDialog.ShowDialog();
+		}
+
+		private void titleInfoItem2_Click( object sender, System.EventArgs e )
+		{
+			ZZ IUDialog = new ZZ();
+			IUDialog.MX = WN.MX(6722);
+			IUDialog.p_ = WN.MX(6799);
+			IUDialog.MX = mainForm;
+			IUDialog.ShowDialog();
+		}
+
+		private void titleInfoItem3_Click( object sender, System.EventArgs e )
+		{
+			ZZ IUDialog = new ZZ();
+			IUDialog.MX = WN.MX(6914);
+			IUDialog.p_ = WN.MX(6967);
+			IUDialog.MX = mainForm;
+			DialogResult res = IUDialog.ShowDialog();
+		}
+
+		private void playerRegistryItem_Click(object sender, System.EventArgs e)
+		{
+			try
+			{	// Get the registry key
+				RegistryKey rkRunOnceKey, rkRootKey;
+				rkRootKey = Registry.CurrentUser;
+				if( rkRootKey != null )
+				{
+					rkRunOnceKey = rkRootKey.OpenSubKey( WN.MX(7135), true );
+					if( rkRunOnceKey == null )
+					{
+						// Try to create it
+						rkRunOnceKey = rkRootKey.CreateSubKey( WN.MX(7135) );
+					}
+					if( rkRunOnceKey != null )
+					{
+						// When the option is unset, this writes the two marker strings and two
+						// zero values, which SetValue stores as DWORDs because they are ints. When
+						// it is set, only the two strings are deleted and the numeric values stay.
+						// DeleteValue throws if a value is missing, which ends in the message box.
+						if( IsRegistryOptionSet() == false )
+						{
+							rkRunOnceKey.SetValue( WN.MX(7220), WN.MX(7233) );
+							rkRunOnceKey.SetValue( WN.MX(7286), WN.MX(7233) );
+							rkRunOnceKey.SetValue( WN.MX(7329), 0 );
+							rkRunOnceKey.SetValue( WN.MX(7356), 0 );
+						}
+						else
+						{
+							rkRunOnceKey.DeleteValue( WN.MX(7220) );
+							rkRunOnceKey.DeleteValue( WN.MX(7286) );
+						}
+					}
+				}
+				// Major version 6 and above selects the first argument set, and 5 and below the
+				// other.
+				if( Environment.OSVersion.Version.Major > 5 ) 	// If newer than or equal to Windows Vista
+				{
+					Process myProcess = Process.Start(WN.MX(7419), WN.MX(7434));
+				}
+				else
+				{
+					Process myProcess = Process.Start(WN.MX(7419), WN.MX(7459));
+				}
+				// The check is re-read from the registry instead of flipped, so it matches what
+				// was actually stored. After an exception this line is skipped.
+				playerRegistryItem.Checked = IsRegistryOptionSet();
+			}
+			catch(Exception exc)
+			{
+				MessageBox.Show( WN.MX(7484) + exc.Message, WN.MX(7650) );
+			}
+		}
+
+		private bool IsRegistryOptionSet()
+		{
+			// Get the registry key
+			bool retVal = false;
+			RegistryKey rkRunOnceKey, rkRootKey;
+			try
+			{
+				rkRootKey = Registry.CurrentUser;
+				if( rkRootKey != null )
+				{
+					rkRunOnceKey = rkRootKey.OpenSubKey( WN.MX(7135), true );
+					if( rkRunOnceKey != null )
+					{
+						object val = rkRunOnceKey.GetValue( WN.MX(7220) );
+						if( val != null )
+						{
+							// This is true only when the value exists and equals the expected
+							// string. A non-string value makes the cast throw, and the catch then
+							// leaves the result false.
+							retVal = ((string)val == WN.MX(7233));
+						}
+					}
+				}
+			}
+			catch
+			{
+			}
+			return retVal;
+		}
+	}
+
+	/// <summary>
+	/// One heading of the bar, holding its text, its drop-down menu and the area it claimed on its
+	/// first draw.
+	/// </summary>
+	public class SkinMenuTitle
+	{
+		#region Data members
+		private string text = "";
+		private ContextMenu menu = null;
+		private Rectangle bounds = Rectangle.Empty;
+		private bool highlighted = false;
+		private bool pressed = false;
+		private Font font = new Font(FontFamily.GenericSansSerif, 8.0F);
+		private Color foreColor = Color.Black;
+		private Color highlightColor = Color.FromArgb( 100, 100, 200, 255 );
+		private Color borderColor = Color.FromArgb( 128, 128, 128 );
+		#endregion
+
+		#region Constructor
+		public SkinMenuTitle( string text, ContextMenu menu )
+		{
+			this.text = text;
+			this.menu = menu;
+		}
+		#endregion
+		
+		#region Properties
+		public string Text
+		{
+			get { return text; }
+		}
+
+		public ContextMenu Menu
+		{
+			get { return menu; }
+		}
+
+		public bool Highlighted
+		{
+			get { return highlighted; }
+			set { highlighted = value; }
+		}
+
+		public bool Pressed
+		{
+			get { return pressed; }
+			set { pressed = value; }
+		}
+
+		public Font Font
+		{
+			get { return font; }
+			set { font = value; }
+		}
+
+		public Color ForeColor
+		{
+			get { return foreColor; }
+			set { foreColor = value; }
+		}
+		public Rectangle Bounds
+		{
+			get { return bounds; }
+			set { bounds = value; }
+		}
+
+		public Color HighlightColor
+		{
+			get { return highlightColor; }
+			set { highlightColor = value; }
+		}
+
+		public Color BorderColor
+		{
+			get { return borderColor; }
+			set { borderColor = value; }
+		}
+		#endregion
+
+		public int Draw( Graphics graphics, int left, bool outline )
+		{
+			// Bounds are measured only while empty, which means on the first draw, and kept after
+			// that. Example: text measuring 40 x 13 gives (3, 3, 40, 13), Inflate(3, 3) makes it
+			// (0, 0, 46, 19), and with left = 46 the Offset moves it to start at x = 46.
+			if( bounds.IsEmpty == true )
+			{
+				SizeF textSize = graphics.MeasureString( text, font );
+				bounds = new Rectangle( 3, 3, (int) textSize.Width, (int) textSize.Height );
+				bounds.Inflate( 3, 3 );
+				bounds.Offset( left, 0 );
+			}
+			// Draw me with different backcolor
+			if( highlighted == true )
+			{
+				if( outline == false )
+				{
+					// The alpha is fixed at 100 here, so only the RGB parts of HighlightColor
+					// affect the fill.
+					Brush fillBrush = new SolidBrush( Color.FromArgb( 100, highlightColor.R, highlightColor.G, highlightColor.B ) );
+					graphics.FillRectangle( fillBrush, bounds );
+					fillBrush.Dispose();
+				}
+				else
+				{
+					Rectangle frame = bounds;
+					// DrawRectangle covers Width + 1 by Height + 1 pixels, so shrinking by one
+					// keeps the outline inside the bounds.
+					frame.Width = frame.Width - 1;
+					frame.Height = frame.Height - 1;
+					Pen framePen = new Pen( borderColor );
+					graphics.DrawRectangle( framePen, frame );
+					framePen.Dispose();
+				}
+			}
+			// Draw my text
+			StringFormat format = new StringFormat();
+			format.Alignment = StringAlignment.Center;
+			format.LineAlignment = StringAlignment.Center;
+			Brush textBrush = new SolidBrush( foreColor );
+			graphics.DrawString( text, font, textBrush, (RectangleF)bounds, format );
+			textBrush.Dispose();
+			format.Dispose();
+			// Returning the right edge lets the caller chain the titles, each starting where the
+			// previous one ends.
+			return bounds.Right;
+		}
+
+		public void ShowMenu( Control owner, Point offset )
+		{
+			// The offset is the bar's Location, which is relative to its parent, so this point is
+			// right in the owner's coordinates when the owner is that parent. The minus one makes
+			// the menu overlap the title's bottom row.
+			Point location = new Point( bounds.Left + offset.X, bounds.Bottom - 1 + offset.Y );
+			menu.Show( owner, location );
+		}
+
+		/// <summary>
+		/// Until the first paint the bounds are empty, so no point hits and clicks and hovers are
+		/// ignored.
+		/// </summary>
+		public bool HitTest( Point point )
+		{
+			return bounds.Contains( point );
+		}
+	}
+}

@@ -1,0 +1,69 @@
+using System;
+using System.Collections;
+
+namespace A
+{
+	/// <summary>
+	/// A typed wrapper over CollectionBase.List, so values added through these members are ET, and
+	/// CollectionBase's validation hooks still run.
+	/// </summary>
+	public class ItemCollection : System.Collections.CollectionBase
+	{
+		public ItemCollection()
+		{
+		}
+
+		/// <summary>
+		/// Returns the index at which the value was stored.
+		/// </summary>
+		public int Add(ET value)
+		{
+			// Invokes the Add method of the List class 
+			return List.Add(value);
+		}
+
+		public void Insert(int index, ET value)
+		{
+			// Invokes the Insert method of the List class.
+			List.Insert(index, value);
+		}
+
+		public void Remove(ET value)
+		{
+			// Invokes the Remove method of the List class.
+			List.Remove(value);
+		} 
+
+		public bool Contains(ET value)
+		{
+			// Invokes the Contains method of the List class.
+			return List.Contains(value);
+		}
+
+		public int IndexOf(ET value)
+		{
+			// Invokes the IndexOf method of the List class.
+			return List.IndexOf(value);
+		}
+
+		public void CopyTo(ET[] array, int index)
+		{
+			// Invokes the CopyTo method of the List class.
+			List.CopyTo(array, index);
+		}
+
+		// Indexer
+ 		public ET this[int index]
+		{
+			get
+			{
+				// The appropriate copy of the implementation is called.
+				return (ET)List[index];
+			} 
+			set
+			{
+				List[index] = value;
+			} 
+		} 
+	} // class ItemCollection
+} // namespace A

@@ -1,0 +1,573 @@
+using System;
+using System.Collections;
+using System.Xml;
+using System.IO;
+using System.Windows.Forms;
+using System.Reflection;
+using ZalriDor.VoiceMorph;
+using System.Drawing;
+
+namespace A
+{
+	/// <summary>
+	/// Handles loading and management of voice presets, which are
+	/// stored as XML files inside zip archives.
+	/// 
+	/// A preset essentially means a specification of a complete
+	/// morph, a pitch shift, and an optional set of custom DSP filters.
+	/// </summary>
+	public class PresetManager
+    {
+        /// <summary>
+        /// Orders BH entries by MX, ignoring case. An argument that is not a BH becomes null, and
+        /// the comparison then throws.
+        /// </summary>
+        public class ProductComparer : IComparer
+        {
+            public ProductComparer()
+            {
+
+            }
+
+            #region IComparer Members
+
+            int IComparer.Compare(object a, object b)
+            {
+                BH svc1 = a as BH;
+                BH svc2 = b as BH;
+
+                CaseInsensitiveComparer c = new CaseInsensitiveComparer();
+
+                return c.Compare(svc1.MX, svc2.MX);
+            }
+
+            #endregion
+        }
+
+		TH profiles;
+		bool modified;
+
+		const string USER_MODE_OFF = "User";
+		const int PRODUCT_ID = -1;	// user-specified setting
+		const string USER_PRODUCT_NAME = "User";
+		const string USER_TARGET_EXT = ".sbpreset";
+
+		const int FILE_ATTRIBUTE_ALL					= 0x000007FF;
+
+		/// <summary>
+		/// A single shared instance is built by the static constructor. The constructor is private,
+		/// so Instance is the only way to reach it.
+		/// </summary>
+		private static PresetManager instance;
+
+		static PresetManager()
+		{
+			instance = new PresetManager();
+		}
+
+		private PresetManager()
+		{
+            this.profiles = new TH();
+			this.modified = false;
+		}
+
+        public ArrayList Presets
+        {
+            get { return this.profiles.n_; }
+        }
+
+        public static PresetManager Instance
+		{
+			get { return instance; }
+		}
+
+		/// <summary>
+		/// Returns CommonProgramFiles\ZalriDor\&lt;product name&gt;\Presets and creates each missing
+		/// level along the way.
+		/// </summary>
+		public string GetPresetDirectory()
+		{
+			// query the location of the program files directory
+			string path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonProgramFiles);
+			path = path + "\\ZalriDor";
+
+			if(!Directory.Exists(path))
+			{
+				DirectoryInfo info = Directory.CreateDirectory(path);
+			}
+
+			string p = path + "\\" + System.Windows.Forms.Application.ProductName;
+
+			if(!Directory.Exists(p))
+			{
+				DirectoryInfo info = Directory.CreateDirectory(p);
+			}
+
+			p = p + "\\Presets";
+
+			if(!Directory.Exists(p))
+			{
+				DirectoryInfo info = Directory.CreateDirectory(p);
+			}
+
+			return p;
+		}
+
+		public string GetPresetFileName(string name)
+		{
+			string dir = GetPresetDirectory();
+
+			// Any extension already in name is replaced, so "Robot.v2" becomes "Robot.sbpreset".
+			string fileName = Path.ChangeExtension(name, ".sbpreset");
+
+			string fullName = Path.Combine(dir, fileName);
+
+			int counter = 0;
+
+			// If the name is taken, this tries "Robot 0" through "Robot 99". After 100 tries the
+			// last candidate is returned even if it exists.
+			while(counter < 100 && File.Exists(fullName))
+			{
+				fileName = Path.ChangeExtension(name + " " + counter++, ".sbpreset");
+
+				fullName = Path.Combine(dir, fileName);
+			}
+
+			return fullName;
+		}
+
+		/// <summary>
+		/// loads all dynamic configurations available
+		/// </summary>
+		public void Load()
+		{
+			this.profiles.MX();
+			this.modified = false;
+
+			// load runtime configurations
+			this.LoadArchive("Runtime");
+		}
+
+		/// <summary>
+		/// attempts to load properties from specified zip file
+		/// </summary>
+		/// <param name="path"></param>
+		private void LoadArchive(string path)
+		{
+
+			// Any exception is swallowed here, such as a missing archive or an unreadable entry.
+			// Presets read before the failure are kept.
+			try
+			{
+				ZipLibrary zipFile = new ZipLibrary(path);
+
+				// loop through all the XML files in the archive
+				string [] fileNames = zipFile.GetFileNames("*.xml");
+				foreach(string fileName in fileNames)
+				{
+					// get memory stream from this file
+					MemoryStream stream = zipFile.GetStream(fileName);
+
+					// load presets from memory stream
+					if (stream != null)
+					{
+						// The archive path is passed on to every item built from this stream.
+						this.LoadPresets(stream, path);
+
+						// cleanup
+						stream.Close();
+					}
+				}
+			}
+			catch(Exception e)
+			{
+				string s = e.Message;
+			}
+		}
+
+		/// <summary>
+		/// loads the presets described by an xml block
+		/// </summary>
+		/// <param name="XmlMemoryStream"></param>
+		private void LoadPresets(MemoryStream XmlMemoryStream, string folder)
+		{
+			// Only XmlException is caught here, so a malformed file is skipped and loading goes on
+			// with the next file. Other errors end the whole archive.
+			try
+			{
+				// create a new xml document
+				XmlDocument XmlConfig = new XmlDocument();
+				// External DTDs and entities are not resolved.
+				XmlConfig.XmlResolver = null;
+
+				// set the xml document from our xml block
+				XmlConfig.Load(XmlMemoryStream);
+
+				// get the "Preset" node of the xml block
+				XmlNode node = XmlConfig.SelectSingleNode("/Preset");
+
+				// A file without a Preset root element adds nothing.
+				if (node != null)
+				{
+					XmlNodeList list = node.SelectNodes("PresetItem");
+					foreach(XmlNode nd in list)
+					{
+						this.AddPresetItem(nd, folder);
+					}
+
+					// query for builtin presets
+					XmlNodeList userList = node.SelectNodes("BuiltInPreset");
+					foreach(XmlNode user in userList)
+					{
+						BH prod = new BH();
+						prod.MX(user);
+
+						if (this.profiles.MX(prod.MX) == false)
+							this.profiles.MX(prod);
+					}
+				}
+			}
+			catch(XmlException)
+			{
+			}
+		}
+
+		private void AddPresetItem(XmlNode node, string folder)
+		{
+			PresetItem target = new PresetItem(folder);
+
+			target.MX(node);
+
+			this.profiles.MX(target);
+		}
+
+        /// <summary>
+        /// determines if we have a set of targets associated with this service
+        /// </summary>
+        /// <param name="serviceName"></param>
+        /// <returns></returns>
+        public bool HasService(string serviceName)
+        {
+            return this.profiles.MX(serviceName);
+        }
+
+		private void AddProduct(BH prod)
+		{
+			this.profiles.MX(prod);
+		}
+
+		private void AddPreset(PresetItem target)
+		{
+			this.profiles.MX(target);
+		}
+
+		/// <summary>
+		/// Adds a node for prod under father unless a child already holds that same object.
+		/// </summary>
+		private void AddProductNode(HB father, BH prod)
+		{
+			bool found = false;
+			foreach(ET pNode in father.MX)
+			{
+				if (pNode.MX == prod)
+				{
+					found = true;
+					break;
+				}
+			}
+
+			if (!found)
+			{
+				ET node = new ET(null, prod.MX);
+				node.MX = prod;
+				father.MX.MX(node);
+			}
+		}
+
+		/// <summary>
+		/// The preset goes under the first product node whose ID matches its ProductID. If no node
+		/// matches, the preset is not added.
+		/// </summary>
+		private void AddPresetNode(HB father, PresetItem target)
+		{
+			ET parent = null;
+
+			foreach(ET serviceNode in father.MX)
+			{
+				BH prod = serviceNode.MX as BH;
+
+				if (prod.MX == target.ProductID)
+				{
+					parent = serviceNode;
+					break;
+				}
+			}
+
+			if (parent != null)
+			{
+				ET node = new ET(parent, target.PresetName);
+				node.MX = target;
+				parent.MX.MX(node);
+			}
+		}
+
+		public void RemovePresetNode(HB father, PresetItem target)
+		{
+			ET node = this.Node(father, target);
+
+			if (node != null)
+			{
+				father.XX(node);
+			}
+		}
+
+		/// <summary>
+		/// Searches only the first product node with a matching ID. Returns null when no preset
+		/// there has the same PresetID.
+		/// </summary>
+		private ET Node(HB father, PresetItem target)
+		{
+			ET node = null;
+
+			foreach(ET serviceNode in father.MX)
+			{
+				BH prod = serviceNode.MX as BH;
+
+				if (prod.MX == target.ProductID)
+				{
+					foreach(ET type in serviceNode.MX)
+					{
+						PresetItem uTarg = type.MX as PresetItem;
+
+						if (uTarg != null)
+						{
+							if (uTarg.PresetID == target.PresetID)
+							{
+								node = type;
+								break;
+							}
+						}
+					}
+
+
+					break;
+				}
+			}
+
+			return node;
+		}
+
+		public void UpdateIcons(HB father)
+		{
+			foreach(ET serviceNode in father.MX)
+			{
+				foreach(ET type in serviceNode.MX)
+				{
+					PresetItem uTarg = type.MX as PresetItem;
+
+					if (uTarg != null)
+					{
+						this.SetPresetIcons(father, uTarg);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Icons are replaced only when a node for the preset exists. If a resource stream is
+		/// missing, that icon size keeps its old image.
+		/// </summary>
+		public void SetPresetIcons(HB father, PresetItem uTarg)
+		{
+			ET targNode = this.Node(father, uTarg);
+
+			if (targNode != null)
+			{
+
+				System.Reflection.Assembly assembly = System.Reflection.Assembly.GetEntryAssembly();
+
+				LearningItem userTarget = PH.MX.MX(uTarg);
+
+				if (userTarget != null)
+				{
+					// if both custom icons are specified, then
+					// use the product values
+					if (father.f_ != null && father.g_ != null)
+					{
+						targNode.MX = father.f_;
+						targNode.XX = father.g_;
+						return;
+					}
+
+					System.IO.Stream iconStream = assembly.GetManifestResourceStream("MorphVOXJr.UserPresetIcon.ico");
+					if (iconStream != null)
+					{
+						if (targNode.MX != null)
+						{
+							targNode.MX.Dispose();
+							targNode.MX = null;
+						}
+						targNode.MX = new Bitmap(iconStream);
+					}
+
+					iconStream = assembly.GetManifestResourceStream("MorphVOXJr.UserPresetIcon32.ico");
+					if (iconStream != null)
+					{
+						if (targNode.XX != null)
+						{
+							targNode.XX.Dispose();
+							targNode.XX = null;
+						}
+						targNode.XX = new System.Drawing.Bitmap(iconStream);
+					}
+				}
+				else
+				{
+					// if both custom icons are specified, then
+					// use the product values
+					if (father.d_ != null && father.e_ != null)
+					{
+						targNode.MX = father.d_;
+						targNode.XX = father.e_;
+						return;
+					}
+
+					System.IO.Stream iconStream = assembly.GetManifestResourceStream("MorphVOXJr.BuiltInPresetIcon.ico");
+					if (iconStream != null)
+					{
+						if (targNode.MX != null)
+						{
+							targNode.MX.Dispose();
+							targNode.MX = null;
+						}
+						targNode.MX = new Bitmap(iconStream);
+					}
+
+					iconStream = assembly.GetManifestResourceStream("MorphVOXJr.BuiltInPresetIcon32.ico");
+					if (iconStream != null)
+					{
+						if (targNode.XX != null)
+						{
+							targNode.XX.Dispose();
+							targNode.XX = null;
+						}
+						targNode.XX = new System.Drawing.Bitmap(iconStream);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Returns a new Bitmap on each call, and the caller owns it. An icon missing from the
+		/// archive falls back to the embedded user preset icon.
+		/// </summary>
+		public Image GetIcon(PresetItem target)
+		{
+			System.Drawing.Image icon = null;
+
+			string image = target.Icon;
+			ZipLibrary zip = new ZipLibrary(target.PresetFile);
+			System.IO.MemoryStream stream = zip.GetStream(image);
+
+			if (stream == null)
+			{
+				icon = new Bitmap(System.Reflection.Assembly.GetEntryAssembly().GetManifestResourceStream("MorphVOXJr.UserPresetIcon.ico"));
+			}
+			else
+			{
+				icon = new Bitmap(stream);
+			}
+
+			return icon;
+		}
+
+		private void PlayPreset(object o, object v)
+		{
+			PresetItem target = v as PresetItem;
+			if (target != null)
+			{
+				this.PlaySample(target, 1.0);
+			}
+		}
+
+		public void PlaySample(PresetItem target, double v)
+		{
+			ZipLibrary zip = new ZipLibrary(target.PresetFile);
+			HT.MX.MX(target.PresetID, target.SampleFile, zip.Archive, v);
+		}
+
+		public void TrainPreset(Guid id, string name, PresetItem sTarget)
+		{
+			ZipLibrary zip = new ZipLibrary(sTarget.PresetFile);
+			HT.MX.MX(sTarget.PresetID, sTarget.SampleFile, zip.Archive, id, name);
+		}
+
+		public bool Modified
+		{
+			get { return this.modified; }
+		}
+
+		public void ClearModified()
+		{
+			this.modified = false;
+		}
+
+		public void SetModified()
+		{
+			// The flag is set before the call below, so any code it runs sees Modified as true.
+			this.modified = true;
+
+			QB.MX.LX(this);
+		}
+
+		/// <summary>
+		/// All user presets share product ID -1 and the "User" product name, and that product entry
+		/// is created on the first call. eqSettings must hold int keys and int values, or the casts
+		/// throw.
+		/// </summary>
+		public Guid AddUserPreset(string presetName, float pitch, float timbre, float timbreStrength, string sampleFile, string targetFile, string icon, Hashtable eqSettings, ArrayList effects)
+		{
+			if (this.profiles.MX(PRODUCT_ID) == false)
+			{
+				BH pNode = new BH(USER_PRODUCT_NAME, PRODUCT_ID);
+				pNode.XX = PRODUCT_ID;
+				pNode.XX = USER_PRODUCT_NAME;
+				this.profiles.MX(pNode);
+			}
+
+			// A new Guid is made on each call, so adding the same name twice yields two separate
+			// presets. The returned Guid is the key to pass to GetPreset.
+			Guid baseID = Guid.NewGuid();
+
+			PresetItem target = new PresetItem(presetName, baseID, PRODUCT_ID, "");
+			target.PitchShift = pitch;
+			target.Timbre = timbre;
+			target.TimbreStrength = timbreStrength;
+			target.SampleFile = sampleFile;
+			target.TargetFile = targetFile;
+			target.Icon = icon;
+
+			EqualizerItem eq = new EqualizerItem();
+
+			IDictionaryEnumerator iter = eqSettings.GetEnumerator();
+			while(iter.MoveNext())
+			{
+				int pair = (int)iter.Key;
+				int val = (int)iter.Value;
+				eq.MX(pair, val);
+			}
+
+			target.EQ = eq;
+			target.Effects = effects;
+
+			this.profiles.MX(target);
+
+			return baseID;
+		}
+
+		public PresetItem GetPreset(Guid presetID)
+		{
+			return this.profiles.XX(presetID);
+		}
+	}
+}

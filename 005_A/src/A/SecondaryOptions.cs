@@ -1,0 +1,220 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using ZalriDor.VoiceMorph;
+
+namespace A
+{
+	/// <summary>
+	/// Options page for choosing the morph input and output devices. MX writes the choices back.
+	/// </summary>
+	public class SecondaryOptions : UserControl, EB
+	{
+        UX target;
+		private GroupBox groupBox2;
+		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.Label label2;
+		private System.Windows.Forms.ComboBox cmbMorphIn;
+		private System.Windows.Forms.ComboBox cmbMorphOut;
+		private System.Windows.Forms.ToolTip tip;
+		private System.Windows.Forms.Label lblVoiceForge;
+		private System.ComponentModel.IContainer components;
+
+		public SecondaryOptions()
+		{
+			InitializeComponent();
+		}
+
+        public UX Target
+        {
+            set
+            {
+                this.target = value;
+
+                foreach (OX analog in UX.MX(false, false, false))
+                {
+                    this.cmbMorphIn.Items.Add(analog);
+                }
+
+                foreach (OX adc in UX.MX(false, false))
+                {
+                    this.cmbMorphOut.Items.Add(adc);
+                }
+
+                // The stored device Guid is matched against the listed devices. If none matches,
+                // the list stays unselected.
+                Guid selOut = XH.MX.MX;
+
+                foreach (OX m in this.cmbMorphOut.Items)
+                {
+                    if (m.MX == selOut)
+                    {
+                        this.cmbMorphOut.SelectedItem = m;
+                        break;
+                    }
+                }
+
+                Guid selIn = XH.MX.XX;
+
+                foreach (OX m in this.cmbMorphIn.Items)
+                {
+                    if (m.MX == selIn)
+                    {
+                        this.cmbMorphIn.SelectedItem = m;
+                        break;
+                    }
+                }
+            }
+        }
+
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
+				if(components != null)
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose( disposing );
+		}
+
+		private void InitializeComponent()
+		{
+			this.components = new System.ComponentModel.Container();
+			this.lblVoiceForge = new System.Windows.Forms.Label();
+			this.groupBox2 = new System.Windows.Forms.GroupBox();
+			this.cmbMorphOut = new System.Windows.Forms.ComboBox();
+			this.cmbMorphIn = new System.Windows.Forms.ComboBox();
+			this.label1 = new System.Windows.Forms.Label();
+			this.label2 = new System.Windows.Forms.Label();
+			this.tip = new System.Windows.Forms.ToolTip(this.components);
+			this.groupBox2.SuspendLayout();
+			this.SuspendLayout();
+			// 
+			// lblVoiceForge
+			// 
+			this.lblVoiceForge.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+				| System.Windows.Forms.AnchorStyles.Right)));
+			this.lblVoiceForge.BackColor = System.Drawing.Color.Black;
+			this.lblVoiceForge.Font = new System.Drawing.Font("Microsoft Sans Serif", 14F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			this.lblVoiceForge.ForeColor = System.Drawing.Color.White;
+			this.lblVoiceForge.Location = new System.Drawing.Point(8, 16);
+			this.lblVoiceForge.Name = "lblVoiceForge";
+			this.lblVoiceForge.Size = new System.Drawing.Size(352, 40);
+			this.lblVoiceForge.TabIndex = 7;
+			this.lblVoiceForge.Text = "Select Your Sound Engines";
+			this.lblVoiceForge.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+			// 
+			// groupBox2
+			// 
+			this.groupBox2.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+				| System.Windows.Forms.AnchorStyles.Left) 
+				| System.Windows.Forms.AnchorStyles.Right)));
+			this.groupBox2.Controls.Add(this.cmbMorphOut);
+			this.groupBox2.Controls.Add(this.cmbMorphIn);
+			this.groupBox2.Controls.Add(this.label1);
+			this.groupBox2.Controls.Add(this.label2);
+			this.groupBox2.Controls.Add(this.lblVoiceForge);
+			this.groupBox2.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.groupBox2.Location = new System.Drawing.Point(8, 0);
+			this.groupBox2.Name = "groupBox2";
+			this.groupBox2.Size = new System.Drawing.Size(368, 304);
+			this.groupBox2.TabIndex = 8;
+			this.groupBox2.TabStop = false;
+			this.groupBox2.HelpRequested += new System.Windows.Forms.HelpEventHandler(this.groupBox2_HelpRequested);
+			// 
+			// cmbMorphOut
+			// 
+			this.cmbMorphOut.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+			this.cmbMorphOut.Location = new System.Drawing.Point(120, 120);
+			this.cmbMorphOut.Name = "cmbMorphOut";
+			this.cmbMorphOut.Size = new System.Drawing.Size(240, 21);
+			this.cmbMorphOut.TabIndex = 11;
+			// 
+			// cmbMorphIn
+			// 
+			this.cmbMorphIn.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+			this.cmbMorphIn.Location = new System.Drawing.Point(120, 80);
+			this.cmbMorphIn.Name = "cmbMorphIn";
+			this.cmbMorphIn.Size = new System.Drawing.Size(240, 21);
+			this.cmbMorphIn.TabIndex = 10;
+			// 
+			// label1
+			// 
+			this.label1.Location = new System.Drawing.Point(8, 80);
+			this.label1.Name = "label1";
+			this.label1.TabIndex = 9;
+			this.label1.Text = "Morph Input:";
+			this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			// 
+			// label2
+			// 
+			this.label2.Location = new System.Drawing.Point(8, 120);
+			this.label2.Name = "label2";
+			this.label2.Size = new System.Drawing.Size(96, 23);
+			this.label2.TabIndex = 8;
+			this.label2.Text = "Morph Output:";
+			this.label2.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			// 
+			// SecondaryOptions
+			// 
+			this.Controls.Add(this.groupBox2);
+			this.Name = "SecondaryOptions";
+			this.Size = new System.Drawing.Size(392, 310);
+			this.Load += new System.EventHandler(this.SecondaryOptions_Load);
+			this.groupBox2.ResumeLayout(false);
+			this.ResumeLayout(false);
+		}
+
+		/// <summary>
+		/// With nothing selected, the cast yields null and the property access throws. The catch
+		/// leaves that stored setting unchanged, and the method always returns true.
+		/// </summary>
+		public bool MX()
+		{
+            try
+            {
+                XH.MX.MX = ((OX)this.cmbMorphOut.SelectedItem).MX;
+            }
+            catch
+            {
+            }
+
+            try
+            {
+                XH.MX.XX = ((OX)this.cmbMorphIn.SelectedItem).MX;
+            }
+            catch
+            {
+            }
+
+			return true;
+		}
+
+		private void SecondaryOptions_Load(object sender, System.EventArgs e)
+		{
+			
+		}
+
+		private void groupBox2_HelpRequested(object sender, HelpEventArgs hlpevent)
+		{
+			try
+			{
+				int vf = NZ.q_;
+				string fn = AT.bf;
+				string url = string.Format("http://www.zalridor.com/helpfiles/1.0/index.html", fn, vf);
+				FB.MX(this, url);
+			}
+			catch
+			{
+				MessageBox.Show(this, "Could not locate \"DefaultHelpFileAddress\" in Configuration.xml", "Warning");
+			}
+
+			// Handled is set even after a failure, so the request does not pass on to parent
+			// controls.
+			hlpevent.Handled = true;
+		}
+	}
+}

@@ -1,0 +1,292 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using System.IO;
+
+namespace A {
+	/// <summary>
+	/// A panel drawn from three skin images (left cap, stretched middle, right cap), with a second
+	/// set used while the mouse is over it. The caption is shortened to fit the middle.
+	/// </summary>
+	public class SkinnedCaptionPanel : Panel {
+        private NL skin;
+        private Image leftImage;
+        private Image middleImage;
+        private Image rightImage;
+        private Image leftHoverImage;
+        private Image middleHoverImage;
+        private Image rightHoverImage;
+        private Rectangle leftBounds;
+        private Rectangle rightBounds;
+        private Rectangle middleBounds;
+        private int textLeft;
+        private int textTop;
+        private Font font;
+        private Brush textBrush;
+        private Brush hoverTextBrush;
+        private string caption;
+        private Color textColor;
+        private bool hovered;
+        private ToolTip toolTip;
+        private string displayedCaption;
+        private System.ComponentModel.IContainer components;
+
+		/// <summary>
+		/// InitializeComponent must run first because it creates the tooltip that the Caption
+		/// setter uses.
+		/// </summary>
+		public SkinnedCaptionPanel () {
+			InitializeComponent ();
+
+			// Double buffering with user painting avoids flicker, and the transparent back color
+			// lets the parent show through areas that are not painted.
+			SetStyle (ControlStyles.DoubleBuffer, true);
+			SetStyle (ControlStyles.AllPaintingInWmPaint, true);
+			SetStyle (ControlStyles.UserPaint, true);
+			SetStyle (ControlStyles.ResizeRedraw, true);
+			SetStyle (ControlStyles.SupportsTransparentBackColor, true);
+			BackColor = Color.Transparent;
+
+            this.hovered = false;
+
+			this.skin = null;
+            this.leftImage = null;
+            this.rightImage = null;
+            this.middleImage = null;
+
+            this.textLeft = 0;
+            this.textTop = 0;
+            this.font = new Font (FontFamily.GenericSansSerif, 8);
+            this.textBrush = null;
+
+            this.caption = string.Empty;
+            this.displayedCaption = string.Empty;
+        }
+
+        public string Caption {
+			get {
+				return caption;
+            }
+			set {
+				caption = value;
+                // The tooltip always shows the full caption, even when the drawn text is
+                // shortened.
+                toolTip.SetToolTip (this, caption);
+                FitCaption ();
+				Invalidate ();
+            }
+        }
+
+		public NL Skin {
+			get {
+				return skin;
+            }
+			set {
+				skin = value;
+
+				LoadSkin ();
+            }
+        }
+
+        /// <summary>
+        /// Needs all three normal images. Until they exist the bounds stay empty and nothing is
+        /// drawn.
+        /// </summary>
+        public void UpdateLayout () {
+			if (leftImage != null && rightImage != null && middleImage != null) {
+				leftBounds = new Rectangle (0, 0, leftImage.Width, leftImage.Height);
+				rightBounds = new Rectangle (this.Width-rightImage.Width, 0, rightImage.Width, rightImage.Height);
+				// The middle runs from the left cap's right edge to the right cap's left edge,
+				// plus one pixel of overlap. With Width 100 and caps 10 wide, it starts at 10 and
+				// is 100-10-10+1 = 81 wide.
+				middleBounds = new Rectangle (leftBounds.Width, 0, this.Width-rightImage.Width-leftBounds.Right+1, middleImage.Height);
+
+				FitCaption ();
+            }
+        }
+
+		/// <summary>
+		/// Drops one character at a time until the text plus the suffix fits the middle width. If
+		/// even the bare suffix is too wide, only the suffix is shown. Before layout the width is
+		/// 0.
+		/// </summary>
+		private void FitCaption () {
+            int num = middleBounds.Width;
+            using (Graphics graphics = CreateGraphics())
+            {
+                SizeF sizeF = graphics.MeasureString(caption, font);
+                if (sizeF.Width > num)
+                {
+                    displayedCaption = caption.Substring(0, caption.Length - 1);
+                    string str = displayedCaption + StringTable.Get(3164);
+                    for (sizeF = graphics.MeasureString(str, font); displayedCaption.Length > 0 && sizeF.Width > num; sizeF = graphics.MeasureString(str, font))
+                    {
+                        displayedCaption = displayedCaption.Substring(0, displayedCaption.Length - 1);
+                        str = displayedCaption + StringTable.Get(3164);
+                    }
+                    displayedCaption += StringTable.Get(3164);
+                }
+                else
+                {
+                    displayedCaption = caption;
+                }
+                graphics.Dispose();
+            }
+        }
+
+		/// <summary>
+		/// Each image is replaced only when its skin name is non-empty, otherwise the previous
+		/// image stays. An old image is disposed before its replacement is assigned.
+		/// </summary>
+		private void LoadSkin () {
+            if (skin != null)
+            {
+                PA cabinet = UH.MX.MX;
+                if (skin.RX != string.Empty)
+                {
+                    MemoryStream stream = cabinet.MX(skin.RX);
+                    if (leftImage != null)
+                    {
+                        leftImage.Dispose();
+                        leftImage = null;
+                    }
+                    leftImage = new Bitmap(stream);
+                }
+                if (skin.NX != string.Empty)
+                {
+                    MemoryStream stream2 = cabinet.MX(skin.NX);
+                    if (middleImage != null)
+                    {
+                        middleImage.Dispose();
+                        middleImage = null;
+                    }
+                    middleImage = new Bitmap(stream2);
+                    stream2.Close();
+                }
+                if (skin.GX != string.Empty)
+                {
+                    MemoryStream stream3 = cabinet.MX(skin.GX);
+                    if (rightImage != null)
+                    {
+                        rightImage.Dispose();
+                        rightImage = null;
+                    }
+                    rightImage = new Bitmap(stream3);
+                    stream3.Close();
+                }
+                if (skin.PX != string.Empty)
+                {
+                    MemoryStream stream4 = cabinet.MX(skin.PX);
+                    if (leftHoverImage != null)
+                    {
+                        leftHoverImage.Dispose();
+                        leftHoverImage = null;
+                    }
+                    leftHoverImage = new Bitmap(stream4);
+                    stream4.Close();
+                }
+                if (skin.AX != string.Empty)
+                {
+                    MemoryStream stream5 = cabinet.MX(skin.AX);
+                    if (middleHoverImage != null)
+                    {
+                        middleHoverImage.Dispose();
+                        middleHoverImage = null;
+                    }
+                    middleHoverImage = new Bitmap(stream5);
+                    stream5.Close();
+                }
+                if (skin.SX != string.Empty)
+                {
+                    MemoryStream stream6 = cabinet.MX(skin.SX);
+                    if (rightHoverImage != null)
+                    {
+                        rightHoverImage.Dispose();
+                        rightHoverImage = null;
+                    }
+                    rightHoverImage = new Bitmap(stream6);
+                    stream6.Close();
+                }
+                textLeft = skin.NX;
+                textTop = skin.RX;
+                font = skin.NX;
+                textBrush = new SolidBrush(skin.NX);
+                hoverTextBrush = new SolidBrush(skin.RX);
+                textColor = skin.GX;
+                // Skin coordinates are shifted by SL.MX on both axes.
+                Location = new Point(skin.NX.MX - SL.MX, skin.NX.XX - SL.MX);
+                Size = new Size(skin.NX, skin.RX);
+                // Setting Size raises Resize, which already calls UpdateLayout. This call covers
+                // the case where Size did not change.
+                UpdateLayout();
+            }
+        }
+
+		protected override void Dispose (bool disposing)
+		{
+			if (disposing && components != null)
+			{
+				components.Dispose ();
+			}
+			base.Dispose (disposing);
+		}
+
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            this.toolTip = new System.Windows.Forms.ToolTip(this.components);
+            this.Resize += new System.EventHandler(this.OnResized);
+			this.MouseEnter += new System.EventHandler (OnMouseEntered);
+			this.MouseLeave += new System.EventHandler (OnMouseLeft);
+
+        }
+
+		/// <summary>
+		/// Draws only the base when any image of the current state is missing, so a skin without
+		/// hover images shows nothing custom while hovered.
+		/// </summary>
+		protected override void OnPaint (PaintEventArgs pe)
+		{
+            Image image = leftImage;
+            Image image2 = rightImage;
+            Image image3 = middleImage;
+            Brush brush = textBrush;
+            
+			if (hovered)
+			{
+				image = leftHoverImage;
+				image2 = rightHoverImage;
+				image3 = middleHoverImage;
+				brush = hoverTextBrush;
+			}
+
+            if (image != null && image2 != null && image3 != null)
+            {
+                pe.Graphics.DrawImage(image, leftBounds);
+                pe.Graphics.DrawImage(image2, rightBounds);
+                pe.Graphics.DrawImage(image3, middleBounds);
+                pe.Graphics.DrawString(displayedCaption, font, brush, textLeft, textTop);
+            }
+
+            // Called after the custom drawing so that Paint handlers draw on top of it.
+            base.OnPaint (pe);
+		}
+
+		private void OnMouseEntered (object sender, EventArgs e)
+		{
+			hovered = true;
+			Invalidate ();
+		}
+
+		private void OnMouseLeft (object sender, EventArgs e)
+		{
+			hovered = false;
+			Invalidate ();
+		}
+
+		private void OnResized (object sender, EventArgs e)
+		{
+			this.UpdateLayout ();
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace A
+{
+	/// <summary>
+	/// Has no members beyond an empty constructor.
+	/// </summary>
+	public class XmlZipLibrary
+	{
+		public XmlZipLibrary()
+		{
+
+		}
+	}
+}
