@@ -31,6 +31,12 @@ namespace A {
         /// </summary>
         internal static string Get(int offset)
         {
+            // Without the string table resource each id stands for itself.
+            if (data == null)
+            {
+                return "S" + offset;
+            }
+
             int num = 0;
             if ((data[offset] & 0x80) == 0)
             {
