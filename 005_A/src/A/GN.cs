@@ -141,7 +141,7 @@ namespace A
 
 	    public override void Flush()
 	    {
-            throw new InvalidOperationException(WN.MX(29096));
+            throw new InvalidOperationException(StringTable.Get(29096));
 	    }
 		
 	    public override long Length
@@ -163,7 +163,7 @@ namespace A
 
 	    public override void SetLength(long length)
 	    {
-            throw new InvalidOperationException(WN.MX(29096));
+            throw new InvalidOperationException(StringTable.Get(29096));
 	    }
         
 	    public override long Position
@@ -188,7 +188,7 @@ namespace A
 	    {
 		    if (m_handle == IntPtr.Zero)
 		    {
-                throw new InvalidOperationException(WN.MX(29115));
+                throw new InvalidOperationException(StringTable.Get(29115));
 		    }
 
 		    if(offset!=0)
@@ -242,7 +242,7 @@ namespace A
 	    {
 		    if (m_handle == IntPtr.Zero)
 		    {
-                throw new InvalidOperationException(WN.MX(29115));
+                throw new InvalidOperationException(StringTable.Get(29115));
 		    }
 
 		    if(offset!=0)
@@ -272,7 +272,7 @@ namespace A
 	    //Write
 	    public override void Write(byte[] buffer, int offset, int count)
 	    {
-            throw new InvalidOperationException(WN.MX(29156));
+            throw new InvalidOperationException(StringTable.Get(29156));
 	    }
 
 	    ////////////////////////////////////////////////////////////////
@@ -289,7 +289,7 @@ namespace A
 	    {
 		    if (m_handle == IntPtr.Zero)
 		    {
-                throw new InvalidOperationException(WN.MX(29115));
+                throw new InvalidOperationException(StringTable.Get(29115));
 		    }
 		    int offset=(int)position;
 		    int ori=1;//SEEK_CUR
@@ -307,7 +307,7 @@ namespace A
 		    int pos=VN.MX(m_handle,offset,ori);
 		    if(pos==-1)
 		    {
-                throw new Exception(string.Format(WN.MX(29326), position));
+                throw new Exception(string.Format(StringTable.Get(29326), position));
 		    }
 		    return pos;
 	    }
@@ -319,14 +319,14 @@ namespace A
 		    release();
             if (!File.Exists(m_filename))
             {
-                throw new FileNotFoundException(string.Format(WN.MX(29403), m_filename));
+                throw new FileNotFoundException(string.Format(StringTable.Get(29403), m_filename));
 		    }
 		    // A zero handle means the open failed. The handle stays zero, so CanRead and CanSeek
 		    // report false.
 		    m_handle=VN.MX(m_filename,IntPtr.Zero,0);
 		    if(m_handle==IntPtr.Zero)
 		    {
-                throw new IOException(string.Format(WN.MX(29458), m_filename));
+                throw new IOException(string.Format(StringTable.Get(29458), m_filename));
 		    }
 		    readFormat();
 	    }
@@ -336,20 +336,20 @@ namespace A
 	    {
 		    //1. find the RIFF chunk
 		    VN.SN rewind=new VN.SN();
-            rewind.LX = VN.MX(WN.MX(29505), 0);
+            rewind.LX = VN.MX(StringTable.Get(29505), 0);
 		    if(VN.MX(m_handle,ref rewind,0,32)!=0)
 		    {
 			    // Each failed step releases the handle so no half-read format is left open.
 			    release();
-                throw new Exception(string.Format(WN.MX(29514), m_filename));
+                throw new Exception(string.Format(StringTable.Get(29514), m_filename));
 		    }
 		    //2. find the format chunk
 		    VN.SN waveblock=new VN.SN();
-            waveblock.MX = VN.MX(WN.MX(29577), 0);
+            waveblock.MX = VN.MX(StringTable.Get(29577), 0);
 		    if(VN.XX(m_handle, ref waveblock, ref rewind, 16)!=0)
 		    {
 			    release();
-                throw new Exception(string.Format(WN.MX(29584), m_filename));
+                throw new Exception(string.Format(StringTable.Get(29584), m_filename));
 		    }
 
 		    //3. read the format
@@ -357,15 +357,15 @@ namespace A
 		    if(VN.MX(m_handle, ref m_format, waveblock.XX)==-1)
 		    {
 			    release();
-                throw new Exception(string.Format(WN.MX(29675), m_filename));
+                throw new Exception(string.Format(StringTable.Get(29675), m_filename));
 		    }
 		    //4. leave the format chunk and find the sample data
 		    int ret=VN.MX(m_handle, ref waveblock, 0);
-            waveblock.MX = VN.MX(WN.MX(29764), 0);
+            waveblock.MX = VN.MX(StringTable.Get(29764), 0);
 		    if(VN.XX(m_handle, ref waveblock, ref rewind, 16)!=0)
 		    {
 			    release();
-                throw new Exception(string.Format(WN.MX(29773), m_filename));
+                throw new Exception(string.Format(StringTable.Get(29773), m_filename));
 		    }
 		    // Read right after entering the data chunk, so this is the file offset of the first
 		    // sample.

@@ -453,8 +453,8 @@ namespace A
 
             FileStream x = File.Create(dest, 8192);
 
-            bool convert = (44100 != r.LX);
-            bool mono = (1 != r.LX);
+            bool convert = (44100 != r.SamplesPerSec);
+            bool mono = (1 != r.Channels);
 
             long minBytes = -1;
             if (minLengthInSecs != -1)
@@ -491,8 +491,8 @@ namespace A
                     cnvrt = new CN();
                     // Within verify's 8000 to 48000 Hz range the ratio stays below 2, so ratioint
                     // is always 1 and only interpolation runs.
-                    cnvrt.setup(r.LX, 44100);
-                    double convertRatio = (double)44100 / r.LX;
+                    cnvrt.setup(r.SamplesPerSec, 44100);
+                    double convertRatio = (double)44100 / r.SamplesPerSec;
 
                     // Each read gives at most 4096 samples. At 8000 Hz the ratio is 5.5125, so
                     // about 22579 samples come out against a buffer of 90316.
@@ -569,7 +569,7 @@ namespace A
                 throw new Exception("Invalid Wave File - need Mono 16bit PCM 8 - 48k");
             }
 
-            return (float)(r.Length) / (float)(r.TX);
+            return (float)(r.Length) / (float)(r.BytesPerSample);
         }
 
         static private short[] makeShorts(byte[] sampData, int sampDataLength)
@@ -603,11 +603,11 @@ namespace A
         static private bool verify(GN sample)
         {
             // 16bit PCM at 8k - 48k
-            bool ret = (16 == sample.TX);
+            bool ret = (16 == sample.BitsPerSample);
             if (ret)
             {
                 // Both limits are inclusive.
-                ret = (sample.LX >= 8000 && sample.LX <= 48000);
+                ret = (sample.SamplesPerSec >= 8000 && sample.SamplesPerSec <= 48000);
             }
             return ret;
         }

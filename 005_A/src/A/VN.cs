@@ -268,5 +268,40 @@ namespace A
             public int dwDataOffset;	// offset of data portion of chunk
             public int dwFlags;		// flags used by MMIO functions
         }
+
+        /* WAVEFORMATEX and MMCKINFO under the short field names GN uses */
+        [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Pack = 2)]
+        public struct AN
+        {
+            public short MX, XX;		// wFormatTag, nChannels
+            public int aaa, aab;		// nSamplesPerSec, nAvgBytesPerSec
+            public short LX, TX, BX;	// nBlockAlign, wBitsPerSample, cbSize
+        }
+
+        [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
+        public struct SN
+        {
+            public int MX, XX, LX, TX, BX;	// ckid, cksize, fccType, dwDataOffset, dwFlags
+        }
+
+        /* The short names GN calls, bound to the functions above */
+        [DllImport("winmm", EntryPoint = "mmioClose")]
+        public static extern int MX(IntPtr hmmio, int fuClose);
+        [DllImport("winmm", EntryPoint = "mmioDescend")]
+        public static extern int MX(IntPtr hmmio, ref SN pmmcki, int pmmckiParent, int fuDescend);
+        [DllImport("winmm", EntryPoint = "mmioDescend")]
+        public static extern int XX(IntPtr hmmio, ref SN pmmcki, ref SN pmmckiParent, int fuDescend);
+        [DllImport("winmm", EntryPoint = "mmioOpen", CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+        public static extern IntPtr MX(string pszFileName, IntPtr pmmioinfo, int fdwOpen);
+        [DllImport("winmm", EntryPoint = "mmioRead")]
+        public static extern int MX(IntPtr hmmio, IntPtr pch, int cch);
+        [DllImport("winmm", EntryPoint = "mmioRead")]
+        public static extern int MX(IntPtr hmmio, ref AN pch, int cch);
+        [DllImport("winmm", EntryPoint = "mmioSeek")]
+        public static extern int MX(IntPtr hmmio, int lOffset, int nOrigin);
+        [DllImport("winmm", EntryPoint = "mmioStringToFOURCC", CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+        public static extern int MX([ MarshalAs(UnmanagedType.LPTStr) ] string sz, int wFlags);
+        [DllImport("winmm", EntryPoint = "mmioAscend")]
+        public static extern int MX(IntPtr hmmio, ref SN pmmcki, int wFlags);
     }
 }

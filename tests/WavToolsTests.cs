@@ -1,0 +1,109 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using A;
+using Xunit;
+
+namespace Tests
+{
+	// J18: the WAV tools (DN, UN, CN) read, convert and trim recordings, reading through GN and the winmm stand-in.
+	public class WavToolsTests
+	{
+		// GN finds the form type and chunks by the FOURCCs of its own strings: the first four bytes, space-padded.
+		static void Id(BinaryWriter w, int n)
+		{
+			w.Write(Encoding.UTF8.GetBytes(StringTable.Get(n).PadRight(4)), 0, 4);
+		}
+
+		static string Wav(int rate, short channels, short bits, short[] samples)
+		{
+			string path = Path.Combine(TestEnv.NewFolder(), "rec.wav");
+			using (BinaryWriter w = new BinaryWriter(File.Create(path)))
+			{
+				w.Write(Encoding.ASCII.GetBytes("RIFF"));
+				w.Write(36 + samples.Length * 2);
+				Id(w, 29505);
+				Id(w, 29577);
+				w.Write(16);
+				w.Write((short)1);
+				w.Write(channels);
+				w.Write(rate);
+				w.Write(rate * channels * bits / 8);
+				w.Write((short)(channels * bits / 8));
+				w.Write(bits);
+				Id(w, 29764);
+				w.Write(samples.Length * 2);
+				foreach (short s in samples)
+					w.Write(s);
+			}
+			return path;
+		}
+
+		static short[] Samples(int count, Func<int, int> value)
+		{
+			return Enumerable.Range(0, count).Select(i => (short)value(i)).ToArray();
+		}
+
+		[Fact]
+		public void VerifyAcceptsOnly16BitPcmAt8To48k()
+		{
+			Assert.True(DN.verify(Wav(22050, 2, 16, new short[100])));
+			Assert.False(DN.verify(Wav(22050, 2, 8, new short[100])));
+			Assert.False(DN.verify(Wav(96000, 1, 16, new short[100])));
+		}
+
+		[Fact]
+		public void GetLengthGivesSeconds()
+		{
+			Assert.Equal(0.1, DN.GetLength(Wav(22050, 2, 16, new short[2 * 2205])), 4);
+		}
+
+		[Fact]
+		public void ConvertWavFileMakes44kMonoSamples()
+		{
+			// 0.1 s of 22.05 kHz stereo, left 1000 and right 3000: 4410 samples of 2000 (a few fewer: the
+			// resampler holds back its last sample at each 8192-byte buffer).
+			DN.ConvertWavFile(Wav(22050, 2, 16, Samples(2 * 2205, i => i % 2 == 0 ? 1000 : 3000)), "out.raw");
+			byte[] raw = File.ReadAllBytes("out.raw");
+			Assert.InRange(raw.Length / 2, 4400, 4410);
+			for (int i = 0; i < raw.Length; i += 2)
+				Assert.Equal(2000, BitConverter.ToInt16(raw, i));
+		}
+
+		[Fact]
+		public void ConvertFileToMonoKeepsTheLoudPart()
+		{
+			// 1 s quiet lead-in, 1 s loud, 1 s quiet tail at 44.1 kHz, made raw by DN as the program does.
+			DN.ConvertWavFile(Wav(44100, 1, 16, Samples(3 * 44100, i => i / 44100 == 1 ? (i % 2 == 0 ? 8000 : -8000) : 50)), "rec.raw");
+			int kept = UN.convertFileToMono("rec.raw", 0);
+			byte[] raw = File.ReadAllBytes("rec.raw");
+			Assert.InRange(kept, 44100 - 441, 44100 + 441);
+			Assert.Equal(2 * kept, raw.Length);
+			Assert.Equal(8000, Math.Abs(BitConverter.ToInt16(raw, 0)));
+		}
+
+		[Fact]
+		public void ConvertFileToMonoEmptiesARecordingThatNeverPassesTheThreshold()
+		{
+			File.WriteAllBytes(Path.Combine(TestEnv.NewFolder(), "quiet.raw"), new byte[2 * 44100]);
+			Assert.Equal(0, UN.convertFileToMono("quiet.raw", 100));
+			Assert.Equal(0, new FileInfo("quiet.raw").Length);
+		}
+
+		[Theory]
+		[InlineData(22050)]
+		[InlineData(48000)]
+		[InlineData(88200)]
+		public void ResampleScalesTheCountByTheRatio(int rate)
+		{
+			CN cn = new CN();
+			cn.setup(rate, 44100);
+			short[] dest = new short[8000];
+			// 2000 * 44100 / rate samples, less up to two input samples' worth held back for the next buffer.
+			int n = cn.Resample(dest, Samples(2000, i => 1234), 2000);
+			Assert.InRange(n, 2000 * 44100 / rate - 88200 / rate - 1, 2000 * 44100 / rate);
+			Assert.All(dest.Take(n), s => Assert.Equal(1234, s));
+		}
+	}
+}
