@@ -81,11 +81,11 @@ namespace A
 			SetStyle( ControlStyles.SupportsTransparentBackColor, true );
 			BackColor = Color.Transparent;
 			// Initialize list
-			SkinMenuTitle titleItem = new SkinMenuTitle( WN.MX(7715), titleMenu );
+			SkinMenuTitle titleItem = new SkinMenuTitle( StringTable.Get(7715), titleMenu );
 			// The three menus are created by InitializeComponent, so that call must run before
 			// this. A title built earlier would hold a null menu.
-			SkinMenuTitle playerItem = new SkinMenuTitle( WN.MX(7732), playerMenu );
-			SkinMenuTitle helpItem = new SkinMenuTitle( WN.MX(7743), helpMenu );
+			SkinMenuTitle playerItem = new SkinMenuTitle( StringTable.Get(7732), playerMenu );
+			SkinMenuTitle helpItem = new SkinMenuTitle( StringTable.Get(7743), helpMenu );
 			// Add order is screen order, because Paint lays the titles out left to right from x =
 			// 0.
 			int titleIndex = menuTitles.Add( titleItem );
@@ -241,32 +241,32 @@ namespace A
 																				this.titleExitItem} );
 
 			this.titleOpenItem.Index = 0;
-			this.titleOpenItem.Text = WN.MX(3171);
+			this.titleOpenItem.Text = StringTable.Get(3171);
 			this.titleOpenItem.Click += new System.EventHandler(this.titleOpenItem_Click);
 
 			this.titleSeparator1.Index = 1;
-			this.titleSeparator1.Text = WN.MX(3202);
+			this.titleSeparator1.Text = StringTable.Get(3202);
 
 			this.titleInfoItem1.Index = 2;
-			this.titleInfoItem1.Text = WN.MX(3205);
+			this.titleInfoItem1.Text = StringTable.Get(3205);
 			this.titleInfoItem1.Click += new System.EventHandler(this.titleInfoItem1_Click);
 
 			this.titleSeparator2.Index = 3;
-			this.titleSeparator2.Text = WN.MX(3202);
+			this.titleSeparator2.Text = StringTable.Get(3202);
 
 			this.titleInfoItem2.Index = 4;
-			this.titleInfoItem2.Text = WN.MX(3226);
+			this.titleInfoItem2.Text = StringTable.Get(3226);
 			this.titleInfoItem2.Click += new System.EventHandler(this.titleInfoItem2_Click);
 
 			this.titleInfoItem3.Index = 5;
-			this.titleInfoItem3.Text = WN.MX(3259);
+			this.titleInfoItem3.Text = StringTable.Get(3259);
 			this.titleInfoItem3.Click += new System.EventHandler(this.titleInfoItem3_Click);
 
 			this.titleSeparator3.Index = 6;
-			this.titleSeparator3.Text = WN.MX(3202);
+			this.titleSeparator3.Text = StringTable.Get(3202);
 
 			this.titleExitItem.Index = 7;
-			this.titleExitItem.Text = WN.MX(3302);
+			this.titleExitItem.Text = StringTable.Get(3302);
 			this.titleExitItem.Click += new System.EventHandler(this.titleExitItem_Click);
 
 			// Player menu
@@ -284,20 +284,20 @@ namespace A
 
 			this.playerOption1Item.Checked = true;
 			this.playerOption1Item.Index = 0;
-			this.playerOption1Item.Text = WN.MX(3313);
+			this.playerOption1Item.Text = StringTable.Get(3313);
 			this.playerOption1Item.Click += new System.EventHandler(this.playerOption1Item_Click);
 
 			this.playerOption2Item.Checked = true;
 			this.playerOption2Item.Index = 1;
-			this.playerOption2Item.Text = WN.MX(3332);
+			this.playerOption2Item.Text = StringTable.Get(3332);
 			this.playerOption2Item.Click += new System.EventHandler(this.playerOption2Item_Click);
 
 			this.playerOption3Item.Index = 2;
-			this.playerOption3Item.Text = WN.MX(3347);
+			this.playerOption3Item.Text = StringTable.Get(3347);
 			this.playerOption3Item.Click += new System.EventHandler(this.playerOption3Item_Click);
 
 			this.playerSeparator1.Index = 4;
-			this.playerSeparator1.Text = WN.MX(3202);
+			this.playerSeparator1.Text = StringTable.Get(3202);
 
 			this.playerToolsItem.Index = 5;
 			this.playerToolsItem.MenuItems.AddRange( new System.Windows.Forms.MenuItem[] {
@@ -305,33 +305,33 @@ namespace A
 																				this.playerToolsItem2,
 																				this.playerToolsItem3,
 																				this.playerToolsItem4} );
-			this.playerToolsItem.Text = WN.MX(3380);
+			this.playerToolsItem.Text = StringTable.Get(3380);
 
 			this.playerToolsItem1.Index = 0;
-			this.playerToolsItem1.Text = WN.MX(3411);
+			this.playerToolsItem1.Text = StringTable.Get(3411);
 			this.playerToolsItem1.Click += new System.EventHandler(this.playerToolsItem1_Click);
 
 			this.playerToolsItem2.Index = 1;
-			this.playerToolsItem2.Text = WN.MX(3452);
+			this.playerToolsItem2.Text = StringTable.Get(3452);
 			this.playerToolsItem2.Click += new System.EventHandler(this.playerToolsItem2_Click);
 
 			this.playerToolsItem3.Index = 2;
-			this.playerToolsItem3.Text = WN.MX(3501);
+			this.playerToolsItem3.Text = StringTable.Get(3501);
 			this.playerToolsItem3.Click += new System.EventHandler(this.playerToolsItem3_Click);
 
 			this.playerToolsItem4.Index = 3;
-			this.playerToolsItem4.Text = WN.MX(3540);
+			this.playerToolsItem4.Text = StringTable.Get(3540);
 			this.playerToolsItem4.Click += new System.EventHandler(this.playerToolsItem4_Click);
 
 			this.playerSeparator2.Index = 6;
-			this.playerSeparator2.Text = WN.MX(3202);
+			this.playerSeparator2.Text = StringTable.Get(3202);
 
 			this.playerInfoItem1.Index = 7;
-			this.playerInfoItem1.Text = WN.MX(3571);
+			this.playerInfoItem1.Text = StringTable.Get(3571);
 			this.playerInfoItem1.Click += new System.EventHandler(this.playerInfoItem1_Click);
 
 			this.playerInfoItem2.Index = 8;
-			this.playerInfoItem2.Text = WN.MX(3620);
+			this.playerInfoItem2.Text = StringTable.Get(3620);
 			this.playerInfoItem2.Click += new System.EventHandler(this.playerInfoItem2_Click);
 
 			// Popup menu
@@ -350,55 +350,55 @@ namespace A
 																				this.helpLinkItem4} );
 
 			this.helpOpenItem.Index = 0;
-			this.helpOpenItem.Text = WN.MX(3641);
+			this.helpOpenItem.Text = StringTable.Get(3641);
 			this.helpOpenItem.Click += new System.EventHandler(this.helpOpenItem_Click);
 
 			this.helpSeparator1.Index = 1;
-			this.helpSeparator1.Text = WN.MX(3202);
+			this.helpSeparator1.Text = StringTable.Get(3202);
 
 			this.helpLinkItem1.Index = 2;
-			this.helpLinkItem1.Text = WN.MX(3660);
+			this.helpLinkItem1.Text = StringTable.Get(3660);
 			this.helpLinkItem1.Click += new System.EventHandler(this.helpLinkItem1_Click);
 
 			this.helpSeparator2.Index = 3;
-			this.helpSeparator2.Text = WN.MX(3202);
+			this.helpSeparator2.Text = StringTable.Get(3202);
 
 			this.helpLinkItem2.Index = 4;
-			this.helpLinkItem2.Text = WN.MX(3719);
+			this.helpLinkItem2.Text = StringTable.Get(3719);
 			this.helpLinkItem2.Click += new System.EventHandler(this.helpLinkItem2_Click);
 
 			this.helpInfoItem1.Index = 5;
-			this.helpInfoItem1.Text = WN.MX(3774);
+			this.helpInfoItem1.Text = StringTable.Get(3774);
 			this.helpInfoItem1.Click += new System.EventHandler(this.helpInfoItem1_Click);
 
 			this.helpInfoItem2.Index = 6;
-			this.helpInfoItem2.Text = WN.MX(3821);
+			this.helpInfoItem2.Text = StringTable.Get(3821);
 			this.helpInfoItem2.Click += new System.EventHandler(this.helpInfoItem2_Click);
 
 			this.helpInfoItem3.Index = 7;
-			this.helpInfoItem3.Text = WN.MX(3872);
+			this.helpInfoItem3.Text = StringTable.Get(3872);
 			this.helpInfoItem3.Click += new System.EventHandler(this.helpInfoItem3_Click);
 
 			this.helpSeparator3.Index = 8;
-			this.helpSeparator3.Text = WN.MX(3202);
+			this.helpSeparator3.Text = StringTable.Get(3202);
 
 			this.helpLinkItem3.Index = 9;
-			this.helpLinkItem3.Text = WN.MX(3907);
+			this.helpLinkItem3.Text = StringTable.Get(3907);
 			this.helpLinkItem3.Click += new System.EventHandler(this.helpLinkItem3_Click);
 
 			this.helpSystemInfoItem.Index = 10;
-			this.helpSystemInfoItem.Text = WN.MX(3940);
+			this.helpSystemInfoItem.Text = StringTable.Get(3940);
 			this.helpSystemInfoItem.Click += new System.EventHandler(this.helpSystemInfoItem_Click);
 
 			this.helpLinkItem4.Index = 11;
-			this.helpLinkItem4.Text = WN.MX(3981);
+			this.helpLinkItem4.Text = StringTable.Get(3981);
 			this.helpLinkItem4.Click += new System.EventHandler(this.helpLinkItem4_Click);
 
 			this.playerRegistryItem.Index = 3;
-			this.playerRegistryItem.Text = WN.MX(3998);
+			this.playerRegistryItem.Text = StringTable.Get(3998);
 			this.playerRegistryItem.Click += new System.EventHandler(this.playerRegistryItem_Click);
 
-			this.Name = WN.MX(4051);
+			this.Name = StringTable.Get(4051);
 			this.Size = new System.Drawing.Size(216, 24);
 			this.VisibleChanged += new System.EventHandler(this.SkinMenuBar_VisibleChanged);
 			this.Load += new System.EventHandler(this.SkinMenuBar_Load);
@@ -532,7 +532,7 @@ namespace A
 
 		private void titleExitItem_Click( object sender, System.EventArgs e )
 		{
-			QB.MX.XX( this );
+			UIEvents.Instance.RaiseCloseRequested( this );
 		}
 
 		private void SkinMenuBar_FontChanged( object sender, System.EventArgs e )
@@ -581,20 +581,20 @@ namespace A
 
 		private void playerMenu_Popup( object sender, System.EventArgs e )
 		{
-			// The checks are re-read from XH.MX each time the menu opens, so they follow changes
+			// The checks are re-read from AppPrefs each time the menu opens, so they follow changes
 			// made elsewhere.
-			playerOption1Item.Checked = XH.MX.LX;
-			playerOption2Item.Checked = XH.MX.TX;
-			playerOption3Item.Checked = XH.MX.XX;
+			playerOption1Item.Checked = AppPrefs.Instance.AudioEngineOn;
+			playerOption2Item.Checked = AppPrefs.Instance.DuplexOn;
+			playerOption3Item.Checked = AppPrefs.Instance.MuteMicrophone;
 			// Prepare menu
 			mainForm.acj();
-			// Everything is enabled first and then narrowed. With PH.MX.MX null, tools items 2, 3
+			// Everything is enabled first and then narrowed. With no current PH item, tools items 2, 3
 			// and 4 are off. Otherwise items 2 and 4 are off when mainForm.aci() returns false.
 			// Tools item 1 is never disabled here.
 			playerToolsItem2.Enabled = true;
 			playerToolsItem4.Enabled = true;
 			playerToolsItem3.Enabled = true;
-			if( PH.MX.MX != null )
+			if( PH.Instance.Current != null )
 			{
 				playerToolsItem2.Enabled = true;
 				if( mainForm.aci() == false )
@@ -626,26 +626,26 @@ namespace A
 
 		private void helpLinkItem3_Click( object sender, System.EventArgs e )
 		{
-			int version = NZ.q_;
+			int version = UpgradePrompt.ProductCode;
 			string browser = AT.bf;
 			// Placeholder {0} takes the browser string and {1} the version number.
-			string url = string.Format( WN.MX(4090), browser, version );
+			string url = string.Format( StringTable.Get(4090), browser, version );
 			FB.MX( this, url );
 		}
 
 		private void helpLinkItem4_Click( object sender, System.EventArgs e )
 		{
-			int version = NZ.q_;
+			int version = UpgradePrompt.ProductCode;
 			string browser = AT.bf;
-			string url = string.Format( WN.MX(4220), browser, version );
+			string url = string.Format( StringTable.Get(4220), browser, version );
 			FB.MX( mainForm, url );
 		}
 
 		private void helpLinkItem2_Click( object sender, System.EventArgs e )
 		{
-			int version = NZ.q_;
+			int version = UpgradePrompt.ProductCode;
 			string browser = AT.bf;
-			string url = string.Format( WN.MX(4378), browser, version );
+			string url = string.Format( StringTable.Get(4378), browser, version );
 			FB.MX( mainForm, url );
 		}
 
@@ -674,105 +674,105 @@ namespace A
 
 		private void helpInfoItem1_Click( object sender, System.EventArgs e )
 		{
-			ZZ IUDialog = new ZZ();
-			IUDialog.MX = WN.MX(4473);
-			IUDialog.p_ = WN.MX(4508);
-			IUDialog.MX = mainForm;
+			UpgradeDialog IUDialog = new UpgradeDialog();
+			IUDialog.FeatureName = StringTable.Get(4473);
+			IUDialog.Message = StringTable.Get(4508);
+			IUDialog.Host = mainForm;
 			DialogResult res = IUDialog.ShowDialog();
 		}
 
 		private void helpInfoItem2_Click( object sender, System.EventArgs e )
 		{
-			ZZ IUDialog = new ZZ();
-			IUDialog.MX = WN.MX(4810);
-			IUDialog.p_ = WN.MX(4859);
-			IUDialog.MX = mainForm;
+			UpgradeDialog IUDialog = new UpgradeDialog();
+			IUDialog.FeatureName = StringTable.Get(4810);
+			IUDialog.Message = StringTable.Get(4859);
+			IUDialog.Host = mainForm;
 			DialogResult res = IUDialog.ShowDialog();
 		}
 
 		private void helpInfoItem3_Click( object sender, System.EventArgs e )
 		{
-			ZZ IUDialog = new ZZ();
-			IUDialog.MX = WN.MX(5103);
-			IUDialog.p_ = WN.MX(5136);
-			IUDialog.MX = mainForm;
+			UpgradeDialog IUDialog = new UpgradeDialog();
+			IUDialog.FeatureName = StringTable.Get(5103);
+			IUDialog.Message = StringTable.Get(5136);
+			IUDialog.Host = mainForm;
 			DialogResult res = IUDialog.ShowDialog();
 		}
 
 		private void helpSystemInfoItem_Click( object sender, System.EventArgs e )
 		{
 			GH Util = new GH();
-			Util.MX( WN.MX( 964 ), WN.MX( 964 ), false );
-			string dot = WN.MX(5472);
+			Util.MX( StringTable.Get( 964 ), StringTable.Get( 964 ), false );
+			string dot = StringTable.Get(5472);
 			StringBuilder sb = new StringBuilder();
 			sb.Append( Environment.NewLine );
 			sb.Append( Environment.NewLine );
 			sb.Append( Application.ProductName );
-			sb.Append( WN.MX(5513) );
+			sb.Append( StringTable.Get(5513) );
 			sb.Append( Application.ProductVersion );
 			sb.Append( Environment.NewLine );
-			sb.Append( WN.MX(5526) );
+			sb.Append( StringTable.Get(5526) );
 			sb.Append( Environment.OSVersion );
 			sb.Append( Environment.NewLine );
-			sb.Append( WN.MX(5535) );
+			sb.Append( StringTable.Get(5535) );
 			// Environment.Version is the runtime version, not the application's.
 			sb.Append( Environment.Version );
 			sb.Append( Environment.NewLine );
-			sb.Append( WN.MX(5558) );
+			sb.Append( StringTable.Get(5558) );
 			sb.Append( dot );
-			Util.XX( WN.MX(5571), sb.ToString() );
+			Util.XX( StringTable.Get(5571), sb.ToString() );
 		}
 
 		private void playerInfoItem1_Click( object sender, System.EventArgs e )
 		{
-			ZZ IUDialog = new ZZ();
-			IUDialog.MX = WN.MX(5620);
-			IUDialog.p_ = WN.MX(5661);
-			IUDialog.MX = mainForm;
+			UpgradeDialog IUDialog = new UpgradeDialog();
+			IUDialog.FeatureName = StringTable.Get(5620);
+			IUDialog.Message = StringTable.Get(5661);
+			IUDialog.Host = mainForm;
 			DialogResult res = IUDialog.ShowDialog();
 		}
 
 		private void playerInfoItem2_Click( object sender, System.EventArgs e )
 		{
-			ZZ IUDialog = new ZZ();
-			IUDialog.MX = WN.MX(6031);
-			IUDialog.p_ = WN.MX(6056);
-			IUDialog.MX = mainForm;
+			UpgradeDialog IUDialog = new UpgradeDialog();
+			IUDialog.FeatureName = StringTable.Get(6031);
+			IUDialog.Message = StringTable.Get(6056);
+			IUDialog.Host = mainForm;
 			DialogResult res = IUDialog.ShowDialog();
 		}
 
 		private void helpLinkItem1_Click( object sender, System.EventArgs e )
 		{
-			int version = NZ.q_;
+			int version = UpgradePrompt.ProductCode;
 			string browser = AT.bf;
-			string url = string.Format( WN.MX(6376), browser, version );
+			string url = string.Format( StringTable.Get(6376), browser, version );
 			FB.MX( mainForm, url );
 		}
 
 		private void titleInfoItem1_Click( object sender, System.EventArgs e )
 		{
-			ZZ IUDialog = new ZZ();
-			IUDialog.MX = WN.MX(6530);
-			IUDialog.p_ = WN.MX(6597);
-			IUDialog.MX = mainForm;
+			UpgradeDialog IUDialog = new UpgradeDialog();
+			IUDialog.FeatureName = StringTable.Get(6530);
+			IUDialog.Message = StringTable.Get(6597);
+			IUDialog.Host = mainForm;
 			IUDialog.ShowDialog();
 		}
 
 		private void titleInfoItem2_Click( object sender, System.EventArgs e )
 		{
-			ZZ IUDialog = new ZZ();
-			IUDialog.MX = WN.MX(6722);
-			IUDialog.p_ = WN.MX(6799);
-			IUDialog.MX = mainForm;
+			UpgradeDialog IUDialog = new UpgradeDialog();
+			IUDialog.FeatureName = StringTable.Get(6722);
+			IUDialog.Message = StringTable.Get(6799);
+			IUDialog.Host = mainForm;
 			IUDialog.ShowDialog();
 		}
 
 		private void titleInfoItem3_Click( object sender, System.EventArgs e )
 		{
-			ZZ IUDialog = new ZZ();
-			IUDialog.MX = WN.MX(6914);
-			IUDialog.p_ = WN.MX(6967);
-			IUDialog.MX = mainForm;
+			UpgradeDialog IUDialog = new UpgradeDialog();
+			IUDialog.FeatureName = StringTable.Get(6914);
+			IUDialog.Message = StringTable.Get(6967);
+			IUDialog.Host = mainForm;
 			DialogResult res = IUDialog.ShowDialog();
 		}
 
@@ -784,11 +784,11 @@ namespace A
 				rkRootKey = Registry.CurrentUser;
 				if( rkRootKey != null )
 				{
-					rkRunOnceKey = rkRootKey.OpenSubKey( WN.MX(7135), true );
+					rkRunOnceKey = rkRootKey.OpenSubKey( StringTable.Get(7135), true );
 					if( rkRunOnceKey == null )
 					{
 						// Try to create it
-						rkRunOnceKey = rkRootKey.CreateSubKey( WN.MX(7135) );
+						rkRunOnceKey = rkRootKey.CreateSubKey( StringTable.Get(7135) );
 					}
 					if( rkRunOnceKey != null )
 					{
@@ -798,15 +798,15 @@ namespace A
 						// DeleteValue throws if a value is missing, which ends in the message box.
 						if( IsRegistryOptionSet() == false )
 						{
-							rkRunOnceKey.SetValue( WN.MX(7220), WN.MX(7233) );
-							rkRunOnceKey.SetValue( WN.MX(7286), WN.MX(7233) );
-							rkRunOnceKey.SetValue( WN.MX(7329), 0 );
-							rkRunOnceKey.SetValue( WN.MX(7356), 0 );
+							rkRunOnceKey.SetValue( StringTable.Get(7220), StringTable.Get(7233) );
+							rkRunOnceKey.SetValue( StringTable.Get(7286), StringTable.Get(7233) );
+							rkRunOnceKey.SetValue( StringTable.Get(7329), 0 );
+							rkRunOnceKey.SetValue( StringTable.Get(7356), 0 );
 						}
 						else
 						{
-							rkRunOnceKey.DeleteValue( WN.MX(7220) );
-							rkRunOnceKey.DeleteValue( WN.MX(7286) );
+							rkRunOnceKey.DeleteValue( StringTable.Get(7220) );
+							rkRunOnceKey.DeleteValue( StringTable.Get(7286) );
 						}
 					}
 				}
@@ -814,11 +814,11 @@ namespace A
 				// other.
 				if( Environment.OSVersion.Version.Major > 5 ) 	// If newer than or equal to Windows Vista
 				{
-					Process myProcess = Process.Start(WN.MX(7419), WN.MX(7434));
+					Process myProcess = Process.Start(StringTable.Get(7419), StringTable.Get(7434));
 				}
 				else
 				{
-					Process myProcess = Process.Start(WN.MX(7419), WN.MX(7459));
+					Process myProcess = Process.Start(StringTable.Get(7419), StringTable.Get(7459));
 				}
 				// The check is re-read from the registry instead of flipped, so it matches what
 				// was actually stored. After an exception this line is skipped.
@@ -826,7 +826,7 @@ namespace A
 			}
 			catch(Exception exc)
 			{
-				MessageBox.Show( WN.MX(7484) + exc.Message, WN.MX(7650) );
+				MessageBox.Show( StringTable.Get(7484) + exc.Message, StringTable.Get(7650) );
 			}
 		}
 
@@ -840,16 +840,16 @@ namespace A
 				rkRootKey = Registry.CurrentUser;
 				if( rkRootKey != null )
 				{
-					rkRunOnceKey = rkRootKey.OpenSubKey( WN.MX(7135), true );
+					rkRunOnceKey = rkRootKey.OpenSubKey( StringTable.Get(7135), true );
 					if( rkRunOnceKey != null )
 					{
-						object val = rkRunOnceKey.GetValue( WN.MX(7220) );
+						object val = rkRunOnceKey.GetValue( StringTable.Get(7220) );
 						if( val != null )
 						{
 							// This is true only when the value exists and equals the expected
 							// string. A non-string value makes the cast throw, and the catch then
 							// leaves the result false.
-							retVal = ((string)val == WN.MX(7233));
+							retVal = ((string)val == StringTable.Get(7233));
 						}
 					}
 				}

@@ -87,7 +87,7 @@ namespace A
 		{
 			get
 			{
-				return PrefsFolder + WN.MX(10278);
+				return PrefsFolder + StringTable.Get(10278);
 			}
 		}
 		
@@ -95,8 +95,8 @@ namespace A
 		{
 			get
 			{
-				return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + WN.MX(7981) +
-					Application.CompanyName + WN.MX(7981) + Application.ProductName + WN.MX(10301);
+				return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + StringTable.Get(7981) +
+					Application.CompanyName + StringTable.Get(7981) + Application.ProductName + StringTable.Get(10301);
 			}	
 		}
 		
@@ -344,7 +344,7 @@ namespace A
 				// decides the answer. That result is then stored, so later reads no longer look at
 				// the disk.
 				bool exists = File.Exists(
-					Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Startup), WN.MX(10310))
+					Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Startup), StringTable.Get(10310))
 				);
 				
 				SetValue(PrefKey.LoadOnStartup, exists);
@@ -543,16 +543,16 @@ namespace A
 		
 		public PostEffect GetPostEffect(EffectType effectType)
 		{
-			// The key is the effect type name followed by the WN.MX(10339) text.
+			// The key is the effect type name followed by the StringTable.Get(10339) text.
 			// GetPostEffect(string) splits the key on that same text, so both methods must build
 			// it the same way.
-			string key = effectType.ToString() + WN.MX(10339);
+			string key = effectType.ToString() + StringTable.Get(10339);
 			return GetPostEffect(key);
 		}
 		
 		public void SetPostEffect (PostEffect effect)
 		{
-			string key = effect.EffectsType.ToString() + WN.MX(10339);
+			string key = effect.EffectsType.ToString() + StringTable.Get(10339);
 			this.SetValue(key, effect);
 		}
 		
@@ -574,6 +574,18 @@ namespace A
 			set { SetValue(PrefKey.SuppressScreechTest, value); }
 		}
 		
+		public bool Shuffle
+		{
+			get { return GetBool(PrefKey.Shuffle, false); }
+			set { SetValue(PrefKey.Shuffle, value); }
+		}
+		
+		public bool AutoPlay
+		{
+			get { return GetBool(PrefKey.AutoPlay, false); }
+			set { SetValue(PrefKey.AutoPlay, value); }
+		}
+		
 		#endregion
 		
 		#region point
@@ -587,8 +599,8 @@ namespace A
 		{
 			// A Point is kept as two int items, the key plus one of two suffixes. A missing half
 			// reads as 0 and is stored.
-			this.SetValue(key + WN.MX(10352), point.X);
-			this.SetValue(key + WN.MX(10355), point.Y);
+			this.SetValue(key + StringTable.Get(10352), point.X);
+			this.SetValue(key + StringTable.Get(10355), point.Y);
 		}
 		
 		Point GetPoint(PrefKey key)
@@ -599,8 +611,8 @@ namespace A
 		Point GetPoint(string key)
 		{
 			Point point = Point.Empty;
-			point.X = GetInt(key + WN.MX(10352));
-			point.Y = GetInt(key + WN.MX(10355));
+			point.X = GetInt(key + StringTable.Get(10352));
+			point.Y = GetInt(key + StringTable.Get(10355));
 
 			return point;
 		}
@@ -614,8 +626,8 @@ namespace A
 		void SetValue(string key, Size size)
 		{
 			// A Size uses the same two-item scheme as Point. A never-set size reads as 0 by 0.
-			this.SetValue(key + WN.MX(10358), size.Width);
-			this.SetValue(key + WN.MX(10361), size.Height);
+			this.SetValue(key + StringTable.Get(10358), size.Width);
+			this.SetValue(key + StringTable.Get(10361), size.Height);
 		}
 		
 		Size GetSize(PrefKey key) { return GetSize(key.ToString()); }
@@ -623,8 +635,8 @@ namespace A
 		Size GetSize(string key)
 		{
 			Size size = Size.Empty;
-			size.Width = GetInt(key + WN.MX(10358));
-			size.Height = GetInt(key + WN.MX(10361));
+			size.Width = GetInt(key + StringTable.Get(10358));
+			size.Height = GetInt(key + StringTable.Get(10361));
 			return size;
 		}
 		
@@ -711,7 +723,7 @@ namespace A
 			PrefsItem item = this.GetItem (key);
 			if (item != null) { value = item.DoubleValue; }
 			else {
-				item = new PrefsItem(key, value);
+				item = new PrefsItem(key.ToString(), value);
 				this.SetItem(item);
 			}
 			return value;
@@ -765,15 +777,15 @@ namespace A
 		{
 			// Write out if it's there (on) or not.
 			this.SetValue(key, true);
-			this.SetValue(key + WN.MX(10364), effect.DecayTime);
-			this.SetValue(key + WN.MX(10383), effect.DelayTime);
-			this.SetValue(key + WN.MX(10402), effect.DistortionLevel);
-			this.SetValue(key + WN.MX(10433), effect.DryLevel);
-			this.SetValue(key + WN.MX(10450), effect.Mix);
-			this.SetValue(key + WN.MX(10457), effect.ReverbFactor);
-			this.SetValue(key + WN.MX(10482), effect.WetLevel);
-			this.SetValue(key + WN.MX(1985), effect.On);
-			this.SetValue(key + WN.MX(10499), effect.PlayBackground);
+			this.SetValue(key + StringTable.Get(10364), effect.DecayTime);
+			this.SetValue(key + StringTable.Get(10383), effect.DelayTime);
+			this.SetValue(key + StringTable.Get(10402), effect.DistortionLevel);
+			this.SetValue(key + StringTable.Get(10433), effect.DryLevel);
+			this.SetValue(key + StringTable.Get(10450), effect.Mix);
+			this.SetValue(key + StringTable.Get(10457), effect.ReverbFactor);
+			this.SetValue(key + StringTable.Get(10482), effect.WetLevel);
+			this.SetValue(key + StringTable.Get(1985), effect.On);
+			this.SetValue(key + StringTable.Get(10499), effect.PlayBackground);
 		}
 		
 		PostEffect GetPostEffect(PrefKey key) { return GetPostEffect(key.ToString()); }
@@ -784,20 +796,20 @@ namespace A
 			// Returns null when the key lacks the separator or the presence flag is false. Callers
 			// must handle null. The type name before the separator must match an EffectType
 			// member, or Enum.Parse throws.
-			int index = key.IndexOf(WN.MX(10339));
+			int index = key.IndexOf(StringTable.Get(10339));
 			if (index != -1) {
 				string typeName = key.Substring(0, index);
 				if (GetBool(key, false)) {
 					effect = new PostEffect((EffectType) Enum.Parse(typeof(EffectType), typeName, true));
-					effect.DecayTime = (float) GetDouble(key + WN.MX(10364));
-					effect.DelayTime = (float) GetDouble(key + WN.MX(10383));
-					effect.DistortionLevel = (float) GetDouble(key + WN.MX(10402));
-					effect.DryLevel = (float) GetDouble(key + WN.MX(10433));
-					effect.Mix = (float) GetDouble(key + WN.MX(10450));
-					effect.ReverbFactor = (float) GetDouble(key + WN.MX(10457));
-					effect.WetLevel = (float) GetDouble(key + WN.MX(10482));
-					effect.On = GetBool(key + WN.MX(1985), false);
-					effect.PlayBackground = GetBool(key + WN.MX(10499), false);
+					effect.DecayTime = (float) GetDouble(key + StringTable.Get(10364));
+					effect.DelayTime = (float) GetDouble(key + StringTable.Get(10383));
+					effect.DistortionLevel = (float) GetDouble(key + StringTable.Get(10402));
+					effect.DryLevel = (float) GetDouble(key + StringTable.Get(10433));
+					effect.Mix = (float) GetDouble(key + StringTable.Get(10450));
+					effect.ReverbFactor = (float) GetDouble(key + StringTable.Get(10457));
+					effect.WetLevel = (float) GetDouble(key + StringTable.Get(10482));
+					effect.On = GetBool(key + StringTable.Get(1985), false);
+					effect.PlayBackground = GetBool(key + StringTable.Get(10499), false);
 				}
 			}
 			return effect;

@@ -46,25 +46,25 @@ namespace A {
             // is reset before the rows follow.
             this.infoTextBox.SelectionFont = new Font(
                 System.Drawing.FontFamily.GenericMonospace, 9, FontStyle.Underline);
-            this.infoTextBox.AppendText(WN.MX(1309) + this.newLine + this.newLine);
+            this.infoTextBox.AppendText(StringTable.Get(1309) + this.newLine + this.newLine);
             this.infoTextBox.SelectionFont = new Font(
                 System.Drawing.FontFamily.GenericMonospace, 9);
-            this.infoTextBox.AppendText(WN.MX(1348));
-            // Each row pads its caption with the tail of WN.MX(1377) beyond the measured caption's
+            this.infoTextBox.AppendText(StringTable.Get(1348));
+            // Each row pads its caption with the tail of StringTable.Get(1377) beyond the measured caption's
             // length. A caption longer than that string makes Substring throw
             // ArgumentOutOfRangeException.
-            this.infoTextBox.AppendText(WN.MX(1377).Substring(WN.MX(1412).Length));
+            this.infoTextBox.AppendText(StringTable.Get(1377).Substring(StringTable.Get(1412).Length));
             this.infoTextBox.AppendText(System.Environment.MachineName + this.newLine);
-            this.infoTextBox.AppendText(WN.MX(1437));
-            this.infoTextBox.AppendText(WN.MX(1377).Substring(WN.MX(1466).Length));
+            this.infoTextBox.AppendText(StringTable.Get(1437));
+            this.infoTextBox.AppendText(StringTable.Get(1377).Substring(StringTable.Get(1466).Length));
             this.infoTextBox.AppendText(System.Environment.UserName + this.newLine);
-            this.infoTextBox.AppendText(WN.MX(1491));
-            this.infoTextBox.AppendText(WN.MX(1377).Substring(WN.MX(1524).Length));
+            this.infoTextBox.AppendText(StringTable.Get(1491));
+            this.infoTextBox.AppendText(StringTable.Get(1377).Substring(StringTable.Get(1524).Length));
             this.infoTextBox.AppendText(System.Environment.Version
             .ToString() + this.newLine);
-            this.infoTextBox.AppendText(WN.MX(1553));
+            this.infoTextBox.AppendText(StringTable.Get(1553));
             this.infoTextBox.AppendText(
-            WN.MX(1377).Substring(WN.MX(1590).Length));
+            StringTable.Get(1377).Substring(StringTable.Get(1590).Length));
             this.infoTextBox.AppendText(System.Environment.OSVersion
             .ToString() + this.newLine);
             // TickCount counts milliseconds since system start as an int. It turns negative after
@@ -73,10 +73,10 @@ namespace A {
             TimeSpan uptime = new TimeSpan(0, 0, 0, 0, tickCount);
             // TotalHours keeps hours past a day in the hour count: 90,061,000 ms reads as 25 h, 1
             // min, 1 s.
-            string uptimeText = (int)uptime.TotalHours + WN.MX(1623) + uptime.Minutes +  WN.MX(1640) + uptime.Seconds +  WN.MX(1661);
-            this.infoTextBox.AppendText(WN.MX(1678));
+            string uptimeText = (int)uptime.TotalHours + StringTable.Get(1623) + uptime.Minutes +  StringTable.Get(1640) + uptime.Seconds +  StringTable.Get(1661);
+            this.infoTextBox.AppendText(StringTable.Get(1678));
             this.infoTextBox.AppendText(
-            WN.MX(1377).Substring(WN.MX(1707).Length));
+            StringTable.Get(1377).Substring(StringTable.Get(1707).Length));
             this.infoTextBox.AppendText(uptimeText + this.newLine);
             // Resolves the local host name. This can block, and it throws SocketException if the
             // name does not resolve, which aborts the constructor.
@@ -87,63 +87,63 @@ namespace A {
             for (int i = 0; i < addresses.Length; i++) {
                 addressText += addresses[i].ToString();
                 if (i < addresses.Length - 1) {
-                    addressText += WN.MX(1732);
+                    addressText += StringTable.Get(1732);
                 }
             }
-            this.infoTextBox.AppendText(WN.MX(1737));
+            this.infoTextBox.AppendText(StringTable.Get(1737));
             this.infoTextBox.AppendText(
-            WN.MX(1377).Substring(WN.MX(1762).Length));
+            StringTable.Get(1377).Substring(StringTable.Get(1762).Length));
             this.infoTextBox.AppendText(addressText + this.newLine);
             this.infoTextBox.AppendText(this.newLine);
             this.infoTextBox.AppendText(System.Windows.Forms.Application.ProductName);
-            this.infoTextBox.AppendText(WN.MX(1116) +
+            this.infoTextBox.AppendText(StringTable.Get(1116) +
                 System.Windows.Forms.Application.ProductVersion);
             this.infoTextBox.AppendText(this.newLine);
-            // CodeBase is a URI string, not a plain path. WN.MX(1783) is removed from its
+            // CodeBase is a URI string, not a plain path. StringTable.Get(1783) is removed from its
             // directory part before display.
             string installPath = System.IO.Path.
                 GetDirectoryName(Assembly.GetExecutingAssembly().
-                CodeBase).Replace(WN.MX(1783), "");
-            this.infoTextBox.AppendText(WN.MX(1796));
-            this.infoTextBox.AppendText(WN.MX(1377).Substring(WN.MX(1825).Length));
+                CodeBase).Replace(StringTable.Get(1783), "");
+            this.infoTextBox.AppendText(StringTable.Get(1796));
+            this.infoTextBox.AppendText(StringTable.Get(1377).Substring(StringTable.Get(1825).Length));
             this.infoTextBox.AppendText(installPath + this.newLine);
             this.infoTextBox.AppendText(this.newLine);
-            this.infoTextBox.AppendText(WN.MX(1850) + this.newLine);
+            this.infoTextBox.AppendText(StringTable.Get(1850) + this.newLine);
             Guid currentId = Guid.Empty;
-            currentId = XH.MX.XX;
-            // The entry whose MX equals the current id gets WN.MX(1875) appended.
-            foreach (OX item in UX.MX(false,
+            currentId = AppPrefs.Instance.RecordDevice;
+            // The entry whose Id equals the current id gets StringTable.Get(1875) appended.
+            foreach (NamedId item in UX.MX(false,
                 false, true)) {
-                this.infoTextBox.AppendText(item.MX);
-                if (item.MX == currentId) {
-                    this.infoTextBox.AppendText(WN.MX(1875));
+                this.infoTextBox.AppendText(item.Name);
+                if (item.Id == currentId) {
+                    this.infoTextBox.AppendText(StringTable.Get(1875));
                 }
                 this.infoTextBox.AppendText(this.newLine);
             }
             this.infoTextBox.AppendText(this.newLine);
-            this.infoTextBox.AppendText(WN.MX(1902) +
+            this.infoTextBox.AppendText(StringTable.Get(1902) +
                 this.newLine);
-            currentId = XH.MX.MX;
-            foreach (OX item in UX.
+            currentId = AppPrefs.Instance.PlaybackDevice;
+            foreach (NamedId item in UX.
                 MX(false, false)) {
-                this.infoTextBox.AppendText(item.MX);
-                if (item.MX == currentId) {
+                this.infoTextBox.AppendText(item.Name);
+                if (item.Id == currentId) {
                     this.infoTextBox.AppendText(
-                    WN.MX(1875));
+                    StringTable.Get(1875));
                 }
                 this.infoTextBox.AppendText(this.newLine);
             }
             this.infoTextBox.AppendText(this.newLine);
-            this.infoTextBox.AppendText(WN.MX(1939) +
-                (XH.MX.m_ ? WN.MX(1985) : WN.MX(1978)) + this.newLine);
+            this.infoTextBox.AppendText(StringTable.Get(1939) +
+                (AppPrefs.Instance.EchoCancel ? StringTable.Get(1985) : StringTable.Get(1978)) + this.newLine);
             this.infoTextBox.AppendText(this.newLine);
-            this.infoTextBox.AppendText(WN.MX(1990) +
-                (XH.MX.XX ? WN.MX(1985) : WN.MX(1978)) + this.newLine);
+            this.infoTextBox.AppendText(StringTable.Get(1990) +
+                (AppPrefs.Instance.MuteMicrophone ? StringTable.Get(1985) : StringTable.Get(1978)) + this.newLine);
             // The single & evaluates both operands, so HX is read even when BX is empty. The bool
             // result matches &&.
-            this.infoTextBox.AppendText(WN.MX(2025) +
-                (XH.MX.BX != String.Empty &
-                XH.MX.HX ? WN.MX(1985) : WN.MX(1978)) + this.newLine);
+            this.infoTextBox.AppendText(StringTable.Get(2025) +
+                (AppPrefs.Instance.TalkKeyValue != String.Empty &
+                AppPrefs.Instance.TalkKeyOn ? StringTable.Get(1985) : StringTable.Get(1978)) + this.newLine);
             this.infoTextBox.AppendText(this.newLine);
         }
         private void AppendExtraInfo() {
@@ -170,11 +170,11 @@ namespace A {
                 System.Windows.Forms.AnchorStyles.Bottom) |
                 System.Windows.Forms.AnchorStyles.Left) |
                 System.Windows.Forms.AnchorStyles.Right)));
-            infoTextBox.Font = new System.Drawing.Font(WN.MX(2054), 9F,
+            infoTextBox.Font = new System.Drawing.Font(StringTable.Get(2054), 9F,
                 System.Drawing.FontStyle.Regular,
                 System.Drawing.GraphicsUnit.Point, (System.Byte)0);
             infoTextBox.Location = new System.Drawing.Point(8, 8);
-            infoTextBox.Name = WN.MX(2077);
+            infoTextBox.Name = StringTable.Get(2077);
             infoTextBox.ReadOnly = true;
             infoTextBox.Size = new System.Drawing.Size(368, 216);
             infoTextBox.TabIndex = 0;
@@ -187,28 +187,28 @@ namespace A {
             okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
             okButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
             okButton.Location = new System.Drawing.Point(304, 232);
-            okButton.Name = WN.MX(452);
+            okButton.Name = StringTable.Get(452);
             okButton.Size = new System.Drawing.Size(75, 23);
             okButton.TabIndex = 1;
-            okButton.Text = WN.MX(463);
+            okButton.Text = StringTable.Get(463);
 
-            copyPictureBox.RX = false;
+            copyPictureBox.Highlight = false;
             copyPictureBox.Anchor = ((System.Windows.Forms.AnchorStyles)
                 ((System.Windows.Forms.AnchorStyles.Bottom |
                 System.Windows.Forms.AnchorStyles.Right)));
             copyPictureBox.BackgroundImage = ((System.Drawing.Image)
-                (resources.GetObject(WN.MX(2098))));
-            copyPictureBox.BX = false;
-            copyPictureBox.SX = null;
+                (resources.GetObject(StringTable.Get(2098))));
+            copyPictureBox.HotTracking = false;
+            copyPictureBox.HotImage = null;
             copyPictureBox.ImeMode = System.Windows.Forms.ImeMode.NoControl;
             copyPictureBox.InitialImage = ((System.Drawing.Image)
-                (resources.GetObject(WN.MX(2153))));
+                (resources.GetObject(StringTable.Get(2153))));
             copyPictureBox.Location = new System.Drawing.Point(277, 232);
-            copyPictureBox.Name = WN.MX(2202);
+            copyPictureBox.Name = StringTable.Get(2202);
             copyPictureBox.Size = new System.Drawing.Size(21, 20);
             copyPictureBox.TabIndex = 6;
             copyPictureBox.TabStop = false;
-            copyPictureBox.BX = WN.MX(2225);
+            copyPictureBox.ToolTipText = StringTable.Get(2225);
             copyPictureBox.Click += new System.EventHandler(this.OnCopyClick);
             this.AcceptButton = this.okButton;
             this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
@@ -220,11 +220,11 @@ namespace A {
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.MinimumSize = new System.Drawing.Size(300, 240);
-            this.Name = WN.MX(2250);
+            this.Name = StringTable.Get(2250);
             this.ShowInTaskbar = false;
             this.StartPosition =
                 System.Windows.Forms.FormStartPosition.CenterParent;
-            this.Text = WN.MX(2283);
+            this.Text = StringTable.Get(2283);
             ((System.ComponentModel.ISupportInitialize)copyPictureBox).EndInit();
             this.ResumeLayout(false);
         }
@@ -237,7 +237,7 @@ namespace A {
             infoTextBox.Copy();
             System.Windows.Forms.DialogResult result =
             System.Windows.Forms.MessageBox.Show(
-                this, WN.MX(2320), WN.MX(2666),
+                this, StringTable.Get(2320), StringTable.Get(2666),
                 System.Windows.Forms.MessageBoxButtons.OK,
                 System.Windows.Forms.MessageBoxIcon.Asterisk);
         }

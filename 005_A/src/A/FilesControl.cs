@@ -78,7 +78,7 @@ namespace A
 			this.gbInputs.Controls.Add(this.lbEntryTitle);
 			this.gbInputs.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.gbInputs.Location = new System.Drawing.Point(8, 0);
-			this.gbInputs.Name = WN.MX(24349);
+			this.gbInputs.Name = StringTable.Get(24349);
 			this.gbInputs.Size = new System.Drawing.Size(368, 304);
 			this.gbInputs.TabIndex = 8;
 			this.gbInputs.TabStop = false;
@@ -87,17 +87,17 @@ namespace A
 			// 
 			this.btnBrowse.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.btnBrowse.Location = new System.Drawing.Point(320, 72);
-			this.btnBrowse.Name = WN.MX(24372);
+			this.btnBrowse.Name = StringTable.Get(24372);
 			this.btnBrowse.Size = new System.Drawing.Size(24, 23);
 			this.btnBrowse.TabIndex = 9;
-			this.btnBrowse.Text = WN.MX(3164);
+			this.btnBrowse.Text = StringTable.Get(3164);
 			this.btnBrowse.Click += new System.EventHandler(this.btnBrowse_Click);
 			// 
 			// tbFolder
 			// 
 			this.tbFolder.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right;
 			this.tbFolder.Location = new System.Drawing.Point(80, 74);
-			this.tbFolder.Name = WN.MX(24399);
+			this.tbFolder.Name = StringTable.Get(24399);
 			this.tbFolder.Size = new System.Drawing.Size(232, 20);
 			this.tbFolder.TabIndex = 8;
 			this.tbFolder.Text = "";
@@ -105,29 +105,29 @@ namespace A
 			// lbEntryFolder
 			// 
 			this.lbEntryFolder.Location = new System.Drawing.Point(8, 72);
-			this.lbEntryFolder.Name = WN.MX(24426);
+			this.lbEntryFolder.Name = StringTable.Get(24426);
 			this.lbEntryFolder.Size = new System.Drawing.Size(72, 23);
 			this.lbEntryFolder.TabIndex = 7;
-			this.lbEntryFolder.Text = WN.MX(24447);
+			this.lbEntryFolder.Text = StringTable.Get(24447);
 			this.lbEntryFolder.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
 			// lbEntryTitle
 			// 
 			this.lbEntryTitle.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right;
 			this.lbEntryTitle.BackColor = System.Drawing.Color.Black;
-			this.lbEntryTitle.Font = new System.Drawing.Font(WN.MX(92), 14F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+			this.lbEntryTitle.Font = new System.Drawing.Font(StringTable.Get(92), 14F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
 			this.lbEntryTitle.ForeColor = System.Drawing.Color.White;
 			this.lbEntryTitle.Location = new System.Drawing.Point(8, 16);
-			this.lbEntryTitle.Name = WN.MX(24472);
+			this.lbEntryTitle.Name = StringTable.Get(24472);
 			this.lbEntryTitle.Size = new System.Drawing.Size(352, 40);
 			this.lbEntryTitle.TabIndex = 6;
-			this.lbEntryTitle.Text = WN.MX(24495);
+			this.lbEntryTitle.Text = StringTable.Get(24495);
 			this.lbEntryTitle.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 			// 
 			// FilesControl
 			// 
 			this.Controls.Add(this.gbInputs);
-			this.Name = WN.MX(24510);
+			this.Name = StringTable.Get(24510);
 			this.Size = new System.Drawing.Size(392, 310);
 			this.Load += new System.EventHandler(this.FilesControl_Load);
 
@@ -146,7 +146,7 @@ namespace A
 			if (Directory.Exists(this.tbFolder.Text))
 			{
 				// valid
-				XH.MX.TX = this.tbFolder.Text;
+				AppPrefs.Instance.TempDir = this.tbFolder.Text;
 				isValid = true;
 			}
 
@@ -158,7 +158,7 @@ namespace A
 		{
 			// A stored folder that no longer exists is shown as the temp folder. That fallback is
 			// only displayed until MX accepts it.
-			String folder = XH.MX.TX;
+			String folder = AppPrefs.Instance.TempDir;
 
 			if (!Directory.Exists(folder))
 				folder = Path.GetTempPath();

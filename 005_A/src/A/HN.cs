@@ -71,13 +71,13 @@ namespace A
             base.SuspendLayout();
             this.titleLabel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             this.titleLabel.BackColor = Color.Black;
-            this.titleLabel.Font = new System.Drawing.Font(WN.MX(0x5c), 14f, FontStyle.Bold, GraphicsUnit.Point, 0);
+            this.titleLabel.Font = new System.Drawing.Font(StringTable.Get(0x5c), 14f, FontStyle.Bold, GraphicsUnit.Point, 0);
             this.titleLabel.ForeColor = Color.White;
             this.titleLabel.Location = new Point(8, 0x10);
-            this.titleLabel.Name = WN.MX(0x6733);
+            this.titleLabel.Name = StringTable.Get(0x6733);
             this.titleLabel.Size = new Size(0x160, 40);
             this.titleLabel.TabIndex = 5;
-            this.titleLabel.Text = WN.MX(0x26ad);
+            this.titleLabel.Text = StringTable.Get(0x26ad);
             this.titleLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.groupBox.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.groupBox.Controls.Add(this.versionTextBox);
@@ -93,48 +93,48 @@ namespace A
             this.groupBox.Controls.Add(this.titleLabel);
             this.groupBox.FlatStyle = FlatStyle.System;
             this.groupBox.Location = new Point(8, 0);
-            this.groupBox.Name = WN.MX(0x6748);
+            this.groupBox.Name = StringTable.Get(0x6748);
             this.groupBox.Size = new Size(0x170, 0x130);
             this.groupBox.TabIndex = 6;
             this.groupBox.TabStop = false;
             this.versionTextBox.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.versionTextBox.Location = new Point(0xc0, 0x108);
-            this.versionTextBox.Name = WN.MX(0x675b);
+            this.versionTextBox.Name = StringTable.Get(0x675b);
             this.versionTextBox.ReadOnly = true;
             this.versionTextBox.Size = new Size(160, 0x14);
             this.versionTextBox.TabIndex = 15;
             this.versionTextBox.Text = "";
             this.versionLabel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
             this.versionLabel.Location = new Point(0xc0, 240);
-            this.versionLabel.Name = WN.MX(0x6770);
+            this.versionLabel.Name = StringTable.Get(0x6770);
             this.versionLabel.Size = new Size(0x30, 0x17);
             this.versionLabel.TabIndex = 14;
-            this.versionLabel.Text = WN.MX(0x6789);
+            this.versionLabel.Text = StringTable.Get(0x6789);
             this.versionLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             this.dateTextBox.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.dateTextBox.Location = new Point(0xc0, 0xd8);
-            this.dateTextBox.Name = WN.MX(0x679a);
+            this.dateTextBox.Name = StringTable.Get(0x679a);
             this.dateTextBox.ReadOnly = true;
             this.dateTextBox.Size = new Size(160, 0x14);
             this.dateTextBox.TabIndex = 13;
             this.dateTextBox.Text = "";
             this.dateLabel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
             this.dateLabel.Location = new Point(0xc0, 0xc0);
-            this.dateLabel.Name = WN.MX(0x67ab);
+            this.dateLabel.Name = StringTable.Get(0x67ab);
             this.dateLabel.Size = new Size(40, 0x17);
             this.dateLabel.TabIndex = 12;
-            this.dateLabel.Text = WN.MX(0x67be);
+            this.dateLabel.Text = StringTable.Get(0x67be);
             this.dateLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             this.authorLabel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
             this.authorLabel.Location = new Point(0xc0, 0x90);
-            this.authorLabel.Name = WN.MX(0x67c9);
+            this.authorLabel.Name = StringTable.Get(0x67c9);
             this.authorLabel.Size = new Size(0x30, 0x17);
             this.authorLabel.TabIndex = 11;
-            this.authorLabel.Text = WN.MX(0x67e0);
+            this.authorLabel.Text = StringTable.Get(0x67e0);
             this.authorLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             this.authorTextBox.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.authorTextBox.Location = new Point(0xc0, 0xa8);
-            this.authorTextBox.Name = WN.MX(0x67ef);
+            this.authorTextBox.Name = StringTable.Get(0x67ef);
             this.authorTextBox.ReadOnly = true;
             this.authorTextBox.Size = new Size(160, 0x14);
             this.authorTextBox.TabIndex = 10;
@@ -142,20 +142,20 @@ namespace A
             this.descriptionTextBox.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.descriptionTextBox.Location = new Point(0xc0, 0x60);
             this.descriptionTextBox.Multiline = true;
-            this.descriptionTextBox.Name = WN.MX(0x6804);
+            this.descriptionTextBox.Name = StringTable.Get(0x6804);
             this.descriptionTextBox.ReadOnly = true;
             this.descriptionTextBox.Size = new Size(160, 0x30);
             this.descriptionTextBox.TabIndex = 9;
             this.descriptionTextBox.Text = "";
             this.descriptionLabel.Location = new Point(0xc0, 0x48);
-            this.descriptionLabel.Name = WN.MX(0x6823);
+            this.descriptionLabel.Name = StringTable.Get(0x6823);
             this.descriptionLabel.Size = new Size(0x40, 0x17);
             this.descriptionLabel.TabIndex = 8;
-            this.descriptionLabel.Text = WN.MX(0x6844);
+            this.descriptionLabel.Text = StringTable.Get(0x6844);
             this.descriptionLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             this.voiceComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             this.voiceComboBox.Location = new Point(8, 0x48);
-            this.voiceComboBox.Name = WN.MX(0x685d);
+            this.voiceComboBox.Name = StringTable.Get(0x685d);
             this.voiceComboBox.Size = new Size(0xb0, 0x15);
             this.voiceComboBox.TabIndex = 7;
             this.voiceComboBox.SelectedIndexChanged += new EventHandler(this.voiceComboBox_SelectedIndexChanged);
@@ -164,14 +164,14 @@ namespace A
             this.voicePictureBox.BackColor = Color.White;
             this.voicePictureBox.BorderStyle = BorderStyle.FixedSingle;
             this.voicePictureBox.Location = new Point(8, 0x60);
-            this.voicePictureBox.Name = WN.MX(0x6878);
+            this.voicePictureBox.Name = StringTable.Get(0x6878);
             this.voicePictureBox.Size = new Size(0xb0, 0xc0);
             this.voicePictureBox.SizeMode = PictureBoxSizeMode.CenterImage;
             this.voicePictureBox.TabIndex = 6;
             this.voicePictureBox.TabStop = false;
             this.BackColor = SystemColors.Control;
             this.Controls.Add(this.groupBox);
-            this.Name = WN.MX(0x688f);
+            this.Name = StringTable.Get(0x688f);
             this.Size = new Size(0x188, 310);
             this.Load += new EventHandler(this.HN_Load);
             this.HelpRequested += new HelpEventHandler(this.HN_HelpRequested);
@@ -185,11 +185,11 @@ namespace A
             {
                 // A stored key that matches is preselected. With duplicate keys, the last match
                 // wins.
-                foreach (string str in UH.MX.MX)
+                foreach (string str in UH.Instance.Skins)
                 {
                     BN item = new BN(str);
                     int index = this.voiceComboBox.Items.Add(item);
-                    if (XH.MX.LX == str)
+                    if (AppPrefs.Instance.SkinName == str)
                     {
                         this.voiceComboBox.SelectedItem = item;
                     }
@@ -203,10 +203,10 @@ namespace A
                         this.voiceComboBox.SelectedIndex = 0;
                     }
                     string voiceKey = (this.voiceComboBox.SelectedItem as BN).MX;
-                    this.descriptionTextBox.Text = UH.MX.XX(voiceKey);
-                    this.authorTextBox.Text = UH.MX.LX(voiceKey);
-                    this.dateTextBox.Text = UH.MX.abr(voiceKey).ToShortDateString();
-                    Image image = this.CreateThumbnail(UH.MX.abq(voiceKey));
+                    this.descriptionTextBox.Text = UH.Instance.XX(voiceKey);
+                    this.authorTextBox.Text = UH.Instance.LX(voiceKey);
+                    this.dateTextBox.Text = UH.Instance.abr(voiceKey).ToShortDateString();
+                    Image image = this.CreateThumbnail(UH.Instance.abq(voiceKey));
                     // The old image is disposed before being replaced, so repeated loads do not
                     // keep old bitmaps alive.
                     if (this.voicePictureBox.Image != null)
@@ -215,7 +215,7 @@ namespace A
                         this.voicePictureBox.Image = null;
                     }
                     this.voicePictureBox.Image = image;
-                    this.versionTextBox.Text = UH.MX.TX(voiceKey);
+                    this.versionTextBox.Text = UH.Instance.TX(voiceKey);
                 }
             }
         }
@@ -227,10 +227,10 @@ namespace A
         private void voiceComboBox_SelectionChangeCommitted(object sender, EventArgs e)
         {
             string voiceKey = (this.voiceComboBox.SelectedItem as BN).MX;
-            this.descriptionTextBox.Text = UH.MX.XX(voiceKey);
-            this.authorTextBox.Text = UH.MX.LX(voiceKey);
-            this.dateTextBox.Text = UH.MX.abr(voiceKey).ToShortDateString();
-            Image image = this.CreateThumbnail(UH.MX.abq(voiceKey));
+            this.descriptionTextBox.Text = UH.Instance.XX(voiceKey);
+            this.authorTextBox.Text = UH.Instance.LX(voiceKey);
+            this.dateTextBox.Text = UH.Instance.abr(voiceKey).ToShortDateString();
+            Image image = this.CreateThumbnail(UH.Instance.abq(voiceKey));
             if (this.voicePictureBox.Image != null)
             {
                 this.voicePictureBox.Image.Dispose();
@@ -282,11 +282,11 @@ namespace A
         public bool MX()
         {
             BN bn = this.voiceComboBox.SelectedItem as BN;
-            if ((XH.MX.LX != string.Empty) && (XH.MX.LX != bn.MX))
+            if ((AppPrefs.Instance.SkinName != string.Empty) && (AppPrefs.Instance.SkinName != bn.MX))
             {
                 this.x_.MX = true;
             }
-            XH.MX.LX = bn.MX;
+            AppPrefs.Instance.SkinName = bn.MX;
             return true;
         }
 
@@ -294,14 +294,14 @@ namespace A
         {
             try
             {
-                int helpId = NZ.q_;
+                int helpId = UpgradePrompt.ProductCode;
                 string helpBase = AT.bf;
-                string text = string.Format(WN.MX(0x68b0), helpBase, helpId);
+                string text = string.Format(StringTable.Get(0x68b0), helpBase, helpId);
                 FB.MX(this, text);
             }
             catch
             {
-                DialogResult result = System.Windows.Forms.MessageBox.Show(this, WN.MX(0x27b2), WN.MX(0x2817));
+                DialogResult result = System.Windows.Forms.MessageBox.Show(this, StringTable.Get(0x27b2), StringTable.Get(0x2817));
             }
             // Handled on both paths so the request does not reach parent controls.
             e.Handled = true;
@@ -318,7 +318,7 @@ namespace A
             public BN(string key)
             {
                 this.key = key;
-                this.displayName = A.UH.MX.MX(this.key);
+                this.displayName = A.UH.Instance.MX(this.key);
             }
 
             public string MX

@@ -55,7 +55,7 @@ namespace A {
         private int MakeKey(string fileName, PA package) {
             // Keys are hash codes of the concatenation, so the split point does not matter: "ab" +
             // "c" and "a" + "bc" give the same key.
-            return (fileName + package.MX).GetHashCode();
+            return (fileName + package.Name).GetHashCode();
         }
         /// <summary>
         /// form a key out of two strings
@@ -115,7 +115,7 @@ namespace A {
                     this.cache.Add(id, entry);
                     // limit size of cache
                     if (this.cache.Count > 10) {
-                        // Past ten entries, the entry with the smallest MX is evicted, and that
+                        // Past ten entries, the entry with the smallest Length is evicted, and that
                         // can be the one just added. Ties go to whichever the Hashtable enumerates
                         // first, which has no defined order.
                         DH oldestEntry = null;
@@ -127,8 +127,8 @@ namespace A {
                             if (oldestEntry == null) {
                                 oldestEntry = value;
                                 oldestKey = e.Key;
-                            } else if (value.MX <
-                                oldestEntry.MX) {
+                            } else if (value.Length <
+                                oldestEntry.Length) {
                                 oldestEntry = value;
                                 oldestKey = e.Key;
                             }
@@ -164,7 +164,7 @@ namespace A {
             if (this.IsCached(id) == true) {
                 DH entry =
                     this.cache[id] as DH;
-                this.engine.MX(this.control, XH.MX.MX, entry.MX,
+                this.engine.MX(this.control, AppPrefs.Instance.PlaybackDevice, entry.Data,
                     volume);
             }
         }
@@ -190,11 +190,11 @@ namespace A {
                 // Prefix bytes come first: a 1,000-byte prefix and a 4,000-byte main sound give
                 // 5,000 bytes, with the main part at offset 1,000. The joined buffer is built per
                 // call and not cached, and the volume is fixed at 1.0.
-                byte[] newBytes = new byte[prefixEntry.MX.Length +
-                    mainEntry.MX.Length];
-                prefixEntry.MX.CopyTo(newBytes, 0);
-                mainEntry.MX.CopyTo(newBytes, prefixEntry.MX.Length);
-                this.engine.MX(this.control, XH.MX.MX, newBytes, 1.0);
+                byte[] newBytes = new byte[prefixEntry.Data.Length +
+                    mainEntry.Data.Length];
+                prefixEntry.Data.CopyTo(newBytes, 0);
+                mainEntry.Data.CopyTo(newBytes, prefixEntry.Data.Length);
+                this.engine.MX(this.control, AppPrefs.Instance.PlaybackDevice, newBytes, 1.0);
             }
         }
         /// <summary>
@@ -217,7 +217,7 @@ namespace A {
                 if (this.IsCached(soundItem.MX) == true) {
                     DH chunk =
                         this.cache[soundItem.MX] as DH;
-                    channel.MX(chunk.MX,
+                    channel.MX(chunk.Data,
                         false, 1.0, null);
                 }
             }

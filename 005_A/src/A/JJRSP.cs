@@ -74,7 +74,7 @@ namespace A
 		/// </summary>
 		public void LoadDefaultPresets()
 		{
-			Stream stream = Assembly.GetEntryAssembly().GetManifestResourceStream(WN.MX(7839));
+			Stream stream = Assembly.GetEntryAssembly().GetManifestResourceStream(StringTable.Get(7839));
 			if (stream != null)
 			{
 				// EQItems is an untyped ArrayList, so the serializer must be told its element
@@ -119,17 +119,17 @@ namespace A
 		/// </summary>
 		private string GetPresetsFilePath()
 		{
-			string path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + WN.MX(7952);
+			string path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + StringTable.Get(7952);
 			if (!Directory.Exists(path))
 			{
 				Directory.CreateDirectory(path);
 			}
-			string name = path + WN.MX(7981) + Application.ProductName;
+			string name = path + StringTable.Get(7981) + Application.ProductName;
 			if (!Directory.Exists(name))
 			{
 				Directory.CreateDirectory(name);
 			}
-			return (name + WN.MX(7984));
+			return (name + StringTable.Get(7984));
 		}
 	}
 }
@@ -276,64 +276,64 @@ namespace ZalriDor.VoiceMorph
 		/// </summary>
 		public void WriteXml(XmlDocument EQItemDoc, XmlNode root)
 		{
-			XmlNode bandsNode = EQItemDoc.CreateElement(A.WN.MX(8027));
-			XmlNode xmlElm = EQItemDoc.CreateElement(A.WN.MX(8032));
-			XmlAttribute attribute = EQItemDoc.CreateAttribute(A.WN.MX(8041));
-			attribute.Value = A.WN.MX(8050);
+			XmlNode bandsNode = EQItemDoc.CreateElement(A.StringTable.Get(8027));
+			XmlNode xmlElm = EQItemDoc.CreateElement(A.StringTable.Get(8032));
+			XmlAttribute attribute = EQItemDoc.CreateAttribute(A.StringTable.Get(8041));
+			attribute.Value = A.StringTable.Get(8050);
 			xmlElm.Attributes.Append(attribute);
 			xmlElm.InnerText = _eqBand30.ToString();
 			bandsNode.AppendChild(xmlElm);
-			xmlElm = EQItemDoc.CreateElement(A.WN.MX(8032));
-			attribute = EQItemDoc.CreateAttribute(A.WN.MX(8041));
-			attribute.Value = A.WN.MX(8055);
+			xmlElm = EQItemDoc.CreateElement(A.StringTable.Get(8032));
+			attribute = EQItemDoc.CreateAttribute(A.StringTable.Get(8041));
+			attribute.Value = A.StringTable.Get(8055);
 			xmlElm.Attributes.Append(attribute);
 			xmlElm.InnerText = _eqBand60.ToString();
 			bandsNode.AppendChild(xmlElm);
-			xmlElm = EQItemDoc.CreateElement(A.WN.MX(8032));
-			attribute = EQItemDoc.CreateAttribute(A.WN.MX(8041));
-			attribute.Value = A.WN.MX(8060);
+			xmlElm = EQItemDoc.CreateElement(A.StringTable.Get(8032));
+			attribute = EQItemDoc.CreateAttribute(A.StringTable.Get(8041));
+			attribute.Value = A.StringTable.Get(8060);
 			xmlElm.Attributes.Append(attribute);
 			xmlElm.InnerText = _eqBand125.ToString();
 			bandsNode.AppendChild(xmlElm);
-			xmlElm = EQItemDoc.CreateElement(A.WN.MX(8032));
-			attribute = EQItemDoc.CreateAttribute(A.WN.MX(8041));
-			attribute.Value = A.WN.MX(8067);
+			xmlElm = EQItemDoc.CreateElement(A.StringTable.Get(8032));
+			attribute = EQItemDoc.CreateAttribute(A.StringTable.Get(8041));
+			attribute.Value = A.StringTable.Get(8067);
 			xmlElm.Attributes.Append(attribute);
 			xmlElm.InnerText = _eqBand250.ToString();
 			bandsNode.AppendChild(xmlElm);
-			xmlElm = EQItemDoc.CreateElement(A.WN.MX(8032));
-			attribute = EQItemDoc.CreateAttribute(A.WN.MX(8041));
-			attribute.Value = A.WN.MX(8074);
+			xmlElm = EQItemDoc.CreateElement(A.StringTable.Get(8032));
+			attribute = EQItemDoc.CreateAttribute(A.StringTable.Get(8041));
+			attribute.Value = A.StringTable.Get(8074);
 			xmlElm.Attributes.Append(attribute);
 			xmlElm.InnerText = _eqBand500.ToString();
 			bandsNode.AppendChild(xmlElm);
-			xmlElm = EQItemDoc.CreateElement(A.WN.MX(8032));
-			attribute = EQItemDoc.CreateAttribute(A.WN.MX(8041));
-			attribute.Value = A.WN.MX(8081);
+			xmlElm = EQItemDoc.CreateElement(A.StringTable.Get(8032));
+			attribute = EQItemDoc.CreateAttribute(A.StringTable.Get(8041));
+			attribute.Value = A.StringTable.Get(8081);
 			xmlElm.Attributes.Append(attribute);
 			xmlElm.InnerText = _eqBand1000.ToString();
 			bandsNode.AppendChild(xmlElm);
-			xmlElm = EQItemDoc.CreateElement(A.WN.MX(8032));
-			attribute = EQItemDoc.CreateAttribute(A.WN.MX(8041));
-			attribute.Value = A.WN.MX(8090);
+			xmlElm = EQItemDoc.CreateElement(A.StringTable.Get(8032));
+			attribute = EQItemDoc.CreateAttribute(A.StringTable.Get(8041));
+			attribute.Value = A.StringTable.Get(8090);
 			xmlElm.Attributes.Append(attribute);
 			xmlElm.InnerText = _eqBand2000.ToString();
 			bandsNode.AppendChild(xmlElm);
-			xmlElm = EQItemDoc.CreateElement(A.WN.MX(8032));
-			attribute = EQItemDoc.CreateAttribute(A.WN.MX(8041));
-			attribute.Value = A.WN.MX(8099);
+			xmlElm = EQItemDoc.CreateElement(A.StringTable.Get(8032));
+			attribute = EQItemDoc.CreateAttribute(A.StringTable.Get(8041));
+			attribute.Value = A.StringTable.Get(8099);
 			xmlElm.Attributes.Append(attribute);
 			xmlElm.InnerText = _eqBand4000.ToString();
 			bandsNode.AppendChild(xmlElm);
-			xmlElm = EQItemDoc.CreateElement(A.WN.MX(8032));
-			attribute = EQItemDoc.CreateAttribute(A.WN.MX(8041));
-			attribute.Value = A.WN.MX(8108);
+			xmlElm = EQItemDoc.CreateElement(A.StringTable.Get(8032));
+			attribute = EQItemDoc.CreateAttribute(A.StringTable.Get(8041));
+			attribute.Value = A.StringTable.Get(8108);
 			xmlElm.Attributes.Append(attribute);
 			xmlElm.InnerText = _eqBand8000.ToString();
 			bandsNode.AppendChild(xmlElm);
-			xmlElm = EQItemDoc.CreateElement(A.WN.MX(8032));
-			attribute = EQItemDoc.CreateAttribute(A.WN.MX(8041));
-			attribute.Value = A.WN.MX(8117);
+			xmlElm = EQItemDoc.CreateElement(A.StringTable.Get(8032));
+			attribute = EQItemDoc.CreateAttribute(A.StringTable.Get(8041));
+			attribute.Value = A.StringTable.Get(8117);
 			xmlElm.Attributes.Append(attribute);
 			xmlElm.InnerText = _eqBand16000.ToString();
 			bandsNode.AppendChild(xmlElm);
@@ -394,9 +394,9 @@ namespace ZalriDor.VoiceMorph
 		{
 			try
 			{
-				foreach (XmlNode bandNode in root.SelectNodes(A.WN.MX(8032)))
+				foreach (XmlNode bandNode in root.SelectNodes(A.StringTable.Get(8032)))
 				{
-					XmlAttribute nameAttribute = bandNode.Attributes[A.WN.MX(8041)];
+					XmlAttribute nameAttribute = bandNode.Attributes[A.StringTable.Get(8041)];
 					if (nameAttribute != null)
 					{
 						int Band = int.Parse(nameAttribute.Value);
@@ -414,16 +414,16 @@ namespace ZalriDor.VoiceMorph
 		/// </summary>
 		public void CopyFromEqualizer()
 		{
-			this.SetBand(30, A.XH.MX.LX);
-			this.SetBand(60, A.XH.MX.TX);
-			this.SetBand(125, A.XH.MX.BX);
-			this.SetBand(250, A.XH.MX.HX);
-			this.SetBand(500, A.XH.MX.ZX);
-			this.SetBand(1000, A.XH.MX.NX);
-			this.SetBand(2000, A.XH.MX.RX);
-			this.SetBand(4000, A.XH.MX.GX);
-			this.SetBand(8000, A.XH.MX.AX);
-			this.SetBand(16000, A.XH.MX.PX);
+			this.SetBand(30, A.AppPrefs.Instance.EQBand30);
+			this.SetBand(60, A.AppPrefs.Instance.EQBand60);
+			this.SetBand(125, A.AppPrefs.Instance.EQBand125);
+			this.SetBand(250, A.AppPrefs.Instance.EQBand250);
+			this.SetBand(500, A.AppPrefs.Instance.EQBand500);
+			this.SetBand(1000, A.AppPrefs.Instance.EQBand1000);
+			this.SetBand(2000, A.AppPrefs.Instance.EQBand2000);
+			this.SetBand(4000, A.AppPrefs.Instance.EQBand4000);
+			this.SetBand(8000, A.AppPrefs.Instance.EQBand8000);
+			this.SetBand(16000, A.AppPrefs.Instance.EQBand16000);
 		}
 		/// <summary>
 		/// Keys are boxed ints, so lookups must use an int. table[30] finds the band, while

@@ -33,7 +33,7 @@ namespace A
 			set
 			{
 				// The same text goes on both sides of the feature name.
-				featureLabel.Text = WN.MX(8851) + value + WN.MX(8851);
+				featureLabel.Text = StringTable.Get(8851) + value + StringTable.Get(8851);
 			}
 		}
 
@@ -87,35 +87,35 @@ namespace A
 			// featureLabel
 			// 
 			this.featureLabel.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.featureLabel.Font = new System.Drawing.Font(WN.MX(92), 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			this.featureLabel.Font = new System.Drawing.Font(StringTable.Get(92), 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			this.featureLabel.ForeColor = System.Drawing.SystemColors.ControlText;
 			this.featureLabel.Location = new System.Drawing.Point(8, 96);
-			this.featureLabel.Name = WN.MX(17805);
+			this.featureLabel.Name = StringTable.Get(17805);
 			this.featureLabel.Size = new System.Drawing.Size(368, 23);
 			this.featureLabel.TabIndex = 2;
-			this.featureLabel.Text = WN.MX(17826);
+			this.featureLabel.Text = StringTable.Get(17826);
 			this.featureLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 			// 
 			// Label2
 			// 
-			this.Label2.Font = new System.Drawing.Font(WN.MX(92), 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			this.Label2.Font = new System.Drawing.Font(StringTable.Get(92), 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			this.Label2.ForeColor = System.Drawing.Color.Navy;
 			this.Label2.Location = new System.Drawing.Point(8, 128);
-			this.Label2.Name = WN.MX(17845);
+			this.Label2.Name = StringTable.Get(17845);
 			this.Label2.Size = new System.Drawing.Size(368, 72);
 			this.Label2.TabIndex = 3;
-			this.Label2.Text = WN.MX(17870);
+			this.Label2.Text = StringTable.Get(17870);
 			// 
 			// upgradeButton
 			// 
 			this.upgradeButton.Anchor = ((System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right));
 			this.upgradeButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.upgradeButton.Font = new System.Drawing.Font(WN.MX(92), 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			this.upgradeButton.Font = new System.Drawing.Font(StringTable.Get(92), 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			this.upgradeButton.Location = new System.Drawing.Point(184, 224);
-			this.upgradeButton.Name = WN.MX(17889);
+			this.upgradeButton.Name = StringTable.Get(17889);
 			this.upgradeButton.Size = new System.Drawing.Size(112, 24);
 			this.upgradeButton.TabIndex = 4;
-			this.upgradeButton.Text = WN.MX(17902);
+			this.upgradeButton.Text = StringTable.Get(17902);
 			this.upgradeButton.Click += new System.EventHandler(this.OnUpgradeClick);
 			// 
 			// separatorBox
@@ -123,7 +123,7 @@ namespace A
 			this.separatorBox.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
 				| System.Windows.Forms.AnchorStyles.Right)));
 			this.separatorBox.Location = new System.Drawing.Point(6, 205);
-			this.separatorBox.Name = WN.MX(17929);
+			this.separatorBox.Name = StringTable.Get(17929);
 			this.separatorBox.Size = new System.Drawing.Size(374, 8);
 			this.separatorBox.TabIndex = 5;
 			this.separatorBox.TabStop = false;
@@ -132,9 +132,9 @@ namespace A
 			// 
 			this.Picture.BackColor = System.Drawing.Color.Black;
 			this.Picture.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.Picture.Image = ((System.Drawing.Image)(resources.GetObject(WN.MX(12498))));
+			this.Picture.Image = ((System.Drawing.Image)(resources.GetObject(StringTable.Get(12498))));
 			this.Picture.Location = new System.Drawing.Point(8, 8);
-			this.Picture.Name = WN.MX(12533);
+			this.Picture.Name = StringTable.Get(12533);
 			this.Picture.Size = new System.Drawing.Size(368, 72);
 			this.Picture.TabIndex = 7;
 			this.Picture.TabStop = false;
@@ -143,9 +143,9 @@ namespace A
 			// 
 			this.cancelButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.cancelButton.Location = new System.Drawing.Point(304, 224);
-			this.cancelButton.Name = WN.MX(452);
+			this.cancelButton.Name = StringTable.Get(452);
 			this.cancelButton.TabIndex = 8;
-			this.cancelButton.Text = WN.MX(463);
+			this.cancelButton.Text = StringTable.Get(463);
 			this.cancelButton.Click += new System.EventHandler(this.OnCancelClick);
 			// 
 			// UpgradeDialog
@@ -163,10 +163,10 @@ namespace A
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
-			this.Name = WN.MX(17948);
+			this.Name = StringTable.Get(17948);
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-			this.Text = WN.MX(17967);
+			this.Text = StringTable.Get(17967);
 			this.TopMost = true;
 			this.ResumeLayout(false);
 		}
@@ -183,7 +183,7 @@ namespace A
 				int productCode = UpgradePrompt.ProductCode;
 				string edition = AT.bf;
 
-				string url = String.Format(WN.MX(6376),edition,productCode);
+				string url = String.Format(StringTable.Get(6376),edition,productCode);
 								
 				FB.MX(this,url);
 			}

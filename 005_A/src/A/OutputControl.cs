@@ -95,13 +95,13 @@ namespace A
 			// 
 			this.lbEntryTitle.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right;
 			this.lbEntryTitle.BackColor = System.Drawing.Color.Black;
-			this.lbEntryTitle.Font = new System.Drawing.Font(WN.MX(92), 14F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+			this.lbEntryTitle.Font = new System.Drawing.Font(StringTable.Get(92), 14F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
 			this.lbEntryTitle.ForeColor = System.Drawing.Color.White;
 			this.lbEntryTitle.Location = new System.Drawing.Point(8, 16);
-			this.lbEntryTitle.Name = WN.MX(24547);
+			this.lbEntryTitle.Name = StringTable.Get(24547);
 			this.lbEntryTitle.Size = new System.Drawing.Size(352, 40);
 			this.lbEntryTitle.TabIndex = 6;
-			this.lbEntryTitle.Text = WN.MX(9935);
+			this.lbEntryTitle.Text = StringTable.Get(9935);
 			this.lbEntryTitle.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 			// 
 			// gbInputs
@@ -115,7 +115,7 @@ namespace A
 			this.gbInputs.Controls.Add(this.lbEntryTitle);
 			this.gbInputs.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.gbInputs.Location = new System.Drawing.Point(8, 0);
-			this.gbInputs.Name = WN.MX(24572);
+			this.gbInputs.Name = StringTable.Get(24572);
 			this.gbInputs.Size = new System.Drawing.Size(368, 304);
 			this.gbInputs.TabIndex = 7;
 			this.gbInputs.TabStop = false;
@@ -127,18 +127,18 @@ namespace A
 			this.gbFade.Controls.Add(this.tbbFade);
 			this.gbFade.Controls.Add(this.lbFadeSeconds);
 			this.gbFade.Location = new System.Drawing.Point(8, 160);
-			this.gbFade.Name = WN.MX(24597);
+			this.gbFade.Name = StringTable.Get(24597);
 			this.gbFade.Size = new System.Drawing.Size(352, 64);
 			this.gbFade.TabIndex = 8;
 			this.gbFade.TabStop = false;
-			this.gbFade.Text = WN.MX(24624);
+			this.gbFade.Text = StringTable.Get(24624);
 			// 
 			// tbbFade
 			// 
 			this.tbbFade.Location = new System.Drawing.Point(112, 16);
 			this.tbbFade.Maximum = 100;
 			this.tbbFade.Minimum = 10;
-			this.tbbFade.Name = WN.MX(24641);
+			this.tbbFade.Name = StringTable.Get(24641);
 			this.tbbFade.Size = new System.Drawing.Size(232, 45);
 			this.tbbFade.TabIndex = 2;
 			this.tbbFade.TickFrequency = 10;
@@ -148,10 +148,10 @@ namespace A
 			// 
 			this.lbFadeSeconds.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.lbFadeSeconds.Location = new System.Drawing.Point(16, 24);
-			this.lbFadeSeconds.Name = WN.MX(24668);
+			this.lbFadeSeconds.Name = StringTable.Get(24668);
 			this.lbFadeSeconds.Size = new System.Drawing.Size(56, 16);
 			this.lbFadeSeconds.TabIndex = 1;
-			this.lbFadeSeconds.Text = WN.MX(24689);
+			this.lbFadeSeconds.Text = StringTable.Get(24689);
 			// 
 			// gbPlayOptions
 			// 
@@ -159,52 +159,52 @@ namespace A
 			this.gbPlayOptions.Controls.Add(this.cbShuffle);
 			this.gbPlayOptions.Controls.Add(this.cbPlayAll);
 			this.gbPlayOptions.Location = new System.Drawing.Point(8, 64);
-			this.gbPlayOptions.Name = WN.MX(24706);
+			this.gbPlayOptions.Name = StringTable.Get(24706);
 			this.gbPlayOptions.Size = new System.Drawing.Size(352, 88);
 			this.gbPlayOptions.TabIndex = 7;
 			this.gbPlayOptions.TabStop = false;
-			this.gbPlayOptions.Text = WN.MX(24731);
+			this.gbPlayOptions.Text = StringTable.Get(24731);
 			// 
 			// cbShuffle
 			// 
 			this.cbShuffle.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.cbShuffle.Location = new System.Drawing.Point(16, 56);
-			this.cbShuffle.Name = WN.MX(17242);
+			this.cbShuffle.Name = StringTable.Get(17242);
 			this.cbShuffle.Size = new System.Drawing.Size(184, 24);
 			this.cbShuffle.TabIndex = 1;
-			this.cbShuffle.Text = WN.MX(24748);
+			this.cbShuffle.Text = StringTable.Get(24748);
 			// 
 			// cbPlayAll
 			// 
 			this.cbPlayAll.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.cbPlayAll.Location = new System.Drawing.Point(16, 24);
-			this.cbPlayAll.Name = WN.MX(24811);
+			this.cbPlayAll.Name = StringTable.Get(24811);
 			this.cbPlayAll.Size = new System.Drawing.Size(328, 24);
 			this.cbPlayAll.TabIndex = 0;
-			this.cbPlayAll.Text = WN.MX(24848);
+			this.cbPlayAll.Text = StringTable.Get(24848);
 			this.cbPlayAll.CheckedChanged += new System.EventHandler(this.cbPlayAll_CheckedChanged);
 			// 
 			// gbPlaylist
 			// 
 			this.gbPlaylist.Controls.Add(this.cbAutoP);
 			this.gbPlaylist.Location = new System.Drawing.Point(8, 232);
-			this.gbPlaylist.Name = WN.MX(17929);
+			this.gbPlaylist.Name = StringTable.Get(17929);
 			this.gbPlaylist.Size = new System.Drawing.Size(352, 64);
 			this.gbPlaylist.TabIndex = 9;
 			this.gbPlaylist.TabStop = false;
-			this.gbPlaylist.Text = WN.MX(24931);
+			this.gbPlaylist.Text = StringTable.Get(24931);
 			// 
 			// cbAutoP
 			// 
 			this.cbAutoP.Location = new System.Drawing.Point(16, 24);
-			this.cbAutoP.Name = WN.MX(24942);
+			this.cbAutoP.Name = StringTable.Get(24942);
 			this.cbAutoP.TabIndex = 0;
-			this.cbAutoP.Text = WN.MX(24961);
+			this.cbAutoP.Text = StringTable.Get(24961);
 			// 
 			// OutputControl
 			// 
 			this.Controls.Add(this.gbInputs);
-			this.Name = WN.MX(24992);
+			this.Name = StringTable.Get(24992);
 			this.Size = new System.Drawing.Size(392, 310);
 			this.Load += new System.EventHandler(this.OutputControl_Load);
 			this.gbInputs.ResumeLayout(false);
@@ -221,27 +221,27 @@ namespace A
 		private void OutputControl_Load(System.Object sender, System.EventArgs e)
 		{
 			// Fade seconds
-			this.tbbFade.Value = (Int32) (XH.MX.TX * 100.0f);
+			this.tbbFade.Value = (Int32) (AppPrefs.Instance.MaxOpacity * 100.0f);
 
 			// Options
-			this.cbPlayAll.Checked = XH.MX.BX;
-			this.cbShuffle.Checked = XH.MX.UX;
+			this.cbPlayAll.Checked = AppPrefs.Instance.LoadOnStartup;
+			this.cbShuffle.Checked = AppPrefs.Instance.Shuffle;
 
 			// Playlist
-			this.cbAutoP.Checked = XH.MX.IX;
+			this.cbAutoP.Checked = AppPrefs.Instance.AutoPlay;
 		}
 
 		// -----------------------------------------------------------------
 		public Boolean MX()
 		{
 			// Fade seconds
-			XH.MX.TX = ((Single) this.tbbFade.Value) / 100.0f;
+			AppPrefs.Instance.MaxOpacity = ((Single) this.tbbFade.Value) / 100.0f;
 
 			// Options
-			XH.MX.UX = this.cbShuffle.Checked;
+			AppPrefs.Instance.Shuffle = this.cbShuffle.Checked;
 
 			// Playlist
-			XH.MX.IX = this.cbAutoP.Checked;
+			AppPrefs.Instance.AutoPlay = this.cbAutoP.Checked;
 
 			// Play-all is not written here. It reaches the player through
 			// cbPlayAll_CheckedChanged, and this method never rejects input.
@@ -264,11 +264,11 @@ namespace A
 			// message box.
 			try
 			{
-				int version = NZ.q_;
+				int version = UpgradePrompt.ProductCode;
 
 				String exeName = AT.bf;
 				String message = String.Format(
-					WN.MX(25031),
+					StringTable.Get(25031),
 					exeName, version);
 
 				FB.MX(this, message);
@@ -276,8 +276,8 @@ namespace A
 			catch
 			{
 				DialogResult result = MessageBox.Show(this,
-					WN.MX(10162), 
-					WN.MX(10263));
+					StringTable.Get(10162), 
+					StringTable.Get(10263));
 			}
 
 			// Finished with Help request, so cancel it

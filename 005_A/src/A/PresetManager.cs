@@ -38,7 +38,7 @@ namespace A
 
                 CaseInsensitiveComparer c = new CaseInsensitiveComparer();
 
-                return c.Compare(svc1.MX, svc2.MX);
+                return c.Compare(svc1.Name, svc2.Name);
             }
 
             #endregion
@@ -222,7 +222,7 @@ namespace A
 						BH prod = new BH();
 						prod.MX(user);
 
-						if (this.profiles.MX(prod.MX) == false)
+						if (this.profiles.MX(prod.ID) == false)
 							this.profiles.MX(prod);
 					}
 				}
@@ -269,7 +269,7 @@ namespace A
 			bool found = false;
 			foreach(ET pNode in father.MX)
 			{
-				if (pNode.MX == prod)
+				if (pNode.Tag == prod)
 				{
 					found = true;
 					break;
@@ -278,9 +278,9 @@ namespace A
 
 			if (!found)
 			{
-				ET node = new ET(null, prod.MX);
-				node.MX = prod;
-				father.MX.MX(node);
+				ET node = new ET(null, prod.Name);
+				node.Tag = prod;
+				father.MX.Add(node);
 			}
 		}
 
@@ -294,9 +294,9 @@ namespace A
 
 			foreach(ET serviceNode in father.MX)
 			{
-				BH prod = serviceNode.MX as BH;
+				BH prod = serviceNode.Tag as BH;
 
-				if (prod.MX == target.ProductID)
+				if (prod.ID == target.ProductID)
 				{
 					parent = serviceNode;
 					break;
@@ -306,9 +306,28 @@ namespace A
 			if (parent != null)
 			{
 				ET node = new ET(parent, target.PresetName);
-				node.MX = target;
-				parent.MX.MX(node);
+				node.Tag = target;
+				parent.Nodes.Add(node);
 			}
+		}
+
+		/// <summary>
+		/// Adds a node for each product, in name order, with its presets under it, and sets the
+		/// presets' icons.
+		/// </summary>
+		public void AddPresetNodes(HB father)
+		{
+			ArrayList products = new ArrayList(this.profiles.Products);
+			products.Sort(new ProductComparer());
+			foreach(BH prod in products)
+			{
+				this.AddProductNode(father, prod);
+			}
+			foreach(PresetItem target in this.Presets)
+			{
+				this.AddPresetNode(father, target);
+			}
+			this.UpdateIcons(father);
 		}
 
 		public void RemovePresetNode(HB father, PresetItem target)
@@ -331,13 +350,13 @@ namespace A
 
 			foreach(ET serviceNode in father.MX)
 			{
-				BH prod = serviceNode.MX as BH;
+				BH prod = serviceNode.Tag as BH;
 
-				if (prod.MX == target.ProductID)
+				if (prod.ID == target.ProductID)
 				{
-					foreach(ET type in serviceNode.MX)
+					foreach(ET type in serviceNode.Nodes)
 					{
-						PresetItem uTarg = type.MX as PresetItem;
+						PresetItem uTarg = type.Tag as PresetItem;
 
 						if (uTarg != null)
 						{
@@ -361,9 +380,9 @@ namespace A
 		{
 			foreach(ET serviceNode in father.MX)
 			{
-				foreach(ET type in serviceNode.MX)
+				foreach(ET type in serviceNode.Nodes)
 				{
-					PresetItem uTarg = type.MX as PresetItem;
+					PresetItem uTarg = type.Tag as PresetItem;
 
 					if (uTarg != null)
 					{
@@ -386,7 +405,7 @@ namespace A
 
 				System.Reflection.Assembly assembly = System.Reflection.Assembly.GetEntryAssembly();
 
-				LearningItem userTarget = PH.MX.MX(uTarg);
+				LearningItem userTarget = PH.Instance.MX(uTarg);
 
 				if (userTarget != null)
 				{
@@ -394,31 +413,31 @@ namespace A
 					// use the product values
 					if (father.f_ != null && father.g_ != null)
 					{
-						targNode.MX = father.f_;
-						targNode.XX = father.g_;
+						targNode.SmallImage = father.f_;
+						targNode.LargeImage = father.g_;
 						return;
 					}
 
 					System.IO.Stream iconStream = assembly.GetManifestResourceStream("MorphVOXJr.UserPresetIcon.ico");
 					if (iconStream != null)
 					{
-						if (targNode.MX != null)
+						if (targNode.SmallImage != null)
 						{
-							targNode.MX.Dispose();
-							targNode.MX = null;
+							targNode.SmallImage.Dispose();
+							targNode.SmallImage = null;
 						}
-						targNode.MX = new Bitmap(iconStream);
+						targNode.SmallImage = new Bitmap(iconStream);
 					}
 
 					iconStream = assembly.GetManifestResourceStream("MorphVOXJr.UserPresetIcon32.ico");
 					if (iconStream != null)
 					{
-						if (targNode.XX != null)
+						if (targNode.LargeImage != null)
 						{
-							targNode.XX.Dispose();
-							targNode.XX = null;
+							targNode.LargeImage.Dispose();
+							targNode.LargeImage = null;
 						}
-						targNode.XX = new System.Drawing.Bitmap(iconStream);
+						targNode.LargeImage = new System.Drawing.Bitmap(iconStream);
 					}
 				}
 				else
@@ -427,31 +446,31 @@ namespace A
 					// use the product values
 					if (father.d_ != null && father.e_ != null)
 					{
-						targNode.MX = father.d_;
-						targNode.XX = father.e_;
+						targNode.SmallImage = father.d_;
+						targNode.LargeImage = father.e_;
 						return;
 					}
 
 					System.IO.Stream iconStream = assembly.GetManifestResourceStream("MorphVOXJr.BuiltInPresetIcon.ico");
 					if (iconStream != null)
 					{
-						if (targNode.MX != null)
+						if (targNode.SmallImage != null)
 						{
-							targNode.MX.Dispose();
-							targNode.MX = null;
+							targNode.SmallImage.Dispose();
+							targNode.SmallImage = null;
 						}
-						targNode.MX = new Bitmap(iconStream);
+						targNode.SmallImage = new Bitmap(iconStream);
 					}
 
 					iconStream = assembly.GetManifestResourceStream("MorphVOXJr.BuiltInPresetIcon32.ico");
 					if (iconStream != null)
 					{
-						if (targNode.XX != null)
+						if (targNode.LargeImage != null)
 						{
-							targNode.XX.Dispose();
-							targNode.XX = null;
+							targNode.LargeImage.Dispose();
+							targNode.LargeImage = null;
 						}
-						targNode.XX = new System.Drawing.Bitmap(iconStream);
+						targNode.LargeImage = new System.Drawing.Bitmap(iconStream);
 					}
 				}
 			}
@@ -493,13 +512,13 @@ namespace A
 		public void PlaySample(PresetItem target, double v)
 		{
 			ZipLibrary zip = new ZipLibrary(target.PresetFile);
-			HT.MX.MX(target.PresetID, target.SampleFile, zip.Archive, v);
+			HT.Instance.Play(target.PresetID, target.SampleFile, zip.Archive, v);
 		}
 
 		public void TrainPreset(Guid id, string name, PresetItem sTarget)
 		{
 			ZipLibrary zip = new ZipLibrary(sTarget.PresetFile);
-			HT.MX.MX(sTarget.PresetID, sTarget.SampleFile, zip.Archive, id, name);
+			HT.Instance.PlayCombined(sTarget.PresetID, sTarget.SampleFile, zip.Archive, id, name);
 		}
 
 		public bool Modified
@@ -517,7 +536,7 @@ namespace A
 			// The flag is set before the call below, so any code it runs sees Modified as true.
 			this.modified = true;
 
-			QB.MX.LX(this);
+			UIEvents.Instance.RaisePresetsChanged(this);
 		}
 
 		/// <summary>
@@ -530,8 +549,8 @@ namespace A
 			if (this.profiles.MX(PRODUCT_ID) == false)
 			{
 				BH pNode = new BH(USER_PRODUCT_NAME, PRODUCT_ID);
-				pNode.XX = PRODUCT_ID;
-				pNode.XX = USER_PRODUCT_NAME;
+				pNode.ServiceID = PRODUCT_ID;
+				pNode.ServiceName = USER_PRODUCT_NAME;
 				this.profiles.MX(pNode);
 			}
 
@@ -554,7 +573,7 @@ namespace A
 			{
 				int pair = (int)iter.Key;
 				int val = (int)iter.Value;
-				eq.MX(pair, val);
+				eq.SetBand(pair, val);
 			}
 
 			target.EQ = eq;

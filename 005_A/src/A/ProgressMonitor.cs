@@ -189,7 +189,7 @@ namespace A
             morphTarget.LearnedItems.Clear();
 
             // clear the current target double-buffer, if any
-            QB.MX.MX(this, null);
+            UIEvents.Instance.RaisePresetSelected(this, null);
 
 			blGenerator = new SH(this.morphTarget, this.learnStream, this.target);
 			blGeneratorThread = new Thread( new ThreadStart(blGenerator.MX) );

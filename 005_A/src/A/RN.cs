@@ -73,7 +73,7 @@ namespace A
                 int i = FIRST_PRESET;
 				for (int j= 0;j < NUM_PRESETS; j++, i++)
                 {
-                    config.MX(this, i, string.Format(WN.MX(28758), j + 1), dlg);
+                    config.MX(this, i, string.Format(StringTable.Get(28758), j + 1), dlg);
 				}
 
 				// Only ids 202 to 207 are registered, labelled 3 to 8. The id is FIRST_AV + j and
@@ -82,7 +82,7 @@ namespace A
 				i = FIRST_AV + 2;
 				for (int j= 2;j < NUM_AV; j++)
                 {
-                    config.MX(this, i, string.Format(WN.MX(28771), j + 1), dlg);
+                    config.MX(this, i, string.Format(StringTable.Get(28771), j + 1), dlg);
                     i++;
                 }
 				this.selectedKeyTextbox.Focus();
@@ -247,11 +247,11 @@ namespace A
 				{
 				if (index >= FIRST_AV)
 				{
-					keyResult = string.Format(WN.MX(28771), index - FIRST_AV + 1);
+					keyResult = string.Format(StringTable.Get(28771), index - FIRST_AV + 1);
 				}
 				else if (index >= FIRST_PRESET)
 				{
-					keyResult = string.Format(WN.MX(28758), index - FIRST_PRESET + 1);
+					keyResult = string.Format(StringTable.Get(28758), index - FIRST_PRESET + 1);
 				}
 			}
 		}
@@ -354,10 +354,10 @@ namespace A
 		{
 			try
 			{
-				int objTypeId = NZ.q_;
+				int objTypeId = UpgradePrompt.ProductCode;
 				string topic = AT.bf;
 
-                string cmd = string.Format(WN.MX(26217), topic, objTypeId);
+                string cmd = string.Format(StringTable.Get(26217), topic, objTypeId);
                 FB.MX(this, cmd);
             }
 			catch

@@ -32,34 +32,34 @@ namespace A
             {
                 this.target = value;
 
-                foreach (OX analog in UX.MX(false, false, false))
+                foreach (NamedId analog in UX.MX(false, false, false))
                 {
                     this.cmbMorphIn.Items.Add(analog);
                 }
 
-                foreach (OX adc in UX.MX(false, false))
+                foreach (NamedId adc in UX.MX(false, false))
                 {
                     this.cmbMorphOut.Items.Add(adc);
                 }
 
                 // The stored device Guid is matched against the listed devices. If none matches,
                 // the list stays unselected.
-                Guid selOut = XH.MX.MX;
+                Guid selOut = AppPrefs.Instance.PlaybackDevice;
 
-                foreach (OX m in this.cmbMorphOut.Items)
+                foreach (NamedId m in this.cmbMorphOut.Items)
                 {
-                    if (m.MX == selOut)
+                    if (m.Id == selOut)
                     {
                         this.cmbMorphOut.SelectedItem = m;
                         break;
                     }
                 }
 
-                Guid selIn = XH.MX.XX;
+                Guid selIn = AppPrefs.Instance.RecordDevice;
 
-                foreach (OX m in this.cmbMorphIn.Items)
+                foreach (NamedId m in this.cmbMorphIn.Items)
                 {
-                    if (m.MX == selIn)
+                    if (m.Id == selIn)
                     {
                         this.cmbMorphIn.SelectedItem = m;
                         break;
@@ -176,7 +176,7 @@ namespace A
 		{
             try
             {
-                XH.MX.MX = ((OX)this.cmbMorphOut.SelectedItem).MX;
+                AppPrefs.Instance.PlaybackDevice = ((NamedId)this.cmbMorphOut.SelectedItem).Id;
             }
             catch
             {
@@ -184,7 +184,7 @@ namespace A
 
             try
             {
-                XH.MX.XX = ((OX)this.cmbMorphIn.SelectedItem).MX;
+                AppPrefs.Instance.RecordDevice = ((NamedId)this.cmbMorphIn.SelectedItem).Id;
             }
             catch
             {
@@ -202,7 +202,7 @@ namespace A
 		{
 			try
 			{
-				int vf = NZ.q_;
+				int vf = UpgradePrompt.ProductCode;
 				string fn = AT.bf;
 				string url = string.Format("http://www.zalridor.com/helpfiles/1.0/index.html", fn, vf);
 				FB.MX(this, url);

@@ -141,10 +141,10 @@ namespace A {
 		private void LoadSkin () {
             if (skin != null)
             {
-                PA cabinet = UH.MX.MX;
-                if (skin.RX != string.Empty)
+                PA cabinet = UH.Instance.Archive;
+                if (skin.LeftImage != string.Empty)
                 {
-                    MemoryStream stream = cabinet.MX(skin.RX);
+                    MemoryStream stream = cabinet.MX(skin.LeftImage);
                     if (leftImage != null)
                     {
                         leftImage.Dispose();
@@ -152,9 +152,9 @@ namespace A {
                     }
                     leftImage = new Bitmap(stream);
                 }
-                if (skin.NX != string.Empty)
+                if (skin.MiddleImage != string.Empty)
                 {
-                    MemoryStream stream2 = cabinet.MX(skin.NX);
+                    MemoryStream stream2 = cabinet.MX(skin.MiddleImage);
                     if (middleImage != null)
                     {
                         middleImage.Dispose();
@@ -163,9 +163,9 @@ namespace A {
                     middleImage = new Bitmap(stream2);
                     stream2.Close();
                 }
-                if (skin.GX != string.Empty)
+                if (skin.RightImage != string.Empty)
                 {
-                    MemoryStream stream3 = cabinet.MX(skin.GX);
+                    MemoryStream stream3 = cabinet.MX(skin.RightImage);
                     if (rightImage != null)
                     {
                         rightImage.Dispose();
@@ -174,9 +174,9 @@ namespace A {
                     rightImage = new Bitmap(stream3);
                     stream3.Close();
                 }
-                if (skin.PX != string.Empty)
+                if (skin.LeftHoverImage != string.Empty)
                 {
-                    MemoryStream stream4 = cabinet.MX(skin.PX);
+                    MemoryStream stream4 = cabinet.MX(skin.LeftHoverImage);
                     if (leftHoverImage != null)
                     {
                         leftHoverImage.Dispose();
@@ -185,9 +185,9 @@ namespace A {
                     leftHoverImage = new Bitmap(stream4);
                     stream4.Close();
                 }
-                if (skin.AX != string.Empty)
+                if (skin.MiddleHoverImage != string.Empty)
                 {
-                    MemoryStream stream5 = cabinet.MX(skin.AX);
+                    MemoryStream stream5 = cabinet.MX(skin.MiddleHoverImage);
                     if (middleHoverImage != null)
                     {
                         middleHoverImage.Dispose();
@@ -196,9 +196,9 @@ namespace A {
                     middleHoverImage = new Bitmap(stream5);
                     stream5.Close();
                 }
-                if (skin.SX != string.Empty)
+                if (skin.RightHoverImage != string.Empty)
                 {
-                    MemoryStream stream6 = cabinet.MX(skin.SX);
+                    MemoryStream stream6 = cabinet.MX(skin.RightHoverImage);
                     if (rightHoverImage != null)
                     {
                         rightHoverImage.Dispose();
@@ -207,15 +207,15 @@ namespace A {
                     rightHoverImage = new Bitmap(stream6);
                     stream6.Close();
                 }
-                textLeft = skin.NX;
-                textTop = skin.RX;
-                font = skin.NX;
-                textBrush = new SolidBrush(skin.NX);
-                hoverTextBrush = new SolidBrush(skin.RX);
-                textColor = skin.GX;
+                textLeft = skin.TextLeft;
+                textTop = skin.TextTop;
+                font = skin.Font;
+                textBrush = new SolidBrush(skin.Color);
+                hoverTextBrush = new SolidBrush(skin.HoverColor);
+                textColor = skin.TextColor;
                 // Skin coordinates are shifted by SL.MX on both axes.
-                Location = new Point(skin.NX.MX - SL.MX, skin.NX.XX - SL.MX);
-                Size = new Size(skin.NX, skin.RX);
+                Location = new Point(skin.Location.X - SL.MX, skin.Location.Y - SL.MX);
+                Size = new Size(skin.Width, skin.Height);
                 // Setting Size raises Resize, which already calls UpdateLayout. This call covers
                 // the case where Size did not change.
                 UpdateLayout();

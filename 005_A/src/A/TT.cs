@@ -26,14 +26,14 @@ namespace A {
         private System.Windows.Forms.Label contactCaptionLabel;
         private System.Windows.Forms.LinkLabel contactLinkLabel;
         private System.ComponentModel.Container components;
-        private string webAddressBase = WN.MX(1119);
+        private string webAddressBase = StringTable.Get(1119);
         public TT() {
             InitializeComponent();
             string[] versionParts = System.Windows.Forms.Application.ProductVersion.Split(new char[] { '.' });
-            versionLabel.Text = System.Windows.Forms.Application.ProductName + WN.MX(1116) +
-                versionParts[0] + WN.MX(1174) + versionParts[1] + WN.MX(1174) + versionParts[2];
-            infoCaptionLabel.Text = WN.MX(1177);
-            infoTextBox.Text = WN.MX(1220);
+            versionLabel.Text = System.Windows.Forms.Application.ProductName + StringTable.Get(1116) +
+                versionParts[0] + StringTable.Get(1174) + versionParts[1] + StringTable.Get(1174) + versionParts[2];
+            infoCaptionLabel.Text = StringTable.Get(1177);
+            infoTextBox.Text = StringTable.Get(1220);
         }
         /// <summary>
         /// Clean up any resources being used.
@@ -67,41 +67,41 @@ namespace A {
             this.logoPictureBox.BackColor = System.Drawing.Color.Black;
             this.logoPictureBox.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             this.logoPictureBox.Image = ((System.Drawing.Image)
-                (resources.GetObject(WN.MX(1))));
+                (resources.GetObject(StringTable.Get(1))));
             this.logoPictureBox.Location = new System.Drawing.Point(8, 11);
-            this.logoPictureBox.Name = WN.MX(38);
+            this.logoPictureBox.Name = StringTable.Get(38);
             this.logoPictureBox.Size = new System.Drawing.Size(152, 237);
             this.logoPictureBox.SizeMode = System.Windows.Forms.PictureBoxSizeMode.StretchImage;
             this.logoPictureBox.TabIndex = 0;
             this.logoPictureBox.TabStop = false;
             this.separatorGroupBox.Location = new System.Drawing.Point(8, 248);
-            this.separatorGroupBox.Name = WN.MX(63);
+            this.separatorGroupBox.Name = StringTable.Get(63);
             this.separatorGroupBox.Size = new System.Drawing.Size(384, 8);
             this.separatorGroupBox.TabIndex = 1;
             this.separatorGroupBox.TabStop = false;
             this.versionLabel.AutoSize = true;
-            this.versionLabel.Font = new System.Drawing.Font(WN.MX(92), 8.25F,
+            this.versionLabel.Font = new System.Drawing.Font(StringTable.Get(92), 8.25F,
                 System.Drawing.FontStyle.Regular,
                 System.Drawing.GraphicsUnit.Point, ((System.Byte) (0)));
             this.versionLabel.Location = new System.Drawing.Point(176, 11);
-            this.versionLabel.Name = WN.MX(133);
+            this.versionLabel.Name = StringTable.Get(133);
             this.versionLabel.Size = new System.Drawing.Size(91, 13);
             this.versionLabel.TabIndex = 2;
-            this.versionLabel.Text = WN.MX(166);
+            this.versionLabel.Text = StringTable.Get(166);
             this.versionLabel.DoubleClick += new System.EventHandler(this.OnVersionDoubleClick);
             this.descriptionLabel.Location = new System.Drawing.Point(176, 30);
-            this.descriptionLabel.Name = WN.MX(199);
+            this.descriptionLabel.Name = StringTable.Get(199);
             this.descriptionLabel.Size = new System.Drawing.Size(224, 32);
             this.descriptionLabel.TabIndex = 3;
-            this.descriptionLabel.Text = WN.MX(228);
+            this.descriptionLabel.Text = StringTable.Get(228);
             this.infoCaptionLabel.Location = new System.Drawing.Point(176, 168);
-            this.infoCaptionLabel.Name = WN.MX(349);
+            this.infoCaptionLabel.Name = StringTable.Get(349);
             this.infoCaptionLabel.Size = new System.Drawing.Size(152, 16);
             this.infoCaptionLabel.TabIndex = 4;
-            this.infoCaptionLabel.Text = WN.MX(374);
+            this.infoCaptionLabel.Text = StringTable.Get(374);
             this.infoTextBox.Location = new System.Drawing.Point(176, 184);
             this.infoTextBox.Multiline = true;
-            this.infoTextBox.Name = WN.MX(431);
+            this.infoTextBox.Name = StringTable.Get(431);
             this.infoTextBox.ReadOnly = true;
             this.infoTextBox.Size = new System.Drawing.Size(216, 64);
             this.infoTextBox.TabIndex = 5;
@@ -109,53 +109,53 @@ namespace A {
             this.okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.okButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
             this.okButton.Location = new System.Drawing.Point(304, 264);
-            this.okButton.Name = WN.MX(452);
+            this.okButton.Name = StringTable.Get(452);
             this.okButton.Size = new System.Drawing.Size(88, 23);
             this.okButton.TabIndex = 6;
-            this.okButton.Text = WN.MX(463);
+            this.okButton.Text = StringTable.Get(463);
             this.sysInfoButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
             this.sysInfoButton.Location = new System.Drawing.Point(304, 293);
-            this.sysInfoButton.Name = WN.MX(468);
+            this.sysInfoButton.Name = StringTable.Get(468);
             this.sysInfoButton.Size = new System.Drawing.Size(88, 24);
             this.sysInfoButton.TabIndex = 7;
-            this.sysInfoButton.Text = WN.MX(487);
+            this.sysInfoButton.Text = StringTable.Get(487);
             this.sysInfoButton.Click += new System.EventHandler(this.OnSysInfoClick);
-            this.copyrightLabel.Font = new System.Drawing.Font(WN.MX(92), 8.25F, System.Drawing.FontStyle.Regular,
+            this.copyrightLabel.Font = new System.Drawing.Font(StringTable.Get(92), 8.25F, System.Drawing.FontStyle.Regular,
                 System.Drawing.GraphicsUnit.Point, ((System.Byte) (0)));
             this.copyrightLabel.Location = new System.Drawing.Point(8, 264);
-            this.copyrightLabel.Name = WN.MX(516);
+            this.copyrightLabel.Name = StringTable.Get(516);
             this.copyrightLabel.Size = new System.Drawing.Size(272, 72);
             this.copyrightLabel.TabIndex = 8;
-            this.copyrightLabel.Text = resources.GetString(WN.MX(541));
+            this.copyrightLabel.Text = resources.GetString(StringTable.Get(541));
             this.webLinkLabel.AutoSize = true;
             this.webLinkLabel.Location = new System.Drawing.Point(242, 112);
-            this.webLinkLabel.Name = WN.MX(576);
+            this.webLinkLabel.Name = StringTable.Get(576);
             this.webLinkLabel.Size = new System.Drawing.Size(123, 13);
             this.webLinkLabel.TabIndex = 9;
             this.webLinkLabel.TabStop = true;
-            this.webLinkLabel.Text = WN.MX(591);
+            this.webLinkLabel.Text = StringTable.Get(591);
             this.webLinkLabel.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.OnWebLinkClicked);
             this.noticeLabel.Location = new System.Drawing.Point(176, 65);
-            this.noticeLabel.Name = WN.MX(632);
+            this.noticeLabel.Name = StringTable.Get(632);
             this.noticeLabel.Size = new System.Drawing.Size(224, 48);
             this.noticeLabel.TabIndex = 12;
-            this.noticeLabel.Text = WN.MX(645);
+            this.noticeLabel.Text = StringTable.Get(645);
             this.webCaptionLabel.Location = new System.Drawing.Point(176, 112);
-            this.webCaptionLabel.Name = WN.MX(861);
+            this.webCaptionLabel.Name = StringTable.Get(861);
             this.webCaptionLabel.Size = new System.Drawing.Size(64, 16);
             this.webCaptionLabel.TabIndex = 14;
-            this.webCaptionLabel.Text = WN.MX(880);
+            this.webCaptionLabel.Text = StringTable.Get(880);
             this.contactCaptionLabel.Location = new System.Drawing.Point(176, 136);
-            this.contactCaptionLabel.Name = WN.MX(899);
+            this.contactCaptionLabel.Name = StringTable.Get(899);
             this.contactCaptionLabel.Size = new System.Drawing.Size(64, 16);
             this.contactCaptionLabel.TabIndex = 15;
-            this.contactCaptionLabel.Text = WN.MX(924);
+            this.contactCaptionLabel.Text = StringTable.Get(924);
             this.contactLinkLabel.Location = new System.Drawing.Point(242, 136);
-            this.contactLinkLabel.Name = WN.MX(941);
+            this.contactLinkLabel.Name = StringTable.Get(941);
             this.contactLinkLabel.Size = new System.Drawing.Size(152, 16);
             this.contactLinkLabel.TabIndex = 16;
             this.contactLinkLabel.TabStop = true;
-            this.contactLinkLabel.Text = WN.MX(964);
+            this.contactLinkLabel.Text = StringTable.Get(964);
             this.contactLinkLabel.LinkClicked += new System.
                 Windows.Forms.LinkLabelLinkClickedEventHandler(this.OnContactLinkClicked);
             this.AcceptButton = this.okButton;
@@ -180,11 +180,11 @@ namespace A {
                 System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = WN.MX(1013);
+            this.Name = StringTable.Get(1013);
             this.ShowInTaskbar = false;
             this.StartPosition =
                 System.Windows.Forms.FormStartPosition.CenterParent;
-            this.Text = WN.MX(1030);
+            this.Text = StringTable.Get(1030);
             ((System.ComponentModel.ISupportInitialize)
                 (this.logoPictureBox)).EndInit();
             this.ResumeLayout(false);
@@ -197,23 +197,23 @@ namespace A {
         }
         private void OnWebLinkClicked(object sender,
             System.Windows.Forms.LinkLabelLinkClickedEventArgs e) {
-            int versionCode = NZ.q_;
+            int versionCode = UpgradePrompt.ProductCode;
             string productId = AT.bf;
             // The address is formatted from webAddressBase, the product id and the version code,
             // in that argument order.
-            string address = string.Format(WN.MX(1069), this.webAddressBase, productId, versionCode);
+            string address = string.Format(StringTable.Get(1069), this.webAddressBase, productId, versionCode);
             FB.MX(this, address);
         }
         /// <summary>
         /// Shows ProductVersion unsplit, including any fourth part the constructor drops.
         /// </summary>
         private void OnVersionDoubleClick(object sender, System.EventArgs e) {
-            this.versionLabel.Text = System.Windows.Forms.Application.ProductName + WN.MX(1116)
+            this.versionLabel.Text = System.Windows.Forms.Application.ProductName + StringTable.Get(1116)
                 + System.Windows.Forms.Application.ProductVersion;
         }
         private void OnContactLinkClicked(object sender,
             System.Windows.Forms.LinkLabelLinkClickedEventArgs e) {
-            FB.XX(this, WN.MX(964));
+            FB.XX(this, StringTable.Get(964));
         }
     }
 }

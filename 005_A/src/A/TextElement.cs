@@ -1,21 +1,21 @@
 using System.Drawing;
 
 namespace A {
-    public class TextElement : RZ {
+    public class TextElement : SkinElement {
         private string text;
         private Font font;
         private Color color;
         private DL definition;
 
-	    public TextElement (DL definition) : base (definition)
+	    public TextElement (DL definition) : base (definition.Name)
 	    {
-            this.text = definition.GX;
-            this.font = definition.NX;
-            this.color = definition.NX;
+            this.text = definition.Text;
+            this.font = definition.Font;
+            this.color = definition.Color;
 
             // Shifted by SL.MX on both axes, the same as SkinnedCaptionPanel.
-            pe = new Point (definition.NX.MX - SL.MX, definition.NX.XX - SL.MX);
-		    pd = new Size (definition.NX, definition.RX);
+            elementLocation = new Point (definition.Location.X - SL.MX, definition.Location.Y - SL.MX);
+		    elementSize = new Size (definition.Width, definition.Height);
 
             this.definition = definition;
 	    }
@@ -32,26 +32,26 @@ namespace A {
         }
 
         /// <summary>
-        /// Insets bounds by TX on each side, then can anchor to the container's bottom and/or right
+        /// Insets bounds by the definition's Margin on each side, then can anchor to the container's bottom and/or right
         /// edge while keeping the inset size. With container.Bottom 300, bounds.Bottom 200 and
         /// inset bottom 195, the bottom becomes 295, keeping the same 5-pixel gap from the
         /// container's edge.
         /// </summary>
-        public override void MX (Graphics graphics, Rectangle bounds, Rectangle container) {
-		    Rectangle rectangle = new Rectangle (bounds.X+TX, bounds.Y+TX, bounds.Width-2*TX, bounds.Height-2*TX);
+        public override void Draw (Graphics graphics, Rectangle bounds, Rectangle container) {
+		    Rectangle rectangle = new Rectangle (bounds.X+definition.Margin, bounds.Y+definition.Margin, bounds.Width-2*definition.Margin, bounds.Height-2*definition.Margin);
 
             int top = rectangle.Top;
             int bottom = rectangle.Bottom;
             int left = rectangle.Left;
             int right = rectangle.Right;
 
-            if (definition.AX)
+            if (definition.AnchorBottom)
             {
                 bottom = container.Bottom - bounds.Bottom + rectangle.Bottom;
                 top = bottom - rectangle.Height;
             }
 
-            if (definition.GX)
+            if (definition.AnchorRight)
             {
                 right = container.Right - bounds.Right + rectangle.Right;
                 left = right - rectangle.Width;
@@ -62,7 +62,7 @@ namespace A {
             SolidBrush solidBrush = new SolidBrush(color);
 			    
 		    StringFormat sf = new StringFormat ();
-		    sf.Alignment = definition.NX;
+		    sf.Alignment = definition.Alignment;
 
 		    graphics.DrawString (text, font, solidBrush, rectangle, sf);
 

@@ -244,7 +244,7 @@ namespace A
 		/// The last scroll kind. Timer ticks repeat it, and mouse moves check it to decide whether
 		/// the thumb follows the cursor.
 		/// </summary>
-		private KT scrollType = KT.MX;
+		private KT scrollType = KT.None;
 		private System.Timers.Timer scrollTimer;
 		private System.ComponentModel.Container components = null;
 
@@ -295,7 +295,7 @@ namespace A
 			this.thumbHotImage = null;
 			this.thumbPressedImage = null;
 
-			this.scrollType = KT.MX;
+			this.scrollType = KT.None;
 		}
 
 		/// Clean up any resources being used.
@@ -526,7 +526,7 @@ namespace A
 				// A thumb press neither scrolls nor starts the timer. Moves with the left button
 				// held then follow the cursor until MouseUp resets the kind.
 				this.thumbPressed = true;
-				this.scrollType = KT.HX;
+				this.scrollType = KT.Next;
 			}
 			else if(e.Y < scrollerRect.Top)
 			{
@@ -551,7 +551,7 @@ namespace A
 		private void scrollUp()
 		{
 			// Set before Scroll is raised so that timer ticks repeat this kind.
-			this.scrollType = KT.XX;
+			this.scrollType = KT.Start;
 			this.scrollValue -= 5;
 			if(this.scrollValue < 0) this.scrollValue = 0;
 			if(this.Scroll != null) this.Scroll(this, this.scrollType);
@@ -561,7 +561,7 @@ namespace A
 
 		private void scrollDown()
 		{
-			this.scrollType = KT.LX;
+			this.scrollType = KT.Stop;
 			this.scrollValue += 5;
 			if(this.scrollValue > this.maximum - this.largeChange) this.scrollValue = this.maximum - this.largeChange;
 			if(this.Scroll != null) this.Scroll(this, this.scrollType);
@@ -581,7 +581,7 @@ namespace A
 			if(newValue > this.maximum - this.largeChange) newValue = this.maximum - this.largeChange;
 			this.scrollValue = newValue;
 
-			if(this.Scroll != null) this.Scroll(this, KT.HX);
+			if(this.Scroll != null) this.Scroll(this, KT.Next);
 
 			Invalidate();
 		}
@@ -611,7 +611,7 @@ namespace A
 			{
 				// Clamped only here, since scrollTo sets its own clamped value.
 				if(this.scrollValue < 0) this.scrollValue = 0;
-				this.scrollType = KT.TX;
+				this.scrollType = KT.Pause;
 				if(this.Scroll != null) this.Scroll(this, this.scrollType);
 
 				Invalidate();
@@ -637,7 +637,7 @@ namespace A
 			else
 			{
 				if(this.scrollValue > this.maximum - this.largeChange) this.scrollValue = this.maximum - this.largeChange;
-				this.scrollType = KT.BX;
+				this.scrollType = KT.Resume;
 				if(this.Scroll != null) this.Scroll(this, this.scrollType);
 
 				Invalidate();
@@ -649,16 +649,16 @@ namespace A
 			// Kinds not listed here, including the one set by a thumb press, do nothing on a tick.
 			switch(this.scrollType)
 			{
-				case KT.XX:
+				case KT.Start:
 					scrollUp();
 					break;
-				case KT.LX:
+				case KT.Stop:
 					scrollDown();
 					break;
-				case KT.TX:
+				case KT.Pause:
 					pageUp();
 					break;
-				case KT.BX:
+				case KT.Resume:
 					pageDown();
 					break;
 				default:
@@ -679,7 +679,7 @@ namespace A
 			this.scrollTimer.Enabled = false;
 			// Resetting the kind ends thumb following, even if a later move has the left button
 			// down.
-			this.scrollType = KT.MX;
+			this.scrollType = KT.None;
 		}
 
 		private void VerticalScrollBar_MouseMove(object sender, MouseEventArgs e)
@@ -690,7 +690,7 @@ namespace A
 
 			// Requires exactly the left button alone. While following, the hover flags stay
 			// cleared, so no part draws hot.
-			if(Control.MouseButtons == MouseButtons.Left && this.scrollType == KT.HX)
+			if(Control.MouseButtons == MouseButtons.Left && this.scrollType == KT.Next)
 			{
 				scrollTo(e.Y);
 				return;

@@ -16,7 +16,7 @@ namespace A
 
     public interface EB
     {
-        bool Check();
+        bool MX();
     }
 
     public delegate void FT(object sender, KT action);

@@ -35,8 +35,8 @@ namespace A
         public ZN()
         {
             this.InitializeComponent();
-            int blockSize = XH.MX.MX;
-            int blockCount = XH.MX.XX;
+            int blockSize = AppPrefs.Instance.FFTFrame;
+            int blockCount = AppPrefs.Instance.STFT;
             if ((0x400 == blockSize) && (4 == blockCount))
             {
                 this.qualityTrackBar.Value = 1;
@@ -54,15 +54,15 @@ namespace A
                 this.qualityTrackBar.Value = 4;
             }
             this.initialQuality = this.qualityTrackBar.Value;
-            this.sensitivityTrackBar.Value = XH.MX.SX;
+            this.sensitivityTrackBar.Value = AppPrefs.Instance.MorphThreshold;
             this.initialSensitivity = this.sensitivityTrackBar.Value;
             // Set here because the designer gives no range. A stored gain outside 0 to 7, or a
             // sensitivity outside 0 to 3200, makes the TrackBar throw ArgumentOutOfRangeException.
             // The float cast drops any fraction.
             this.gainTrackBar.SetRange(0, 7);
             this.gainTrackBar.TickFrequency = 1;
-            this.gainTrackBar.Value = (int) XH.MX.BX;
-            this.optionCheckBox.Checked = XH.MX.m_;
+            this.gainTrackBar.Value = (int) AppPrefs.Instance.FullDuplexDelay;
+            this.optionCheckBox.Checked = AppPrefs.Instance.EchoCancel;
         }
 
         public UX y_
@@ -108,13 +108,13 @@ namespace A
             base.SuspendLayout();
             this.titleLabel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             this.titleLabel.BackColor = Color.Black;
-            this.titleLabel.Font = new System.Drawing.Font(WN.MX(0x5c), 14f, FontStyle.Bold, GraphicsUnit.Point, 0);
+            this.titleLabel.Font = new System.Drawing.Font(StringTable.Get(0x5c), 14f, FontStyle.Bold, GraphicsUnit.Point, 0);
             this.titleLabel.ForeColor = Color.White;
             this.titleLabel.Location = new Point(8, 0x10);
-            this.titleLabel.Name = WN.MX(0x696c);
+            this.titleLabel.Name = StringTable.Get(0x696c);
             this.titleLabel.Size = new Size(0x160, 40);
             this.titleLabel.TabIndex = 7;
-            this.titleLabel.Text = WN.MX(0x267d);
+            this.titleLabel.Text = StringTable.Get(0x267d);
             this.titleLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.groupBox.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.groupBox.Controls.Add(this.gainLabel);
@@ -133,101 +133,101 @@ namespace A
             this.groupBox.Controls.Add(this.titleLabel);
             this.groupBox.FlatStyle = FlatStyle.System;
             this.groupBox.Location = new Point(8, 0);
-            this.groupBox.Name = WN.MX(0x5dc5);
+            this.groupBox.Name = StringTable.Get(0x5dc5);
             this.groupBox.Size = new Size(0x170, 0x130);
             this.groupBox.TabIndex = 8;
             this.groupBox.TabStop = false;
             this.gainLabel.Location = new Point(8, 0xd8);
-            this.gainLabel.Name = WN.MX(0x3848);
+            this.gainLabel.Name = StringTable.Get(0x3848);
             this.gainLabel.Size = new Size(0x58, 0x17);
             this.gainLabel.TabIndex = 0x20;
-            this.gainLabel.Text = WN.MX(0x6983);
-            this.toolTip.SetToolTip(this.gainLabel, WN.MX(0x699e));
+            this.gainLabel.Text = StringTable.Get(0x6983);
+            this.toolTip.SetToolTip(this.gainLabel, StringTable.Get(0x699e));
             this.gainHighLabel.Location = new Point(0x130, 0xf8);
-            this.gainHighLabel.Name = WN.MX(0x2f3f);
+            this.gainHighLabel.Name = StringTable.Get(0x2f3f);
             this.gainHighLabel.Size = new Size(0x38, 0x17);
             this.gainHighLabel.TabIndex = 0x1f;
-            this.gainHighLabel.Text = WN.MX(0x69e1);
+            this.gainHighLabel.Text = StringTable.Get(0x69e1);
             this.gainHighLabel.TextAlign = System.Drawing.ContentAlignment.TopRight;
             this.gainLowLabel.Location = new Point(0x70, 0xf8);
-            this.gainLowLabel.Name = WN.MX(0x332c);
+            this.gainLowLabel.Name = StringTable.Get(0x332c);
             this.gainLowLabel.Size = new Size(0x30, 0x17);
             this.gainLowLabel.TabIndex = 30;
-            this.gainLowLabel.Text = WN.MX(0x69ea);
+            this.gainLowLabel.Text = StringTable.Get(0x69ea);
             this.gainTrackBar.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.gainTrackBar.AutoSize = false;
             this.gainTrackBar.Location = new Point(0x70, 0xd0);
-            this.gainTrackBar.Name = WN.MX(0x69f5);
+            this.gainTrackBar.Name = StringTable.Get(0x69f5);
             this.gainTrackBar.Size = new Size(0xf8, 40);
             this.gainTrackBar.TabIndex = 0x1d;
             this.optionCheckBox.FlatStyle = FlatStyle.System;
             this.optionCheckBox.Location = new Point(8, 0x110);
-            this.optionCheckBox.Name = WN.MX(0x3094);
+            this.optionCheckBox.Name = StringTable.Get(0x3094);
             this.optionCheckBox.Size = new Size(0xd8, 0x18);
             this.optionCheckBox.TabIndex = 0x1b;
-            this.optionCheckBox.Text = WN.MX(12463);
-            this.toolTip.SetToolTip(this.optionCheckBox, WN.MX(0x6a10));
+            this.optionCheckBox.Text = StringTable.Get(12463);
+            this.toolTip.SetToolTip(this.optionCheckBox, StringTable.Get(0x6a10));
             this.sensitivityHighLabel.Location = new Point(0x130, 0x70);
-            this.sensitivityHighLabel.Name = WN.MX(0x3167);
+            this.sensitivityHighLabel.Name = StringTable.Get(0x3167);
             this.sensitivityHighLabel.Size = new Size(0x38, 0x17);
             this.sensitivityHighLabel.TabIndex = 0x1a;
-            this.sensitivityHighLabel.Text = WN.MX(0x6a4f);
+            this.sensitivityHighLabel.Text = StringTable.Get(0x6a4f);
             this.sensitivityHighLabel.TextAlign = System.Drawing.ContentAlignment.TopRight;
             this.sensitivityLowLabel.Location = new Point(0x70, 0x70);
-            this.sensitivityLowLabel.Name = WN.MX(0x3012);
+            this.sensitivityLowLabel.Name = StringTable.Get(0x3012);
             this.sensitivityLowLabel.Size = new Size(0x30, 0x17);
             this.sensitivityLowLabel.TabIndex = 0x19;
-            this.sensitivityLowLabel.Text = WN.MX(0x6a58);
+            this.sensitivityLowLabel.Text = StringTable.Get(0x6a58);
             this.sensitivityTrackBar.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.sensitivityTrackBar.AutoSize = false;
             this.sensitivityTrackBar.LargeChange = 1;
             this.sensitivityTrackBar.Location = new Point(0x70, 80);
             this.sensitivityTrackBar.Maximum = 0xc80;
-            this.sensitivityTrackBar.Name = WN.MX(0x6a5f);
+            this.sensitivityTrackBar.Name = StringTable.Get(0x6a5f);
             this.sensitivityTrackBar.Size = new Size(0xf8, 0x20);
             this.sensitivityTrackBar.TabIndex = 0x18;
             this.sensitivityTrackBar.TickFrequency = 100;
-            this.toolTip.SetToolTip(this.sensitivityTrackBar, WN.MX(0x6a8c));
+            this.toolTip.SetToolTip(this.sensitivityTrackBar, StringTable.Get(0x6a8c));
             this.sensitivityTrackBar.Value = 0x4b0;
             this.sensitivityLabel.Location = new Point(8, 0x58);
-            this.sensitivityLabel.Name = WN.MX(0x278);
+            this.sensitivityLabel.Name = StringTable.Get(0x278);
             this.sensitivityLabel.Size = new Size(0x60, 0x17);
             this.sensitivityLabel.TabIndex = 0x17;
-            this.sensitivityLabel.Text = WN.MX(0x6ac9);
-            this.toolTip.SetToolTip(this.sensitivityLabel, WN.MX(0x6aea));
+            this.sensitivityLabel.Text = StringTable.Get(0x6ac9);
+            this.toolTip.SetToolTip(this.sensitivityLabel, StringTable.Get(0x6aea));
             this.qualityHighLabel.Location = new Point(0x130, 0xb0);
-            this.qualityHighLabel.Name = WN.MX(0x6b2b);
+            this.qualityHighLabel.Name = StringTable.Get(0x6b2b);
             this.qualityHighLabel.Size = new Size(0x38, 0x17);
             this.qualityHighLabel.TabIndex = 0x13;
-            this.qualityHighLabel.Text = WN.MX(0x6a4f);
+            this.qualityHighLabel.Text = StringTable.Get(0x6a4f);
             this.qualityHighLabel.TextAlign = System.Drawing.ContentAlignment.TopRight;
             this.qualityLowLabel.Location = new Point(0x70, 0xb0);
-            this.qualityLowLabel.Name = WN.MX(0x6b3a);
+            this.qualityLowLabel.Name = StringTable.Get(0x6b3a);
             this.qualityLowLabel.Size = new Size(0x30, 0x17);
             this.qualityLowLabel.TabIndex = 0x12;
-            this.qualityLowLabel.Text = WN.MX(0x6a58);
+            this.qualityLowLabel.Text = StringTable.Get(0x6a58);
             this.qualityTrackBar.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.qualityTrackBar.AutoSize = false;
             this.qualityTrackBar.LargeChange = 1;
             this.qualityTrackBar.Location = new Point(0x70, 0x90);
             this.qualityTrackBar.Maximum = 4;
             this.qualityTrackBar.Minimum = 1;
-            this.qualityTrackBar.Name = WN.MX(0x6b47);
+            this.qualityTrackBar.Name = StringTable.Get(0x6b47);
             this.qualityTrackBar.Size = new Size(0xf8, 0x20);
             this.qualityTrackBar.TabIndex = 0x11;
-            this.toolTip.SetToolTip(this.qualityTrackBar, WN.MX(0x6b66));
+            this.toolTip.SetToolTip(this.qualityTrackBar, StringTable.Get(0x6b66));
             this.qualityTrackBar.Value = 3;
             this.qualityTrackBar.Scroll += new EventHandler(this.qualityTrackBar_Scroll);
             this.qualityLabel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.qualityLabel.Location = new Point(8, 0x90);
-            this.qualityLabel.Name = WN.MX(0x6ba3);
+            this.qualityLabel.Name = StringTable.Get(0x6ba3);
             this.qualityLabel.Size = new Size(0x60, 0x17);
             this.qualityLabel.TabIndex = 0x10;
-            this.qualityLabel.Text = WN.MX(0x6bbc);
+            this.qualityLabel.Text = StringTable.Get(0x6bbc);
             this.qualityLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            this.toolTip.SetToolTip(this.qualityLabel, WN.MX(0x6b66));
+            this.toolTip.SetToolTip(this.qualityLabel, StringTable.Get(0x6b66));
             this.Controls.Add(this.groupBox);
-            this.Name = WN.MX(0x6bd9);
+            this.Name = StringTable.Get(0x6bd9);
             this.Size = new Size(0x188, 310);
             this.Load += new EventHandler(this.ZN_Load);
             this.HelpRequested += new HelpEventHandler(this.ZN_HelpRequested);
@@ -240,18 +240,18 @@ namespace A
 
         /// <summary>
         /// The option and gain are always written. Sensitivity is written only when moved, and then
-        /// QB.MX.TX(this) runs, possibly a second time after ApplyQuality.
+        /// RaiseResetRequested runs, possibly a second time after ApplyQuality.
         /// </summary>
         public bool MX()
         {
-            XH.MX.m_ = this.optionCheckBox.Checked;
+            AppPrefs.Instance.EchoCancel = this.optionCheckBox.Checked;
             this.ApplyQuality();
             if (this.initialSensitivity != this.sensitivityTrackBar.Value)
             {
-                XH.MX.SX = this.sensitivityTrackBar.Value;
-                QB.MX.TX(this);
+                AppPrefs.Instance.MorphThreshold = this.sensitivityTrackBar.Value;
+                UIEvents.Instance.RaiseResetRequested(this);
             }
-            XH.MX.BX = (float) this.gainTrackBar.Value;
+            AppPrefs.Instance.FullDuplexDelay = (float) this.gainTrackBar.Value;
             return true;
         }
 
@@ -264,50 +264,50 @@ namespace A
             switch (this.qualityTrackBar.Value)
             {
                 case 1:
-                    XH.MX.MX = 0x400;
-                    XH.MX.XX = 4;
+                    AppPrefs.Instance.FFTFrame = 0x400;
+                    AppPrefs.Instance.STFT = 4;
                     break;
 
                 case 2:
-                    XH.MX.MX = 0x800;
-                    XH.MX.XX = 4;
+                    AppPrefs.Instance.FFTFrame = 0x800;
+                    AppPrefs.Instance.STFT = 4;
                     break;
 
                 case 3:
-                    XH.MX.MX = 0x800;
-                    XH.MX.XX = 8;
+                    AppPrefs.Instance.FFTFrame = 0x800;
+                    AppPrefs.Instance.STFT = 8;
                     break;
 
                 case 4:
-                    XH.MX.MX = 0x800;
-                    XH.MX.XX = 0x10;
+                    AppPrefs.Instance.FFTFrame = 0x800;
+                    AppPrefs.Instance.STFT = 0x10;
                     break;
             }
             if (this.initialQuality != this.qualityTrackBar.Value)
             {
-                QB.MX.TX(this);
+                UIEvents.Instance.RaiseResetRequested(this);
             }
         }
 
         private void ZN_Load(object sender, EventArgs e)
         {
             // Replaces the quality tooltip set in InitializeComponent.
-            this.toolTip.SetToolTip(this.qualityTrackBar, WN.MX(0x6bfc));
-            this.toolTip.SetToolTip(this.gainTrackBar, WN.MX(0x6d5e));
+            this.toolTip.SetToolTip(this.qualityTrackBar, StringTable.Get(0x6bfc));
+            this.toolTip.SetToolTip(this.gainTrackBar, StringTable.Get(0x6d5e));
         }
 
         private void ZN_HelpRequested(object sender, HelpEventArgs e)
         {
             try
             {
-                int helpId = NZ.q_;
+                int helpId = UpgradePrompt.ProductCode;
                 string helpBase = AT.bf;
-                string text = string.Format(WN.MX(0x6dcd), helpBase, helpId);
+                string text = string.Format(StringTable.Get(0x6dcd), helpBase, helpId);
                 FB.MX(this, text);
             }
             catch
             {
-                System.Windows.Forms.MessageBox.Show(this, WN.MX(0x27b2), WN.MX(0x2817));
+                System.Windows.Forms.MessageBox.Show(this, StringTable.Get(0x27b2), StringTable.Get(0x2817));
             }
             e.Handled = true;
         }
@@ -321,9 +321,9 @@ namespace A
             if (this.qualityTrackBar.Value > 2)
             {
                 this.qualityTrackBar.Value = 2;
-                DialogResult result = new ZZ { 
-                    MX = WN.MX(0x6e99),
-                    p_ = WN.MX(0x6ecc)
+                DialogResult result = new UpgradeDialog { 
+                    FeatureName = StringTable.Get(0x6e99),
+                    Message = StringTable.Get(0x6ecc)
                 }.ShowDialog();
             }
         }

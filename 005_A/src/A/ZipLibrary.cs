@@ -43,7 +43,7 @@ namespace A
         /// <returns></returns>
         public string[] GetFileNames(string directory)
         {
-            return zipFile.MX(directory);
+            return zipFile.GetFileNames(directory);
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace A
         /// <returns></returns>
         public bool Contains(string file)
         {
-            return zipFile.MX(file);
+            return zipFile.Contains(file);
         }
     }
 }

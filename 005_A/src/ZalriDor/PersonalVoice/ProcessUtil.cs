@@ -94,7 +94,7 @@ namespace ZalriDor.PersonalVoice
       // The name includes the executable file name. createdNew reflects whether the named mutex
       // already exists, not who owns it. The handle held in the static field keeps it existing
       // after release, so later instances see false.
-      mutex = new Mutex(true, MorphStrings.GetString(15972) + exeName, out unique);
+      mutex = new Mutex(true, A.StringTable.Get(15972) + exeName, out unique);
 
       if (unique)
       {

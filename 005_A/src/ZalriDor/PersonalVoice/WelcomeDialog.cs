@@ -88,7 +88,7 @@ namespace ZalriDor.PersonalVoice
 
     private void WelcomeDialog_Load(object sender, System.EventArgs e)
     {      
-      g_scriptText    = MorphStrings.GetString(14787);
+      g_scriptText    = A.StringTable.Get(14787);
       g_scriptWordArray = new ArrayList();
       // Splitting on single spaces yields empty entries for repeated spaces, and these are
       // skipped.
@@ -125,13 +125,13 @@ namespace ZalriDor.PersonalVoice
 
       if (isReady)
       {
-        m_morphLabel.Text = MorphStrings.GetString(14878);
-        m_playLabel.Text = MorphStrings.GetString(14921);
+        m_morphLabel.Text = A.StringTable.Get(14878);
+        m_playLabel.Text = A.StringTable.Get(14921);
       }
       else
       {
-        m_morphLabel.Text = MorphStrings.GetString(13299);
-        m_playLabel.Text = MorphStrings.GetString(13195);
+        m_morphLabel.Text = A.StringTable.Get(13299);
+        m_playLabel.Text = A.StringTable.Get(13195);
       }
 
       m_morphController.UpdateStatus();
@@ -201,16 +201,16 @@ namespace ZalriDor.PersonalVoice
 
       if (System.IO.File.Exists(m_wordFile))
       {
-        string title = MorphStrings.GetString(11243);
+        string title = A.StringTable.Get(11243);
         string profilePath = MorphPaths.Current.GetProfileDirectory();
-        profilePath = String.Concat(profilePath, MorphStrings.GetString(7981), title, MorphStrings.GetString(11266));
+        profilePath = String.Concat(profilePath, A.StringTable.Get(7981), title, A.StringTable.Get(11266));
         // Overwrite is on, so training again replaces the profile file from an earlier run.
         System.IO.File.Copy(m_wordFile, profilePath, true);
 
         ZalriDor.VoiceMorph.LearningProfile profile = new ZalriDor.VoiceMorph.LearningProfile();
         profile.FilePath = profilePath;
         profile.Title = title;
-        profile.Description = MorphStrings.GetString(11275);
+        profile.Description = A.StringTable.Get(11275);
 
         m_trainer.Profile = profile;
         m_trainer.Mode = LearningSettings.Current.Mode;
@@ -219,7 +219,7 @@ namespace ZalriDor.PersonalVoice
         return;
       }
 
-      DialogResult r = MessageBox.Show(MorphStrings.GetString(15006));
+      DialogResult r = MessageBox.Show(A.StringTable.Get(15006));
       m_morphController.GoBack();
     }
 
@@ -233,12 +233,12 @@ namespace ZalriDor.PersonalVoice
       {
         // The help address is formatted with the current hint id.
         int tag = HelpState.m_hintId;
-        string url = String.Format(MorphStrings.GetString(15067), tag);
+        string url = String.Format(A.StringTable.Get(15067), tag);
         HelpContentDialog.Show(this, url);
       }  
       catch 
       {
-        MessageBox.Show(this, MorphStrings.GetString(10162), MorphStrings.GetString(10263));
+        MessageBox.Show(this, A.StringTable.Get(10162), A.StringTable.Get(10263));
       }       
     }
 
@@ -247,12 +247,12 @@ namespace ZalriDor.PersonalVoice
       try
       {
         int tag = HelpState.m_hintId;
-        string url = String.Format(MorphStrings.GetString(15211), tag);
+        string url = String.Format(A.StringTable.Get(15211), tag);
         HelpContentDialog.Show(this, url);
       }  
       catch 
       {
-        DialogResult r = MessageBox.Show(this, MorphStrings.GetString(10162), MorphStrings.GetString(10263));
+        DialogResult r = MessageBox.Show(this, A.StringTable.Get(10162), A.StringTable.Get(10263));
       }
 
       // Marks the help request handled, so WinForms does not pass it on to parent controls.
@@ -325,20 +325,20 @@ namespace ZalriDor.PersonalVoice
 
       if (m_testHadImpulse == false)
       {
-        m_replayButtonStatus.Text = MorphStrings.GetString(15389);
+        m_replayButtonStatus.Text = A.StringTable.Get(15389);
         m_replayButtonStatus.ForeColor = Color.Red;
         m_retryLink.Visible = true;
         m_replayButtonStatus.Visible = true;
       }
       else
       {
-        m_replayButtonStatus.Text = MorphStrings.GetString(15418);
+        m_replayButtonStatus.Text = A.StringTable.Get(15418);
         m_replayButtonStatus.ForeColor = Color.Green;
         m_retryLink.Visible = false;
         m_replayButtonStatus.Visible = true;
       }
 
-      m_testButton.Text = MorphStrings.GetString(7220);
+      m_testButton.Text = A.StringTable.Get(7220);
       m_replayButton.Enabled = true;
       // The test counts as completed and Next is enabled whether or not speech was detected. Only
       // the status text and the retry link differ.
@@ -351,7 +351,7 @@ namespace ZalriDor.PersonalVoice
       m_replayTimer.Stop();
       m_replayTimer.Enabled = false;
       m_voiceMorph.StopPlay();
-      m_replayButton.Text = MorphStrings.GetString(14119);
+      m_replayButton.Text = A.StringTable.Get(14119);
     }
 
     // End fragment playback by stopping timers and resetting buton
@@ -364,7 +364,7 @@ namespace ZalriDor.PersonalVoice
     {
       // The button text doubles as playback state. While it shows string 15439, playback is
       // running and a click stops it.
-      if (m_replayButton.Text == MorphStrings.GetString(15439))
+      if (m_replayButton.Text == A.StringTable.Get(15439))
       {
         this.ReplayClear();
       }
@@ -373,7 +373,7 @@ namespace ZalriDor.PersonalVoice
         if (System.IO.File.Exists(m_wordFile))
         {
           m_voiceMorph.Play(m_wordFile, this, MorphSettings.MainSettings.m_driver, 1.0);
-          m_replayButton.Text = MorphStrings.GetString(15439);
+          m_replayButton.Text = A.StringTable.Get(15439);
           System.IO.FileInfo fi = new System.IO.FileInfo(m_wordFile);
           // Sets the replay length to the file size divided by 44100 bytes per second, in
           // milliseconds, with a floor of one second. For example, 88200 bytes gives 2 s, so 2000
@@ -411,7 +411,7 @@ namespace ZalriDor.PersonalVoice
         m_testImpulseTimer.AutoReset = true;
         m_testImpulseTimer.Enabled = true;
         m_testImpulseTimer.Start();
-        m_testButton.Text = MorphStrings.GetString(15439);
+        m_testButton.Text = A.StringTable.Get(15439);
         m_replayButton.Enabled = false;
         // These reset the result flag, the status and the indicator, so a retry does not keep the
         // previous outcome.
@@ -473,17 +473,17 @@ namespace ZalriDor.PersonalVoice
         // If the first launch fails, a second target is tried, and only if both fail is a message
         // shown.
         System.Diagnostics.Process p;        
-        p = System.Diagnostics.Process.Start(MorphStrings.GetString(15448), MorphStrings.GetString(15473));
+        p = System.Diagnostics.Process.Start(A.StringTable.Get(15448), A.StringTable.Get(15473));
       }
       catch
       {
         try
         {
-          System.Diagnostics.Process p = System.Diagnostics.Process.Start(MorphStrings.GetString(15486));
+          System.Diagnostics.Process p = System.Diagnostics.Process.Start(A.StringTable.Get(15486));
         }
         catch
         {
-          System.Windows.Forms.MessageBox.Show(MorphStrings.GetString(15507), MorphStrings.GetString(15753));          
+          System.Windows.Forms.MessageBox.Show(A.StringTable.Get(15507), A.StringTable.Get(15753));          
         }
       }
     }
@@ -498,19 +498,19 @@ namespace ZalriDor.PersonalVoice
         {
           // Opens the key writable and creates it if missing. All values are written before the
           // setup process starts.
-          RegistryKey softwareKey  = rootKey.OpenSubKey(MorphStrings.GetString(7135), true);
+          RegistryKey softwareKey  = rootKey.OpenSubKey(A.StringTable.Get(7135), true);
           if (softwareKey == null)
           {
-            softwareKey = rootKey.CreateSubKey(MorphStrings.GetString(7135));
+            softwareKey = rootKey.CreateSubKey(A.StringTable.Get(7135));
           }
 
           if (softwareKey != null)
           {
-            softwareKey.SetValue(MorphStrings.GetString(7220), MorphStrings.GetString(7233));
-            softwareKey.SetValue(MorphStrings.GetString(7286), MorphStrings.GetString(7233));
+            softwareKey.SetValue(A.StringTable.Get(7220), A.StringTable.Get(7233));
+            softwareKey.SetValue(A.StringTable.Get(7286), A.StringTable.Get(7233));
 
-            softwareKey.SetValue(MorphStrings.GetString(7329), 0);
-            softwareKey.SetValue(MorphStrings.GetString(7356), 0);
+            softwareKey.SetValue(A.StringTable.Get(7329), 0);
+            softwareKey.SetValue(A.StringTable.Get(7356), 0);
           }
         }
 
@@ -519,24 +519,24 @@ namespace ZalriDor.PersonalVoice
         if (Environment.OSVersion.Version.Major > 5)
         {
           System.Diagnostics.Process p;        
-          p = System.Diagnostics.Process.Start(MorphStrings.GetString(7419), MorphStrings.GetString(7434));
+          p = System.Diagnostics.Process.Start(A.StringTable.Get(7419), A.StringTable.Get(7434));
         }
         else
         {
           System.Diagnostics.Process p;        
-          p = System.Diagnostics.Process.Start(MorphStrings.GetString(7419), MorphStrings.GetString(7459));
+          p = System.Diagnostics.Process.Start(A.StringTable.Get(7419), A.StringTable.Get(7459));
         }
       }
       catch(Exception exc)
       {
-        System.Windows.Forms.MessageBox.Show(MorphStrings.GetString(7484) + exc.Message, MorphStrings.GetString(7650));
+        System.Windows.Forms.MessageBox.Show(A.StringTable.Get(7484) + exc.Message, A.StringTable.Get(7650));
       }
     }
 
     private void JrHelpLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
     {
       int tag = HelpState.m_hintId;
-      string url = String.Format(MorphStrings.GetString(15794), tag);
+      string url = String.Format(A.StringTable.Get(15794), tag);
       HelpContentDialog.Show(this, url);
     }
   }

@@ -152,6 +152,10 @@ namespace ZalriDor.VoiceMorph
         AutoDetectVolume,
         // Whether or not to suppress the low-pitched tone test for 
         // monkey screeches
-        SuppressScreechTest
+        SuppressScreechTest,
+        // Whether the player shuffles its list
+        Shuffle,
+        // Whether the player starts its list by itself
+        AutoPlay
     };
 }

@@ -1,0 +1,126 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace A
+{
+	/// <summary>
+	/// The preset list: product nodes with their presets under them, drawn one row each from
+	/// TopIndex on. Clicking a preset selects it.
+	/// </summary>
+	public class HB : Control
+	{
+		private const int RowHeight = 18;
+		private ItemCollection nodes = new ItemCollection();
+		private ET selectedItem;
+		private int topIndex;
+
+		// Product icons for built-in (d_, e_) and learned (f_, g_) presets, small and large.
+		public Image d_;
+		public Image e_;
+		public Image f_;
+		public Image g_;
+
+		public event LB ItemSelected;
+
+		public HB()
+		{
+			SetStyle(ControlStyles.DoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.ResizeRedraw, true);
+		}
+
+		public ItemCollection MX
+		{
+			get { return nodes; }
+		}
+
+		/// <summary>
+		/// Removes a node from wherever it is in the list.
+		/// </summary>
+		public void XX(ET node)
+		{
+			if (node.Parent != null)
+				node.Parent.Nodes.Remove(node);
+			else
+				nodes.Remove(node);
+			if (selectedItem == node)
+				selectedItem = null;
+			Invalidate();
+		}
+
+		public ET SelectedItem
+		{
+			get { return selectedItem; }
+			set
+			{
+				selectedItem = value;
+				Invalidate();
+				if (ItemSelected != null)
+					ItemSelected(this, value);
+			}
+		}
+
+		public int TopIndex
+		{
+			get { return topIndex; }
+			set
+			{
+				topIndex = Math.Max(0, Math.Min(value, RowCount - 1));
+				Invalidate();
+			}
+		}
+
+		public int RowCount
+		{
+			get { return Rows().Count; }
+		}
+
+		public int VisibleRowCount
+		{
+			get { return Math.Max(1, ClientSize.Height / RowHeight); }
+		}
+
+		private ArrayList Rows()
+		{
+			ArrayList rows = new ArrayList();
+			foreach (ET product in nodes)
+			{
+				rows.Add(product);
+				foreach (ET preset in product.Nodes)
+					rows.Add(preset);
+			}
+			return rows;
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			ArrayList rows = Rows();
+			using (Brush text = new SolidBrush(ForeColor))
+			using (Brush highlight = new SolidBrush(SystemColors.Highlight))
+			using (Font bold = new Font(Font, FontStyle.Bold))
+			{
+				for (int i = topIndex; i < rows.Count && (i - topIndex) * RowHeight < ClientSize.Height; i++)
+				{
+					ET node = (ET)rows[i];
+					int top = (i - topIndex) * RowHeight;
+					int left = node.Parent == null ? 2 : 20;
+					if (node == selectedItem)
+						e.Graphics.FillRectangle(highlight, 0, top, ClientSize.Width, RowHeight);
+					if (node.SmallImage != null)
+						e.Graphics.DrawImage(node.SmallImage, left, top + 1, 16, 16);
+					e.Graphics.DrawString(node.Text, node.Parent == null ? bold : Font, text, left + (node.SmallImage != null ? 18 : 0), top + 2);
+				}
+			}
+			base.OnPaint(e);
+		}
+
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			ArrayList rows = Rows();
+			int row = topIndex + e.Y / RowHeight;
+			if (row < rows.Count && ((ET)rows[row]).Parent != null)
+				SelectedItem = (ET)rows[row];
+			base.OnMouseDown(e);
+		}
+	}
+}
