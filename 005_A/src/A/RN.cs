@@ -58,7 +58,7 @@ namespace A
 
 			keyResult = String.Empty;
 
-			dlg = new XX(this.onHotKeySelection);
+			dlg = new XX(this.onHotKeyChanged);
 		}
 
 		// -----------------------------------------------------------------

@@ -1,0 +1,367 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Windows.Forms;
+using ZalriDor.PersonalVoice;
+using ZalriDor.VoiceMorph;
+
+namespace A
+{
+	/// <summary>
+	/// The main window: the menu bar, the caption panel with the current preset's name, the preset
+	/// list with its scroll bar, and the text elements of the skin. It owns the engine and hands
+	/// it on.
+	/// </summary>
+	public class AZ : Form
+	{
+		private SkinMenuBar menuBar;
+		private SkinnedCaptionPanel captionPanel;
+		private HB presetList;
+		private VerticalScrollBar listScrollBar;
+		private ArrayList textElements = new ArrayList();
+		private UX engine = new UX();
+
+		[STAThread]
+		static void Main()
+		{
+			AssemblyResolver.Initialize();
+			Start();
+		}
+
+		// Separate from Main, so nothing here is resolved before the resolver is in place.
+		static void Start()
+		{
+			AppPrefs.Instance.Load();
+			new UpgradePrompt();
+			PresetManager.Instance.Load();
+			Application.EnableVisualStyles();
+			ProcessUtil.AttemptApplicationStart(new AZ());
+		}
+
+		public AZ()
+		{
+			InitializeComponent();
+			this.menuBar.MainForm = this;
+			this.presetList.ItemSelected += new LB(this.presetList_ItemSelected);
+			this.listScrollBar.Scroll += new FT(this.listScrollBar_Scroll);
+			UIEvents.Instance.CloseRequested += new UB(this.OnCloseRequested);
+			UIEvents.Instance.ResetRequested += new AB(this.OnResetRequested);
+			UIEvents.Instance.PresetsChanged += new DB(this.OnPresetsChanged);
+			UIEvents.Instance.PresetSelected += new CB(this.OnPresetSelected);
+		}
+
+		public UX Engine
+		{
+			get { return engine; }
+		}
+
+		public HB PresetList
+		{
+			get { return presetList; }
+		}
+
+		private void InitializeComponent()
+		{
+			this.menuBar = new SkinMenuBar();
+			this.captionPanel = new SkinnedCaptionPanel();
+			this.presetList = new HB();
+			this.listScrollBar = new VerticalScrollBar();
+			this.SuspendLayout();
+			this.menuBar.Location = new Point(0, 0);
+			this.menuBar.Size = new Size(300, 24);
+			this.captionPanel.Location = new Point(8, 32);
+			this.captionPanel.Size = new Size(284, 28);
+			this.presetList.Location = new Point(8, 68);
+			this.presetList.Size = new Size(266, 340);
+			this.presetList.BackColor = SystemColors.Window;
+			this.listScrollBar.Location = new Point(276, 68);
+			this.listScrollBar.Size = new Size(16, 340);
+			this.ClientSize = new Size(300, 416);
+			this.Controls.Add(this.menuBar);
+			this.Controls.Add(this.captionPanel);
+			this.Controls.Add(this.presetList);
+			this.Controls.Add(this.listScrollBar);
+			this.Text = Application.ProductName;
+			this.Load += new EventHandler(this.AZ_Load);
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.AZ_Closing);
+			this.ResumeLayout(false);
+		}
+
+		private void AZ_Load(object sender, EventArgs e)
+		{
+			AppPrefs prefs = AppPrefs.Instance;
+			if (!prefs.AppSize.IsEmpty)
+			{
+				this.StartPosition = FormStartPosition.Manual;
+				this.Location = prefs.AppLocation;
+				this.Size = prefs.AppSize;
+			}
+			this.WindowState = prefs.AppWindowState;
+			this.Opacity = prefs.MaxOpacity;
+			LoadSkin();
+			engine.Open(this);
+			HT.Instance.Engine = engine;
+			HT.Instance.TargetControl = this;
+			FillPresetList();
+			SelectPreset(PresetManager.Instance.GetPreset(prefs.LastPreset));
+		}
+
+		private void AZ_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+		{
+			AppPrefs prefs = AppPrefs.Instance;
+			prefs.AppWindowState = this.WindowState == FormWindowState.Minimized ? FormWindowState.Normal : this.WindowState;
+			if (this.WindowState == FormWindowState.Normal)
+			{
+				prefs.AppLocation = this.Location;
+				prefs.AppSize = this.Size;
+			}
+			prefs.Save();
+			engine.Close();
+		}
+
+		/// <summary>
+		/// Opens the chosen skin (or the first) and draws the window from it.
+		/// </summary>
+		private void LoadSkin()
+		{
+			UH skin = UH.Instance;
+			if (!skin.Open(AppPrefs.Instance.SkinName))
+				return;
+			captionPanel.Skin = skin.Caption;
+			textElements.Clear();
+			foreach (DL definition in skin.Texts)
+				textElements.Add(new TextElement(definition));
+			menuBar.BarImage = skin.Image("MenuBar", "image");
+			string color = skin.Value("MenuBar", "color");
+			if (color.Length > 0)
+				menuBar.ForeColor = ColorTranslator.FromHtml(color);
+			color = skin.Value("MenuBar", "highlightColor");
+			if (color.Length > 0)
+				menuBar.HighlightColor = ColorTranslator.FromHtml(color);
+			listScrollBar.UpArrowImage = skin.Image("ScrollBar", "up");
+			listScrollBar.UpArrowHotImage = skin.Image("ScrollBar", "upHot");
+			listScrollBar.UpArrowPressedImage = skin.Image("ScrollBar", "upPressed");
+			listScrollBar.DownArrowImage = skin.Image("ScrollBar", "down");
+			listScrollBar.DownArrowHotImage = skin.Image("ScrollBar", "downHot");
+			listScrollBar.DownArrowPressedImage = skin.Image("ScrollBar", "downPressed");
+			listScrollBar.ShaftImage = skin.Image("ScrollBar", "shaft");
+			listScrollBar.ShaftTopImage = skin.Image("ScrollBar", "shaftTop");
+			listScrollBar.ShaftBottomImage = skin.Image("ScrollBar", "shaftBottom");
+			listScrollBar.ThumbImage = skin.Image("ScrollBar", "thumb");
+			listScrollBar.ThumbHotImage = skin.Image("ScrollBar", "thumbHot");
+			listScrollBar.ThumbPressedImage = skin.Image("ScrollBar", "thumbPressed");
+			if (listScrollBar.UpArrowImage != null)
+				listScrollBar.ArrowHeight = listScrollBar.UpArrowImage.Height;
+			Invalidate(true);
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			foreach (TextElement element in textElements)
+				element.Draw(e.Graphics, new Rectangle(element.Location, element.Size), ClientRectangle);
+		}
+
+		private void FillPresetList()
+		{
+			presetList.MX.Clear();
+			PresetManager.Instance.AddPresetNodes(presetList);
+			listScrollBar.Maximum = Math.Max(presetList.RowCount, 1);
+			listScrollBar.LargeChange = Math.Min(presetList.VisibleRowCount, listScrollBar.Maximum);
+			presetList.Invalidate();
+		}
+
+		private ET FindNode(PresetItem preset)
+		{
+			foreach (ET product in presetList.MX)
+			{
+				foreach (ET node in product.Nodes)
+				{
+					if (node.Tag == preset)
+						return node;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Selects a preset in the list, which makes it current.
+		/// </summary>
+		public void SelectPreset(PresetItem preset)
+		{
+			ET node = preset == null ? null : FindNode(preset);
+			if (node != null)
+				presetList.SelectedItem = node;
+		}
+
+		private void presetList_ItemSelected(object sender, ET item)
+		{
+			PresetItem preset = item == null ? null : item.Tag as PresetItem;
+			PH.Instance.Current = preset;
+			if (preset != null)
+			{
+				AppPrefs.Instance.LastPreset = preset.PresetID;
+				captionPanel.Caption = preset.PresetName;
+				engine.SetVoice(preset);
+				PresetManager.Instance.PlaySample(preset, 1.0);
+			}
+		}
+
+		private void listScrollBar_Scroll(object sender, KT action)
+		{
+			presetList.TopIndex = listScrollBar.Value;
+		}
+
+		private void OnCloseRequested(object sender)
+		{
+			Close();
+		}
+
+		private void OnResetRequested(object sender)
+		{
+			engine.Close();
+			engine.Open(this);
+		}
+
+		private void OnPresetsChanged(object sender)
+		{
+			FillPresetList();
+			SelectPreset(PH.Instance.Current);
+		}
+
+		private void OnPresetSelected(object sender, PresetItem preset)
+		{
+			PH.Instance.Current = preset;
+		}
+
+		// ---- called by the menu bar and the locked-feature dialog ----
+
+		/// <summary>
+		/// Opens the options dialog; a changed skin is loaded after OK.
+		/// </summary>
+		public void ZX()
+		{
+			using (MH options = new MH(engine))
+			{
+				if (options.ShowDialog(this) == DialogResult.OK && options.MX)
+					LoadSkin();
+			}
+		}
+
+		/// <summary>
+		/// Opens the about box.
+		/// </summary>
+		public void HX()
+		{
+			using (TT about = new TT())
+				about.ShowDialog(this);
+		}
+
+		/// <summary>
+		/// Restores the window after a dialog.
+		/// </summary>
+		public void DX()
+		{
+			this.Opacity = AppPrefs.Instance.MaxOpacity;
+			Invalidate(true);
+		}
+
+		/// <summary>
+		/// Turns the engine on or off; returns the new state.
+		/// </summary>
+		public bool acd()
+		{
+			bool on = !AppPrefs.Instance.AudioEngineOn;
+			AppPrefs.Instance.AudioEngineOn = on;
+			engine.Running = on;
+			return on;
+		}
+
+		/// <summary>
+		/// Turns listening (full duplex) on or off; returns the new state.
+		/// </summary>
+		public bool acg()
+		{
+			bool on = !AppPrefs.Instance.DuplexOn;
+			AppPrefs.Instance.DuplexOn = on;
+			engine.SetListen(on);
+			return on;
+		}
+
+		/// <summary>
+		/// Mutes or unmutes the microphone.
+		/// </summary>
+		public void TX(bool mute)
+		{
+			AppPrefs.Instance.MuteMicrophone = mute;
+			engine.SetMute(mute);
+		}
+
+		/// <summary>
+		/// Prepares the player menu: the selected preset is the current one.
+		/// </summary>
+		public void acj()
+		{
+			ET node = presetList.SelectedItem;
+			PH.Instance.Current = node == null ? null : node.Tag as PresetItem;
+		}
+
+		/// <summary>
+		/// Whether the current preset is a user preset.
+		/// </summary>
+		public bool aci()
+		{
+			return PH.Instance.Current != null && PH.Instance.MX(PH.Instance.Current) != null;
+		}
+
+		/// <summary>
+		/// Adds a user preset from the stored voice values, or from the current preset's.
+		/// </summary>
+		public void LX(bool fromCurrent)
+		{
+			AppPrefs prefs = AppPrefs.Instance;
+			PresetItem source = fromCurrent ? PH.Instance.Current : null;
+			EqualizerItem eq = source != null ? source.EQ : new EqualizerItem();
+			if (source == null)
+				eq.CopyFromEqualizer();
+			Guid id = PresetManager.Instance.AddUserPreset(PitchSettings.DefaultName,
+				source != null ? source.PitchShift : prefs.PitchShift,
+				source != null ? source.Timbre : prefs.TimbreShift,
+				source != null ? source.TimbreStrength : prefs.TimbreStrength,
+				string.Empty, string.Empty, string.Empty, eq.GetBandTable(), new ArrayList());
+			PresetItem preset = PresetManager.Instance.GetPreset(id);
+			PH.Instance.Add(new LearningItem(preset));
+			PH.Instance.Current = preset;
+			PresetManager.Instance.SetModified();
+		}
+
+		/// <summary>
+		/// Deletes the current user preset.
+		/// </summary>
+		public void AX()
+		{
+			PresetItem preset = PH.Instance.Current;
+			if (preset == null || PH.Instance.MX(preset) == null)
+				return;
+			PresetManager.Instance.RemovePresetNode(presetList, preset);
+			PresetManager.Instance.Presets.Remove(preset);
+			PH.Instance.Remove(preset);
+			PH.Instance.Current = null;
+			PresetManager.Instance.SetModified();
+		}
+
+		/// <summary>
+		/// Defines the hot key sequence of the current preset.
+		/// </summary>
+		public void GX()
+		{
+		}
+
+		/// <summary>
+		/// Trains the current user preset.
+		/// </summary>
+		public void SX()
+		{
+		}
+	}
+}

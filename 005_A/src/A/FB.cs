@@ -1,0 +1,64 @@
+using System.Diagnostics;
+using System.Text;
+using System.Windows.Forms;
+
+namespace A
+{
+	/// <summary>
+	/// Opens web and help addresses, and mail addresses, with the system's opener.
+	/// </summary>
+	public class FB
+	{
+		public static void MX(Control owner, string address)
+		{
+			Process.Start(address);
+		}
+
+		public static void XX(Control owner, string address)
+		{
+			Process.Start("mailto:" + address);
+		}
+	}
+
+	/// <summary>
+	/// Writes a mail to a recipient in the system's mail program.
+	/// </summary>
+	public class GH
+	{
+		private string address = string.Empty;
+
+		public void MX(string address, string name, bool flag)
+		{
+			this.address = address;
+		}
+
+		public void XX(string subject, string body)
+		{
+			StringBuilder mail = new StringBuilder(address);
+			mail.Append("?subject=").Append(System.Uri.EscapeDataString(subject));
+			mail.Append("&body=").Append(System.Uri.EscapeDataString(body));
+			FB.XX(null, mail.ToString());
+		}
+	}
+
+	/// <summary>
+	/// The program's product values: its product name, which every web and help address
+	/// starts from, and its product code.
+	/// </summary>
+	public class AT
+	{
+		public static string bf = Application.ProductName;
+		public static int LX = PitchSettings.PrimaryId;
+	}
+
+	/// <summary>
+	/// Completion arguments of the web service calls.
+	/// </summary>
+	public class UZ : System.EventArgs
+	{
+	}
+
+	public class DZ : System.EventArgs
+	{
+	}
+}
