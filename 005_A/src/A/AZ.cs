@@ -104,6 +104,9 @@ namespace A
 			HT.Instance.TargetControl = this;
 			FillPresetList();
 			SelectPreset(PresetManager.Instance.GetPreset(prefs.LastPreset));
+			// The personal-voice guide shows beside the main window while the stored setting asks for it.
+			if (prefs.TipOfDay)
+				new WelcomeDialog(engine).Show(this);
 		}
 
 		private void AZ_Closing(object sender, System.ComponentModel.CancelEventArgs e)
@@ -358,10 +361,41 @@ namespace A
 		}
 
 		/// <summary>
-		/// Trains the current user preset.
+		/// Trains the current user preset: a window shows the training's progress, and the voice
+		/// learned becomes the preset's learned item.
 		/// </summary>
 		public void SX()
 		{
+			ProgressMonitor monitor = new ProgressMonitor();
+			monitor.Profile = new LearningProfile();
+			monitor.Phrases = new ArrayList(new object[] { PH.Instance.Current });
+			monitor.Target = engine;
+			TrainingWindow(monitor).ShowDialog(this);
+			monitor.StopNow();
+			foreach (LearningItem item in monitor.Profile.LearnedItems)
+				PH.Instance.Add(item);
+		}
+
+		/// <summary>
+		/// A small window around a progress monitor: it starts the monitor when shown, and its
+		/// button closes it.
+		/// </summary>
+		private static Form TrainingWindow(ProgressMonitor monitor)
+		{
+			Form window = new Form();
+			Button close = new Button();
+			close.DialogResult = DialogResult.Cancel;
+			close.Bounds = new Rectangle(monitor.Width - 88, monitor.Height + 8, 80, 24);
+			close.Text = "Close";
+			window.CancelButton = close;
+			window.ClientSize = new Size(monitor.Width, monitor.Height + 40);
+			window.Controls.Add(monitor);
+			window.Controls.Add(close);
+			window.FormBorderStyle = FormBorderStyle.FixedDialog;
+			window.StartPosition = FormStartPosition.CenterParent;
+			window.Text = Application.ProductName;
+			window.Shown += delegate { monitor.StartUp(); };
+			return window;
 		}
 	}
 }

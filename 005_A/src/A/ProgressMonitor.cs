@@ -37,6 +37,12 @@ namespace A
 		/// </summary>
 		private System.ComponentModel.Container components = null;
 
+		public ProgressMonitor()
+		{
+			InitializeComponent();
+			images = new Hashtable();
+		}
+
         [System.ComponentModel.Browsable(false)]
         public LearningProfile Profile
 		{
@@ -192,6 +198,7 @@ namespace A
             UIEvents.Instance.RaisePresetSelected(this, null);
 
 			blGenerator = new SH(this.morphTarget, this.learnStream, this.target);
+			blGenerator.Progress += new SB(this.UpdateUI);
 			blGeneratorThread = new Thread( new ThreadStart(blGenerator.MX) );
 			blGeneratorThread.Start();
 		}

@@ -215,5 +215,92 @@ namespace A
 			}
 			MorphSupport.SetKeyCallback(owner.Handle, id, ref key, callback);
 		}
+
+		// ---- recording, replay and learning (the personal voice) ----
+
+		/// <summary>
+		/// Records the microphone to a WAV file for at most seconds; returns the engine's status
+		/// (0 when recording).
+		/// </summary>
+		public int StartRecord(string file, Guid device, ref BX settings, int seconds, bool flag, float sampleRate, int bitsPerSample, int channels)
+		{
+			return MorphSupport.StartRecordFromMic(file, device, ref settings, seconds, flag, sampleRate, bitsPerSample, channels);
+		}
+
+		public void StopRecord()
+		{
+			MorphSupport.StopRecordFromMic();
+		}
+
+		/// <summary>
+		/// The input level of the recording in progress, 0 to 1.
+		/// </summary>
+		public float RecordLevel
+		{
+			get { return MorphSupport.GetCurrentRecordFromMicVolume(); }
+		}
+
+		/// <summary>
+		/// Plays a sound file on a playback device; PX() stops it.
+		/// </summary>
+		public void PlayFile(Control owner, Guid device, string file, double volume)
+		{
+			MorphSupport.PlayFileAsync(owner.Handle, device, file, 0, 0, volume);
+		}
+
+		/// <summary>
+		/// Learns a voice from source samples towards target samples, or from the source alone when
+		/// there is no target, and returns it. No call hands out a learning instance, so the
+		/// engine's own one is used (IntPtr.Zero).
+		/// </summary>
+		public BX Learn(byte[] source, byte[] target)
+		{
+			BX voice = new BX();
+			voice.m_overallMorph = 1.0F;
+			voice.m_morphEnabled = true;
+			if (target != null)
+				MorphSupport.StartLearning(source, source.Length, ref voice, target, target.Length, IntPtr.Zero);
+			else
+				MorphSupport.StartLearning2(source, source.Length, ref voice);
+			while (MorphSupport.DoIteration(IntPtr.Zero))
+			{
+			}
+			MorphSupport.GetLearningPreset(IntPtr.Zero, ref voice);
+			MorphSupport.FreePresetLearning(IntPtr.Zero);
+			return voice;
+		}
+
+		/// <summary>
+		/// Renders a WAV file through a voice to another WAV file.
+		/// </summary>
+		public void RenderFile(string source, string target, BX voice)
+		{
+			IntPtr renderer = OffsetRender.OffsetRenderInit();
+			OffsetRender.OffsetRenderSetVoice(renderer, ref voice);
+			OffsetRender.OffsetRenderInitRenderToFile(renderer, source, target, "wav", "", 44100, 1, 16, 0, 0, 0);
+			OffsetRender.OffsetRenderSegment(renderer, source, 0, long.MaxValue, false, null);
+			OffsetRender.OffsetRenderClose(renderer);
+		}
+
+		/// <summary>
+		/// A recording's samples as the learning calls take them: made 44.1 kHz mono by the WAV
+		/// tools (DN) and trimmed to the loud part (UN). DN reads through GN, which finds the RIFF
+		/// chunks by string-table ids; while those are placeholders it refuses every standard WAV,
+		/// and then the samples of the file's data chunk are taken as they are (HT.StripWaveHeader).
+		/// A trim that keeps nothing leaves them untrimmed.
+		/// </summary>
+		public static byte[] ReadSamples(string wavFile)
+		{
+			string raw = System.IO.Path.GetTempFileName();
+			if (DN.verify(wavFile))
+				DN.ConvertWavFile(wavFile, raw);
+			else
+				System.IO.File.WriteAllBytes(raw, HT.StripWaveHeader(System.IO.File.ReadAllBytes(wavFile)));
+			byte[] samples = System.IO.File.ReadAllBytes(raw);
+			if (UN.convertFileToMono(raw, 0) > 0)
+				samples = System.IO.File.ReadAllBytes(raw);
+			System.IO.File.Delete(raw);
+			return samples;
+		}
 	}
 }

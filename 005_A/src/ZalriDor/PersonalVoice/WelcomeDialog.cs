@@ -8,6 +8,7 @@ namespace ZalriDor.PersonalVoice
   using System.Drawing;
   using System.IO;
   using Microsoft.Win32;
+  using MorphData = A.BX;
 
   public class WelcomeDialog : System.Windows.Forms.Form
   {
@@ -73,6 +74,468 @@ namespace ZalriDor.PersonalVoice
     private System.Windows.Forms.Button m_closeButton;
     private System.Windows.Forms.Label m_jrHelpLabel;
     private System.ComponentModel.IContainer components;
+
+    public WelcomeDialog(A.UX engine)
+    {
+      m_voiceMorph = new VoiceMorphEngine(engine);
+      m_internalIterator = A.AppPrefs.Instance.RecordDevice;
+      m_wordFile = Path.Combine(A.AppPrefs.Instance.TempDir, Guid.NewGuid().ToString("N") + ".wav");
+      m_origAudio = new MorphSample(m_wordFile);
+      m_morphedAudio = new MorphSample(Path.ChangeExtension(m_wordFile, ".morphed.wav"));
+
+      InitializeComponent();
+
+      m_morphController = new MorphController(this, m_closeButton, m_voiceMorph, m_morphedAudio);
+      m_morphController.AddPage(null, m_introLabel, m_stepOneLabel, m_stepTwoLabel, m_stepThreeLabel, m_logoPicture,
+          m_morphSetupLabel, m_toMorphSetupButton, m_morphSetupHomeLink);
+      m_morphController.AddPage(new EventHandler(this.Page_Shown), m_testGroup, m_replayGroup);
+      m_morphController.AddPage(null, m_trainLabel, m_hintLabel, m_trainer);
+      m_morphController.AddPage(null, m_morphTitleLabel, m_micPicture, m_morphLabel, m_playTitleLabel, m_speakerPicture,
+          m_playLabel, m_statusLabel);
+      m_morphController.ShowPage(0);
+
+      m_voiceMorph.UserTrain += new VoiceMorphEventHandler(this.VoiceMorph_UserTrain);
+      m_voiceMorph.LiveChange += new VoiceMorphEventHandler(this.VoiceMorph_LiveChange);
+      m_voiceMorph.StatusChanged += new MorphStatusHandler(this.MorphStatusCallback);
+    }
+
+    #region Windows Form Designer generated code
+    private void InitializeComponent()
+    {
+      this.components = new System.ComponentModel.Container();
+      this.m_headerLabel = new System.Windows.Forms.Label();
+      this.m_headerPicture = new System.Windows.Forms.PictureBox();
+      this.m_introLabel = new System.Windows.Forms.Label();
+      this.m_stepOneLabel = new System.Windows.Forms.Label();
+      this.m_stepTwoLabel = new System.Windows.Forms.Label();
+      this.m_stepThreeLabel = new System.Windows.Forms.Label();
+      this.m_logoPicture = new System.Windows.Forms.PictureBox();
+      this.m_testGroup = new System.Windows.Forms.GroupBox();
+      this.m_testLabel = new System.Windows.Forms.Label();
+      this.m_showCheckbox = new System.Windows.Forms.CheckBox();
+      this.m_readLabel = new System.Windows.Forms.Label();
+      this.m_levelLabel = new System.Windows.Forms.Label();
+      this.m_replayGroup = new System.Windows.Forms.GroupBox();
+      this.m_retryLink = new System.Windows.Forms.LinkLabel();
+      this.m_testButton = new System.Windows.Forms.Button();
+      this.m_replayButton = new System.Windows.Forms.Button();
+      this.m_replayLabel = new System.Windows.Forms.Label();
+      this.m_micPicture = new System.Windows.Forms.PictureBox();
+      this.m_noteLabel = new System.Windows.Forms.Label();
+      this.m_hintLabel = new System.Windows.Forms.Label();
+      this.m_trainLabel = new System.Windows.Forms.Label();
+      this.m_trainer = new ProfileTrainer();
+      this.m_morphTitleLabel = new System.Windows.Forms.Label();
+      this.m_playTitleLabel = new System.Windows.Forms.Label();
+      this.m_playLabel = new System.Windows.Forms.Label();
+      this.m_morphLabel = new System.Windows.Forms.Label();
+      this.m_speakerPicture = new System.Windows.Forms.PictureBox();
+      this.m_testImpulseTimer = new System.Timers.Timer();
+      this.m_replayTimer = new System.Timers.Timer();
+      this.m_toolTip = new System.Windows.Forms.ToolTip(this.components);
+      this.m_testTimer = new System.Timers.Timer();
+      this.m_scriptControl = new System.Windows.Forms.RichTextBox();
+      this.m_scriptPanel = new System.Windows.Forms.Panel();
+      this.m_statusLabel = new System.Windows.Forms.Label();
+      this.m_replayButtonStatus = new System.Windows.Forms.Label();
+      this.m_replayData = new VoiceActivityData();
+      this.m_testIndicatorPanel = new System.Windows.Forms.Panel();
+      this.m_toMorphSetupButton = new System.Windows.Forms.Button();
+      this.m_morphSetupHomeLink = new System.Windows.Forms.LinkLabel();
+      this.m_morphSetupLabel = new System.Windows.Forms.Label();
+      this.m_closeButton = new System.Windows.Forms.Button();
+      System.Windows.Forms.LinkLabel jrHelpLink = new System.Windows.Forms.LinkLabel();
+      this.m_jrHelpLabel = jrHelpLink;
+      ((System.ComponentModel.ISupportInitialize)(this.m_headerPicture)).BeginInit();
+      ((System.ComponentModel.ISupportInitialize)(this.m_logoPicture)).BeginInit();
+      ((System.ComponentModel.ISupportInitialize)(this.m_micPicture)).BeginInit();
+      ((System.ComponentModel.ISupportInitialize)(this.m_speakerPicture)).BeginInit();
+      ((System.ComponentModel.ISupportInitialize)(this.m_testImpulseTimer)).BeginInit();
+      ((System.ComponentModel.ISupportInitialize)(this.m_replayTimer)).BeginInit();
+      ((System.ComponentModel.ISupportInitialize)(this.m_testTimer)).BeginInit();
+      this.m_testGroup.SuspendLayout();
+      this.m_replayGroup.SuspendLayout();
+      this.m_scriptPanel.SuspendLayout();
+      this.SuspendLayout();
+      // 
+      // m_headerLabel
+      // 
+      this.m_headerLabel.BackColor = System.Drawing.Color.White;
+      this.m_headerLabel.Font = new System.Drawing.Font(this.Font.FontFamily, 12F, System.Drawing.FontStyle.Bold);
+      this.m_headerLabel.Location = new System.Drawing.Point(12, 16);
+      this.m_headerLabel.Name = "m_headerLabel";
+      this.m_headerLabel.Size = new System.Drawing.Size(456, 24);
+      this.m_headerLabel.Text = "Your personal voice";
+      // 
+      // m_headerPicture
+      // 
+      this.m_headerPicture.BackColor = System.Drawing.Color.White;
+      this.m_headerPicture.Location = new System.Drawing.Point(0, 0);
+      this.m_headerPicture.Name = "m_headerPicture";
+      this.m_headerPicture.Size = new System.Drawing.Size(480, 56);
+      this.m_headerPicture.TabStop = false;
+      this.m_headerPicture.Click += new System.EventHandler(this.HeaderPanel_Click);
+      // 
+      // m_introLabel
+      // 
+      this.m_introLabel.Location = new System.Drawing.Point(120, 72);
+      this.m_introLabel.Name = "m_introLabel";
+      this.m_introLabel.Size = new System.Drawing.Size(348, 44);
+      this.m_introLabel.Text = "This guide makes a voice from your own: three steps.";
+      // 
+      // m_stepOneLabel
+      // 
+      this.m_stepOneLabel.Location = new System.Drawing.Point(120, 124);
+      this.m_stepOneLabel.Name = "m_stepOneLabel";
+      this.m_stepOneLabel.Size = new System.Drawing.Size(348, 32);
+      this.m_stepOneLabel.Text = "1. Test your microphone by reading a text aloud.";
+      // 
+      // m_stepTwoLabel
+      // 
+      this.m_stepTwoLabel.Location = new System.Drawing.Point(120, 160);
+      this.m_stepTwoLabel.Name = "m_stepTwoLabel";
+      this.m_stepTwoLabel.Size = new System.Drawing.Size(348, 32);
+      this.m_stepTwoLabel.Text = "2. Train the voices on your recording.";
+      // 
+      // m_stepThreeLabel
+      // 
+      this.m_stepThreeLabel.Location = new System.Drawing.Point(120, 196);
+      this.m_stepThreeLabel.Name = "m_stepThreeLabel";
+      this.m_stepThreeLabel.Size = new System.Drawing.Size(348, 32);
+      this.m_stepThreeLabel.Text = "3. Morph your recording and play it.";
+      // 
+      // m_logoPicture
+      // 
+      this.m_logoPicture.BackColor = System.Drawing.Color.Black;
+      this.m_logoPicture.Location = new System.Drawing.Point(12, 72);
+      this.m_logoPicture.Name = "m_logoPicture";
+      this.m_logoPicture.Size = new System.Drawing.Size(96, 156);
+      this.m_logoPicture.TabStop = false;
+      // 
+      // m_morphSetupLabel
+      // 
+      this.m_morphSetupLabel.Location = new System.Drawing.Point(12, 240);
+      this.m_morphSetupLabel.Name = "m_morphSetupLabel";
+      this.m_morphSetupLabel.Size = new System.Drawing.Size(456, 28);
+      this.m_morphSetupLabel.Text = "Microphone setup:";
+      // 
+      // m_toMorphSetupButton
+      // 
+      this.m_toMorphSetupButton.Location = new System.Drawing.Point(12, 272);
+      this.m_toMorphSetupButton.Name = "m_toMorphSetupButton";
+      this.m_toMorphSetupButton.Size = new System.Drawing.Size(140, 24);
+      this.m_toMorphSetupButton.Text = "Sound settings";
+      this.m_toMorphSetupButton.Click += new System.EventHandler(this.LaunchMorphSetupButton_Click);
+      // 
+      // m_morphSetupHomeLink
+      // 
+      this.m_morphSetupHomeLink.Location = new System.Drawing.Point(160, 276);
+      this.m_morphSetupHomeLink.Name = "m_morphSetupHomeLink";
+      this.m_morphSetupHomeLink.Size = new System.Drawing.Size(200, 16);
+      this.m_morphSetupHomeLink.TabStop = true;
+      this.m_morphSetupHomeLink.Text = "Setup help";
+      this.m_morphSetupHomeLink.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.MorphSetupHomeLink_LinkClicked);
+      // 
+      // m_testGroup
+      // 
+      this.m_testGroup.Controls.Add(this.m_testLabel);
+      this.m_testGroup.Controls.Add(this.m_readLabel);
+      this.m_testGroup.Controls.Add(this.m_scriptPanel);
+      this.m_testGroup.Controls.Add(this.m_testIndicatorPanel);
+      this.m_testGroup.Controls.Add(this.m_levelLabel);
+      this.m_testGroup.Controls.Add(this.m_testButton);
+      this.m_testGroup.Location = new System.Drawing.Point(12, 64);
+      this.m_testGroup.Name = "m_testGroup";
+      this.m_testGroup.Size = new System.Drawing.Size(456, 140);
+      this.m_testGroup.TabStop = false;
+      this.m_testGroup.Text = "Microphone test";
+      // 
+      // m_testLabel
+      // 
+      this.m_testLabel.Location = new System.Drawing.Point(8, 16);
+      this.m_testLabel.Name = "m_testLabel";
+      this.m_testLabel.Size = new System.Drawing.Size(440, 16);
+      this.m_testLabel.Text = "Press Test, then read the text aloud.";
+      // 
+      // m_readLabel
+      // 
+      this.m_readLabel.Location = new System.Drawing.Point(8, 36);
+      this.m_readLabel.Name = "m_readLabel";
+      this.m_readLabel.Size = new System.Drawing.Size(360, 16);
+      this.m_readLabel.Text = "Text:";
+      // 
+      // m_scriptPanel
+      // 
+      this.m_scriptPanel.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+      this.m_scriptPanel.Controls.Add(this.m_scriptControl);
+      this.m_scriptPanel.Location = new System.Drawing.Point(8, 56);
+      this.m_scriptPanel.Name = "m_scriptPanel";
+      this.m_scriptPanel.Size = new System.Drawing.Size(360, 76);
+      this.m_scriptPanel.Click += new System.EventHandler(this.SoulPanel_Click);
+      // 
+      // m_scriptControl
+      // 
+      this.m_scriptControl.BorderStyle = System.Windows.Forms.BorderStyle.None;
+      this.m_scriptControl.Dock = System.Windows.Forms.DockStyle.Fill;
+      this.m_scriptControl.Name = "m_scriptControl";
+      this.m_scriptControl.ReadOnly = true;
+      // 
+      // m_testIndicatorPanel
+      // 
+      this.m_testIndicatorPanel.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+      this.m_testIndicatorPanel.Location = new System.Drawing.Point(376, 56);
+      this.m_testIndicatorPanel.Name = "m_testIndicatorPanel";
+      this.m_testIndicatorPanel.Size = new System.Drawing.Size(20, 20);
+      // 
+      // m_levelLabel
+      // 
+      this.m_levelLabel.Location = new System.Drawing.Point(400, 58);
+      this.m_levelLabel.Name = "m_levelLabel";
+      this.m_levelLabel.Size = new System.Drawing.Size(48, 16);
+      this.m_levelLabel.Text = "Level";
+      // 
+      // m_testButton
+      // 
+      this.m_testButton.Location = new System.Drawing.Point(376, 100);
+      this.m_testButton.Name = "m_testButton";
+      this.m_testButton.Size = new System.Drawing.Size(72, 24);
+      this.m_testButton.Text = A.StringTable.Get(7220);
+      this.m_testButton.Click += new System.EventHandler(this.TestButton_Click);
+      this.m_testButton.MouseDown += new System.Windows.Forms.MouseEventHandler(this.TestButton_MouseDown);
+      // 
+      // m_replayGroup
+      // 
+      this.m_replayGroup.Controls.Add(this.m_replayLabel);
+      this.m_replayGroup.Controls.Add(this.m_replayButton);
+      this.m_replayGroup.Controls.Add(this.m_replayButtonStatus);
+      this.m_replayGroup.Controls.Add(this.m_retryLink);
+      this.m_replayGroup.Controls.Add(this.m_noteLabel);
+      this.m_replayGroup.Location = new System.Drawing.Point(12, 210);
+      this.m_replayGroup.Name = "m_replayGroup";
+      this.m_replayGroup.Size = new System.Drawing.Size(456, 96);
+      this.m_replayGroup.TabStop = false;
+      this.m_replayGroup.Text = "Replay";
+      // 
+      // m_replayLabel
+      // 
+      this.m_replayLabel.Location = new System.Drawing.Point(8, 16);
+      this.m_replayLabel.Name = "m_replayLabel";
+      this.m_replayLabel.Size = new System.Drawing.Size(440, 16);
+      this.m_replayLabel.Text = "Listen to your recording:";
+      // 
+      // m_replayButton
+      // 
+      this.m_replayButton.Enabled = false;
+      this.m_replayButton.Location = new System.Drawing.Point(8, 38);
+      this.m_replayButton.Name = "m_replayButton";
+      this.m_replayButton.Size = new System.Drawing.Size(88, 24);
+      this.m_replayButton.Text = A.StringTable.Get(14119);
+      this.m_replayButton.Click += new System.EventHandler(this.ReplayButton_Click);
+      // 
+      // m_replayButtonStatus
+      // 
+      this.m_replayButtonStatus.Location = new System.Drawing.Point(104, 42);
+      this.m_replayButtonStatus.Name = "m_replayButtonStatus";
+      this.m_replayButtonStatus.Size = new System.Drawing.Size(200, 16);
+      this.m_replayButtonStatus.Visible = false;
+      // 
+      // m_retryLink
+      // 
+      this.m_retryLink.Location = new System.Drawing.Point(312, 42);
+      this.m_retryLink.Name = "m_retryLink";
+      this.m_retryLink.Size = new System.Drawing.Size(136, 16);
+      this.m_retryLink.TabStop = true;
+      this.m_retryLink.Text = "Help";
+      this.m_retryLink.Visible = false;
+      this.m_retryLink.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.LinkLabel_LinkClicked);
+      this.m_retryLink.TextChanged += new System.EventHandler(this.LinkLabel_TextChanged);
+      this.m_retryLink.HelpRequested += new System.Windows.Forms.HelpEventHandler(this.LinkLabel_Help);
+      // 
+      // m_noteLabel
+      // 
+      this.m_noteLabel.Location = new System.Drawing.Point(8, 68);
+      this.m_noteLabel.Name = "m_noteLabel";
+      this.m_noteLabel.Size = new System.Drawing.Size(440, 20);
+      this.m_noteLabel.Text = "The test stops by itself after 15 seconds.";
+      // 
+      // m_trainLabel
+      // 
+      this.m_trainLabel.Cursor = System.Windows.Forms.Cursors.Hand;
+      this.m_trainLabel.Font = new System.Drawing.Font(this.Font, System.Drawing.FontStyle.Underline);
+      this.m_trainLabel.ForeColor = System.Drawing.Color.Blue;
+      this.m_trainLabel.Location = new System.Drawing.Point(12, 72);
+      this.m_trainLabel.Name = "m_trainLabel";
+      this.m_trainLabel.Size = new System.Drawing.Size(456, 24);
+      this.m_trainLabel.Text = "Train the voices on your recording";
+      this.m_trainLabel.Click += new System.EventHandler(this.TrainButton_Click);
+      // 
+      // m_hintLabel
+      // 
+      this.m_hintLabel.Location = new System.Drawing.Point(12, 104);
+      this.m_hintLabel.Name = "m_hintLabel";
+      this.m_hintLabel.Size = new System.Drawing.Size(456, 40);
+      this.m_hintLabel.Text = "Training takes a moment.";
+      // 
+      // m_trainer
+      // 
+      this.m_trainer.Location = new System.Drawing.Point(12, 152);
+      this.m_trainer.Name = "m_trainer";
+      this.m_trainer.Size = new System.Drawing.Size(456, 48);
+      // 
+      // m_morphTitleLabel
+      // 
+      this.m_morphTitleLabel.Location = new System.Drawing.Point(12, 72);
+      this.m_morphTitleLabel.Name = "m_morphTitleLabel";
+      this.m_morphTitleLabel.Size = new System.Drawing.Size(220, 16);
+      this.m_morphTitleLabel.Text = "Morph";
+      // 
+      // m_micPicture
+      // 
+      this.m_micPicture.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+      this.m_micPicture.Cursor = System.Windows.Forms.Cursors.Hand;
+      this.m_micPicture.Location = new System.Drawing.Point(12, 92);
+      this.m_micPicture.Name = "m_micPicture";
+      this.m_micPicture.Size = new System.Drawing.Size(64, 64);
+      this.m_micPicture.TabStop = false;
+      this.m_micPicture.Click += new System.EventHandler(this.MorphButton_Click);
+      // 
+      // m_morphLabel
+      // 
+      this.m_morphLabel.Location = new System.Drawing.Point(84, 92);
+      this.m_morphLabel.Name = "m_morphLabel";
+      this.m_morphLabel.Size = new System.Drawing.Size(148, 64);
+      this.m_morphLabel.Text = A.StringTable.Get(13299);
+      // 
+      // m_playTitleLabel
+      // 
+      this.m_playTitleLabel.Location = new System.Drawing.Point(248, 72);
+      this.m_playTitleLabel.Name = "m_playTitleLabel";
+      this.m_playTitleLabel.Size = new System.Drawing.Size(220, 16);
+      this.m_playTitleLabel.Text = "Play";
+      // 
+      // m_speakerPicture
+      // 
+      this.m_speakerPicture.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+      this.m_speakerPicture.Cursor = System.Windows.Forms.Cursors.Hand;
+      this.m_speakerPicture.Location = new System.Drawing.Point(248, 92);
+      this.m_speakerPicture.Name = "m_speakerPicture";
+      this.m_speakerPicture.Size = new System.Drawing.Size(64, 64);
+      this.m_speakerPicture.TabStop = false;
+      this.m_speakerPicture.Click += new System.EventHandler(this.PlayButton_Click);
+      // 
+      // m_playLabel
+      // 
+      this.m_playLabel.Location = new System.Drawing.Point(320, 92);
+      this.m_playLabel.Name = "m_playLabel";
+      this.m_playLabel.Size = new System.Drawing.Size(148, 64);
+      this.m_playLabel.Text = A.StringTable.Get(13195);
+      // 
+      // m_statusLabel
+      // 
+      this.m_statusLabel.Location = new System.Drawing.Point(12, 176);
+      this.m_statusLabel.Name = "m_statusLabel";
+      this.m_statusLabel.Size = new System.Drawing.Size(456, 40);
+      this.m_statusLabel.Text = "Click the microphone to morph your recording, the speaker to play it.";
+      // 
+      // m_testImpulseTimer
+      // 
+      this.m_testImpulseTimer.SynchronizingObject = this;
+      this.m_testImpulseTimer.Elapsed += new System.Timers.ElapsedEventHandler(this.TestImpulseTimer_Tick);
+      // 
+      // m_replayTimer
+      // 
+      this.m_replayTimer.SynchronizingObject = this;
+      this.m_replayTimer.Elapsed += new System.Timers.ElapsedEventHandler(this.ReplayTimer_Tick);
+      // 
+      // m_testTimer
+      // 
+      this.m_testTimer.SynchronizingObject = this;
+      // 
+      // m_showCheckbox
+      // 
+      this.m_showCheckbox.Location = new System.Drawing.Point(12, 316);
+      this.m_showCheckbox.Name = "m_showCheckbox";
+      this.m_showCheckbox.Size = new System.Drawing.Size(300, 20);
+      this.m_showCheckbox.Text = "Show this guide at start";
+      this.m_showCheckbox.CheckedChanged += new System.EventHandler(this.ShowCheckbox_CheckedChanged);
+      // 
+      // m_jrHelpLabel
+      // 
+      jrHelpLink.Location = new System.Drawing.Point(12, 346);
+      jrHelpLink.Name = "m_jrHelpLabel";
+      jrHelpLink.Size = new System.Drawing.Size(120, 16);
+      jrHelpLink.TabStop = true;
+      jrHelpLink.Text = "Help";
+      jrHelpLink.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.JrHelpLink_LinkClicked);
+      // 
+      // m_closeButton
+      // 
+      this.m_closeButton.Location = new System.Drawing.Point(388, 342);
+      this.m_closeButton.Name = "m_closeButton";
+      this.m_closeButton.Size = new System.Drawing.Size(80, 24);
+      this.m_closeButton.Text = "Close";
+      this.m_closeButton.Click += new System.EventHandler(this.CloseButton_Click);
+      // 
+      // WelcomeDialog
+      // 
+      this.CancelButton = this.m_closeButton;
+      this.ClientSize = new System.Drawing.Size(480, 376);
+      this.Controls.Add(this.m_headerLabel);
+      this.Controls.Add(this.m_headerPicture);
+      this.Controls.Add(this.m_introLabel);
+      this.Controls.Add(this.m_stepOneLabel);
+      this.Controls.Add(this.m_stepTwoLabel);
+      this.Controls.Add(this.m_stepThreeLabel);
+      this.Controls.Add(this.m_logoPicture);
+      this.Controls.Add(this.m_morphSetupLabel);
+      this.Controls.Add(this.m_toMorphSetupButton);
+      this.Controls.Add(this.m_morphSetupHomeLink);
+      this.Controls.Add(this.m_testGroup);
+      this.Controls.Add(this.m_replayGroup);
+      this.Controls.Add(this.m_trainLabel);
+      this.Controls.Add(this.m_hintLabel);
+      this.Controls.Add(this.m_trainer);
+      this.Controls.Add(this.m_morphTitleLabel);
+      this.Controls.Add(this.m_micPicture);
+      this.Controls.Add(this.m_morphLabel);
+      this.Controls.Add(this.m_playTitleLabel);
+      this.Controls.Add(this.m_speakerPicture);
+      this.Controls.Add(this.m_playLabel);
+      this.Controls.Add(this.m_statusLabel);
+      this.Controls.Add(this.m_showCheckbox);
+      this.Controls.Add(this.m_jrHelpLabel);
+      this.Controls.Add(this.m_closeButton);
+      this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+      this.MaximizeBox = false;
+      this.MinimizeBox = false;
+      this.Name = "WelcomeDialog";
+      this.ShowInTaskbar = false;
+      this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+      this.Text = System.Windows.Forms.Application.ProductName;
+      this.Load += new System.EventHandler(this.WelcomeDialog_Load);
+      ((System.ComponentModel.ISupportInitialize)(this.m_headerPicture)).EndInit();
+      ((System.ComponentModel.ISupportInitialize)(this.m_logoPicture)).EndInit();
+      ((System.ComponentModel.ISupportInitialize)(this.m_micPicture)).EndInit();
+      ((System.ComponentModel.ISupportInitialize)(this.m_speakerPicture)).EndInit();
+      ((System.ComponentModel.ISupportInitialize)(this.m_testImpulseTimer)).EndInit();
+      ((System.ComponentModel.ISupportInitialize)(this.m_replayTimer)).EndInit();
+      ((System.ComponentModel.ISupportInitialize)(this.m_testTimer)).EndInit();
+      this.m_testGroup.ResumeLayout(false);
+      this.m_replayGroup.ResumeLayout(false);
+      this.m_scriptPanel.ResumeLayout(false);
+      this.ResumeLayout(false);
+    }
+    #endregion
+
+    private void CloseButton_Click(object sender, System.EventArgs e)
+    {
+      this.Close();
+    }
+
+    private void ShowCheckbox_CheckedChanged(object sender, System.EventArgs e)
+    {
+      MorphSettings.MainSettings.m_showWelcomeDialog = m_showCheckbox.Checked;
+    }
 
     protected override void Dispose(bool disposing)
     {
@@ -234,7 +697,7 @@ namespace ZalriDor.PersonalVoice
         // The help address is formatted with the current hint id.
         int tag = HelpState.m_hintId;
         string url = String.Format(A.StringTable.Get(15067), tag);
-        HelpContentDialog.Show(this, url);
+        A.FB.MX(this, url);
       }  
       catch 
       {
@@ -248,7 +711,7 @@ namespace ZalriDor.PersonalVoice
       {
         int tag = HelpState.m_hintId;
         string url = String.Format(A.StringTable.Get(15211), tag);
-        HelpContentDialog.Show(this, url);
+        A.FB.MX(this, url);
       }  
       catch 
       {
@@ -537,7 +1000,7 @@ namespace ZalriDor.PersonalVoice
     {
       int tag = HelpState.m_hintId;
       string url = String.Format(A.StringTable.Get(15794), tag);
-      HelpContentDialog.Show(this, url);
+      A.FB.MX(this, url);
     }
   }
 }

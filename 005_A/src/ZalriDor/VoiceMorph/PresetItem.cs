@@ -96,6 +96,11 @@ namespace ZalriDor.VoiceMorph
 		{
 			get { return preset; }
 		}
+
+		/// <summary>
+		/// The voice learned for the preset.
+		/// </summary>
+		public A.BX Voice { get; set; }
 	}
 
 	/// <summary>
