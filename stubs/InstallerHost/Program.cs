@@ -2,7 +2,8 @@
 // cannot (it passes no custom parameters and never calls Uninstall): it loads an installer
 // assembly, creates each [RunInstaller(true)] Installer in it, sets its Context from the command
 // line and calls Install or Uninstall. Like the Windows host it sets assemblypath to the
-// assembly's full path (in Windows form) unless the command line gives one.
+// assembly's full path unless the command line gives one; the file name is joined with a
+// backslash, which the installers look for, so the folder they take from it stays a Linux path.
 using System;
 using System.Collections;
 using System.ComponentModel;
@@ -39,7 +40,7 @@ namespace InstallerHost
 				using (Installer installer = (Installer)Activator.CreateInstance(type))
 				{
 					installer.Context = new InstallContext();
-					installer.Context.Parameters["assemblypath"] = fullPath.Replace('/', '\\');
+					installer.Context.Parameters["assemblypath"] = Path.GetDirectoryName(fullPath) + "\\" + Path.GetFileName(fullPath);
 					foreach (string parameter in parameters)
 					{
 						int eq = parameter.IndexOf('=');
