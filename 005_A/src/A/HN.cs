@@ -241,6 +241,7 @@ namespace A
             {
                 this.voicePictureBox.Image = image;
             }
+            this.versionTextBox.Text = UH.Instance.TX(voiceKey);
         }
 
         /// <summary>

@@ -94,7 +94,7 @@ namespace A
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
 			this.ShowInTaskbar = false;
-			this.StartPosition = FormStartPosition.CenterParent;
+			this.StartPosition = FormStartPosition.CenterScreen;
 			this.Load += new EventHandler(this.MH_Load);
 			this.ResumeLayout(false);
 		}

@@ -30,5 +30,12 @@ namespace A {
 				name = value;
             }
         }
+
+		/// <summary>
+		/// The name, as a combo box shows it.
+		/// </summary>
+		public override string ToString () {
+			return name;
+		}
     }
 }
