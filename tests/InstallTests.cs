@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
 	// J5: the installer runs through the example host's Install, as the installer host runs it. Its
-	// SOAP proxy reaches the registration service stand-in through http_proxy (tests.runsettings).
+	// SOAP proxy reaches the registration service stand-in through http_proxy, set to a free port.
 	public class InstallTests
 	{
 		const string InstallInfo = @"SOFTWARE\ZalriDor\InstallInfo";
@@ -16,7 +16,12 @@ namespace Tests
 
 		static InstallTests()
 		{
-			RegistrationServer.Program.Start(new Uri(Environment.GetEnvironmentVariable("http_proxy")).Port);
+			System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
+			RegistrationServer.Program.Start(port);
 		}
 
 		// Installs with assemblypath in a fresh install folder, which holds a stand-in program that

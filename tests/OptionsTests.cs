@@ -41,13 +41,6 @@ namespace Tests
 			((Button)MainWindowTests.Field(dialog, button)).PerformClick();
 		}
 
-		// Main windows closed by earlier tests stay subscribed to the UIEvents singleton (one per process in the
-		// program); drop them so a reset reaches only the window a test opens.
-		static void DropClosedWindows()
-		{
-			typeof(UIEvents).GetField("ResetRequested", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(UIEvents.Instance, null);
-		}
-
 		static MH OpenDialog()
 		{
 			MH dialog = new MH(null);
@@ -64,7 +57,6 @@ namespace Tests
 			AppPrefs prefs = AppPrefs.Instance;
 			prefs.SkinName = "Old";
 			prefs.LoadOnStartup = false;
-			DropClosedWindows();
 			AZ form = MainWindowTests.Open();
 			object text = ((ArrayList)MainWindowTests.Field(form, "textElements"))[0];
 			MenuItem open = ((ContextMenu)MainWindowTests.Field(form.Controls[0], "titleMenu")).MenuItems[0];
@@ -105,7 +97,6 @@ namespace Tests
 			Assert.Equal(1024, prefs.FFTFrame);
 			Assert.True(prefs.Shuffle);
 			form.Close();
-			DropClosedWindows();
 		}
 
 		[Fact]
@@ -128,7 +119,6 @@ namespace Tests
 			AppPrefs prefs = AppPrefs.Instance;
 			prefs.FFTFrame = 1024;
 			prefs.STFT = 4;
-			DropClosedWindows();
 			ZN page = new ZN();
 			TrackBar quality = (TrackBar)MainWindowTests.Field(page, "qualityTrackBar");
 			Assert.Equal(1, quality.Value);

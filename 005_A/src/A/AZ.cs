@@ -119,6 +119,15 @@ namespace A
 			engine.Close();
 		}
 
+		protected override void OnClosed(EventArgs e)
+		{
+			UIEvents.Instance.CloseRequested -= new UB(this.OnCloseRequested);
+			UIEvents.Instance.ResetRequested -= new AB(this.OnResetRequested);
+			UIEvents.Instance.PresetsChanged -= new DB(this.OnPresetsChanged);
+			UIEvents.Instance.PresetSelected -= new CB(this.OnPresetSelected);
+			base.OnClosed(e);
+		}
+
 		/// <summary>
 		/// Opens the chosen skin (or the first) and draws the window from it.
 		/// </summary>

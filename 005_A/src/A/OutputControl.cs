@@ -221,7 +221,7 @@ namespace A
 		private void OutputControl_Load(System.Object sender, System.EventArgs e)
 		{
 			// Fade seconds
-			this.tbbFade.Value = (Int32) (AppPrefs.Instance.MaxOpacity * 100.0f);
+			this.tbbFade.Value = (Int32) Math.Round(AppPrefs.Instance.MaxOpacity * 100.0f);
 
 			// Options
 			this.cbPlayAll.Checked = AppPrefs.Instance.LoadOnStartup;
