@@ -355,6 +355,38 @@ namespace A
 		/// </summary>
 		public void GX()
 		{
+			PresetItem preset = PH.Instance.Current;
+			using (RN keys = new RN())
+			{
+				keys.Config = engine;
+				keys.SelectedKey = preset.HotKey;
+				if (keys.ShowDialog(this) == DialogResult.OK)
+					preset.HotKey = keys.SelectedKey;
+			}
+			RegisterHotKeys();
+		}
+
+		// Referenced here while the engine may call it.
+		private XX hotKeyPressed;
+
+		/// <summary>
+		/// Registers every preset's hot key with the engine again (RN clears them all); the id is
+		/// the preset's place in the list, and a press selects that preset on the window's thread.
+		/// </summary>
+		private void RegisterHotKeys()
+		{
+			ArrayList presets = new ArrayList(PresetManager.Instance.Presets);
+			hotKeyPressed = delegate(int index, int press)
+			{
+				if (press == 1)
+					BeginInvoke(new Action<PresetItem>(SelectPreset), presets[index]);
+			};
+			for (int i = 0; i < presets.Count; i++)
+			{
+				string keys = ((PresetItem)presets[i]).HotKey;
+				if (keys.Length > 0)
+					engine.MX(this, i, keys, hotKeyPressed);
+			}
 		}
 
 		/// <summary>

@@ -233,6 +233,9 @@ namespace A {
         /// Selects all text and copies it to the clipboard; the text stays selected afterwards.
         /// </summary>
         private void OnCopyClick(object sender, System.EventArgs e) {
+            // Under Mono, SelectAll selects nothing while the caret sits after a closing newline,
+            // where AppendText leaves it.
+            infoTextBox.Select(0, 0);
             infoTextBox.SelectAll();
             infoTextBox.Copy();
             System.Windows.Forms.DialogResult result =

@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.Text;
 using System.Windows.Forms;
@@ -11,12 +12,25 @@ namespace A
 	{
 		public static void MX(Control owner, string address)
 		{
-			Process.Start(address);
+			Open(address);
 		}
 
 		public static void XX(Control owner, string address)
 		{
-			Process.Start("mailto:" + address);
+			Open("mailto:" + address);
+		}
+
+		/// <summary>
+		/// Windows opens an address itself. Mono's hand-over to the desktop opens nothing, so
+		/// elsewhere the desktop's opener, xdg-open, is started with it (quoted, as a '#' would
+		/// end the argument).
+		/// </summary>
+		private static void Open(string address)
+		{
+			if (Environment.OSVersion.Platform == PlatformID.Unix)
+				Process.Start("xdg-open", "\"" + address + "\"");
+			else
+				Process.Start(address);
 		}
 	}
 

@@ -23,6 +23,7 @@ namespace ZalriDor.VoiceMorph
 		private float timbreStrength;
 		private EqualizerItem eq = new EqualizerItem();
 		private ArrayList effects = new ArrayList();
+		private string hotKey = string.Empty;
 
 		public PresetItem(string folder)
 		{
@@ -73,6 +74,8 @@ namespace ZalriDor.VoiceMorph
 		public float TimbreStrength { get { return timbreStrength; } set { timbreStrength = value; } }
 		public EqualizerItem EQ { get { return eq; } set { eq = value; } }
 		public ArrayList Effects { get { return effects; } set { effects = value; } }
+		/// <summary>The key sequence that selects this preset, as RN builds it; empty for none.</summary>
+		public string HotKey { get { return hotKey; } set { hotKey = value; } }
 
 		public override string ToString()
 		{
