@@ -44,10 +44,6 @@ namespace A
 			this.menuBar.MainForm = this;
 			this.presetList.ItemSelected += new LB(this.presetList_ItemSelected);
 			this.listScrollBar.Scroll += new FT(this.listScrollBar_Scroll);
-			UIEvents.Instance.CloseRequested += new UB(this.OnCloseRequested);
-			UIEvents.Instance.ResetRequested += new AB(this.OnResetRequested);
-			UIEvents.Instance.PresetsChanged += new DB(this.OnPresetsChanged);
-			UIEvents.Instance.PresetSelected += new CB(this.OnPresetSelected);
 		}
 
 		public UX Engine
@@ -89,6 +85,10 @@ namespace A
 
 		private void AZ_Load(object sender, EventArgs e)
 		{
+			UIEvents.Instance.CloseRequested += new UB(this.OnCloseRequested);
+			UIEvents.Instance.ResetRequested += new AB(this.OnResetRequested);
+			UIEvents.Instance.PresetsChanged += new DB(this.OnPresetsChanged);
+			UIEvents.Instance.PresetSelected += new CB(this.OnPresetSelected);
 			AppPrefs prefs = AppPrefs.Instance;
 			if (!prefs.AppSize.IsEmpty)
 			{
