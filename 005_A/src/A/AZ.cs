@@ -72,10 +72,10 @@ namespace A
 			this.captionPanel.Location = new Point(8, 32);
 			this.captionPanel.Size = new Size(284, 28);
 			this.presetList.Location = new Point(8, 68);
-			this.presetList.Size = new Size(266, 340);
+			this.presetList.Size = new Size(266, 320);
 			this.presetList.BackColor = SystemColors.Window;
 			this.listScrollBar.Location = new Point(276, 68);
-			this.listScrollBar.Size = new Size(16, 340);
+			this.listScrollBar.Size = new Size(16, 320);
 			this.ClientSize = new Size(300, 416);
 			this.Controls.Add(this.menuBar);
 			this.Controls.Add(this.captionPanel);
@@ -127,6 +127,8 @@ namespace A
 			UH skin = UH.Instance;
 			if (!skin.Open(AppPrefs.Instance.SkinName))
 				return;
+			// The skin in use is the one the options dialog compares a new choice with.
+			AppPrefs.Instance.SkinName = skin.Current;
 			captionPanel.Skin = skin.Caption;
 			textElements.Clear();
 			foreach (DL definition in skin.Texts)
@@ -168,6 +170,8 @@ namespace A
 			PresetManager.Instance.AddPresetNodes(presetList);
 			listScrollBar.Maximum = Math.Max(presetList.RowCount, 1);
 			listScrollBar.LargeChange = Math.Min(presetList.VisibleRowCount, listScrollBar.Maximum);
+			listScrollBar.Value = presetList.TopIndex;
+			presetList.TopIndex = listScrollBar.Value;
 			presetList.Invalidate();
 		}
 

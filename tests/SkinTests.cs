@@ -1,0 +1,148 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using A;
+using Xunit;
+using ZalriDor.VoiceMorph;
+
+namespace Tests
+{
+	// J17: the main window is drawn from the chosen skin and redrawn from the one picked in the options dialog.
+	public class SkinTests
+	{
+		[Fact]
+		public void MainWindowShowsChosenSkinAndRedrawsWithTheOnePickedInOptions()
+		{
+			// No skin chosen yet: the first one ("Plain") is shown; then "Sky" is picked in the options dialog.
+			AppPrefs.Instance.SkinName = "";
+			AZ form = MainWindowTests.Open();
+			SkinnedCaptionPanel caption = (SkinnedCaptionPanel)MainWindowTests.Field(form, "captionPanel");
+			SkinMenuBar bar = (SkinMenuBar)MainWindowTests.Field(form, "menuBar");
+			VerticalScrollBar scrollBar = (VerticalScrollBar)MainWindowTests.Field(form, "listScrollBar");
+			ArrayList texts = (ArrayList)MainWindowTests.Field(form, "textElements");
+			Assert.Equal(new Rectangle(8, 32, 284, 28), caption.Bounds);
+			Assert.Equal(8, MainWindowTests.Field(caption, "textLeft"));
+			Assert.Equal("Plain", ((TextElement)texts[0]).Caption);
+			Assert.Equal(Color.FromArgb(200, 200, 200), ((Bitmap)bar.BarImage).GetPixel(0, 0));
+			Assert.Equal(16, scrollBar.ArrowHeight);
+			ET preset = new ET(null, "Deep");
+			preset.Tag = new PresetItem("Deep", Guid.NewGuid(), 0, "Runtime");
+			form.PresetList.SelectedItem = preset;
+			Assert.Equal("Deep", caption.Caption);
+
+			Timer timer = new Timer();
+			timer.Interval = 200;
+			timer.Tick += delegate
+			{
+				timer.Stop();
+				MH options = (MH)Application.OpenForms[Application.OpenForms.Count - 1];
+				ComboBox skins = (ComboBox)MainWindowTests.Field(options.Pages[0], "voiceComboBox");
+				foreach (HN.BN item in skins.Items)
+					if (item.MX == "Sky")
+						skins.SelectedItem = item;
+				((Button)MainWindowTests.Field(options, "okButton")).PerformClick();
+			};
+			timer.Start();
+			form.ZX();
+			Application.DoEvents();
+			Assert.Equal("Sky", UH.Instance.Current);
+			Assert.Equal(new Rectangle(4, 28, 292, 36), caption.Bounds);
+			Assert.Equal(14, MainWindowTests.Field(caption, "textLeft"));
+			Assert.Equal("Sky", ((TextElement)texts[0]).Caption);
+			Assert.Single(texts);
+			Assert.Equal(Color.FromArgb(0x3C, 0x64, 0xA0), ((Bitmap)bar.BarImage).GetPixel(0, 0));
+			Assert.Equal(20, scrollBar.ArrowHeight);
+
+			// The scroll bar's moves scroll the list.
+			for (int i = 0; i < 3; i++)
+				form.PresetList.MX.Add(new ET(null, "row"));
+			scrollBar.Maximum = 3;
+			typeof(VerticalScrollBar).GetMethod("scrollDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(scrollBar, null);
+			Assert.Equal(2, form.PresetList.TopIndex);
+			form.Close();
+		}
+
+		[Fact]
+		public void CaptionPanelShortensLongCaptionWithEllipsis()
+		{
+			UH.Instance.Open("Plain");
+			SkinnedCaptionPanel panel = new SkinnedCaptionPanel();
+			panel.Skin = UH.Instance.Caption;
+			string ellipsis = StringTable.Get(3164);
+			string longCaption = new string('W', 80);
+			panel.Caption = longCaption;
+			string shown = (string)MainWindowTests.Field(panel, "displayedCaption");
+			Assert.EndsWith(ellipsis, shown);
+			Assert.True(shown.Length < longCaption.Length);
+			Assert.StartsWith(shown.Remove(shown.Length - ellipsis.Length), longCaption);
+			panel.Caption = "Deep";
+			Assert.Equal("Deep", MainWindowTests.Field(panel, "displayedCaption"));
+		}
+
+		[Fact]
+		public void TextElementAnchorsToContainerRightAndBottom()
+		{
+			XmlElement definition = new XmlDocument().CreateElement("Text");
+			definition.SetAttribute("text", "WW");
+			definition.SetAttribute("font", "Sans");
+			definition.SetAttribute("margin", "2");
+			definition.SetAttribute("anchorRight", "true");
+			definition.SetAttribute("anchorBottom", "true");
+			TextElement element = new TextElement(new DL(definition));
+			using (Bitmap bitmap = new Bitmap(200, 100))
+			{
+				using (Graphics graphics = Graphics.FromImage(bitmap))
+				{
+					graphics.Clear(Color.White);
+					element.Draw(graphics, new Rectangle(10, 10, 50, 20), new Rectangle(0, 0, 200, 100));
+				}
+				Rectangle ink = Rectangle.Empty;
+				for (int x = 0; x < bitmap.Width; x++)
+					for (int y = 0; y < bitmap.Height; y++)
+						if (bitmap.GetPixel(x, y).R < 128)
+							ink = ink.IsEmpty ? new Rectangle(x, y, 1, 1) : Rectangle.Union(ink, new Rectangle(x, y, 1, 1));
+				// Inset by 2 to 46x16 and moved to keep the same gaps to the container's right and bottom edges.
+				Assert.False(ink.IsEmpty);
+				Assert.True(new Rectangle(152, 82, 46, 16).Contains(ink));
+			}
+		}
+
+		class PressableScrollBar : VerticalScrollBar
+		{
+			public void Press(int y)
+			{
+				OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, 8, y, 0));
+				OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, 8, y, 0));
+			}
+		}
+
+		[Fact]
+		public void ScrollBarValueStaysInRangeOnLineAndPageMoves()
+		{
+			using (Form form = new Form())
+			{
+				form.StartPosition = FormStartPosition.Manual;
+				form.Location = new Point(100, 100);
+				PressableScrollBar bar = new PressableScrollBar();
+				bar.Bounds = new Rectangle(0, 60, 16, 200);
+				form.Controls.Add(bar);
+				form.Show();
+				Application.DoEvents();
+				// Maximum 100 and LargeChange 30 give values 0..70; arrows are 16 high, the thumb 51.
+				// {value, pressed y, cursor y, expected}: down and up arrow, then page down and up in the track with the
+				// cursor past the page (so paging goes on rather than jumping to the cursor).
+				int[][] moves = { new[] { 68, 195, 195, 70 }, new[] { 2, 5, 5, 0 }, new[] { 60, 180, 400, 70 }, new[] { 10, 20, -40, 0 } };
+				foreach (int[] move in moves)
+				{
+					bar.Value = move[0];
+					Cursor.Position = bar.PointToScreen(new Point(8, move[2]));
+					bar.Press(move[1]);
+					Assert.Equal(move[3], bar.Value);
+				}
+			}
+		}
+	}
+}
