@@ -44,10 +44,6 @@ namespace A
 			this.menuBar.MainForm = this;
 			this.presetList.ItemSelected += new LB(this.presetList_ItemSelected);
 			this.listScrollBar.Scroll += new FT(this.listScrollBar_Scroll);
-			UIEvents.Instance.CloseRequested += new UB(this.OnCloseRequested);
-			UIEvents.Instance.ResetRequested += new AB(this.OnResetRequested);
-			UIEvents.Instance.PresetsChanged += new DB(this.OnPresetsChanged);
-			UIEvents.Instance.PresetSelected += new CB(this.OnPresetSelected);
 		}
 
 		public UX Engine
@@ -72,10 +68,10 @@ namespace A
 			this.captionPanel.Location = new Point(8, 32);
 			this.captionPanel.Size = new Size(284, 28);
 			this.presetList.Location = new Point(8, 68);
-			this.presetList.Size = new Size(266, 340);
+			this.presetList.Size = new Size(266, 320);
 			this.presetList.BackColor = SystemColors.Window;
 			this.listScrollBar.Location = new Point(276, 68);
-			this.listScrollBar.Size = new Size(16, 340);
+			this.listScrollBar.Size = new Size(16, 320);
 			this.ClientSize = new Size(300, 416);
 			this.Controls.Add(this.menuBar);
 			this.Controls.Add(this.captionPanel);
@@ -89,6 +85,10 @@ namespace A
 
 		private void AZ_Load(object sender, EventArgs e)
 		{
+			UIEvents.Instance.CloseRequested += new UB(this.OnCloseRequested);
+			UIEvents.Instance.ResetRequested += new AB(this.OnResetRequested);
+			UIEvents.Instance.PresetsChanged += new DB(this.OnPresetsChanged);
+			UIEvents.Instance.PresetSelected += new CB(this.OnPresetSelected);
 			AppPrefs prefs = AppPrefs.Instance;
 			if (!prefs.AppSize.IsEmpty)
 			{
@@ -122,6 +122,15 @@ namespace A
 			engine.Close();
 		}
 
+		protected override void OnClosed(EventArgs e)
+		{
+			UIEvents.Instance.CloseRequested -= new UB(this.OnCloseRequested);
+			UIEvents.Instance.ResetRequested -= new AB(this.OnResetRequested);
+			UIEvents.Instance.PresetsChanged -= new DB(this.OnPresetsChanged);
+			UIEvents.Instance.PresetSelected -= new CB(this.OnPresetSelected);
+			base.OnClosed(e);
+		}
+
 		/// <summary>
 		/// Opens the chosen skin (or the first) and draws the window from it.
 		/// </summary>
@@ -130,6 +139,8 @@ namespace A
 			UH skin = UH.Instance;
 			if (!skin.Open(AppPrefs.Instance.SkinName))
 				return;
+			// The skin in use is the one the options dialog compares a new choice with.
+			AppPrefs.Instance.SkinName = skin.Current;
 			captionPanel.Skin = skin.Caption;
 			textElements.Clear();
 			foreach (DL definition in skin.Texts)
@@ -171,6 +182,8 @@ namespace A
 			PresetManager.Instance.AddPresetNodes(presetList);
 			listScrollBar.Maximum = Math.Max(presetList.RowCount, 1);
 			listScrollBar.LargeChange = Math.Min(presetList.VisibleRowCount, listScrollBar.Maximum);
+			listScrollBar.Value = presetList.TopIndex;
+			presetList.TopIndex = listScrollBar.Value;
 			presetList.Invalidate();
 		}
 
@@ -358,6 +371,38 @@ namespace A
 		/// </summary>
 		public void GX()
 		{
+			PresetItem preset = PH.Instance.Current;
+			using (RN keys = new RN())
+			{
+				keys.Config = engine;
+				keys.SelectedKey = preset.HotKey;
+				if (keys.ShowDialog(this) == DialogResult.OK)
+					preset.HotKey = keys.SelectedKey;
+			}
+			RegisterHotKeys();
+		}
+
+		// Referenced here while the engine may call it.
+		private XX hotKeyPressed;
+
+		/// <summary>
+		/// Registers every preset's hot key with the engine again (RN clears them all); the id is
+		/// the preset's place in the list, and a press selects that preset on the window's thread.
+		/// </summary>
+		private void RegisterHotKeys()
+		{
+			ArrayList presets = new ArrayList(PresetManager.Instance.Presets);
+			hotKeyPressed = delegate(int index, int press)
+			{
+				if (press == 1)
+					BeginInvoke(new Action<PresetItem>(SelectPreset), presets[index]);
+			};
+			for (int i = 0; i < presets.Count; i++)
+			{
+				string keys = ((PresetItem)presets[i]).HotKey;
+				if (keys.Length > 0)
+					engine.MX(this, i, keys, hotKeyPressed);
+			}
 		}
 
 		/// <summary>
