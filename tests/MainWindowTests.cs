@@ -17,8 +17,18 @@ namespace Tests
 			return target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
 		}
 
+		static bool mainRun;
+
 		internal static AZ Open()
 		{
+			// The program's Main runs once first, so the program is this domain's entry assembly
+			// (its resources are read through it); the instance held here makes Main return at once.
+			if (!mainRun)
+			{
+				mainRun = true;
+				ProcessUtil.IsOnlyInstance();
+				System.AppDomain.CurrentDomain.ExecuteAssembly(TestEnv.BinFile("MorphVOXJr.exe"));
+			}
 			AZ form = new AZ();
 			form.Show();
 			Application.DoEvents();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 using ZalriDor.PersonalVoice;
 using ZalriDor.VoiceMorph;
@@ -20,6 +21,13 @@ namespace A
 		private VerticalScrollBar listScrollBar;
 		private ArrayList textElements = new ArrayList();
 		private UX engine = new UX();
+		private TabControl views;
+		private TrackBar[] eqBands = new TrackBar[10];
+		private ComboBox eqPresetList;
+		private Button eqSave;
+		private Button eqRemove;
+		private EqualizerPresets eqPresets = new EqualizerPresets();
+		private ListBox soundList;
 
 		[STAThread]
 		static void Main()
@@ -41,6 +49,7 @@ namespace A
 		public AZ()
 		{
 			InitializeComponent();
+			InitializeViews();
 			this.menuBar.MainForm = this;
 			this.presetList.ItemSelected += new LB(this.presetList_ItemSelected);
 			this.listScrollBar.Scroll += new FT(this.listScrollBar_Scroll);
@@ -221,6 +230,8 @@ namespace A
 		{
 			engine.Close();
 			engine.Open(this);
+			if (PH.Instance.Current != null)
+				engine.SetVoice(PH.Instance.Current);
 		}
 
 		private void OnPresetsChanged(object sender)
@@ -273,7 +284,7 @@ namespace A
 		{
 			bool on = !AppPrefs.Instance.AudioEngineOn;
 			AppPrefs.Instance.AudioEngineOn = on;
-			engine.Running = on;
+			OnResetRequested(this);
 			return on;
 		}
 
@@ -362,6 +373,160 @@ namespace A
 		/// </summary>
 		public void SX()
 		{
+		}
+
+		/// <summary>
+		/// A disposed window no longer follows the program's events.
+		/// </summary>
+		protected override void Dispose(bool disposing)
+		{
+			UIEvents.Instance.CloseRequested -= new UB(this.OnCloseRequested);
+			UIEvents.Instance.ResetRequested -= new AB(this.OnResetRequested);
+			UIEvents.Instance.PresetsChanged -= new DB(this.OnPresetsChanged);
+			UIEvents.Instance.PresetSelected -= new CB(this.OnPresetSelected);
+			base.Dispose(disposing);
+		}
+
+		// ---- the EQ and SOUNDFX views, one tab each below the preset list ----
+
+		private void InitializeViews()
+		{
+			views = new TabControl();
+			views.SetBounds(8, 416, 284, 176);
+			TabPage eq = AddView(ViewModeType.EQ);
+			int[] frequencies = new EqualizerItem().GetBandFrequencies();
+			for (int i = 0; i < eqBands.Length; i++)
+			{
+				eqBands[i] = new TrackBar();
+				eqBands[i].AutoSize = false;
+				eqBands[i].Orientation = Orientation.Vertical;
+				eqBands[i].TickStyle = TickStyle.None;
+				eqBands[i].SetRange(-12, 12);
+				eqBands[i].SetBounds(2 + i * 27, 2, 26, 96);
+				Label label = new Label();
+				label.Text = frequencies[i].ToString();
+				label.Font = new Font(Font.FontFamily, 6);
+				label.SetBounds(2 + i * 27, 98, 27, 12);
+				eq.Controls.Add(eqBands[i]);
+				eq.Controls.Add(label);
+			}
+			EqualizerItem stored = new EqualizerItem();
+			stored.CopyFromEqualizer();
+			ShowBands(stored.GetBandValues());
+			foreach (TrackBar band in eqBands)
+				band.ValueChanged += new EventHandler(this.eqBand_ValueChanged);
+			eqPresetList = new ComboBox();
+			eqPresetList.SetBounds(2, 114, 150, 21);
+			eqPresetList.SelectedIndexChanged += new EventHandler(this.eqPresetList_SelectedIndexChanged);
+			eqSave = new Button();
+			eqSave.Text = "Save";
+			eqSave.SetBounds(156, 113, 56, 23);
+			eqSave.Click += new EventHandler(this.eqSave_Click);
+			eqRemove = new Button();
+			eqRemove.Text = "Remove";
+			eqRemove.SetBounds(214, 113, 56, 23);
+			eqRemove.Click += new EventHandler(this.eqRemove_Click);
+			eq.Controls.AddRange(new Control[] { eqPresetList, eqSave, eqRemove });
+			eqPresets.LoadDefaultPresets();
+			eqPresets.LoadUserPresets();
+			FillEqualizerPresets();
+
+			soundList = new ListBox();
+			soundList.Dock = DockStyle.Fill;
+			foreach (string entry in new ZipLibrary("Runtime").GetFileNames("*.wav"))
+				soundList.Items.Add(new FH(Guid.NewGuid(), Path.GetFileNameWithoutExtension(entry), "Runtime", entry));
+			soundList.SelectedIndexChanged += new EventHandler(this.soundList_SelectedIndexChanged);
+			AddView(ViewModeType.SOUNDFX).Controls.Add(soundList);
+
+			foreach (TabPage page in views.TabPages)
+			{
+				if ((ViewModeType)page.Tag == AppPrefs.Instance.ViewMode)
+					views.SelectedTab = page;
+			}
+			views.SelectedIndexChanged += new EventHandler(this.views_SelectedIndexChanged);
+			this.Controls.Add(views);
+			this.ClientSize = new Size(300, 612);
+		}
+
+		private TabPage AddView(ViewModeType mode)
+		{
+			TabPage page = new TabPage(mode.ToString());
+			page.Tag = mode;
+			views.TabPages.Add(page);
+			return page;
+		}
+
+		private void views_SelectedIndexChanged(object sender, EventArgs e)
+		{
+			AppPrefs.Instance.ViewMode = (ViewModeType)views.SelectedTab.Tag;
+		}
+
+		private void ShowBands(int[] values)
+		{
+			for (int i = 0; i < eqBands.Length; i++)
+				eqBands[i].Value = values[i];
+		}
+
+		/// <summary>
+		/// Stores the bands shown and applies them to the engine.
+		/// </summary>
+		private void eqBand_ValueChanged(object sender, EventArgs e)
+		{
+			AppPrefs prefs = AppPrefs.Instance;
+			prefs.EQBand30 = eqBands[0].Value;
+			prefs.EQBand60 = eqBands[1].Value;
+			prefs.EQBand125 = eqBands[2].Value;
+			prefs.EQBand250 = eqBands[3].Value;
+			prefs.EQBand500 = eqBands[4].Value;
+			prefs.EQBand1000 = eqBands[5].Value;
+			prefs.EQBand2000 = eqBands[6].Value;
+			prefs.EQBand4000 = eqBands[7].Value;
+			prefs.EQBand8000 = eqBands[8].Value;
+			prefs.EQBand16000 = eqBands[9].Value;
+			engine.SetEqualizer(Array.ConvertAll(eqBands, band => band.Value));
+		}
+
+		private void FillEqualizerPresets()
+		{
+			eqPresetList.Items.Clear();
+			eqPresetList.Items.AddRange(eqPresets.GetDefaultPresets().ToArray());
+			eqPresetList.Items.AddRange(eqPresets.GetUserPresets().ToArray());
+		}
+
+		private void eqPresetList_SelectedIndexChanged(object sender, EventArgs e)
+		{
+			EqualizerItem item = eqPresetList.SelectedItem as EqualizerItem;
+			eqPresets.CurrentItem = item;
+			if (item != null)
+			{
+				ShowBands(item.GetBandValues());
+				eqBand_ValueChanged(sender, e);
+			}
+		}
+
+		/// <summary>
+		/// Stores the bands shown as a user preset named by the text of the preset box.
+		/// </summary>
+		private void eqSave_Click(object sender, EventArgs e)
+		{
+			EqualizerItem item = new EqualizerItem(eqPresetList.Text);
+			item.CopyFromEqualizer();
+			eqPresets.AddPreset(item);
+			eqPresets.SaveUserPresets();
+			FillEqualizerPresets();
+			eqPresetList.SelectedItem = item;
+		}
+
+		private void eqRemove_Click(object sender, EventArgs e)
+		{
+			eqPresets.RemovePreset(eqPresetList.SelectedItem as EqualizerItem);
+			eqPresets.SaveUserPresets();
+			FillEqualizerPresets();
+		}
+
+		private void soundList_SelectedIndexChanged(object sender, EventArgs e)
+		{
+			HT.Instance.Queue(engine, soundList.SelectedItem as FH);
 		}
 	}
 }

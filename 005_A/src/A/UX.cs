@@ -106,13 +106,6 @@ namespace A
 		public bool Running
 		{
 			get { return MorphSupport.IsRunning(); }
-			set
-			{
-				if (value)
-					MorphSupport.Start();
-				else
-					MorphSupport.ShutDownMorphEngine();
-			}
 		}
 
 		public void SetListen(bool on)
