@@ -81,16 +81,9 @@ namespace Tests
 			return File.Exists(log) ? File.ReadAllLines(log) : new string[0];
 		}
 
-		// The preset list reads its icons from the entry assembly, which the test host lacks: the
-		// program's own Main runs once to become it (the single-instance check ends it before its
-		// window runs); each test then loads fresh presets.
+		// Each test loads fresh presets.
 		static AZ OpenOnFirstPreset()
 		{
-			if (Assembly.GetEntryAssembly() == null)
-			{
-				ProcessUtil.IsOnlyInstance();
-				AppDomain.CurrentDomain.ExecuteAssembly(TestEnv.BinFile("MorphVOXJr.exe"));
-			}
 			PresetManager.Instance.Load();
 			AZ form = MainWindowTests.Open();
 			form.SelectPreset((PresetItem)PresetManager.Instance.Presets[0]);

@@ -55,7 +55,6 @@ namespace Tests
 			string dir = TestEnv.NewFolder();
 			Environment.SetEnvironmentVariable("MORPH_ENGINE_LOG", Path.Combine(dir, "engine.log"));
 			AppPrefs prefs = AppPrefs.Instance;
-			prefs.SkinName = "Old";
 			prefs.LoadOnStartup = false;
 			AZ form = MainWindowTests.Open();
 			object text = ((ArrayList)MainWindowTests.Field(form, "textElements"))[0];
@@ -63,6 +62,8 @@ namespace Tests
 			WhenOpen<MH>(delegate (MH dialog)
 			{
 				UserControl[] pages = dialog.Pages;
+				ComboBox skins = (ComboBox)MainWindowTests.Field(pages[0], "voiceComboBox");
+				skins.SelectedIndex = skins.SelectedIndex == 0 ? 1 : 0;
 				Set(pages[2], "qualityTrackBar", "Value", 1);
 				Set(pages[2], "sensitivityTrackBar", "Value", 700);
 				Set(pages[2], "gainTrackBar", "Value", 5);
@@ -80,7 +81,7 @@ namespace Tests
 			Assert.NotSame(text, ((ArrayList)MainWindowTests.Field(form, "textElements"))[0]);
 			Assert.Contains("MorphThreshold 700", File.ReadAllText(Path.Combine(dir, "engine.log")));
 			prefs.Load();
-			Assert.Equal(new object[] { "Plain", 1024, 4, 700, 5f, true, dir, 0.6f, true, true, true, true },
+			Assert.Equal(new object[] { UH.Instance.Current, 1024, 4, 700, 5f, true, dir, 0.6f, true, true, true, true },
 				new object[] { prefs.SkinName, prefs.FFTFrame, prefs.STFT, prefs.MorphThreshold, prefs.FullDuplexDelay,
 					prefs.EchoCancel, prefs.TempDir, prefs.MaxOpacity, prefs.Shuffle, prefs.AutoPlay, prefs.LoadOnStartup,
 					File.Exists(Path.Combine(dir, StringTable.Get(10310))) });
@@ -137,6 +138,7 @@ namespace Tests
 		public void SkinPageRaisesTheFlagOnlyWhenAnotherSkinIsChosen()
 		{
 			AppPrefs prefs = AppPrefs.Instance;
+			prefs.SkinName = "Plain";
 			MH dialog = OpenDialog();
 			HN page = (HN)dialog.Pages[0];
 			foreach (string stored in new string[] { "", "Plain", "Old" })

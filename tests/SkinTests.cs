@@ -60,6 +60,7 @@ namespace Tests
 			for (int i = 0; i < 3; i++)
 				form.PresetList.MX.Add(new ET(null, "row"));
 			scrollBar.Maximum = 3;
+			scrollBar.LargeChange = 1;
 			typeof(VerticalScrollBar).GetMethod("scrollDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(scrollBar, null);
 			Assert.Equal(2, form.PresetList.TopIndex);
 			form.Close();
