@@ -420,18 +420,6 @@ namespace A
 		{
 		}
 
-		/// <summary>
-		/// A disposed window no longer follows the program's events.
-		/// </summary>
-		protected override void Dispose(bool disposing)
-		{
-			UIEvents.Instance.CloseRequested -= new UB(this.OnCloseRequested);
-			UIEvents.Instance.ResetRequested -= new AB(this.OnResetRequested);
-			UIEvents.Instance.PresetsChanged -= new DB(this.OnPresetsChanged);
-			UIEvents.Instance.PresetSelected -= new CB(this.OnPresetSelected);
-			base.Dispose(disposing);
-		}
-
 		// ---- the EQ and SOUNDFX views, one tab each below the preset list ----
 
 		private void InitializeViews()

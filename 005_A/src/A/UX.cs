@@ -103,11 +103,6 @@ namespace A
 			MorphSupport.ShutDownMorphEngine();
 		}
 
-		public bool Running
-		{
-			get { return MorphSupport.IsRunning(); }
-		}
-
 		public void SetListen(bool on)
 		{
 			MorphSupport.SetFullDuplex(on);
