@@ -103,18 +103,6 @@ namespace A
 			MorphSupport.ShutDownMorphEngine();
 		}
 
-		public bool Running
-		{
-			get { return MorphSupport.IsRunning(); }
-			set
-			{
-				if (value)
-					MorphSupport.Start();
-				else
-					MorphSupport.ShutDownMorphEngine();
-			}
-		}
-
 		public void SetListen(bool on)
 		{
 			MorphSupport.SetFullDuplex(on);
