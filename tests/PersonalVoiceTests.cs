@@ -102,12 +102,12 @@ namespace Tests
 			string log = Path.Combine(dir, "engine.log");
 			Environment.SetEnvironmentVariable("MORPH_ENGINE_LOG", log);
 			Microphone(dir, 10000);
-			// Under Mono the opener runs a program of the address's name found on PATH: record those.
+			// The opener hands addresses to xdg-open: a recording one comes first on PATH.
 			Directory.CreateDirectory(Path.Combine(dir, "bin"));
-			foreach (int id in new[] { 15067, 15794 })
-				File.WriteAllText(Path.Combine(dir, "bin", StringTable.Get(id)), "#!/bin/sh\necho $0 >> " + dir + "/opened\n");
-			System.Diagnostics.Process.Start("chmod", "-R +x " + dir + "/bin").WaitForExit();
+			File.WriteAllText(Path.Combine(dir, "bin", "xdg-open"), "#!/bin/sh\necho \"$@\" >> " + dir + "/opened\n");
+			System.Diagnostics.Process.Start("chmod", "+x " + dir + "/bin/xdg-open").WaitForExit();
 			Environment.SetEnvironmentVariable("PATH", Path.Combine(dir, "bin") + ":" + Environment.GetEnvironmentVariable("PATH"));
+			MainWindowTests.Open().Close();
 			AppPrefs.Instance.TipOfDay = true;
 			AZ form = MainWindowTests.Open();
 			PresetItem voice = Voice(dir, "low", 100, Color.Red);
@@ -140,6 +140,7 @@ namespace Tests
 			Raise(Get<LinkLabel>(dialog, "m_retryLink"), "OnLinkClicked", new LinkLabelLinkClickedEventArgs(null));
 			Raise(Get<LinkLabel>(dialog, "m_jrHelpLabel"), "OnLinkClicked", new LinkLabelLinkClickedEventArgs(null));
 			Pump(() => File.Exists(dir + "/opened") && File.ReadAllLines(dir + "/opened").Length == 2);
+			Assert.Equal(new[] { StringTable.Get(15067), StringTable.Get(15794) }, File.ReadAllLines(dir + "/opened").OrderBy(line => line));
 
 			Get<CheckBox>(dialog, "m_showCheckbox").Checked = false;
 			Get<Button>(dialog, "m_closeButton").PerformClick();
