@@ -110,8 +110,6 @@ namespace Tests
 			MainWindowTests.Open().Close();
 			AppPrefs.Instance.TipOfDay = true;
 			AZ form = MainWindowTests.Open();
-			PresetItem voice = Voice(dir, "low", 100, Color.Red);
-			PresetManager.Instance.Presets.Add(voice);
 			WelcomeDialog dialog = (WelcomeDialog)form.OwnedForms[0];
 			Get<Button>(Get<MorphController>(dialog, "m_morphController"), "next").PerformClick();
 
@@ -135,7 +133,6 @@ namespace Tests
 			string profile = MorphPaths.Current.GetProfileDirectory() + StringTable.Get(7981) + StringTable.Get(11243) + StringTable.Get(11266);
 			Assert.Equal(File.ReadAllBytes(word), File.ReadAllBytes(profile));
 			Pump(() => Get<Label>(dialog, "m_morphLabel").Text == StringTable.Get(14878));
-			PresetManager.Instance.Presets.Remove(voice);
 
 			Raise(Get<LinkLabel>(dialog, "m_retryLink"), "OnLinkClicked", new LinkLabelLinkClickedEventArgs(null));
 			Raise(Get<LinkLabel>(dialog, "m_jrHelpLabel"), "OnLinkClicked", new LinkLabelLinkClickedEventArgs(null));
