@@ -165,7 +165,6 @@ namespace ZalriDor.PersonalVoice
       this.m_headerLabel.Location = new System.Drawing.Point(12, 16);
       this.m_headerLabel.Name = "m_headerLabel";
       this.m_headerLabel.Size = new System.Drawing.Size(456, 24);
-      this.m_headerLabel.Text = "Your personal voice";
       // 
       // m_headerPicture
       // 
@@ -181,28 +180,24 @@ namespace ZalriDor.PersonalVoice
       this.m_introLabel.Location = new System.Drawing.Point(120, 72);
       this.m_introLabel.Name = "m_introLabel";
       this.m_introLabel.Size = new System.Drawing.Size(348, 44);
-      this.m_introLabel.Text = "This guide makes a voice from your own: three steps.";
       // 
       // m_stepOneLabel
       // 
       this.m_stepOneLabel.Location = new System.Drawing.Point(120, 124);
       this.m_stepOneLabel.Name = "m_stepOneLabel";
       this.m_stepOneLabel.Size = new System.Drawing.Size(348, 32);
-      this.m_stepOneLabel.Text = "1. Test your microphone by reading a text aloud.";
       // 
       // m_stepTwoLabel
       // 
       this.m_stepTwoLabel.Location = new System.Drawing.Point(120, 160);
       this.m_stepTwoLabel.Name = "m_stepTwoLabel";
       this.m_stepTwoLabel.Size = new System.Drawing.Size(348, 32);
-      this.m_stepTwoLabel.Text = "2. Train the voices on your recording.";
       // 
       // m_stepThreeLabel
       // 
       this.m_stepThreeLabel.Location = new System.Drawing.Point(120, 196);
       this.m_stepThreeLabel.Name = "m_stepThreeLabel";
       this.m_stepThreeLabel.Size = new System.Drawing.Size(348, 32);
-      this.m_stepThreeLabel.Text = "3. Morph your recording and play it.";
       // 
       // m_logoPicture
       // 
@@ -217,7 +212,6 @@ namespace ZalriDor.PersonalVoice
       this.m_morphSetupLabel.Location = new System.Drawing.Point(12, 240);
       this.m_morphSetupLabel.Name = "m_morphSetupLabel";
       this.m_morphSetupLabel.Size = new System.Drawing.Size(456, 28);
-      this.m_morphSetupLabel.Text = "Microphone setup:";
       // 
       // m_toMorphSetupButton
       // 
@@ -255,14 +249,12 @@ namespace ZalriDor.PersonalVoice
       this.m_testLabel.Location = new System.Drawing.Point(8, 16);
       this.m_testLabel.Name = "m_testLabel";
       this.m_testLabel.Size = new System.Drawing.Size(440, 16);
-      this.m_testLabel.Text = "Press Test, then read the text aloud.";
       // 
       // m_readLabel
       // 
       this.m_readLabel.Location = new System.Drawing.Point(8, 36);
       this.m_readLabel.Name = "m_readLabel";
       this.m_readLabel.Size = new System.Drawing.Size(360, 16);
-      this.m_readLabel.Text = "Text:";
       // 
       // m_scriptPanel
       // 
@@ -292,7 +284,6 @@ namespace ZalriDor.PersonalVoice
       this.m_levelLabel.Location = new System.Drawing.Point(400, 58);
       this.m_levelLabel.Name = "m_levelLabel";
       this.m_levelLabel.Size = new System.Drawing.Size(48, 16);
-      this.m_levelLabel.Text = "Level";
       // 
       // m_testButton
       // 
@@ -321,7 +312,6 @@ namespace ZalriDor.PersonalVoice
       this.m_replayLabel.Location = new System.Drawing.Point(8, 16);
       this.m_replayLabel.Name = "m_replayLabel";
       this.m_replayLabel.Size = new System.Drawing.Size(440, 16);
-      this.m_replayLabel.Text = "Listen to your recording:";
       // 
       // m_replayButton
       // 
@@ -356,7 +346,6 @@ namespace ZalriDor.PersonalVoice
       this.m_noteLabel.Location = new System.Drawing.Point(8, 68);
       this.m_noteLabel.Name = "m_noteLabel";
       this.m_noteLabel.Size = new System.Drawing.Size(440, 20);
-      this.m_noteLabel.Text = "The test stops by itself after 15 seconds.";
       // 
       // m_trainLabel
       // 
@@ -366,7 +355,7 @@ namespace ZalriDor.PersonalVoice
       this.m_trainLabel.Location = new System.Drawing.Point(12, 72);
       this.m_trainLabel.Name = "m_trainLabel";
       this.m_trainLabel.Size = new System.Drawing.Size(456, 24);
-      this.m_trainLabel.Text = "Train the voices on your recording";
+      this.m_trainLabel.Text = "Train";
       this.m_trainLabel.Click += new System.EventHandler(this.TrainButton_Click);
       // 
       // m_hintLabel
@@ -374,7 +363,6 @@ namespace ZalriDor.PersonalVoice
       this.m_hintLabel.Location = new System.Drawing.Point(12, 104);
       this.m_hintLabel.Name = "m_hintLabel";
       this.m_hintLabel.Size = new System.Drawing.Size(456, 40);
-      this.m_hintLabel.Text = "Training takes a moment.";
       // 
       // m_trainer
       // 
@@ -435,7 +423,6 @@ namespace ZalriDor.PersonalVoice
       this.m_statusLabel.Location = new System.Drawing.Point(12, 176);
       this.m_statusLabel.Name = "m_statusLabel";
       this.m_statusLabel.Size = new System.Drawing.Size(456, 40);
-      this.m_statusLabel.Text = "Click the microphone to morph your recording, the speaker to play it.";
       // 
       // m_testImpulseTimer
       // 
