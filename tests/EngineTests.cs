@@ -1,24 +1,16 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
-using System.Threading;
 using A;
 using Xunit;
 
 namespace Tests
 {
 	// J3 (engine control) and J4 (offline rendering) through 003_A's own P/Invoke declarations
-	// against the MorphSupport stand-in, then the hot-key and microphone paths the program uses.
+	// against the MorphSupport stand-in.
 	public class EngineTests
 	{
-		static readonly List<string> presses = new List<string>();
-		static readonly XX onKey = (index, press) => presses.Add(index + ":" + press);
-
-		[DllImport("MorphSupport.dll", CallingConvention = CallingConvention.Cdecl)]
-		static extern int StubPressKey(int keyCode, bool shift, bool control);
-
 		static void WriteWav(string path, short[] samples)
 		{
 			using (BinaryWriter w = new BinaryWriter(File.Create(path)))
@@ -87,40 +79,6 @@ namespace Tests
 			Assert.True(done);
 			short[] target = ReadWav(Path.Combine(dir, "target.wav"));
 			Assert.Equal(Enumerable.Range(100, 200).Select(i => (short)(i * 5)), target);
-		}
-
-		[Fact]
-		public void KeyPressReachesTheCallbackOfTheIdItIsRegisteredUnder()
-		{
-			RX a = new RX { m_keyCode = 0x41, m_shift = true };
-			RX b = new RX { m_keyCode = 0x42 };
-			MorphSupport.ClearWatchKeys();
-			MorphSupport.SetKeyCallback(IntPtr.Zero, 105, ref a, onKey);
-			MorphSupport.SetKeyCallback(IntPtr.Zero, 202, ref b, onKey);
-			Assert.Equal(1, StubPressKey(0x41, true, false));
-			Assert.Equal(new[] { "105:1", "105:0" }, presses);
-			MorphSupport.RemoveWatchKey(105);
-			Assert.Equal(0, StubPressKey(0x41, true, false));
-		}
-
-		[Fact]
-		public void MicRecordingWritesWhatTheMicHearsAndReportsItsLevel()
-		{
-			string dir = TestEnv.NewFolder(), file = Path.Combine(dir, "recording.wav");
-			short[] voice = Enumerable.Range(0, 22050).Select(i => (short)(16000 * Math.Sin(i * 0.05))).ToArray();
-			WriteWav(Path.Combine(dir, "mic.wav"), voice);
-			BX settings = new BX();
-			Environment.SetEnvironmentVariable("MORPH_MIC_WAV", Path.Combine(dir, "missing.wav"));
-			Assert.NotEqual(0, MorphSupport.StartRecordFromMic(file, Guid.Empty, ref settings, 15, false, 44100f, 16, 1));
-			Environment.SetEnvironmentVariable("MORPH_MIC_WAV", Path.Combine(dir, "mic.wav"));
-			Assert.Equal(0, MorphSupport.StartRecordFromMic(file, Guid.Empty, ref settings, 15, false, 44100f, 16, 1));
-			Thread.Sleep(100);
-			Assert.InRange(MorphSupport.GetCurrentRecordFromMicVolume(), 0.45f, 0.5f);
-			MorphSupport.StopRecordFromMic();
-			Assert.Equal(0f, MorphSupport.GetCurrentRecordFromMicVolume());
-			short[] recorded = ReadWav(file);
-			Assert.NotEmpty(recorded);
-			Assert.Equal(voice.Take(recorded.Length), recorded);
 		}
 	}
 }

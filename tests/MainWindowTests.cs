@@ -17,6 +17,16 @@ namespace Tests
 			return target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
 		}
 
+		internal static HB List(AZ form)
+		{
+			return (HB)Field(form, "presetList");
+		}
+
+		internal static UserControl[] Pages(MH dialog)
+		{
+			return (UserControl[])Field(dialog, "pages");
+		}
+
 		static bool mainRun;
 
 		internal static AZ Open()

@@ -61,7 +61,7 @@ namespace Tests
 			MenuItem open = ((ContextMenu)MainWindowTests.Field(form.Controls[0], "titleMenu")).MenuItems[0];
 			WhenOpen<MH>(delegate (MH dialog)
 			{
-				UserControl[] pages = dialog.Pages;
+				UserControl[] pages = MainWindowTests.Pages(dialog);
 				ComboBox skins = (ComboBox)MainWindowTests.Field(pages[0], "voiceComboBox");
 				skins.SelectedIndex = skins.SelectedIndex == 0 ? 1 : 0;
 				Set(pages[2], "qualityTrackBar", "Value", 1);
@@ -90,8 +90,8 @@ namespace Tests
 
 			WhenOpen<MH>(delegate (MH dialog)
 			{
-				Set(dialog.Pages[2], "qualityTrackBar", "Value", 2);
-				Set(dialog.Pages[4], "cbShuffle", "Checked", false);
+				Set(MainWindowTests.Pages(dialog)[2], "qualityTrackBar", "Value", 2);
+				Set(MainWindowTests.Pages(dialog)[4], "cbShuffle", "Checked", false);
 				Press(dialog, "cancelButton");
 			});
 			open.PerformClick();
@@ -106,10 +106,10 @@ namespace Tests
 			TestEnv.NewFolder();
 			string before = AppPrefs.Instance.TempDir;
 			MH dialog = OpenDialog();
-			Set(dialog.Pages[3], "tbFolder", "Text", Path.Combine(before, "missing-folder"));
+			Set(MainWindowTests.Pages(dialog)[3], "tbFolder", "Text", Path.Combine(before, "missing-folder"));
 			Press(dialog, "okButton");
 			Assert.True(dialog.Visible);
-			Assert.True(dialog.Pages[3].Visible);
+			Assert.True(MainWindowTests.Pages(dialog)[3].Visible);
 			Assert.Equal(before, AppPrefs.Instance.TempDir);
 			dialog.Close();
 		}
@@ -140,7 +140,7 @@ namespace Tests
 			AppPrefs prefs = AppPrefs.Instance;
 			prefs.SkinName = "Plain";
 			MH dialog = OpenDialog();
-			HN page = (HN)dialog.Pages[0];
+			HN page = (HN)MainWindowTests.Pages(dialog)[0];
 			foreach (string stored in new string[] { "", "Plain", "Old" })
 			{
 				prefs.SkinName = stored;

@@ -30,7 +30,7 @@ namespace Tests
 			Assert.Equal(16, scrollBar.ArrowHeight);
 			ET preset = new ET(null, "Deep");
 			preset.Tag = new PresetItem("Deep", Guid.NewGuid(), 0, "Runtime");
-			form.PresetList.SelectedItem = preset;
+			MainWindowTests.List(form).SelectedItem = preset;
 			Assert.Equal("Deep", caption.Caption);
 
 			Timer timer = new Timer();
@@ -39,7 +39,7 @@ namespace Tests
 			{
 				timer.Stop();
 				MH options = (MH)Application.OpenForms[Application.OpenForms.Count - 1];
-				ComboBox skins = (ComboBox)MainWindowTests.Field(options.Pages[0], "voiceComboBox");
+				ComboBox skins = (ComboBox)MainWindowTests.Field(MainWindowTests.Pages(options)[0], "voiceComboBox");
 				foreach (HN.BN item in skins.Items)
 					if (item.MX == "Sky")
 						skins.SelectedItem = item;
@@ -58,11 +58,11 @@ namespace Tests
 
 			// The scroll bar's moves scroll the list.
 			for (int i = 0; i < 3; i++)
-				form.PresetList.MX.Add(new ET(null, "row"));
+				MainWindowTests.List(form).MX.Add(new ET(null, "row"));
 			scrollBar.Maximum = 3;
 			scrollBar.LargeChange = 1;
 			typeof(VerticalScrollBar).GetMethod("scrollDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(scrollBar, null);
-			Assert.Equal(2, form.PresetList.TopIndex);
+			Assert.Equal(2, MainWindowTests.List(form).TopIndex);
 			form.Close();
 		}
 

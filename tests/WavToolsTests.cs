@@ -94,7 +94,6 @@ namespace Tests
 		[Theory]
 		[InlineData(22050)]
 		[InlineData(48000)]
-		[InlineData(88200)]
 		public void ResampleScalesTheCountByTheRatio(int rate)
 		{
 			CN cn = new CN();

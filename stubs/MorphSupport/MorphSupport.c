@@ -6,7 +6,7 @@
    - Engine state: devices, settings, running (between Start and ShutDownMorphEngine), pitch,
      timbre, EQ, post effects, volumes.
    - Playback is silent but lasts as long as the sound: raw buffers count as 44.1 kHz 16-bit mono,
-     files by their WAV header. A sound effect calls its callback when it ends, unless stopped.
+     files by their WAV header. A sound effect calls its callback when it ends, unless another one starts first.
    - The microphone is the WAV file named by MORPH_MIC_WAV, read in real time in 20 ms blocks;
      StartRecordFromMic writes what it hears to a WAV file and the level is the last block's peak.
    - There is no keyboard: the extra export StubPressKey(keyCode, shift, control) is the
@@ -53,9 +53,9 @@ static device_t playbackDevices[] = { { G(0x21), "Speakers" }, { G(0x22), "Headp
 static struct {
 	guid_t capture, playback;
 	bx_t settings;
-	BOOL32 firstOption, secondOption, initialised, running, muted, bypass, fullDuplex;
-	float level, pitch, timbre, timbreStrength, eq[32], asyncVolume;
-	int32_t firstValue, secondValue, threshold, eqCount, effectCount, asyncFirst, asyncSecond;
+	BOOL32 firstOption, secondOption, initialised, running, muted, fullDuplex;
+	float level, pitch, timbre, timbreStrength, eq[32];
+	int32_t firstValue, secondValue, threshold, eqCount, effectCount;
 	nx_t effects[32];
 	double fxVolume, asyncEnd;
 } engine;
@@ -246,16 +246,6 @@ void ShutDownMorphEngine(void)
 	note("ShutDownMorphEngine");
 }
 
-void FreeAllResources(void)
-{
-	note("FreeAllResources");
-}
-
-void ClearDSPBuffers(void)
-{
-	note("ClearDSPBuffers");
-}
-
 void Start(void)
 {
 	engine.running = engine.initialised;
@@ -267,21 +257,10 @@ BOOL32 IsRunning(void)
 	return engine.running;
 }
 
-BOOL32 IsMissingDriver(void)
-{
-	return 0;
-}
-
 void MuteMic(BOOL32 mute)
 {
 	engine.muted = mute;
 	note("MuteMic %d", mute);
-}
-
-void BypassMorphing(BOOL32 bypass)
-{
-	engine.bypass = bypass;
-	note("BypassMorphing %d", bypass);
 }
 
 void MorphThreshold(int32_t threshold)
@@ -345,14 +324,6 @@ void FXAdjustVolume(double volume)
 	note("FXAdjustVolume %g", volume);
 }
 
-void SetAsyncDefaults(float volume, int32_t firstValue, int32_t secondValue)
-{
-	engine.asyncVolume = volume;
-	engine.asyncFirst = firstValue;
-	engine.asyncSecond = secondValue;
-	note("SetAsyncDefaults %g %d %d", volume, firstValue, secondValue);
-}
-
 /* ---- hot keys ---- */
 
 void SetKeyCallback(void *handle, int32_t id, const rx_t *key, xx_t callback)
@@ -368,15 +339,6 @@ void SetKeyCallback(void *handle, int32_t id, const rx_t *key, xx_t callback)
 	if (i == keyCount)
 		keyCount++;
 	note("SetKeyCallback %d %d %d %d", id, key->keyCode, key->shift, key->control);
-}
-
-void RemoveWatchKey(int32_t id)
-{
-	int i;
-	for (i = 0; i < keyCount; i++)
-		if (keys[i].id == id)
-			keys[i--] = keys[--keyCount];
-	note("RemoveWatchKey %d", id);
 }
 
 void ClearWatchKeys(void)
@@ -472,12 +434,6 @@ void PlaySoundEffect(const uint8_t *buffer, int32_t length, BOOL32 loop, lx_t ca
 	if (pthread_create(&thread, NULL, playEffect, e) == 0)
 		pthread_detach(thread);
 	note("PlaySoundEffect %d %d", length, loop);
-}
-
-void StopSoundEffect(void)
-{
-	effectRun++;
-	note("StopSoundEffect");
 }
 
 /* ---- microphone ---- */
@@ -583,14 +539,6 @@ static void preset(bx_t *out)
 	out->pitch = 1 + (ratio - 1) * learning.iteration / ITERATIONS;
 }
 
-void InitLearning(int32_t *result, float firstValue, const uint8_t *buffer, int32_t length, float secondValue,
-	int32_t thirdValue, int32_t fourthValue)
-{
-	learning.target = crossings(buffer, length);
-	*result = 0;
-	note("InitLearning %g %d %g %d %d", firstValue, length, secondValue, thirdValue, fourthValue);
-}
-
 BOOL32 StartLearning(const uint8_t *source, int32_t sourceLength, const bx_t *settings, const uint8_t *target,
 	int32_t targetLength, void *handle)
 {
@@ -628,28 +576,10 @@ void GetLearningPreset(void *state, bx_t *settings)
 	note("GetLearningPreset %s", bxText(settings, s));
 }
 
-int32_t GetLearningIterationSize(void *state)
-{
-	return sizeof(bx_t);
-}
-
-void GetLearningIterationData(void *state, uint8_t **data, int32_t length)
-{
-	bx_t p;
-	preset(&p);
-	memcpy(*data, &p, length < (int32_t)sizeof p ? length : (int32_t)sizeof p);
-}
-
 void FreePresetLearning(void *state)
 {
 	learning.iteration = 0;
 	note("FreePresetLearning");
-}
-
-void FreeLearning(void)
-{
-	memset(&learning, 0, sizeof learning);
-	note("FreeLearning");
 }
 
 /* ---- OffsetRender ---- */

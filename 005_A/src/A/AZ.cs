@@ -60,11 +60,6 @@ namespace A
 			get { return engine; }
 		}
 
-		public HB PresetList
-		{
-			get { return presetList; }
-		}
-
 		private void InitializeComponent()
 		{
 			this.menuBar = new SkinMenuBar();

@@ -58,11 +58,6 @@ namespace A
 			set { runAtStart = value; }
 		}
 
-		public UserControl[] Pages
-		{
-			get { return pages; }
-		}
-
 		private void InitializeComponent()
 		{
 			this.pageList = new ListBox();

@@ -99,8 +99,8 @@ namespace A
 		public void MX(XmlNode node)
 		{
 			XmlElement element = (XmlElement)node;
-			ServiceName = Name = element.GetAttribute("Name");
-			ServiceID = ID = int.Parse(element.GetAttribute("ID"));
+			Name = element.GetAttribute("Name");
+			ID = int.Parse(element.GetAttribute("ID"));
 		}
 	}
 
