@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 
@@ -31,6 +32,36 @@ namespace A
 				Process.Start("xdg-open", "\"" + address + "\"");
 			else
 				Process.Start(address);
+		}
+	}
+
+	/// <summary>
+	/// Passes a help request (F1) that a control leaves unhandled on to its parent, and on up,
+	/// as .NET does; Mono raises it on the focused control only. A control with a handler passes
+	/// nothing on under .NET, so there the request still reaches one handler.
+	/// </summary>
+	public static class HelpForwarder
+	{
+		private static readonly MethodInfo raise = typeof(Control).GetMethod("OnHelpRequested",
+			BindingFlags.NonPublic | BindingFlags.Instance);
+
+		/// <summary>
+		/// Attaches the forwarding to every control inside root.
+		/// </summary>
+		public static void Attach(Control root)
+		{
+			foreach (Control child in root.Controls)
+			{
+				child.HelpRequested += new HelpEventHandler(PassOn);
+				Attach(child);
+			}
+		}
+
+		private static void PassOn(object sender, HelpEventArgs e)
+		{
+			Control parent = ((Control)sender).Parent;
+			if (!e.Handled && parent != null)
+				raise.Invoke(parent, new object[] { e });
 		}
 	}
 

@@ -38,6 +38,7 @@ namespace A
 				pagePanel.Controls.Add(page);
 				pageList.Items.Add(page.Name);
 			}
+			HelpForwarder.Attach(this);
 		}
 
 		/// <summary>

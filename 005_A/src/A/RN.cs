@@ -53,6 +53,7 @@ namespace A
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
+			HelpForwarder.Attach(this);
 
 			initDone = false;
 
