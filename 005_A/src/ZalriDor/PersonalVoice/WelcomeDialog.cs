@@ -87,7 +87,7 @@ namespace ZalriDor.PersonalVoice
 
       m_morphController = new MorphController(this, m_closeButton, m_voiceMorph, m_morphedAudio);
       m_morphController.AddPage(null, m_introLabel, m_stepOneLabel, m_stepTwoLabel, m_stepThreeLabel, m_logoPicture,
-          m_morphSetupLabel, m_toMorphSetupButton, m_morphSetupHomeLink);
+          m_morphSetupLabel, m_morphSetupHomeLink);
       m_morphController.AddPage(new EventHandler(this.Page_Shown), m_testGroup, m_replayGroup);
       m_morphController.AddPage(null, m_trainLabel, m_hintLabel, m_trainer);
       m_morphController.AddPage(null, m_morphTitleLabel, m_micPicture, m_morphLabel, m_playTitleLabel, m_speakerPicture,
