@@ -53,6 +53,13 @@ namespace Tests
 			typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
 		}
 
+		// F1 as Mono delivers it: a help request raised on the focused control only.
+		static void F1(Control focused)
+		{
+			Assert.True(focused.Focus());
+			Raise(focused, "OnHelpRequested", new HelpEventArgs(System.Drawing.Point.Empty));
+		}
+
 		static void Press(RN keys, Keys key)
 		{
 			typeof(RN).GetMethod("RN_KeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
@@ -158,6 +165,7 @@ namespace Tests
 			});
 			Item(form, "helpOpenItem");
 			Assert.Contains(Environment.MachineName, info);
+			Assert.Contains(StringTable.Get(1116) + "1.0.0" + Environment.NewLine, info);
 			Assert.Contains("Microphone" + StringTable.Get(1875), info);
 			Assert.Contains("Line In" + Environment.NewLine, info);
 			Assert.Contains("Headphones" + StringTable.Get(1875), info);
@@ -175,14 +183,28 @@ namespace Tests
 			Item(form, "helpLinkItem2");
 			When<RN>(keys =>
 			{
-				Raise(keys, "OnHelpRequested", new HelpEventArgs(System.Drawing.Point.Empty));
+				F1((Control)Field(keys, "selectedKeyTextbox"));
 				((Button)Field(keys, "cancelButton")).PerformClick();
 			});
 			Item(form, "playerToolsItem3");
+			When<MH>(dialog =>
+			{
+				string[] focused = { "voiceComboBox", null, "qualityTrackBar", null, "tbbFade", "cmbMorphIn" };
+				for (int i = 0; i < focused.Length; i++)
+				{
+					((ListBox)Field(dialog, "pageList")).SelectedIndex = i;
+					if (focused[i] != null)
+						F1((Control)Field(MainWindowTests.Pages(dialog)[i], focused[i]));
+				}
+				dialog.Close();
+			});
+			((ContextMenu)Field(form.Controls[0], "titleMenu")).MenuItems[0].PerformClick();
 			Item(form, "helpSystemInfoItem");
-			string[] opened = Opened(log, 3);
+			string[] opened = Opened(log, 7);
 			Assert.Contains(StringTable.Get(4378), opened);
-			Assert.Contains(StringTable.Get(26217), opened);
+			foreach (string help in new[] { StringTable.Get(26217), StringTable.Get(0x68b0), StringTable.Get(0x6dcd),
+				StringTable.Get(25031), "http://www.zalridor.com/helpfiles/1.0/index.html" })
+				Assert.Contains(help, opened);
 			string mail = opened.Single(a => a.StartsWith("mailto:"));
 			Assert.StartsWith("mailto:" + StringTable.Get(964) + "?subject=" + StringTable.Get(5571) + "&body=%0A%0A", mail);
 			Assert.EndsWith(StringTable.Get(5558) + StringTable.Get(5472), mail);

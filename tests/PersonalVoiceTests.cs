@@ -111,7 +111,11 @@ namespace Tests
 			AppPrefs.Instance.TipOfDay = true;
 			AZ form = MainWindowTests.Open();
 			WelcomeDialog dialog = (WelcomeDialog)form.OwnedForms[0];
-			Get<Button>(Get<MorphController>(dialog, "m_morphController"), "next").PerformClick();
+			MorphController pages = Get<MorphController>(dialog, "m_morphController");
+			Get<Button>(pages, "next").PerformClick();
+			Get<Button>(pages, "back").PerformClick();
+			Assert.Equal(Environment.OSVersion.Version.Major <= 5, Get<Button>(dialog, "m_toMorphSetupButton").Visible);
+			Get<Button>(pages, "next").PerformClick();
 
 			Raise(Get<Button>(dialog, "m_testButton"), "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
 			Pump(() => Get<Panel>(dialog, "m_testIndicatorPanel").BackColor == Color.Green);
@@ -128,7 +132,7 @@ namespace Tests
 			Pump(() => replay.Text == StringTable.Get(14119));
 			Assert.EndsWith("StopAllAsync\n", File.ReadAllText(log));
 
-			Get<Button>(Get<MorphController>(dialog, "m_morphController"), "next").PerformClick();
+			Get<Button>(pages, "next").PerformClick();
 			Raise(Get<Label>(dialog, "m_trainLabel"), "OnClick", EventArgs.Empty);
 			string profile = MorphPaths.Current.GetProfileDirectory() + StringTable.Get(7981) + StringTable.Get(11243) + StringTable.Get(11266);
 			Assert.Equal(File.ReadAllBytes(word), File.ReadAllBytes(profile));
