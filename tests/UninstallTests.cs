@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Microsoft.Win32;
 using Xunit;
 
@@ -10,7 +11,7 @@ namespace Tests
 		const string UpgradeCodes = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Installer\UpgradeCodes";
 		const string InstallInfo = @"SOFTWARE\ZalriDor\InstallInfo";
 
-		static string Run(string part, string isJr)
+		static string Run(string part, string isJr, params string[] more)
 		{
 			string dir = TestEnv.NewFolder();
 			string bin = TestEnv.BinFile("");
@@ -18,7 +19,7 @@ namespace Tests
 			File.WriteAllText(Path.Combine(bin, "MorphDriverInstallClass.InstallState"), "");
 			File.WriteAllText("MorphVOX.lnk", "");
 			File.WriteAllText("MorphVOXJr.lnk", "");
-			InstallerHost.Program.Run("uninstall", TestEnv.BinFile(part + "_ZalriDorMorphDriverUninstall2.dll"), "IsJr=" + isJr);
+			InstallerHost.Program.Run("uninstall", TestEnv.BinFile(part + "_ZalriDorMorphDriverUninstall2.dll"), new[] { "IsJr=" + isJr }.Concat(more).ToArray());
 			Assert.False(File.Exists(Path.Combine(bin, "MorphJRDriverInstallClass.InstallState")));
 			Assert.False(File.Exists(Path.Combine(bin, "MorphDriverInstallClass.InstallState")));
 			Assert.Equal(isJr != "1", File.Exists("MorphVOXJr.lnk"));
@@ -35,6 +36,8 @@ namespace Tests
 			string log = Run(part, "1");
 			Assert.Contains("UninstallDriver", log);
 			Assert.Contains("ScreamingBAudio.inf *ScreamingBAudio", log);
+			// A manual uninstall: assemblypath without a folder falls back to the uninstaller's own folder.
+			Assert.Contains(TestEnv.BinFile("ScreamingBAudio.inf"), Run(part, "1", "assemblypath=manual.dll"));
 		}
 
 		[Theory]

@@ -71,9 +71,11 @@ namespace ZalriDor.MorphDriverUninstall2
 			base.Uninstall(savedState);
 
 			string _assemblyPath = Context.Parameters["assemblypath"];
-			// This keeps everything before the last backslash; a path whose only backslash is its
-			// first character yields an empty string, handled below.
-			string _assemblyDirectory = _assemblyPath.Substring(0, _assemblyPath.LastIndexOf("\\"));
+			// This keeps everything before the last backslash; a missing path, one without a
+			// backslash or one whose only backslash is its first character yields an empty string,
+			// handled below.
+			int _slashIndex = _assemblyPath == null ? -1 : _assemblyPath.LastIndexOf("\\");
+			string _assemblyDirectory = _slashIndex < 0 ? String.Empty : _assemblyPath.Substring(0, _slashIndex);
 			if (_assemblyDirectory.Length == 0)
 			{
 				_assemblyDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
@@ -122,6 +124,10 @@ namespace ZalriDor.MorphDriverUninstall2
 					Trace.WriteLine("Exception = " + ex.ToString());
 				}
 			}
+
+			Debug.Listeners.Remove(traceListener);
+			traceListener.Close();
+			eventLog.Dispose();
 		}
 
 		private bool CheckAllowDriverDelete()
@@ -152,7 +158,9 @@ namespace ZalriDor.MorphDriverUninstall2
 					if (HKLM_Customer != null)  
 					{  
 						_driverDelete = false;
+						HKLM_Customer.Close();
 					}  
+					HKLM_Software.Close();
 				}  
 			}   
 
