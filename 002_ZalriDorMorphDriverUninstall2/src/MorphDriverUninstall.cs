@@ -120,6 +120,10 @@ namespace ZalriDor.MorphDriverUninstall2
                     Trace.WriteLine("Exception = " + ex.ToString());
                 }
             }
+
+            Debug.Listeners.Remove(eventListener);
+            eventListener.Close();
+            appLog.Dispose();
         }
 
         private bool CheckAllowDriverDelete()
@@ -149,7 +153,9 @@ namespace ZalriDor.MorphDriverUninstall2
                         // A registered upgrade code blocks driver removal, whatever the reference
                         // count says.
                         allowDelete = false;
+                        UpgradeCode.Close();
                     }
+                    upgradeKey.Close();
                 }
             }
 
@@ -183,6 +189,7 @@ namespace ZalriDor.MorphDriverUninstall2
                         SBkey.SetValue("AudioDriverRefCnt", refCount);
                     }
                 }
+                SBkey.Close();
             }
             return allowDelete;
         }
