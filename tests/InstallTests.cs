@@ -86,6 +86,13 @@ namespace Tests
 			TestEnv.DeleteKey(Registry.LocalMachine, @"SOFTWARE\ZalriDor");
 		}
 
+		[Fact]
+		public void AssemblyPathWithoutAFolderFallsBackToTheInstallerFolder()
+		{
+			Install("assemblypath=manual.dll");
+			Assert.Equal("InstallDriver " + TestEnv.BinFile("ScreamingBAudio.inf") + " *ScreamingBAudio\n", TestEnv.DriverLog());
+		}
+
 		[Theory]
 		[InlineData("0")]
 		[InlineData("yes")]

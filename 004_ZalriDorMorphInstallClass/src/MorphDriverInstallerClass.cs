@@ -75,10 +75,12 @@ namespace ZalriDor.MorphInstallClass
 				// the installer assembly lives.
 				string cppath = Context.Parameters["assemblypath"];
 				// Parse off the dll name
-				string folder = cppath.Substring (0, cppath.LastIndexOf("\\"));
+				int slashIndex = cppath == null ? -1 : cppath.LastIndexOf("\\");
+				string folder = slashIndex < 0 ? String.Empty : cppath.Substring (0, slashIndex);
 
-				// This path is taken when the only backslash in assemblypath is its first
-				// character. The folder then comes from the running assembly's location instead.
+				// This path is taken when assemblypath is missing, has no backslash, or has its only
+				// backslash as its first character. The folder then comes from the running
+				// assembly's location instead.
 				if (folder.Length == 0) 
 				{
 					folder = Path.GetDirectoryName( Assembly.GetExecutingAssembly().Location );
@@ -121,6 +123,7 @@ namespace ZalriDor.MorphInstallClass
 							}
 
 							SBInfo.SetValue ("AudioDriverRefCnt", refCnt);
+							SBInfo.Close();
 						}
 					}
 				}
@@ -163,6 +166,7 @@ namespace ZalriDor.MorphInstallClass
 							// Integer values are written as DWORDs.
 							SoundMapper.SetValue ("PreferredOnly", 0);
 							SoundMapper.SetValue ("SetupPreferredAudioDevicesCount", 0);
+							SoundMapper.Close();
 						}
 					}
 				}
@@ -253,6 +257,10 @@ namespace ZalriDor.MorphInstallClass
 				// nothing is rolled back.
 				Trace.WriteLine ("Exception: " + ex.ToString());
 			}
+
+			Debug.Listeners.Remove(myTraceListener);
+			myTraceListener.Close();
+			GBEventLog.Dispose();
 		}
 
 		/// <summary>
