@@ -399,7 +399,7 @@ namespace A
         /// length tells native code how many bytes to fill. Take it from GetLearningIterationSize.
         /// </summary>
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetLearningIterationData")]
-        public extern static void GetLearningIterationData(IntPtr learning, ref byte[] data, int length);
+        public extern static void GetLearningIterationData(IntPtr learning, [Out] byte[] data, int length);
 
         /// <summary>
         /// Releases the learning instance. The IntPtr must not be used with any other call after
