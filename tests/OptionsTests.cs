@@ -148,6 +148,10 @@ namespace Tests
 				Assert.Equal(stored == "Old", dialog.MX);
 				Assert.Equal("Plain", prefs.SkinName);
 			}
+			// With no voice listed, nothing is chosen and the stored skin stays.
+			((ComboBox)MainWindowTests.Field(page, "voiceComboBox")).Items.Clear();
+			Assert.True(page.MX());
+			Assert.Equal("Plain", prefs.SkinName);
 			dialog.Close();
 		}
 	}

@@ -118,6 +118,8 @@ namespace Tests
 			Get<Button>(pages, "next").PerformClick();
 
 			Raise(Get<Button>(dialog, "m_testButton"), "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+			Raise(Get<Button>(dialog, "m_testButton"), "OnClick", EventArgs.Empty);
+			Assert.False(Get<Button>(pages, "back").Enabled || Get<Button>(pages, "cancel").Enabled);
 			Pump(() => Get<Panel>(dialog, "m_testIndicatorPanel").BackColor == Color.Green);
 			Assert.Equal(10000 / 32768.0 * 32000, Get<VoiceActivityData>(dialog, "m_replayData").m_startThreshold, 1);
 			typeof(WelcomeDialog).GetField("m_testImpulseTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, 15000);
@@ -125,6 +127,7 @@ namespace Tests
 			string word = Get<string>(dialog, "m_wordFile");
 			Assert.True(new FileInfo(word).Length > 44);
 			Assert.Equal(StringTable.Get(15418), Get<Label>(dialog, "m_replayButtonStatus").Text);
+			Assert.True(Get<Button>(pages, "back").Enabled && Get<Button>(pages, "cancel").Enabled);
 
 			Button replay = Get<Button>(dialog, "m_replayButton");
 			replay.PerformClick();

@@ -69,6 +69,26 @@ namespace Tests
 			Assert.InRange(raw.Length / 2, 4400, 4410);
 			for (int i = 0; i < raw.Length; i += 2)
 				Assert.Equal(2000, BitConverter.ToInt16(raw, i));
+			// A stereo file cut after a left sample: the last one has no partner.
+			DN.ConvertWavFile(Wav(22050, 2, 16, new short[3]), "odd.raw");
+			Assert.True(File.Exists("odd.raw"));
+		}
+
+		[Fact]
+		public void ReaderSeeksAndReadsWithinTheSampleData()
+		{
+			// Samples 1 to 4 followed by another chunk.
+			string path = Wav(22050, 1, 16, Samples(4, i => i + 1));
+			File.AppendAllText(path, "LIST\u0004\0\0\0abcd");
+			GN r = new GN(path);
+			Assert.Equal(0, r.Seek(0, SeekOrigin.Begin));
+			byte[] buffer = new byte[6];
+			Assert.Equal(4, r.Read(buffer, 2, 4));
+			Assert.Equal(new byte[] { 0, 0, 1, 0, 2, 0 }, buffer);
+			Assert.Equal(6, r.Seek(-2, SeekOrigin.End));
+			Assert.Equal(2, r.Read(buffer, 0, 2));
+			Assert.Equal(4, buffer[0]);
+			r.Close();
 		}
 
 		[Fact]

@@ -191,13 +191,9 @@ namespace A
                 throw new InvalidOperationException(StringTable.Get(29115));
 		    }
 
-		    if(offset!=0)
-		    {
-			    Seek(offset, SeekOrigin.Current);
-		    }
-
+		    // offset is where in buffer the bytes go, as for any Stream.
 		    GCHandle h=GCHandle.Alloc(buffer, GCHandleType.Pinned);
-		    IntPtr buf=h.AddrOfPinnedObject();
+		    IntPtr buf=h.AddrOfPinnedObject()+offset;
 
 		    // Seeking 0 from the current position returns the current absolute offset. For
 		    // example, with data at 44 and 1000 bytes long, a position of 144 leaves 900 bytes.
@@ -295,21 +291,23 @@ namespace A
 		    int ori=1;//SEEK_CUR
 		    if(origin==SeekOrigin.Begin)
 		    {
-			    // Begin is shifted past the header. Current and End pass through unchanged, and
-			    // the value returned is the absolute file offset.
+			    // Begin is shifted past the header and End is taken from the end of the sample
+			    // data, not of the file. Current passes through unchanged, and the value returned
+			    // is relative to the first sample byte.
 			    offset+=m_datastart;
 			    ori=0;//SEEK_SET
 		    }
 		    else if (origin == SeekOrigin.End)
 		    {
-			    ori=2;//SEEK_END
+			    offset+=m_datastart+m_datalen;
+			    ori=0;//SEEK_SET
 		    }
 		    int pos=VN.MX(m_handle,offset,ori);
 		    if(pos==-1)
 		    {
                 throw new Exception(string.Format(StringTable.Get(29326), position));
 		    }
-		    return pos;
+		    return pos-m_datastart;
 	    }
 
 	    ////////////////////////////////////////////////////////////////

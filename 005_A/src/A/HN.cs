@@ -278,11 +278,16 @@ namespace A
 
         /// <summary>
         /// The owner's flag is raised only when a non-empty earlier key differs, so a first choice
-        /// or the same voice does not raise it. The comparison must run before the overwrite.
+        /// or the same voice does not raise it. The comparison must run before the overwrite. With
+        /// no voice listed nothing is chosen, so nothing changes.
         /// </summary>
         public bool MX()
         {
             BN bn = this.voiceComboBox.SelectedItem as BN;
+            if (bn == null)
+            {
+                return true;
+            }
             if ((AppPrefs.Instance.SkinName != string.Empty) && (AppPrefs.Instance.SkinName != bn.MX))
             {
                 this.x_.MX = true;

@@ -182,7 +182,8 @@ namespace A {
             this.Load(id, fileName, package);
             // The prefix always comes from a file path, never from the package.
             this.Load(prefixId, prefixFileName, null /* load from file */);
-            if (this.IsCached(id) == true) {
+            // Loading one can evict the other, so both are checked.
+            if (this.IsCached(id) == true && this.IsCached(prefixId) == true) {
                 DH prefixEntry;
                 DH mainEntry;
                 prefixEntry = this.cache[prefixId] as DH;

@@ -124,11 +124,11 @@ namespace A
 
 			int counter = 0;
 
-			// If the name is taken, this tries "Robot 0" through "Robot 99". After 100 tries the
-			// last candidate is returned even if it exists.
+			// If the name is taken, this tries "Robot 0" through "Robot 99", for "Robot.v2" too.
+			// After 100 tries the last candidate is returned even if it exists.
 			while(counter < 100 && File.Exists(fullName))
 			{
-				fileName = Path.ChangeExtension(name + " " + counter++, ".sbpreset");
+				fileName = Path.ChangeExtension(name, null) + " " + counter++ + ".sbpreset";
 
 				fullName = Path.Combine(dir, fileName);
 			}
@@ -394,7 +394,8 @@ namespace A
 
 		/// <summary>
 		/// Icons are replaced only when a node for the preset exists. If a resource stream is
-		/// missing, that icon size keeps its old image.
+		/// missing, that icon size keeps its old image. An old image that is one of the product's
+		/// shared images is replaced without being disposed.
 		/// </summary>
 		public void SetPresetIcons(HB father, PresetItem uTarg)
 		{
@@ -421,7 +422,7 @@ namespace A
 					System.IO.Stream iconStream = assembly.GetManifestResourceStream("MorphVOXJr.UserPresetIcon.ico");
 					if (iconStream != null)
 					{
-						if (targNode.SmallImage != null)
+						if (targNode.SmallImage != null && targNode.SmallImage != father.d_)
 						{
 							targNode.SmallImage.Dispose();
 							targNode.SmallImage = null;
@@ -432,7 +433,7 @@ namespace A
 					iconStream = assembly.GetManifestResourceStream("MorphVOXJr.UserPresetIcon32.ico");
 					if (iconStream != null)
 					{
-						if (targNode.LargeImage != null)
+						if (targNode.LargeImage != null && targNode.LargeImage != father.e_)
 						{
 							targNode.LargeImage.Dispose();
 							targNode.LargeImage = null;
@@ -454,7 +455,7 @@ namespace A
 					System.IO.Stream iconStream = assembly.GetManifestResourceStream("MorphVOXJr.BuiltInPresetIcon.ico");
 					if (iconStream != null)
 					{
-						if (targNode.SmallImage != null)
+						if (targNode.SmallImage != null && targNode.SmallImage != father.f_)
 						{
 							targNode.SmallImage.Dispose();
 							targNode.SmallImage = null;
@@ -465,7 +466,7 @@ namespace A
 					iconStream = assembly.GetManifestResourceStream("MorphVOXJr.BuiltInPresetIcon32.ico");
 					if (iconStream != null)
 					{
-						if (targNode.LargeImage != null)
+						if (targNode.LargeImage != null && targNode.LargeImage != father.g_)
 						{
 							targNode.LargeImage.Dispose();
 							targNode.LargeImage = null;

@@ -448,6 +448,7 @@ namespace A
             GN r = new GN(src);
             if (!verify(r))
             {
+                r.Close();
                 throw new Exception("Invalid Wave File - need Mono 16bit PCM 8 - 48k");
             }
 
@@ -521,7 +522,8 @@ namespace A
                     {
                         int writePos = 0;
                         int readPos = 0;
-                        while (readPos < sInBuffer.Length)
+                        // A trailing odd sample has no partner and is dropped.
+                        while (readPos + 1 < sInBuffer.Length)
                         {
                             short val = sInBuffer[readPos++];
                             short val2 = sInBuffer[readPos++];
@@ -549,7 +551,7 @@ namespace A
                     x.Write(outBuffer, 0, bytesToCopy);
                     bytesOut += bytesToCopy;
 
-                    if (minBytes != -1 && bytesToCopy + bytesOut > minBytes)
+                    if (minBytes != -1 && bytesOut > minBytes)
                     {
                         done = true;
                     }
@@ -566,10 +568,13 @@ namespace A
             GN r = new GN(fileName);
             if (!verify(r))
             {
+                r.Close();
                 throw new Exception("Invalid Wave File - need Mono 16bit PCM 8 - 48k");
             }
 
-            return (float)(r.Length) / (float)(r.BytesPerSample);
+            float seconds = (float)(r.Length) / (float)(r.BytesPerSample);
+            r.Close();
+            return seconds;
         }
 
         static private short[] makeShorts(byte[] sampData, int sampDataLength)

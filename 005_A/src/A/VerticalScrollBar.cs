@@ -48,6 +48,7 @@ namespace A
 			set
 			{
 				maximum = value;
+				if(this.largeChange > this.maximum) this.largeChange = this.maximum;
 			}
 		}
 
@@ -481,7 +482,9 @@ namespace A
 			{
 				int scrollerTempHeight = scrollerDest.Height - 12;
 				scrollerDestLoc = new Rectangle(x, scrollerDest.Top + 6, scroller.Width, scrollerTempHeight);
-				g.DrawImage(scroller, scrollerDestLoc, scrollerSrc, GraphicsUnit.Pixel);
+				// A thumb under 12 pixels has no room between its end slices.
+				if(scrollerTempHeight > 0)
+					g.DrawImage(scroller, scrollerDestLoc, scrollerSrc, GraphicsUnit.Pixel);
 			}
 		}
 

@@ -791,9 +791,12 @@ namespace ZalriDor.PersonalVoice
       m_testButton.Text = A.StringTable.Get(7220);
       m_replayButton.Enabled = true;
       // The test counts as completed and Next is enabled whether or not speech was detected. Only
-      // the status text and the retry link differ.
+      // the status text and the retry link differ. Back and Cancel, disabled by the test button,
+      // come back too.
       m_testCompleted = true;
       m_morphController.NextEnabled = true;
+      m_morphController.BackEnabled = true;
+      m_morphController.CancelEnabled = true;
     }
 
     private void ReplayClear()
@@ -825,10 +828,10 @@ namespace ZalriDor.PersonalVoice
           m_voiceMorph.Play(m_wordFile, this, MorphSettings.MainSettings.m_driver, 1.0);
           m_replayButton.Text = A.StringTable.Get(15439);
           System.IO.FileInfo fi = new System.IO.FileInfo(m_wordFile);
-          // Sets the replay length to the file size divided by 44100 bytes per second, in
-          // milliseconds, with a floor of one second. For example, 88200 bytes gives 2 s, so 2000
-          // ms, and any file under 44100 bytes gives 1000 ms.
-          m_replayTimer.Interval = Math.Max(1, (fi.Length / 44100.0)) * 1000;
+          // Sets the replay length to the file size divided by 88200 bytes per second (44.1 kHz
+          // 16-bit mono, as recorded), in milliseconds, with a floor of one second. For example,
+          // 176400 bytes gives 2 s, so 2000 ms, and any file under 88200 bytes gives 1000 ms.
+          m_replayTimer.Interval = Math.Max(1, (fi.Length / 88200.0)) * 1000;
           m_replayTimer.Enabled = true;
           m_replayTimer.Start();
         }
@@ -889,7 +892,7 @@ namespace ZalriDor.PersonalVoice
         m_scriptControl.SelectionColor = Color.FromArgb(255,0,0);
       }
 
-      if (a_isCity == 2)
+      else if (a_isCity == 2)
       {
         m_scriptControl.SelectionColor = Color.FromArgb(100,255,100);
       }
@@ -961,6 +964,7 @@ namespace ZalriDor.PersonalVoice
 
             softwareKey.SetValue(A.StringTable.Get(7329), 0);
             softwareKey.SetValue(A.StringTable.Get(7356), 0);
+            softwareKey.Close();
           }
         }
 
