@@ -808,6 +808,7 @@ namespace A
 							rkRunOnceKey.DeleteValue( StringTable.Get(7220) );
 							rkRunOnceKey.DeleteValue( StringTable.Get(7286) );
 						}
+						rkRunOnceKey.Close();
 					}
 				}
 				// Major version 6 and above selects the first argument set, and 5 and below the

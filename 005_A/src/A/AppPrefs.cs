@@ -886,10 +886,10 @@ namespace A
 			XmlSerializer serializer = new XmlSerializer(typeof(PrefsItem[]));
 			// The file is overwritten in place. If Serialize throws partway through, the file can
 			// be left partial, and the next Load will then delete it.
-			TextWriter writer = new StreamWriter(this.PrefsFilePath);
-			serializer.Serialize(writer, items);
-			writer.Flush();
-			writer.Close();
+			using (TextWriter writer = new StreamWriter(this.PrefsFilePath)) {
+				serializer.Serialize(writer, items);
+				writer.Flush();
+			}
 		}
 
 		#endregion

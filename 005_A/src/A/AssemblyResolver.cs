@@ -61,16 +61,16 @@ namespace A {
                                 {
                                     if (manifestResources[j] == cs2[i + 1])
                                     {
-                                        Stream stream = principalAssembly.GetManifestResourceStream(manifestResources[j]);
-                                        // The resource bytes go through JN.MX before they are
-                                        // written.
-                                        byte[] buffer = JN.MX(97, stream);
-                                        using (FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.Write))
+                                        using (Stream stream = principalAssembly.GetManifestResourceStream(manifestResources[j]))
                                         {
-                                            fileStream.Write(buffer, 0, buffer.Length);
+                                            // The resource bytes go through JN.MX before they are
+                                            // written.
+                                            byte[] buffer = JN.MX(97, stream);
+                                            using (FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.Write))
+                                            {
+                                                fileStream.Write(buffer, 0, buffer.Length);
+                                            }
                                         }
-                                        
-                                        stream.Close();
                                     }
                                 }
                             }
@@ -145,7 +145,7 @@ namespace A {
                     bool flag = false;
                     for (int l = 0; l < array2.Length; l++)
                     {
-                        if (string.Equals(value, array2[l], StringComparison.CurrentCultureIgnoreCase))
+                        if (string.Equals(value, array2[l], StringComparison.OrdinalIgnoreCase))
                         {
                             flag = true;
                             break;
@@ -178,6 +178,7 @@ namespace A {
                 assembly = null;
                 string text = args.Name;
                 string a = string.Empty;
+                string key = string.Empty;
                 IEnumerator enumerator = resourceNames.Keys.GetEnumerator();
                 try
                 {
@@ -188,8 +189,8 @@ namespace A {
                         // not defined when several keys match.
                         if (NamesMatch(text, text2))
                         {
-                            // Entries are stored under args.Name, so this lookup hits only when a
-                            // registered key has exactly that text.
+                            // Entries are stored under the registered key, so any requested name
+                            // that matches it finds the assembly loaded once.
                             assembly = (loadedAssemblies[text2] as Assembly);
                             if (assembly != null)
                             {
@@ -197,6 +198,7 @@ namespace A {
                                 return result;
                             }
                             a = (resourceNames[text2] as string);
+                            key = text2;
                             break;
                         }
                     }
@@ -291,7 +293,7 @@ namespace A {
                                 }
                                 assembly2 = Assembly.LoadFile(assemblyPath);
                             }
-                            loadedAssemblies[text] = assembly2;
+                            loadedAssemblies[key] = assembly2;
                             assembly = assembly2;
                             return assembly;
                         }

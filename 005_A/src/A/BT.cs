@@ -68,9 +68,9 @@ namespace A {
             this.infoTextBox.AppendText(System.Environment.OSVersion
             .ToString() + this.newLine);
             // TickCount counts milliseconds since system start as an int. It turns negative after
-            // about 24.9 days, which gives a negative span.
+            // about 24.9 days, so it is read unsigned, which holds about 49.7 days.
             int tickCount = System.Environment.TickCount;
-            TimeSpan uptime = new TimeSpan(0, 0, 0, 0, tickCount);
+            TimeSpan uptime = TimeSpan.FromMilliseconds((uint)tickCount);
             // TotalHours keeps hours past a day in the hour count: 90,061,000 ms reads as 25 h, 1
             // min, 1 s.
             string uptimeText = (int)uptime.TotalHours + StringTable.Get(1623) + uptime.Minutes +  StringTable.Get(1640) + uptime.Seconds +  StringTable.Get(1661);
@@ -78,10 +78,14 @@ namespace A {
             this.infoTextBox.AppendText(
             StringTable.Get(1377).Substring(StringTable.Get(1707).Length));
             this.infoTextBox.AppendText(uptimeText + this.newLine);
-            // Resolves the local host name. This can block, and it throws SocketException if the
-            // name does not resolve, which aborts the constructor.
-            IPAddress[] addresses = Dns.GetHostEntry(
-                System.Environment.MachineName).AddressList;
+            // Resolves the local host name. This can block. A name that does not resolve leaves
+            // the address list empty.
+            IPAddress[] addresses = new IPAddress[0];
+            try {
+                addresses = Dns.GetHostEntry(
+                    System.Environment.MachineName).AddressList;
+            } catch (System.Net.Sockets.SocketException) {
+            }
             string addressText = "";
             // The separator goes only between addresses; an empty list yields empty text.
             for (int i = 0; i < addresses.Length; i++) {

@@ -116,6 +116,7 @@ namespace A
                 // Config must have been assigned before disposal, since clearHotKeys dereferences
                 // config.
                 this.clearHotKeys();
+                this.updateTimer.Dispose();
                 if (components != null)
 				{
 					components.Dispose();

@@ -210,7 +210,15 @@ namespace A {
                 textLeft = skin.TextLeft;
                 textTop = skin.TextTop;
                 font = skin.Font;
+                if (textBrush != null)
+                {
+                    textBrush.Dispose();
+                }
                 textBrush = new SolidBrush(skin.Color);
+                if (hoverTextBrush != null)
+                {
+                    hoverTextBrush.Dispose();
+                }
                 hoverTextBrush = new SolidBrush(skin.HoverColor);
                 textColor = skin.TextColor;
                 // Skin coordinates are shifted by SL.MX on both axes.
@@ -227,6 +235,15 @@ namespace A {
 			if (disposing && components != null)
 			{
 				components.Dispose ();
+			}
+			if (disposing)
+			{
+				// The images and brushes are this panel's own; the font belongs to the skin.
+				foreach (IDisposable part in new IDisposable[] { leftImage, middleImage, rightImage, leftHoverImage, middleHoverImage, rightHoverImage, textBrush, hoverTextBrush })
+				{
+					if (part != null)
+						part.Dispose ();
+				}
 			}
 			base.Dispose (disposing);
 		}

@@ -194,6 +194,7 @@ namespace A {
         private void OnSysInfoClick(object sender, System.EventArgs e) {
             BT sysInfoDialog = new BT();
             System.Windows.Forms.DialogResult result = sysInfoDialog.ShowDialog();
+            sysInfoDialog.Dispose();
         }
         private void OnWebLinkClicked(object sender,
             System.Windows.Forms.LinkLabelLinkClickedEventArgs e) {
