@@ -115,20 +115,22 @@ namespace Tests
 		public void ThinThumbIsDrawnFromItsEndSlicesOnly()
 		{
 			// Thumb rows 0-5 red, 6-13 green, 14-19 blue; page 4 of 100 on a 168-pixel track gives a 7-pixel thumb at y 16.
-			Bitmap thumb = new Bitmap(16, 20), plain = new Bitmap(16, 16);
-			using (Graphics g = Graphics.FromImage(thumb))
+			using (Bitmap thumb = new Bitmap(16, 20), plain = new Bitmap(16, 16))
 			{
-				g.Clear(Color.Green);
-				g.FillRectangle(Brushes.Red, 0, 0, 16, 6);
-				g.FillRectangle(Brushes.Blue, 0, 14, 16, 6);
-			}
-			VerticalScrollBar bar = new VerticalScrollBar { Bounds = new Rectangle(0, 0, 16, 200), LargeChange = 4, ThumbImage = thumb,
-				ShaftImage = plain, ShaftTopImage = plain, ShaftBottomImage = plain, UpArrowImage = plain, DownArrowImage = plain };
-			using (Bitmap shown = new Bitmap(16, 200))
-			{
-				using (Graphics g = Graphics.FromImage(shown))
-					typeof(VerticalScrollBar).GetMethod("DrawGraphic", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bar, new object[] { g });
-				Assert.Equal(Color.Blue.ToArgb(), shown.GetPixel(8, 19).ToArgb());
+				using (Graphics g = Graphics.FromImage(thumb))
+				{
+					g.Clear(Color.Green);
+					g.FillRectangle(Brushes.Red, 0, 0, 16, 6);
+					g.FillRectangle(Brushes.Blue, 0, 14, 16, 6);
+				}
+				VerticalScrollBar bar = new VerticalScrollBar { Bounds = new Rectangle(0, 0, 16, 200), LargeChange = 4, ThumbImage = thumb,
+					ShaftImage = plain, ShaftTopImage = plain, ShaftBottomImage = plain, UpArrowImage = plain, DownArrowImage = plain };
+				using (Bitmap shown = new Bitmap(16, 200))
+				{
+					using (Graphics g = Graphics.FromImage(shown))
+						typeof(VerticalScrollBar).GetMethod("DrawGraphic", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bar, new object[] { g });
+					Assert.Equal(Color.Blue.ToArgb(), shown.GetPixel(8, 19).ToArgb());
+				}
 			}
 		}
 

@@ -891,7 +891,6 @@ namespace ZalriDor.PersonalVoice
       {
         m_scriptControl.SelectionColor = Color.FromArgb(255,0,0);
       }
-
       else if (a_isCity == 2)
       {
         m_scriptControl.SelectionColor = Color.FromArgb(100,255,100);
