@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-	// J1, J2: the uninstallers run through the example host's Uninstall, as the installer host runs them.
+	// The uninstallers run through the example host's Uninstall, as the installer host runs them.
 	public class UninstallTests
 	{
 		const string UpgradeCodes = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Installer\UpgradeCodes";

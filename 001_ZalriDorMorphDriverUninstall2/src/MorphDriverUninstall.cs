@@ -104,11 +104,11 @@ namespace ZalriDor.MorphDriverUninstall2
 			}
 
 			// The shortcut is looked up in the Startup folder, not on the desktop.
-			String commonPath = Environment.GetFolderPath(Environment.SpecialFolder.Startup);
-			commonPath = System.IO.Path.Combine(commonPath, _appLinkToUse);
-			if (File.Exists(commonPath))
+			String linkPath = Environment.GetFolderPath(Environment.SpecialFolder.Startup);
+			linkPath = System.IO.Path.Combine(linkPath, _appLinkToUse);
+			if (File.Exists(linkPath))
 			{
-				File.Delete(commonPath);
+				File.Delete(linkPath);
 			}
 
 			// The driver is removed only when no matching upgrade-code key is found.
@@ -148,19 +148,19 @@ namespace ZalriDor.MorphDriverUninstall2
 			Microsoft.Win32.RegistryKey HKLM = Microsoft.Win32.Registry.LocalMachine;  
 			if (HKLM != null)  
 			{  
-				Microsoft.Win32.RegistryKey HKLM_Software = HKLM.OpenSubKey( 
+				Microsoft.Win32.RegistryKey HKLM_UpgradeCodes = HKLM.OpenSubKey( 
 					@"SOFTWARE\Microsoft\Windows\CurrentVersion\Installer\UpgradeCodes", true);  
-				if (HKLM_Software != null)  
+				if (HKLM_UpgradeCodes != null)  
 				{  
 					// The driver is kept only when a key named by the selected upgrade code exists
 					// under the Windows Installer UpgradeCodes key.
-					Microsoft.Win32.RegistryKey HKLM_Customer = HKLM_Software.OpenSubKey(_upgradeCode);  
-					if (HKLM_Customer != null)  
+					Microsoft.Win32.RegistryKey HKLM_UpgradeCode = HKLM_UpgradeCodes.OpenSubKey(_upgradeCode);  
+					if (HKLM_UpgradeCode != null)  
 					{  
 						_driverDelete = false;
-						HKLM_Customer.Close();
+						HKLM_UpgradeCode.Close();
 					}  
-					HKLM_Software.Close();
+					HKLM_UpgradeCodes.Close();
 				}  
 			}   
 
