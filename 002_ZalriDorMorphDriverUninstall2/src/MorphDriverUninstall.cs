@@ -147,13 +147,13 @@ namespace ZalriDor.MorphDriverUninstall2
                 RegistryKey upgradeKey = localKey.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Installer\\UpgradeCodes", true);
                 if (upgradeKey != null)
                 {
-                    RegistryKey UpgradeCode = upgradeKey.OpenSubKey(upgradeCode);
-                    if (UpgradeCode != null)
+                    RegistryKey upgradeCodeKey = upgradeKey.OpenSubKey(upgradeCode);
+                    if (upgradeCodeKey != null)
                     {
                         // A registered upgrade code blocks driver removal, whatever the reference
                         // count says.
                         allowDelete = false;
-                        UpgradeCode.Close();
+                        upgradeCodeKey.Close();
                     }
                     upgradeKey.Close();
                 }
