@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-	// J3 (engine control) and J4 (offline rendering) through 003_A's own P/Invoke declarations
+	// Engine control and offline rendering through 003_A's own P/Invoke declarations
 	// against the MorphSupport stand-in.
 	public class EngineTests
 	{
@@ -44,7 +44,7 @@ namespace Tests
 			Guid capture = new Guid(id);
 			Assert.NotEmpty(Marshal.PtrToStringAnsi(Marshal.ReadIntPtr(list, 16)));
 
-			BX settings = new BX { m_overallMorph = 1, m_pitch = 1.25f, m_pitchOrder = 30, m_morphEnabled = true, m_smoothPitch = true };
+			MorphData settings = new MorphData { m_overallMorph = 1, m_pitch = 1.25f, m_pitchOrder = 30, m_morphEnabled = true, m_smoothPitch = true };
 			MorphSupport.InitializeMorphEngine(IntPtr.Zero, capture, capture, ref settings, false, true, 0.5f, 2048, 4);
 			MorphSupport.Start();
 			MorphSupport.ChangePitch(1.5f);
@@ -67,8 +67,8 @@ namespace Tests
 			string dir = TestEnv.NewFolder();
 			WriteWav(Path.Combine(dir, "source.wav"), Enumerable.Range(0, 1000).Select(i => (short)(i * 10)).ToArray());
 			bool done = false;
-			LX callback = () => done = true;
-			BX voice = new BX { m_overallMorph = 1, m_morphEnabled = true };
+			DoneCallback callback = () => done = true;
+			MorphData voice = new MorphData { m_overallMorph = 1, m_morphEnabled = true };
 			IntPtr renderer = OffsetRender.OffsetRenderInit();
 			Assert.True(OffsetRender.OffsetRenderSetVoice(renderer, ref voice));
 			OffsetRender.OffsetRenderSetVolume(renderer, 0.5f);

@@ -4,11 +4,11 @@ namespace A
 {
     /// <summary>
     /// Voice/morph settings passed by reference to InitializeMorphEngine, StartRecordFromMic,
-    /// StartLearning and OffsetRenderSetVoice, and filled by GetLearningPreset. The program fills it
-    /// under the name MorphData. Each bool crosses as a 4-byte BOOL.
+    /// StartLearning and OffsetRenderSetVoice, and filled by GetLearningPreset. Each bool crosses as a
+    /// 4-byte BOOL.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
-    public struct BX
+    public struct MorphData
     {
         public float m_overallMorph;
         public float m_vowelMorph;
@@ -28,7 +28,7 @@ namespace A
     /// modifiers.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
-    public struct RX
+    public struct KeyData
     {
         public int m_keyCode;
         public bool m_shift;
@@ -39,7 +39,7 @@ namespace A
     /// One post-morph effect for AddPostEffect and OffsetRenderSetPostEffect.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
-    public struct NX
+    public struct PostEffectData
     {
         public int m_effectType;
         public float m_decayTime;
@@ -57,7 +57,7 @@ namespace A
     /// A custom-voice operation for AddCustomVoiceOp and OffsetRenderSetCustomVoice.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
-    public struct ZX
+    public struct CustomVoiceOp
     {
     }
 
@@ -65,7 +65,7 @@ namespace A
     /// A VST filter for AddVSTFilter, RecordingAddVSTFilter and OffsetRenderAddVSTFilter.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
-    public struct HX
+    public struct VSTFilter
     {
     }
 
@@ -74,11 +74,11 @@ namespace A
     /// (press 0); index is the id it was registered with.
     /// </summary>
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-    public delegate void XX(int index, int press);
+    public delegate void KeyCallback(int index, int press);
 
     /// <summary>
     /// Called by the engine when a sound effect, a file playback or a rendered segment ends.
     /// </summary>
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-    public delegate void LX();
+    public delegate void DoneCallback();
 }

@@ -53,19 +53,19 @@ namespace A
         public extern static void GetPlaybackDrivers(bool flag, out IntPtr drivers, out int count);
 
         /// <summary>
-        /// BX is passed by reference, so its managed layout must match the native struct field for
+        /// MorphData is passed by reference, so its managed layout must match the native struct field for
         /// field. Guid goes by value as 16 bytes. Unlike the DS variant, devices are chosen here by
         /// Guid, not by name string.
         /// </summary>
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "InitializeMorphEngine")]
-        public extern static void InitializeMorphEngine(IntPtr handle, Guid captureDeviceId, Guid playbackDeviceId, ref BX settings, bool firstOption, bool secondOption, float level, int firstValue, int secondValue);
+        public extern static void InitializeMorphEngine(IntPtr handle, Guid captureDeviceId, Guid playbackDeviceId, ref MorphData settings, bool firstOption, bool secondOption, float level, int firstValue, int secondValue);
 
         /// <summary>
         /// CharSet.Unicode marshals both device strings as UTF-16 wchar_t pointers. The names must
         /// match what the DS driver enumeration returned.
         /// </summary>
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "InitializeMorphEngineDS")]
-        public extern static void InitializeMorphEngineDS(IntPtr handle, String captureDevice, String playbackDevice, ref BX settings, bool firstOption, bool secondOption, float level, int firstValue, int secondValue, bool thirdOption);
+        public extern static void InitializeMorphEngineDS(IntPtr handle, String captureDevice, String playbackDevice, ref MorphData settings, bool firstOption, bool secondOption, float level, int firstValue, int secondValue, bool thirdOption);
 
         /// <summary>
         /// Stops the engine started by InitializeMorphEngine and Start. The calls that follow still
@@ -114,7 +114,7 @@ namespace A
 
         // Talk Keys
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "StartTalkKey")]
-        public extern static void StartTalkKey(IntPtr handle, ref RX key);
+        public extern static void StartTalkKey(IntPtr handle, ref KeyData key);
 
         /// <summary>
         /// Takes no key argument, so it ends whichever talk key StartTalkKey set up.
@@ -141,7 +141,7 @@ namespace A
 
         // key detection
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "SetKeyCallback")]
-        public extern static void SetKeyCallback(IntPtr handle, int id, ref RX key, XX callback);
+        public extern static void SetKeyCallback(IntPtr handle, int id, ref KeyData key, KeyCallback callback);
 
 
         /// <summary>
@@ -153,10 +153,10 @@ namespace A
 
         // Sound Effects
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "PlaySoundEffect")]
-        public extern static void PlaySoundEffect(byte[] buffer, int length, bool loop, LX callback);
+        public extern static void PlaySoundEffect(byte[] buffer, int length, bool loop, DoneCallback callback);
 
         /// <summary>
-        /// No handle is passed, so this stops the effect started by PlaySoundEffect. The LX
+        /// No handle is passed, so this stops the effect started by PlaySoundEffect. The DoneCallback
         /// callback given there must stay referenced until the effect ends. The marshaler keeps a
         /// delegate alive only for the length of the call, so a callback invoked later needs the
         /// delegate held in a field, or the GC may collect it.
@@ -170,18 +170,18 @@ namespace A
         public extern static void PlayFromFile(string fileName, long position);
 
         /// <summary>
-        /// position is a 64-bit long. The LX delegate has the same lifetime rule as
+        /// position is a 64-bit long. The DoneCallback delegate has the same lifetime rule as
         /// PlaySoundEffect: hold a reference for as long as native code may call it.
         /// </summary>
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "PlayFromFileNoDSP")]
-        public extern static void PlayFromFileNoDSP(string fileName, long position, LX callback);
+        public extern static void PlayFromFileNoDSP(string fileName, long position, DoneCallback callback);
 
         /// <summary>
         /// position here is a double, unlike the long in PlayFromFile and PlayFromFileNoDSP, so do
         /// not pass the same value between them unconverted. volume is a 32-bit float.
         /// </summary>
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "PlayFromAnyFileNoDSP")]
-        public extern static void PlayFromAnyFileNoDSP(string fileName, double position, LX callback, Single volume, int firstValue, int secondValue);
+        public extern static void PlayFromAnyFileNoDSP(string fileName, double position, DoneCallback callback, Single volume, int firstValue, int secondValue);
 
         /// <summary>
         /// Stops whatever PlayFromFile or the NoDSP variants started. It takes no file argument.
@@ -310,15 +310,15 @@ namespace A
 
         // Voice Recording
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "StartRecordFromMic")]
-        public extern static int StartRecordFromMic(String fileName, Guid deviceId, ref BX settings, int format, bool flag, Single volume, int firstValue, int secondValue);
+        public extern static int StartRecordFromMic(String fileName, Guid deviceId, ref MorphData settings, int format, bool flag, Single volume, int firstValue, int secondValue);
 
         /// <summary>
-        /// Returns an int status, unlike most setters here. BX is passed by reference, so native
+        /// Returns an int status, unlike most setters here. MorphData is passed by reference, so native
         /// code may write back into the caller's struct. Compare the result with the ErrorCode
         /// constants below.
         /// </summary>
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "StartRecordFromMicDS")]
-        public extern static int StartRecordFromMicDS(String fileName, String device, ref BX settings, int format, bool flag, Single volume, int firstValue, int secondValue, bool secondFlag);
+        public extern static int StartRecordFromMicDS(String fileName, String device, ref MorphData settings, int format, bool flag, Single volume, int firstValue, int secondValue, bool secondFlag);
 
         /// <summary>
         /// Ends the recording that either StartRecordFromMic variant began.
@@ -367,13 +367,13 @@ namespace A
         /// Each length must stay within its array. The handle is passed through as a raw IntPtr.
         /// </summary>
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "StartLearning")]
-        public extern static bool StartLearning(byte[] sourceBuffer, int sourceLength, ref BX settings, byte[] targetBuffer, int targetLength, IntPtr handle);
+        public extern static bool StartLearning(byte[] sourceBuffer, int sourceLength, ref MorphData settings, byte[] targetBuffer, int targetLength, IntPtr handle);
 
         /// <summary>
         /// A shorter form of StartLearning with only a source buffer and the settings.
         /// </summary>
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "StartLearning2")]
-        public extern static bool StartLearning2(byte[] sourceBuffer, int sourceLength, ref BX settings);
+        public extern static bool StartLearning2(byte[] sourceBuffer, int sourceLength, ref MorphData settings);
 
         /// <summary>
         /// The IntPtr refers to a learning instance held by native code. It stays valid until it is
@@ -383,11 +383,11 @@ namespace A
         public extern static bool DoIteration(IntPtr learning);
 
         /// <summary>
-        /// The preset is written into the caller's BX through ref, so the struct layout must match
+        /// The preset is written into the caller's MorphData through ref, so the struct layout must match
         /// the native side.
         /// </summary>
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetLearningPreset")]
-        public extern static void GetLearningPreset(IntPtr learning, ref BX settings);
+        public extern static void GetLearningPreset(IntPtr learning, ref MorphData settings);
 
         /// <summary>
         /// Returns the byte size to allocate before calling GetLearningIterationData.
@@ -417,11 +417,11 @@ namespace A
         public extern static void ClearCustomVoiceOps();
 
         /// <summary>
-        /// Each call passes one ZX by reference. ClearCustomVoiceOps empties the whole list, so
+        /// Each call passes one CustomVoiceOp by reference. ClearCustomVoiceOps empties the whole list, so
         /// clear first and then add, or the ops pile up across calls.
         /// </summary>
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "AddCustomVoiceOp")]
-        public extern static void AddCustomVoiceOp(ref ZX operation);
+        public extern static void AddCustomVoiceOp(ref CustomVoiceOp operation);
 
         /// <summary>
         /// A single BOOL switches monotone on or off.
@@ -440,11 +440,11 @@ namespace A
         public extern static void ClearPostEffectsList();
 
         /// <summary>
-        /// Same clear-then-add pattern as the custom voice ops, with NX structs whose layout must
+        /// Same clear-then-add pattern as the custom voice ops, with PostEffectData structs whose layout must
         /// match the native side.
         /// </summary>
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "AddPostEffect")]
-        public extern static void AddPostEffect(ref NX effect);
+        public extern static void AddPostEffect(ref PostEffectData effect);
 
         // Background Sound
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "SetBackgroundSound")]
@@ -512,7 +512,7 @@ namespace A
 
         // Extra Playback
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "SetFileStreamingFile")]
-        public extern static void SetFileStreamingFile(String fileName, LX callback);
+        public extern static void SetFileStreamingFile(String fileName, DoneCallback callback);
 
         /// <summary>
         /// Volume for the stream set up by SetFileStreamingFile.
@@ -527,7 +527,7 @@ namespace A
         public extern static void StartFileStreaming(long position);
 
         /// <summary>
-        /// Ends the stream. The LX delegate passed to SetFileStreamingFile must stay referenced
+        /// Ends the stream. The DoneCallback delegate passed to SetFileStreamingFile must stay referenced
         /// until this point.
         /// </summary>
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "StopFileStreaming")]
@@ -553,11 +553,11 @@ namespace A
         public extern static void SetOffsetRawStreamingActive(bool active);
 
         /// <summary>
-        /// The LX callback has the same lifetime rule as the other callbacks: hold a managed
+        /// The DoneCallback has the same lifetime rule as the other callbacks: hold a managed
         /// reference to it.
         /// </summary>
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "SetOffsetRawStreamingFile")]
-        public extern static void SetOffsetRawStreamingFile(String fileName, LX callback);
+        public extern static void SetOffsetRawStreamingFile(String fileName, DoneCallback callback);
 
         /// <summary>
         /// Closes the file opened by SetOffsetRawStreamingFile.
@@ -625,10 +625,10 @@ namespace A
         public extern static void SetVSTActive(bool active);
 
         /// <summary>
-        /// HX is passed by reference, and false reports that the filter was not added.
+        /// VSTFilter is passed by reference, and false reports that the filter was not added.
         /// </summary>
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "AddVSTFilter")]
-        public extern static bool AddVSTFilter(ref HX filter);
+        public extern static bool AddVSTFilter(ref VSTFilter filter);
 
         /// <summary>
         /// Clears every filter in the chain at once.
@@ -702,10 +702,10 @@ namespace A
         public extern static void RecordingSetVSTActive(bool active);
 
         /// <summary>
-        /// Same HX layout rule as AddVSTFilter.
+        /// Same VSTFilter layout rule as AddVSTFilter.
         /// </summary>
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "RecordingAddVSTFilter")]
-        public extern static bool RecordingAddVSTFilter(ref HX filter);
+        public extern static bool RecordingAddVSTFilter(ref VSTFilter filter);
 
         /// <summary>
         /// Clears only the recording filters.

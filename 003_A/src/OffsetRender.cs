@@ -30,20 +30,20 @@ namespace A
 		public static extern void OffsetRenderInitRenderToFile(System.IntPtr renderer, string sourceFile, string targetFile, string formatName, string formatOptions, int sampleRate, int channels, int bitsPerSample, int bitRate, int quality, int flags);
 
 		/// <summary>
-		/// The struct is passed by pointer, so the field order and sizes of BX must match the
-		/// native layout. The same holds for NX, ZX and HX below.
+		/// The struct is passed by pointer, so the field order and sizes of MorphData must match the
+		/// native layout. The same holds for PostEffectData, CustomVoiceOp and VSTFilter below.
 		/// </summary>
 		[System.Runtime.InteropServices.DllImport("MorphSupport.dll", CharSet=System.Runtime.InteropServices.CharSet.Unicode)]
-		public static extern bool OffsetRenderSetVoice(System.IntPtr renderer, ref BX voice);
+		public static extern bool OffsetRenderSetVoice(System.IntPtr renderer, ref MorphData voice);
 
 		[System.Runtime.InteropServices.DllImport("MorphSupport.dll", CharSet=System.Runtime.InteropServices.CharSet.Unicode)]
 		public static extern int OffsetRenderClearPostEffects(System.IntPtr renderer);
 
 		[System.Runtime.InteropServices.DllImport("MorphSupport.dll", CharSet=System.Runtime.InteropServices.CharSet.Unicode)]
-		public static extern int OffsetRenderSetPostEffect(System.IntPtr renderer, ref NX effect);
+		public static extern int OffsetRenderSetPostEffect(System.IntPtr renderer, ref PostEffectData effect);
 
 		[System.Runtime.InteropServices.DllImport("MorphSupport.dll", CharSet=System.Runtime.InteropServices.CharSet.Unicode)]
-		public static extern void OffsetRenderSetCustomVoice(System.IntPtr renderer, ref ZX customVoice);
+		public static extern void OffsetRenderSetCustomVoice(System.IntPtr renderer, ref CustomVoiceOp customVoice);
 
 		[System.Runtime.InteropServices.DllImport("MorphSupport.dll", CharSet=System.Runtime.InteropServices.CharSet.Unicode)]
 		public static extern void OffsetRenderClearTranslation(System.IntPtr renderer);
@@ -75,7 +75,7 @@ namespace A
 		public static extern void OffsetRenderSetVSTActive(System.IntPtr renderer, bool active);
 
 		[System.Runtime.InteropServices.DllImport("MorphSupport.dll", CharSet=System.Runtime.InteropServices.CharSet.Unicode)]
-		public static extern bool OffsetRenderAddVSTFilter(System.IntPtr renderer, ref HX filter);
+		public static extern bool OffsetRenderAddVSTFilter(System.IntPtr renderer, ref VSTFilter filter);
 
 		[System.Runtime.InteropServices.DllImport("MorphSupport.dll", CharSet=System.Runtime.InteropServices.CharSet.Unicode)]
 		public static extern void OffsetRenderRemoveAllVSTFilters(System.IntPtr renderer);
@@ -108,7 +108,7 @@ namespace A
 		/// start and end are 64-bit, so the native parameters must be 64-bit integers as well.
 		/// </summary>
 		[System.Runtime.InteropServices.DllImport("MorphSupport.dll", CharSet=System.Runtime.InteropServices.CharSet.Unicode)]
-		public static extern void OffsetRenderSegment(System.IntPtr renderer, string file, long start, long end, bool flag, LX callback);
+		public static extern void OffsetRenderSegment(System.IntPtr renderer, string file, long start, long end, bool flag, DoneCallback callback);
 
 		[System.Runtime.InteropServices.DllImport("MorphSupport.dll", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
 		public static extern void OffsetRenderAbort(System.IntPtr renderer);

@@ -23,7 +23,7 @@ namespace EngineExample
 			MorphSupport.GetPlaybackDevices(out list, out count);
 			Guid playback = Print("playback", list, count);
 
-			BX voice = new BX { m_overallMorph = 1, m_pitchOrder = 30, m_morphEnabled = true };
+			MorphData voice = new MorphData { m_overallMorph = 1, m_pitchOrder = 30, m_morphEnabled = true };
 			MorphSupport.InitializeMorphEngine(IntPtr.Zero, capture, playback, ref voice, false, false, 1.0f, 2048, 4);
 			MorphSupport.Start();
 			MorphSupport.ChangePitch(1.5f);

@@ -389,7 +389,7 @@ namespace A
 		}
 
 		// Referenced here while the engine may call it.
-		private XX hotKeyPressed;
+		private KeyCallback hotKeyPressed;
 
 		/// <summary>
 		/// Registers every preset's hot key with the engine again (RN clears them all); the id is

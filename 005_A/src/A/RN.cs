@@ -39,7 +39,7 @@ namespace A
 
 		private string keyResult;
 
-		private static XX dlg = null;
+		private static KeyCallback dlg = null;
 
 		/// <summary>
 		/// Required designer variable.
@@ -59,7 +59,7 @@ namespace A
 
 			keyResult = String.Empty;
 
-			dlg = new XX(this.onHotKeyChanged);
+			dlg = new KeyCallback(this.onHotKeyChanged);
 		}
 
 		// -----------------------------------------------------------------

@@ -14,7 +14,7 @@ namespace A
 	public class UX
 	{
 		// Callbacks handed to native code must stay referenced while it may call them.
-		private LX effectDone;
+		private DoneCallback effectDone;
 
 		/// <summary>
 		/// Playback devices, as NamedId items. drivers lists the playback drivers instead, with
@@ -78,7 +78,7 @@ namespace A
 		public void Open(Control owner)
 		{
 			AppPrefs prefs = AppPrefs.Instance;
-			BX settings = new BX();
+			MorphData settings = new MorphData();
 			settings.m_overallMorph = 1.0F;
 			settings.m_pitch = prefs.PitchShift;
 			settings.m_morphEnabled = true;
@@ -134,7 +134,7 @@ namespace A
 
 		private void AddPostEffect(PostEffect effect)
 		{
-			NX native = new NX();
+			PostEffectData native = new PostEffectData();
 			native.m_effectType = (int)effect.EffectsType;
 			native.m_decayTime = effect.DecayTime;
 			native.m_delayTime = effect.DelayTime;
@@ -159,7 +159,7 @@ namespace A
 		/// <summary>
 		/// Plays samples as a sound effect; done is called when it ends.
 		/// </summary>
-		public void MX(byte[] samples, bool loop, double volume, LX done)
+		public void MX(byte[] samples, bool loop, double volume, DoneCallback done)
 		{
 			effectDone = done;
 			MorphSupport.FXAdjustVolume(volume);
@@ -186,9 +186,9 @@ namespace A
 		/// Registers a hot key. keys is a key sequence as RN builds it: one key (a letter, a
 		/// digit, a function key or another key name) plus SHIFT and CNTRL.
 		/// </summary>
-		public void MX(Control owner, int id, string keys, XX callback)
+		public void MX(Control owner, int id, string keys, KeyCallback callback)
 		{
-			RX key = new RX();
+			KeyData key = new KeyData();
 			foreach (string part in keys.Split(' '))
 			{
 				Keys code;
@@ -210,7 +210,7 @@ namespace A
 		/// Records the microphone to a WAV file for at most seconds; returns the engine's status
 		/// (0 when recording).
 		/// </summary>
-		public int StartRecord(string file, Guid device, ref BX settings, int seconds, bool flag, float sampleRate, int bitsPerSample, int channels)
+		public int StartRecord(string file, Guid device, ref MorphData settings, int seconds, bool flag, float sampleRate, int bitsPerSample, int channels)
 		{
 			return MorphSupport.StartRecordFromMic(file, device, ref settings, seconds, flag, sampleRate, bitsPerSample, channels);
 		}
@@ -241,9 +241,9 @@ namespace A
 		/// there is no target, and returns it. No call hands out a learning instance, so the
 		/// engine's own one is used (IntPtr.Zero).
 		/// </summary>
-		public BX Learn(byte[] source, byte[] target)
+		public MorphData Learn(byte[] source, byte[] target)
 		{
-			BX voice = new BX();
+			MorphData voice = new MorphData();
 			voice.m_overallMorph = 1.0F;
 			voice.m_morphEnabled = true;
 			if (target != null)
@@ -261,7 +261,7 @@ namespace A
 		/// <summary>
 		/// Renders a WAV file through a voice to another WAV file.
 		/// </summary>
-		public void RenderFile(string source, string target, BX voice)
+		public void RenderFile(string source, string target, MorphData voice)
 		{
 			IntPtr renderer = OffsetRender.OffsetRenderInit();
 			OffsetRender.OffsetRenderSetVoice(renderer, ref voice);

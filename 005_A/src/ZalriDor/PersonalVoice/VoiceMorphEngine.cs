@@ -48,7 +48,7 @@ namespace ZalriDor.PersonalVoice
 			get { return engine; }
 		}
 
-		public int VoiceMorphStart(string file, Guid device, BX settings, int captureSeconds, bool flag, float sampleRate, int bitsPerSample, int channels)
+		public int VoiceMorphStart(string file, Guid device, MorphData settings, int captureSeconds, bool flag, float sampleRate, int bitsPerSample, int channels)
 		{
 			return engine.StartRecord(file, device, ref settings, captureSeconds, flag, sampleRate, bitsPerSample, channels);
 		}

@@ -8,7 +8,7 @@ namespace ZalriDor.PersonalVoice
   using System.Drawing;
   using System.IO;
   using Microsoft.Win32;
-  using MorphData = A.BX;
+  using MorphData = A.MorphData;
 
   public class WelcomeDialog : System.Windows.Forms.Form
   {

@@ -103,7 +103,7 @@ namespace ZalriDor.VoiceMorph
 		/// <summary>
 		/// The voice learned for the preset.
 		/// </summary>
-		public A.BX Voice { get; set; }
+		public A.MorphData Voice { get; set; }
 	}
 
 	/// <summary>
