@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-	// J5: the installer runs through the example host's Install, as the installer host runs it. Its
+	// The installer runs through the example host's Install, as the installer host runs it. Its
 	// SOAP proxy reaches the registration service stand-in through http_proxy, set to a free port.
 	public class InstallTests
 	{
