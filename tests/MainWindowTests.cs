@@ -22,7 +22,7 @@ namespace Tests
 			return (HB)Field(form, "presetList");
 		}
 
-		internal static UserControl[] Pages(MH dialog)
+		internal static UserControl[] Pages(OptionsDialog dialog)
 		{
 			return (UserControl[])Field(dialog, "pages");
 		}

@@ -60,9 +60,9 @@ namespace Tests
 			Raise(focused, "OnHelpRequested", new HelpEventArgs(System.Drawing.Point.Empty));
 		}
 
-		static void Press(RN keys, Keys key)
+		static void Press(HotKeyDialog keys, Keys key)
 		{
-			typeof(RN).GetMethod("RN_KeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+			typeof(HotKeyDialog).GetMethod("HotKeyDialog_KeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
 				.Invoke(keys, new object[] { keys, new KeyEventArgs(key) });
 		}
 
@@ -103,9 +103,9 @@ namespace Tests
 			AZ form = OpenOnFirstPreset();
 			PresetItem first = PH.Instance.Current;
 			string reported = null;
-			When<RN>(keys =>
+			When<HotKeyDialog>(keys =>
 			{
-				StubPressKey(0, 0, 0); // RN's registered sequences are hidden strings that name no key
+				StubPressKey(0, 0, 0); // HotKeyDialog's registered sequences are hidden strings that name no key
 				reported = keys.SelectedKey;
 				Press(keys, Keys.ControlKey);
 				Press(keys, Keys.A);
@@ -124,9 +124,9 @@ namespace Tests
 		[Fact]
 		public void KeySequenceKeepsModifiersHoldsAKeyOnceAndClears()
 		{
-			using (RN keys = new RN())
+			using (HotKeyDialog keys = new HotKeyDialog())
 			{
-				keys.Config = new UX();
+				keys.Engine = new UX();
 				keys.Show();
 				Press(keys, Keys.ShiftKey);
 				Press(keys, Keys.A);
@@ -150,9 +150,9 @@ namespace Tests
 			AppPrefs.Instance.RecordDevice = ((NamedId)UX.MX(false, false, true)[0]).Id;
 			AppPrefs.Instance.PlaybackDevice = ((NamedId)UX.MX(false, false)[1]).Id;
 			string info = null, copied = null, box = null;
-			When<TT>(about =>
+			When<AboutDialog>(about =>
 			{
-				When<BT>(sysInfo =>
+				When<SystemInfoDialog>(sysInfo =>
 				{
 					info = ((RichTextBox)Field(sysInfo, "infoTextBox")).Text;
 					When<Form>(b => { box = b.Text; b.Close(); }, "MessageBoxForm");
@@ -181,15 +181,15 @@ namespace Tests
 			string log = Opener();
 			AZ form = OpenOnFirstPreset();
 			Item(form, "helpLinkItem2");
-			When<RN>(keys =>
+			When<HotKeyDialog>(keys =>
 			{
 				F1((Control)Field(keys, "selectedKeyTextbox"));
 				((Button)Field(keys, "cancelButton")).PerformClick();
 			});
 			Item(form, "playerToolsItem3");
-			When<MH>(dialog =>
+			When<OptionsDialog>(dialog =>
 			{
-				string[] focused = { "voiceComboBox", null, "qualityTrackBar", null, "tbbFade", "cmbMorphIn" };
+				string[] focused = { "skinComboBox", null, "qualityTrackBar", null, "tbbFade", "cmbMorphIn" };
 				for (int i = 0; i < focused.Length; i++)
 				{
 					((ListBox)Field(dialog, "pageList")).SelectedIndex = i;

@@ -36,14 +36,14 @@ namespace Tests
 			control.GetType().GetProperty(property).SetValue(control, value, null);
 		}
 
-		static void Press(MH dialog, string button)
+		static void Press(OptionsDialog dialog, string button)
 		{
 			((Button)MainWindowTests.Field(dialog, button)).PerformClick();
 		}
 
-		static MH OpenDialog()
+		static OptionsDialog OpenDialog()
 		{
-			MH dialog = new MH(null);
+			OptionsDialog dialog = new OptionsDialog(null);
 			dialog.Show();
 			Application.DoEvents();
 			return dialog;
@@ -59,10 +59,10 @@ namespace Tests
 			AZ form = MainWindowTests.Open();
 			object text = ((ArrayList)MainWindowTests.Field(form, "textElements"))[0];
 			MenuItem open = ((ContextMenu)MainWindowTests.Field(form.Controls[0], "titleMenu")).MenuItems[0];
-			WhenOpen<MH>(delegate (MH dialog)
+			WhenOpen<OptionsDialog>(delegate (OptionsDialog dialog)
 			{
 				UserControl[] pages = MainWindowTests.Pages(dialog);
-				ComboBox skins = (ComboBox)MainWindowTests.Field(pages[0], "voiceComboBox");
+				ComboBox skins = (ComboBox)MainWindowTests.Field(pages[0], "skinComboBox");
 				skins.SelectedIndex = skins.SelectedIndex == 0 ? 1 : 0;
 				Set(pages[2], "qualityTrackBar", "Value", 1);
 				Set(pages[2], "sensitivityTrackBar", "Value", 700);
@@ -88,7 +88,7 @@ namespace Tests
 			Assert.Equal(((NamedId)UX.MX(false, false, false)[1]).Id, prefs.RecordDevice);
 			Assert.Equal(((NamedId)UX.MX(false, false)[1]).Id, prefs.PlaybackDevice);
 
-			WhenOpen<MH>(delegate (MH dialog)
+			WhenOpen<OptionsDialog>(delegate (OptionsDialog dialog)
 			{
 				Set(MainWindowTests.Pages(dialog)[2], "qualityTrackBar", "Value", 2);
 				Set(MainWindowTests.Pages(dialog)[4], "cbShuffle", "Checked", false);
@@ -105,7 +105,7 @@ namespace Tests
 		{
 			TestEnv.NewFolder();
 			string before = AppPrefs.Instance.TempDir;
-			MH dialog = OpenDialog();
+			OptionsDialog dialog = OpenDialog();
 			Set(MainWindowTests.Pages(dialog)[3], "tbFolder", "Text", Path.Combine(before, "missing-folder"));
 			Press(dialog, "okButton");
 			Assert.True(dialog.Visible);
@@ -120,7 +120,7 @@ namespace Tests
 			AppPrefs prefs = AppPrefs.Instance;
 			prefs.FFTFrame = 1024;
 			prefs.STFT = 4;
-			ZN page = new ZN();
+			EngineControl page = new EngineControl();
 			TrackBar quality = (TrackBar)MainWindowTests.Field(page, "qualityTrackBar");
 			Assert.Equal(1, quality.Value);
 			bool locked = false;
@@ -129,7 +129,7 @@ namespace Tests
 			typeof(TrackBar).GetMethod("OnScroll", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(quality, new object[] { EventArgs.Empty });
 			Assert.True(locked);
 			Assert.Equal(2, quality.Value);
-			Assert.True(page.MX());
+			Assert.True(page.Check());
 			Assert.Equal(2048, prefs.FFTFrame);
 			Assert.Equal(4, prefs.STFT);
 		}
@@ -139,18 +139,18 @@ namespace Tests
 		{
 			AppPrefs prefs = AppPrefs.Instance;
 			prefs.SkinName = "Plain";
-			MH dialog = OpenDialog();
-			HN page = (HN)MainWindowTests.Pages(dialog)[0];
+			OptionsDialog dialog = OpenDialog();
+			SkinControl page = (SkinControl)MainWindowTests.Pages(dialog)[0];
 			foreach (string stored in new string[] { "", "Plain", "Old" })
 			{
 				prefs.SkinName = stored;
-				page.MX();
-				Assert.Equal(stored == "Old", dialog.MX);
+				page.Check();
+				Assert.Equal(stored == "Old", dialog.SkinChanged);
 				Assert.Equal("Plain", prefs.SkinName);
 			}
 			// With no voice listed, nothing is chosen and the stored skin stays.
-			((ComboBox)MainWindowTests.Field(page, "voiceComboBox")).Items.Clear();
-			Assert.True(page.MX());
+			((ComboBox)MainWindowTests.Field(page, "skinComboBox")).Items.Clear();
+			Assert.True(page.Check());
 			Assert.Equal("Plain", prefs.SkinName);
 			dialog.Close();
 		}

@@ -172,7 +172,7 @@ namespace Tests
 			ArrayList shown = new ArrayList();
 			phrase.TextChanged += delegate { shown.Add(phrase.Text + " " + ((Bitmap)Get<PictureBox>(monitor, "picIcon").Image).GetPixel(0, 0).Name); };
 			monitor.StartUp();
-			Pump(() => Get<ProgressBar>(monitor, "prog2").Value == 100 && Get<ProgressBar>(monitor, "prog1").Value == 100);
+			Pump(() => Get<ProgressBar>(monitor, "progTotal").Value == 100 && Get<ProgressBar>(monitor, "progPhrase").Value == 100);
 			Assert.Equal(new[] { "Phrase 1/2 ffff0000", "Phrase 2/2 ff0000ff" }, shown.ToArray());
 			Assert.Equal("high", Get<Label>(monitor, "lblStatus").Text);
 			LearningItem[] learned = monitor.Profile.LearnedItems.Cast<LearningItem>().ToArray();

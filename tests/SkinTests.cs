@@ -38,10 +38,10 @@ namespace Tests
 			timer.Tick += delegate
 			{
 				timer.Stop();
-				MH options = (MH)Application.OpenForms[Application.OpenForms.Count - 1];
-				ComboBox skins = (ComboBox)MainWindowTests.Field(MainWindowTests.Pages(options)[0], "voiceComboBox");
-				foreach (HN.BN item in skins.Items)
-					if (item.MX == "Sky")
+				OptionsDialog options = (OptionsDialog)Application.OpenForms[Application.OpenForms.Count - 1];
+				ComboBox skins = (ComboBox)MainWindowTests.Field(MainWindowTests.Pages(options)[0], "skinComboBox");
+				foreach (SkinControl.SkinItem item in skins.Items)
+					if (item.Key == "Sky")
 						skins.SelectedItem = item;
 				((Button)MainWindowTests.Field(options, "okButton")).PerformClick();
 			};

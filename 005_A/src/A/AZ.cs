@@ -263,9 +263,9 @@ namespace A
 		/// </summary>
 		public void ZX()
 		{
-			using (MH options = new MH(engine))
+			using (OptionsDialog options = new OptionsDialog(engine))
 			{
-				if (options.ShowDialog(this) == DialogResult.OK && options.MX)
+				if (options.ShowDialog(this) == DialogResult.OK && options.SkinChanged)
 					LoadSkin();
 			}
 		}
@@ -275,7 +275,7 @@ namespace A
 		/// </summary>
 		public void HX()
 		{
-			using (TT about = new TT())
+			using (AboutDialog about = new AboutDialog())
 				about.ShowDialog(this);
 		}
 
@@ -378,9 +378,9 @@ namespace A
 		public void GX()
 		{
 			PresetItem preset = PH.Instance.Current;
-			using (RN keys = new RN())
+			using (HotKeyDialog keys = new HotKeyDialog())
 			{
-				keys.Config = engine;
+				keys.Engine = engine;
 				keys.SelectedKey = preset.HotKey;
 				if (keys.ShowDialog(this) == DialogResult.OK)
 					preset.HotKey = keys.SelectedKey;
@@ -392,7 +392,7 @@ namespace A
 		private KeyCallback hotKeyPressed;
 
 		/// <summary>
-		/// Registers every preset's hot key with the engine again (RN clears them all); the id is
+		/// Registers every preset's hot key with the engine again (HotKeyDialog clears them all); the id is
 		/// the preset's place in the list, and a press selects that preset on the window's thread.
 		/// </summary>
 		private void RegisterHotKeys()

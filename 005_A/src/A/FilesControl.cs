@@ -17,7 +17,7 @@ namespace A
 	/// </summary>
 	public class FilesControl :
 		System.Windows.Forms.UserControl,
-		EB
+		IOptionsPage
 	{
 		// -----------------------------------------------------------------
 		private System.Windows.Forms.GroupBox gbInputs;
@@ -137,7 +137,7 @@ namespace A
 		#endregion
 
 		// -----------------------------------------------------------------
-		public Boolean MX()
+		public Boolean Check()
 		{
 			// Only a folder that exists when this runs is stored. Otherwise nothing is written and
 			// false is returned.
@@ -157,7 +157,7 @@ namespace A
 		private void FilesControl_Load(System.Object sender, System.EventArgs e)
 		{
 			// A stored folder that no longer exists is shown as the temp folder. That fallback is
-			// only displayed until MX accepts it.
+			// only displayed until Check accepts it.
 			String folder = AppPrefs.Instance.TempDir;
 
 			if (!Directory.Exists(folder))

@@ -9,9 +9,9 @@ namespace A
 	/// </summary>
 	public class OutputControl :
 		System.Windows.Forms.UserControl,
-		EB
+		IOptionsPage
 	{
-		private MH player;
+		private OptionsDialog owner;
 		private System.Windows.Forms.Label lbEntryTitle;
 		private System.Windows.Forms.GroupBox gbInputs;
 		private System.Windows.Forms.GroupBox gbPlayOptions;
@@ -35,16 +35,16 @@ namespace A
 			this.InitializeComponent();
 		}
 
-		public MH Player
+		public OptionsDialog Owner
 		{
 			get
 			{
-				return(this.player);
+				return(this.owner);
 			}
 
 			set
 			{
-				this.player = value;
+				this.owner = value;
 			}
 		}
 
@@ -232,10 +232,10 @@ namespace A
 		}
 
 		// -----------------------------------------------------------------
-		public Boolean MX()
+		public Boolean Check()
 		{
 			// Fade seconds
-			AppPrefs.Instance.MaxOpacity = ((Single) this.tbbFade.Value) / 100.0f;
+			AppPrefs.Instance.MaxOpacity = this.tbbFade.Value / 100.0f;
 
 			// Options
 			AppPrefs.Instance.Shuffle = this.cbShuffle.Checked;
@@ -243,7 +243,7 @@ namespace A
 			// Playlist
 			AppPrefs.Instance.AutoPlay = this.cbAutoP.Checked;
 
-			// Play-all is not written here. It reaches the player through
+			// Play-all is not written here. It reaches the owning dialog through
 			// cbPlayAll_CheckedChanged, and this method never rejects input.
 			return (true);
 		}
@@ -252,9 +252,9 @@ namespace A
 		private void cbPlayAll_CheckedChanged(System.Object sender, System.EventArgs e)
 		{
 			// Load's assignment raises this event only if the value changes, so an already-set
-			// Player gets the stored flag. Without a Player, the box affects nothing else.
-			if (null != this.Player)
-				this.Player.l_ = this.cbPlayAll.Checked;
+			// Owner gets the stored flag. Without a Owner, the box affects nothing else.
+			if (null != this.Owner)
+				this.Owner.RunAtStart = this.cbPlayAll.Checked;
 		}
 
 		// -----------------------------------------------------------------
@@ -275,7 +275,7 @@ namespace A
 			}
 			catch
 			{
-				DialogResult result = MessageBox.Show(this,
+				MessageBox.Show(this,
 					StringTable.Get(10162), 
 					StringTable.Get(10263));
 			}

@@ -25,8 +25,8 @@ namespace A
 
 		private System.Windows.Forms.PictureBox mainDisplay;
 		private System.Windows.Forms.Label lblStatus;
-		private System.Windows.Forms.ProgressBar prog1;
-		private System.Windows.Forms.ProgressBar prog2;
+		private System.Windows.Forms.ProgressBar progPhrase;
+		private System.Windows.Forms.ProgressBar progTotal;
 		private System.Windows.Forms.Label lblCurPhrase;
 		private System.Windows.Forms.Label lblPhraseNum;
 		private System.Windows.Forms.GroupBox grpStatus;
@@ -78,8 +78,8 @@ namespace A
 		{
             this.mainDisplay = new System.Windows.Forms.PictureBox();
             this.lblStatus = new System.Windows.Forms.Label();
-            this.prog1 = new System.Windows.Forms.ProgressBar();
-            this.prog2 = new System.Windows.Forms.ProgressBar();
+            this.progPhrase = new System.Windows.Forms.ProgressBar();
+            this.progTotal = new System.Windows.Forms.ProgressBar();
             this.lblCurPhrase = new System.Windows.Forms.Label();
             this.lblPhraseNum = new System.Windows.Forms.Label();
             this.grpStatus = new System.Windows.Forms.GroupBox();
@@ -106,23 +106,23 @@ namespace A
             this.lblStatus.TabIndex = 1;
             this.lblStatus.Text = "Training your custom sound...";
             // 
-            // prog1
+            // progPhrase
             // 
-            this.prog1.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
+            this.progPhrase.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.prog1.Location = new System.Drawing.Point(12, 108);
-            this.prog1.Name = "prog1";
-            this.prog1.Size = new System.Drawing.Size(156, 23);
-            this.prog1.TabIndex = 2;
+            this.progPhrase.Location = new System.Drawing.Point(12, 108);
+            this.progPhrase.Name = "progPhrase";
+            this.progPhrase.Size = new System.Drawing.Size(156, 23);
+            this.progPhrase.TabIndex = 2;
             // 
-            // prog2
+            // progTotal
             // 
-            this.prog2.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
+            this.progTotal.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.prog2.Location = new System.Drawing.Point(12, 140);
-            this.prog2.Name = "prog2";
-            this.prog2.Size = new System.Drawing.Size(156, 23);
-            this.prog2.TabIndex = 3;
+            this.progTotal.Location = new System.Drawing.Point(12, 140);
+            this.progTotal.Name = "progTotal";
+            this.progTotal.Size = new System.Drawing.Size(156, 23);
+            this.progTotal.TabIndex = 3;
             // 
             // lblCurPhrase
             // 
@@ -148,9 +148,9 @@ namespace A
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
             this.grpStatus.Controls.Add(this.picIcon);
-            this.grpStatus.Controls.Add(this.prog1);
+            this.grpStatus.Controls.Add(this.progPhrase);
             this.grpStatus.Controls.Add(this.lblStatus);
-            this.grpStatus.Controls.Add(this.prog2);
+            this.grpStatus.Controls.Add(this.progTotal);
             this.grpStatus.Controls.Add(this.lblPhraseNum);
             this.grpStatus.FlatStyle = System.Windows.Forms.FlatStyle.System;
             this.grpStatus.Location = new System.Drawing.Point(168, 3);
@@ -164,7 +164,7 @@ namespace A
             // 
             this.picIcon.BackColor = System.Drawing.Color.Black;
             this.picIcon.Location = new System.Drawing.Point(11, 18);
-            this.picIcon.Name = "AJ";
+            this.picIcon.Name = "picIcon";
             this.picIcon.Size = new System.Drawing.Size(45, 46);
             this.picIcon.SizeMode = System.Windows.Forms.PictureBoxSizeMode.StretchImage;
             this.picIcon.TabIndex = 6;
@@ -175,7 +175,7 @@ namespace A
             this.Controls.Add(this.grpStatus);
             this.Controls.Add(this.lblCurPhrase);
             this.Controls.Add(this.mainDisplay);
-            this.Name = "WZ";
+            this.Name = "ProgressMonitor";
             this.Size = new System.Drawing.Size(352, 184);
             this.Load += new System.EventHandler(this.ProgressMonitor_Load);
             this.grpStatus.ResumeLayout(false);
@@ -221,7 +221,7 @@ namespace A
 			if(this.InvokeRequired)
 			{
 				SB del = new SB(this.UpdateUI);
-				IAsyncResult r = this.BeginInvoke(del, new object[] {sender, item, phraseNumber, phraseCount, percentComplete,text});
+				this.BeginInvoke(del, new object[] {sender, item, phraseNumber, phraseCount, percentComplete,text});
 				return;
 			}
 			
@@ -257,9 +257,9 @@ namespace A
                 this.lblPhraseNum.Text = "Phrase " + phraseNumber + "/" + phraseCount;
 				this.lblStatus.Text = text;
 				// percentComplete must be 0 to 100, or the progress bar throws.
-				this.prog1.Value = percentComplete;
+				this.progPhrase.Value = percentComplete;
 				// Phrase 3 of 12 gives 25. phraseCount must not be zero.
-				this.prog2.Value = phraseNumber * 100 / phraseCount;
+				this.progTotal.Value = phraseNumber * 100 / phraseCount;
 
 				pen.Dispose();
 				gr.Dispose();

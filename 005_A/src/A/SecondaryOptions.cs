@@ -7,14 +7,14 @@ using ZalriDor.VoiceMorph;
 namespace A
 {
 	/// <summary>
-	/// Options page for choosing the morph input and output devices. MX writes the choices back.
+	/// Options page for choosing the morph input and output devices. Check writes the choices back.
 	/// </summary>
-	public class SecondaryOptions : UserControl, EB
+	public class SecondaryOptions : UserControl, IOptionsPage
 	{
         UX target;
-		private GroupBox groupBox2;
-		private System.Windows.Forms.Label label1;
-		private System.Windows.Forms.Label label2;
+		private GroupBox groupBox;
+		private System.Windows.Forms.Label lblMorphIn;
+		private System.Windows.Forms.Label lblMorphOut;
 		private System.Windows.Forms.ComboBox cmbMorphIn;
 		private System.Windows.Forms.ComboBox cmbMorphOut;
 		private System.Windows.Forms.ToolTip tip;
@@ -32,14 +32,14 @@ namespace A
             {
                 this.target = value;
 
-                foreach (NamedId analog in UX.MX(false, false, false))
+                foreach (NamedId inputDevice in UX.MX(false, false, false))
                 {
-                    this.cmbMorphIn.Items.Add(analog);
+                    this.cmbMorphIn.Items.Add(inputDevice);
                 }
 
-                foreach (NamedId adc in UX.MX(false, false))
+                foreach (NamedId outputDevice in UX.MX(false, false))
                 {
-                    this.cmbMorphOut.Items.Add(adc);
+                    this.cmbMorphOut.Items.Add(outputDevice);
                 }
 
                 // The stored device Guid is matched against the listed devices. If none matches,
@@ -84,13 +84,13 @@ namespace A
 		{
 			this.components = new System.ComponentModel.Container();
 			this.lblVoiceForge = new System.Windows.Forms.Label();
-			this.groupBox2 = new System.Windows.Forms.GroupBox();
+			this.groupBox = new System.Windows.Forms.GroupBox();
 			this.cmbMorphOut = new System.Windows.Forms.ComboBox();
 			this.cmbMorphIn = new System.Windows.Forms.ComboBox();
-			this.label1 = new System.Windows.Forms.Label();
-			this.label2 = new System.Windows.Forms.Label();
+			this.lblMorphIn = new System.Windows.Forms.Label();
+			this.lblMorphOut = new System.Windows.Forms.Label();
 			this.tip = new System.Windows.Forms.ToolTip(this.components);
-			this.groupBox2.SuspendLayout();
+			this.groupBox.SuspendLayout();
 			this.SuspendLayout();
 			// 
 			// lblVoiceForge
@@ -107,23 +107,23 @@ namespace A
 			this.lblVoiceForge.Text = "Select Your Sound Engines";
 			this.lblVoiceForge.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 			// 
-			// groupBox2
+			// groupBox
 			// 
-			this.groupBox2.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+			this.groupBox.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
 				| System.Windows.Forms.AnchorStyles.Left) 
 				| System.Windows.Forms.AnchorStyles.Right)));
-			this.groupBox2.Controls.Add(this.cmbMorphOut);
-			this.groupBox2.Controls.Add(this.cmbMorphIn);
-			this.groupBox2.Controls.Add(this.label1);
-			this.groupBox2.Controls.Add(this.label2);
-			this.groupBox2.Controls.Add(this.lblVoiceForge);
-			this.groupBox2.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.groupBox2.Location = new System.Drawing.Point(8, 0);
-			this.groupBox2.Name = "groupBox2";
-			this.groupBox2.Size = new System.Drawing.Size(368, 304);
-			this.groupBox2.TabIndex = 8;
-			this.groupBox2.TabStop = false;
-			this.groupBox2.HelpRequested += new System.Windows.Forms.HelpEventHandler(this.groupBox2_HelpRequested);
+			this.groupBox.Controls.Add(this.cmbMorphOut);
+			this.groupBox.Controls.Add(this.cmbMorphIn);
+			this.groupBox.Controls.Add(this.lblMorphIn);
+			this.groupBox.Controls.Add(this.lblMorphOut);
+			this.groupBox.Controls.Add(this.lblVoiceForge);
+			this.groupBox.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.groupBox.Location = new System.Drawing.Point(8, 0);
+			this.groupBox.Name = "groupBox";
+			this.groupBox.Size = new System.Drawing.Size(368, 304);
+			this.groupBox.TabIndex = 8;
+			this.groupBox.TabStop = false;
+			this.groupBox.HelpRequested += new System.Windows.Forms.HelpEventHandler(this.groupBox_HelpRequested);
 			// 
 			// cmbMorphOut
 			// 
@@ -141,30 +141,30 @@ namespace A
 			this.cmbMorphIn.Size = new System.Drawing.Size(240, 21);
 			this.cmbMorphIn.TabIndex = 10;
 			// 
-			// label1
+			// lblMorphIn
 			// 
-			this.label1.Location = new System.Drawing.Point(8, 80);
-			this.label1.Name = "label1";
-			this.label1.TabIndex = 9;
-			this.label1.Text = "Morph Input:";
-			this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.lblMorphIn.Location = new System.Drawing.Point(8, 80);
+			this.lblMorphIn.Name = "lblMorphIn";
+			this.lblMorphIn.TabIndex = 9;
+			this.lblMorphIn.Text = "Morph Input:";
+			this.lblMorphIn.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
-			// label2
+			// lblMorphOut
 			// 
-			this.label2.Location = new System.Drawing.Point(8, 120);
-			this.label2.Name = "label2";
-			this.label2.Size = new System.Drawing.Size(96, 23);
-			this.label2.TabIndex = 8;
-			this.label2.Text = "Morph Output:";
-			this.label2.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.lblMorphOut.Location = new System.Drawing.Point(8, 120);
+			this.lblMorphOut.Name = "lblMorphOut";
+			this.lblMorphOut.Size = new System.Drawing.Size(96, 23);
+			this.lblMorphOut.TabIndex = 8;
+			this.lblMorphOut.Text = "Morph Output:";
+			this.lblMorphOut.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
 			// SecondaryOptions
 			// 
-			this.Controls.Add(this.groupBox2);
+			this.Controls.Add(this.groupBox);
 			this.Name = "SecondaryOptions";
 			this.Size = new System.Drawing.Size(392, 310);
 			this.Load += new System.EventHandler(this.SecondaryOptions_Load);
-			this.groupBox2.ResumeLayout(false);
+			this.groupBox.ResumeLayout(false);
 			this.ResumeLayout(false);
 		}
 
@@ -172,7 +172,7 @@ namespace A
 		/// With nothing selected, the cast yields null and the property access throws. The catch
 		/// leaves that stored setting unchanged, and the method always returns true.
 		/// </summary>
-		public bool MX()
+		public bool Check()
 		{
             try
             {
@@ -198,13 +198,13 @@ namespace A
 			
 		}
 
-		private void groupBox2_HelpRequested(object sender, HelpEventArgs hlpevent)
+		private void groupBox_HelpRequested(object sender, HelpEventArgs hlpevent)
 		{
 			try
 			{
-				int vf = UpgradePrompt.ProductCode;
-				string fn = AT.bf;
-				string url = string.Format("http://www.zalridor.com/helpfiles/1.0/index.html", fn, vf);
+				int productCode = UpgradePrompt.ProductCode;
+				string productId = AT.bf;
+				string url = string.Format("http://www.zalridor.com/helpfiles/1.0/index.html", productId, productCode);
 				FB.MX(this, url);
 			}
 			catch

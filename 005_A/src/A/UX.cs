@@ -183,7 +183,7 @@ namespace A
 		}
 
 		/// <summary>
-		/// Registers a hot key. keys is a key sequence as RN builds it: one key (a letter, a
+		/// Registers a hot key. keys is a key sequence as HotKeyDialog builds it: one key (a letter, a
 		/// digit, a function key or another key name) plus SHIFT and CNTRL.
 		/// </summary>
 		public void MX(Control owner, int id, string keys, KeyCallback callback)

@@ -14,9 +14,9 @@ namespace A
 
     public delegate void DB(object sender);
 
-    public interface EB
+    public interface IOptionsPage
     {
-        bool MX();
+        bool Check();
     }
 
     public delegate void FT(object sender, KT action);

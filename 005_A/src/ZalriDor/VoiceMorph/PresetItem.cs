@@ -74,7 +74,7 @@ namespace ZalriDor.VoiceMorph
 		public float TimbreStrength { get { return timbreStrength; } set { timbreStrength = value; } }
 		public EqualizerItem EQ { get { return eq; } set { eq = value; } }
 		public ArrayList Effects { get { return effects; } set { effects = value; } }
-		/// <summary>The key sequence that selects this preset, as RN builds it; empty for none.</summary>
+		/// <summary>The key sequence that selects this preset, as HotKeyDialog builds it; empty for none.</summary>
 		public string HotKey { get { return hotKey; } set { hotKey = value; } }
 
 		public override string ToString()

@@ -5,11 +5,11 @@ namespace A
     using System.Drawing;
     using System.Windows.Forms;
 
-    public class ZN : UserControl, EB
+    public class EngineControl : UserControl, IOptionsPage
     {
         private int initialQuality;
         private int initialSensitivity;
-        private UX owner;
+        private UX engine;
         private Label titleLabel;
         private GroupBox groupBox;
         private Label qualityLabel;
@@ -30,9 +30,9 @@ namespace A
 
         /// <summary>
         /// Maps the stored pair to a step: 1024/4 is 1, 2048/4 is 2, 2048/8 is 3, and any other
-        /// pair is 4. The starting values are kept so MX can tell what changed.
+        /// pair is 4. The starting values are kept so Check can tell what changed.
         /// </summary>
-        public ZN()
+        public EngineControl()
         {
             this.InitializeComponent();
             int blockSize = AppPrefs.Instance.FFTFrame;
@@ -65,11 +65,11 @@ namespace A
             this.optionCheckBox.Checked = AppPrefs.Instance.EchoCancel;
         }
 
-        public UX y_
+        public UX Engine
         {
             set
             {
-                this.owner = value;
+                this.engine = value;
             }
         }
 
@@ -229,8 +229,8 @@ namespace A
             this.Controls.Add(this.groupBox);
             this.Name = StringTable.Get(0x6bd9);
             this.Size = new Size(0x188, 310);
-            this.Load += new EventHandler(this.ZN_Load);
-            this.HelpRequested += new HelpEventHandler(this.ZN_HelpRequested);
+            this.Load += new EventHandler(this.EngineControl_Load);
+            this.HelpRequested += new HelpEventHandler(this.EngineControl_HelpRequested);
             this.groupBox.ResumeLayout(false);
             this.gainTrackBar.EndInit();
             this.sensitivityTrackBar.EndInit();
@@ -242,7 +242,7 @@ namespace A
         /// The option and gain are always written. Sensitivity is written only when moved, and then
         /// RaiseResetRequested runs, possibly a second time after ApplyQuality.
         /// </summary>
-        public bool MX()
+        public bool Check()
         {
             AppPrefs.Instance.EchoCancel = this.optionCheckBox.Checked;
             this.ApplyQuality();
@@ -251,7 +251,7 @@ namespace A
                 AppPrefs.Instance.MorphThreshold = this.sensitivityTrackBar.Value;
                 UIEvents.Instance.RaiseResetRequested(this);
             }
-            AppPrefs.Instance.FullDuplexDelay = (float) this.gainTrackBar.Value;
+            AppPrefs.Instance.FullDuplexDelay = this.gainTrackBar.Value;
             return true;
         }
 
@@ -289,14 +289,14 @@ namespace A
             }
         }
 
-        private void ZN_Load(object sender, EventArgs e)
+        private void EngineControl_Load(object sender, EventArgs e)
         {
             // Replaces the quality tooltip set in InitializeComponent.
             this.toolTip.SetToolTip(this.qualityTrackBar, StringTable.Get(0x6bfc));
             this.toolTip.SetToolTip(this.gainTrackBar, StringTable.Get(0x6d5e));
         }
 
-        private void ZN_HelpRequested(object sender, HelpEventArgs e)
+        private void EngineControl_HelpRequested(object sender, HelpEventArgs e)
         {
             try
             {
@@ -321,7 +321,7 @@ namespace A
             if (this.qualityTrackBar.Value > 2)
             {
                 this.qualityTrackBar.Value = 2;
-                DialogResult result = new UpgradeDialog { 
+                new UpgradeDialog { 
                     FeatureName = StringTable.Get(0x6e99),
                     Message = StringTable.Get(0x6ecc)
                 }.ShowDialog();

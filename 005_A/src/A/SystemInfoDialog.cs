@@ -14,7 +14,7 @@ namespace A {
     /// System-information dialog. All text is built once in the constructor, and nothing refreshes
     /// while it is open.
     /// </summary>
-    public class BT : System.Windows.Forms.Form {
+    public class SystemInfoDialog : System.Windows.Forms.Form {
         private const string Padding = "                 ";
         private const string MachineNameCaption = "Machine Name";
         private const string CurrentUserCaption = "Current User";
@@ -30,7 +30,7 @@ namespace A {
         private HR copyPictureBox;
         private System.ComponentModel.Container components;
         private string newLine = System.Environment.NewLine;
-        public BT() {
+        public SystemInfoDialog() {
             InitializeComponent();
             // Replaces the designer font with a generic monospace face so the padded captions line
             // up in one column.
@@ -113,8 +113,7 @@ namespace A {
             this.infoTextBox.AppendText(installPath + this.newLine);
             this.infoTextBox.AppendText(this.newLine);
             this.infoTextBox.AppendText(StringTable.Get(1850) + this.newLine);
-            Guid currentId = Guid.Empty;
-            currentId = AppPrefs.Instance.RecordDevice;
+            Guid currentId = AppPrefs.Instance.RecordDevice;
             // The entry whose Id equals the current id gets StringTable.Get(1875) appended.
             foreach (NamedId item in UX.MX(false,
                 false, true)) {
@@ -143,7 +142,7 @@ namespace A {
             this.infoTextBox.AppendText(this.newLine);
             this.infoTextBox.AppendText(StringTable.Get(1990) +
                 (AppPrefs.Instance.MuteMicrophone ? StringTable.Get(1985) : StringTable.Get(1978)) + this.newLine);
-            // The single & evaluates both operands, so HX is read even when BX is empty. The bool
+            // The single & evaluates both operands, so TalkKeyOn is read even when TalkKeyValue is empty. The bool
             // result matches &&.
             this.infoTextBox.AppendText(StringTable.Get(2025) +
                 (AppPrefs.Instance.TalkKeyValue != String.Empty &
@@ -163,7 +162,7 @@ namespace A {
         #region Windows Form Designer generated code
         private void InitializeComponent() {
             System.ComponentModel.ComponentResourceManager resources =
-               new System.ComponentModel.ComponentResourceManager(typeof(BT));
+               new System.ComponentModel.ComponentResourceManager(typeof(SystemInfoDialog));
             infoTextBox = new System.Windows.Forms.RichTextBox();
             okButton = new System.Windows.Forms.Button();
             copyPictureBox = new HR();
@@ -242,7 +241,6 @@ namespace A {
             infoTextBox.Select(0, 0);
             infoTextBox.SelectAll();
             infoTextBox.Copy();
-            System.Windows.Forms.DialogResult result =
             System.Windows.Forms.MessageBox.Show(
                 this, StringTable.Get(2320), StringTable.Get(2666),
                 System.Windows.Forms.MessageBoxButtons.OK,

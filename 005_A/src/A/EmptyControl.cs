@@ -7,13 +7,13 @@ namespace A
     /// <summary>
     /// Page with only a title and no inputs.
     /// </summary>
-    public class NN : UserControl, EB
+    public class EmptyControl : UserControl, IOptionsPage
     {
         private Label titleLabel;
         private GroupBox groupBox;
         private System.ComponentModel.Container components;
 
-        public NN()
+        public EmptyControl()
         {
             this.InitializeComponent();
         }
@@ -61,7 +61,7 @@ namespace A
         /// <summary>
         /// There is nothing to store, so saving always succeeds.
         /// </summary>
-        public bool MX()
+        public bool Check()
         {
             return true;
         }

@@ -10,7 +10,7 @@ namespace A {
     /// About dialog. The constructor shows only the first three parts of the product version.
     /// Double-clicking the version label swaps in the full string.
     /// </summary>
-    public class TT : System.Windows.Forms.Form {
+    public class AboutDialog : System.Windows.Forms.Form {
         private System.Windows.Forms.PictureBox logoPictureBox;
         private System.Windows.Forms.GroupBox separatorGroupBox;
         private System.Windows.Forms.Label versionLabel;
@@ -27,7 +27,7 @@ namespace A {
         private System.Windows.Forms.LinkLabel contactLinkLabel;
         private System.ComponentModel.Container components;
         private string webAddressBase = StringTable.Get(1119);
-        public TT() {
+        public AboutDialog() {
             InitializeComponent();
             string[] versionParts = System.Windows.Forms.Application.ProductVersion.Split(new char[] { '.' });
             versionLabel.Text = System.Windows.Forms.Application.ProductName + StringTable.Get(1116) +
@@ -47,7 +47,7 @@ namespace A {
         #region Windows Form Designer generated code
         private void InitializeComponent() {
             System.ComponentModel.ComponentResourceManager resources
-                = new System.ComponentModel.ComponentResourceManager(typeof(TT));
+                = new System.ComponentModel.ComponentResourceManager(typeof(AboutDialog));
             this.logoPictureBox = new System.Windows.Forms.PictureBox();
             this.separatorGroupBox = new System.Windows.Forms.GroupBox();
             this.versionLabel = new System.Windows.Forms.Label();
@@ -192,8 +192,8 @@ namespace A {
         }
         #endregion
         private void OnSysInfoClick(object sender, System.EventArgs e) {
-            BT sysInfoDialog = new BT();
-            System.Windows.Forms.DialogResult result = sysInfoDialog.ShowDialog();
+            SystemInfoDialog sysInfoDialog = new SystemInfoDialog();
+            sysInfoDialog.ShowDialog();
             sysInfoDialog.Dispose();
         }
         private void OnWebLinkClicked(object sender,

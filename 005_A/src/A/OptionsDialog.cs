@@ -9,7 +9,7 @@ namespace A
 	/// The options dialog: a list of the six settings pages and the chosen page beside it. OK
 	/// closes it only when every page accepts its values; then the preferences are saved.
 	/// </summary>
-	public class MH : Form
+	public class OptionsDialog : Form
 	{
 		private ListBox pageList;
 		private Panel pagePanel;
@@ -19,19 +19,19 @@ namespace A
 		private bool skinChanged;
 		private bool runAtStart;
 
-		public MH(UX engine)
+		public OptionsDialog(UX engine)
 		{
 			InitializeComponent();
 			runAtStart = AppPrefs.Instance.LoadOnStartup;
-			HN skins = new HN();
-			skins.x_ = this;
-			ZN quality = new ZN();
-			quality.y_ = engine;
+			SkinControl skins = new SkinControl();
+			skins.Owner = this;
+			EngineControl quality = new EngineControl();
+			quality.Engine = engine;
 			OutputControl output = new OutputControl();
-			output.Player = this;
+			output.Owner = this;
 			SecondaryOptions devices = new SecondaryOptions();
 			devices.Target = engine;
-			pages = new UserControl[] { skins, new NN(), quality, new FilesControl(), output, devices };
+			pages = new UserControl[] { skins, new EmptyControl(), quality, new FilesControl(), output, devices };
 			foreach (UserControl page in pages)
 			{
 				page.Visible = false;
@@ -44,7 +44,7 @@ namespace A
 		/// <summary>
 		/// Raised by the skin page when another skin was chosen.
 		/// </summary>
-		public bool MX
+		public bool SkinChanged
 		{
 			get { return skinChanged; }
 			set { skinChanged = value; }
@@ -53,7 +53,7 @@ namespace A
 		/// <summary>
 		/// Whether the program runs at start, as the output page sets it.
 		/// </summary>
-		public bool l_
+		public bool RunAtStart
 		{
 			get { return runAtStart; }
 			set { runAtStart = value; }
@@ -91,11 +91,11 @@ namespace A
 			this.MinimizeBox = false;
 			this.ShowInTaskbar = false;
 			this.StartPosition = FormStartPosition.CenterScreen;
-			this.Load += new EventHandler(this.MH_Load);
+			this.Load += new EventHandler(this.OptionsDialog_Load);
 			this.ResumeLayout(false);
 		}
 
-		private void MH_Load(object sender, EventArgs e)
+		private void OptionsDialog_Load(object sender, EventArgs e)
 		{
 			// Each page reads its values when it is first shown, so every page is shown once.
 			for (int i = pages.Length - 1; i >= 0; i--)
@@ -112,7 +112,7 @@ namespace A
 		{
 			for (int i = 0; i < pages.Length; i++)
 			{
-				if (!((EB)pages[i]).MX())
+				if (!((IOptionsPage)pages[i]).Check())
 				{
 					pageList.SelectedIndex = i;
 					return;

@@ -6,17 +6,17 @@ namespace A
     using System.Windows.Forms;
 
     /// <summary>
-    /// Voice selection page. Browsing the list changes nothing stored; the chosen key is written
-    /// back only in MX.
+    /// Skin selection page. Browsing the list changes nothing stored; the chosen key is written
+    /// back only in Check.
     /// </summary>
-    public class HN : UserControl, EB
+    public class SkinControl : UserControl, IOptionsPage
     {
         private const int DefaultSpacing = 5;
-        private MH owner;
+        private OptionsDialog owner;
         private Label titleLabel;
         private GroupBox groupBox;
-        private PictureBox voicePictureBox;
-        private ComboBox voiceComboBox;
+        private PictureBox skinPictureBox;
+        private ComboBox skinComboBox;
         private Label descriptionLabel;
         private TextBox descriptionTextBox;
         private TextBox authorTextBox;
@@ -27,12 +27,12 @@ namespace A
         private TextBox versionTextBox;
         private System.ComponentModel.Container components;
 
-        public HN()
+        public SkinControl()
         {
             this.InitializeComponent();
         }
 
-        public MH x_
+        public OptionsDialog Owner
         {
             get
             {
@@ -65,8 +65,8 @@ namespace A
             this.authorTextBox = new System.Windows.Forms.TextBox();
             this.descriptionTextBox = new System.Windows.Forms.TextBox();
             this.descriptionLabel = new System.Windows.Forms.Label();
-            this.voiceComboBox = new System.Windows.Forms.ComboBox();
-            this.voicePictureBox = new System.Windows.Forms.PictureBox();
+            this.skinComboBox = new System.Windows.Forms.ComboBox();
+            this.skinPictureBox = new System.Windows.Forms.PictureBox();
             this.groupBox.SuspendLayout();
             base.SuspendLayout();
             this.titleLabel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
@@ -88,8 +88,8 @@ namespace A
             this.groupBox.Controls.Add(this.authorTextBox);
             this.groupBox.Controls.Add(this.descriptionTextBox);
             this.groupBox.Controls.Add(this.descriptionLabel);
-            this.groupBox.Controls.Add(this.voiceComboBox);
-            this.groupBox.Controls.Add(this.voicePictureBox);
+            this.groupBox.Controls.Add(this.skinComboBox);
+            this.groupBox.Controls.Add(this.skinPictureBox);
             this.groupBox.Controls.Add(this.titleLabel);
             this.groupBox.FlatStyle = FlatStyle.System;
             this.groupBox.Location = new Point(8, 0);
@@ -153,95 +153,95 @@ namespace A
             this.descriptionLabel.TabIndex = 8;
             this.descriptionLabel.Text = StringTable.Get(0x6844);
             this.descriptionLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            this.voiceComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
-            this.voiceComboBox.Location = new Point(8, 0x48);
-            this.voiceComboBox.Name = StringTable.Get(0x685d);
-            this.voiceComboBox.Size = new Size(0xb0, 0x15);
-            this.voiceComboBox.TabIndex = 7;
-            this.voiceComboBox.SelectedIndexChanged += new EventHandler(this.voiceComboBox_SelectedIndexChanged);
-            this.voiceComboBox.SelectionChangeCommitted += new EventHandler(this.voiceComboBox_SelectionChangeCommitted);
-            this.voicePictureBox.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left;
-            this.voicePictureBox.BackColor = Color.White;
-            this.voicePictureBox.BorderStyle = BorderStyle.FixedSingle;
-            this.voicePictureBox.Location = new Point(8, 0x60);
-            this.voicePictureBox.Name = StringTable.Get(0x6878);
-            this.voicePictureBox.Size = new Size(0xb0, 0xc0);
-            this.voicePictureBox.SizeMode = PictureBoxSizeMode.CenterImage;
-            this.voicePictureBox.TabIndex = 6;
-            this.voicePictureBox.TabStop = false;
+            this.skinComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+            this.skinComboBox.Location = new Point(8, 0x48);
+            this.skinComboBox.Name = StringTable.Get(0x685d);
+            this.skinComboBox.Size = new Size(0xb0, 0x15);
+            this.skinComboBox.TabIndex = 7;
+            this.skinComboBox.SelectedIndexChanged += new EventHandler(this.skinComboBox_SelectedIndexChanged);
+            this.skinComboBox.SelectionChangeCommitted += new EventHandler(this.skinComboBox_SelectionChangeCommitted);
+            this.skinPictureBox.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left;
+            this.skinPictureBox.BackColor = Color.White;
+            this.skinPictureBox.BorderStyle = BorderStyle.FixedSingle;
+            this.skinPictureBox.Location = new Point(8, 0x60);
+            this.skinPictureBox.Name = StringTable.Get(0x6878);
+            this.skinPictureBox.Size = new Size(0xb0, 0xc0);
+            this.skinPictureBox.SizeMode = PictureBoxSizeMode.CenterImage;
+            this.skinPictureBox.TabIndex = 6;
+            this.skinPictureBox.TabStop = false;
             this.BackColor = SystemColors.Control;
             this.Controls.Add(this.groupBox);
             this.Name = StringTable.Get(0x688f);
             this.Size = new Size(0x188, 310);
-            this.Load += new EventHandler(this.HN_Load);
-            this.HelpRequested += new HelpEventHandler(this.HN_HelpRequested);
+            this.Load += new EventHandler(this.SkinControl_Load);
+            this.HelpRequested += new HelpEventHandler(this.SkinControl_HelpRequested);
             this.groupBox.ResumeLayout(false);
             base.ResumeLayout(false);
         }
 
-        private void HN_Load(object sender, EventArgs e)
+        private void SkinControl_Load(object sender, EventArgs e)
         {
             if (!base.DesignMode)
             {
                 // A stored key that matches is preselected. With duplicate keys, the last match
                 // wins.
-                foreach (string str in UH.Instance.Skins)
+                foreach (string key in UH.Instance.Skins)
                 {
-                    BN item = new BN(str);
-                    int index = this.voiceComboBox.Items.Add(item);
-                    if (AppPrefs.Instance.SkinName == str)
+                    SkinItem item = new SkinItem(key);
+                    this.skinComboBox.Items.Add(item);
+                    if (AppPrefs.Instance.SkinName == key)
                     {
-                        this.voiceComboBox.SelectedItem = item;
+                        this.skinComboBox.SelectedItem = item;
                     }
                 }
                 // With no keys the details stay blank. If no key matched, the first entry is taken
-                // so the details always describe a listed voice.
-                if (this.voiceComboBox.Items.Count > 0)
+                // so the details always describe a listed skin.
+                if (this.skinComboBox.Items.Count > 0)
                 {
-                    if (this.voiceComboBox.SelectedIndex < 0)
+                    if (this.skinComboBox.SelectedIndex < 0)
                     {
-                        this.voiceComboBox.SelectedIndex = 0;
+                        this.skinComboBox.SelectedIndex = 0;
                     }
-                    string voiceKey = (this.voiceComboBox.SelectedItem as BN).MX;
-                    this.descriptionTextBox.Text = UH.Instance.XX(voiceKey);
-                    this.authorTextBox.Text = UH.Instance.LX(voiceKey);
-                    this.dateTextBox.Text = UH.Instance.abr(voiceKey).ToShortDateString();
-                    Image image = this.CreateThumbnail(UH.Instance.abq(voiceKey));
+                    string skinKey = (this.skinComboBox.SelectedItem as SkinItem).Key;
+                    this.descriptionTextBox.Text = UH.Instance.XX(skinKey);
+                    this.authorTextBox.Text = UH.Instance.LX(skinKey);
+                    this.dateTextBox.Text = UH.Instance.abr(skinKey).ToShortDateString();
+                    Image image = this.CreateThumbnail(UH.Instance.abq(skinKey));
                     // The old image is disposed before being replaced, so repeated loads do not
                     // keep old bitmaps alive.
-                    if (this.voicePictureBox.Image != null)
+                    if (this.skinPictureBox.Image != null)
                     {
-                        this.voicePictureBox.Image.Dispose();
-                        this.voicePictureBox.Image = null;
+                        this.skinPictureBox.Image.Dispose();
+                        this.skinPictureBox.Image = null;
                     }
-                    this.voicePictureBox.Image = image;
-                    this.versionTextBox.Text = UH.Instance.TX(voiceKey);
+                    this.skinPictureBox.Image = image;
+                    this.versionTextBox.Text = UH.Instance.TX(skinKey);
                 }
             }
         }
 
-        private void voiceComboBox_SelectedIndexChanged(object sender, EventArgs e)
+        private void skinComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
         }
 
-        private void voiceComboBox_SelectionChangeCommitted(object sender, EventArgs e)
+        private void skinComboBox_SelectionChangeCommitted(object sender, EventArgs e)
         {
-            string voiceKey = (this.voiceComboBox.SelectedItem as BN).MX;
-            this.descriptionTextBox.Text = UH.Instance.XX(voiceKey);
-            this.authorTextBox.Text = UH.Instance.LX(voiceKey);
-            this.dateTextBox.Text = UH.Instance.abr(voiceKey).ToShortDateString();
-            Image image = this.CreateThumbnail(UH.Instance.abq(voiceKey));
-            if (this.voicePictureBox.Image != null)
+            string skinKey = (this.skinComboBox.SelectedItem as SkinItem).Key;
+            this.descriptionTextBox.Text = UH.Instance.XX(skinKey);
+            this.authorTextBox.Text = UH.Instance.LX(skinKey);
+            this.dateTextBox.Text = UH.Instance.abr(skinKey).ToShortDateString();
+            Image image = this.CreateThumbnail(UH.Instance.abq(skinKey));
+            if (this.skinPictureBox.Image != null)
             {
-                this.voicePictureBox.Image.Dispose();
-                this.voicePictureBox.Image = null;
+                this.skinPictureBox.Image.Dispose();
+                this.skinPictureBox.Image = null;
             }
-            // A voice with no picture leaves the box empty.
+            // A skin with no picture leaves the box empty.
             if (image != null)
             {
-                this.voicePictureBox.Image = image;
+                this.skinPictureBox.Image = image;
             }
-            this.versionTextBox.Text = UH.Instance.TX(voiceKey);
+            this.versionTextBox.Text = UH.Instance.TX(skinKey);
         }
 
         /// <summary>
@@ -258,9 +258,9 @@ namespace A
                 int height = source.Height;
                 // Read at call time because the box is anchored top and bottom and grows with the
                 // page.
-                int maxWidth = this.voicePictureBox.Width - 10;
-                int maxHeight = this.voicePictureBox.Height - 10;
-                float aspectRatio = ((float) source.Width) / ((float) source.Height);
+                int maxWidth = this.skinPictureBox.Width - 10;
+                int maxHeight = this.skinPictureBox.Height - 10;
+                float aspectRatio = (float) source.Width / source.Height;
                 if (height > maxHeight)
                 {
                     height = maxHeight;
@@ -278,25 +278,25 @@ namespace A
 
         /// <summary>
         /// The owner's flag is raised only when a non-empty earlier key differs, so a first choice
-        /// or the same voice does not raise it. The comparison must run before the overwrite. With
-        /// no voice listed nothing is chosen, so nothing changes.
+        /// or the same skin does not raise it. The comparison must run before the overwrite. With
+        /// no skin listed nothing is chosen, so nothing changes.
         /// </summary>
-        public bool MX()
+        public bool Check()
         {
-            BN bn = this.voiceComboBox.SelectedItem as BN;
-            if (bn == null)
+            SkinItem selected = this.skinComboBox.SelectedItem as SkinItem;
+            if (selected == null)
             {
                 return true;
             }
-            if ((AppPrefs.Instance.SkinName != string.Empty) && (AppPrefs.Instance.SkinName != bn.MX))
+            if ((AppPrefs.Instance.SkinName != string.Empty) && (AppPrefs.Instance.SkinName != selected.Key))
             {
-                this.x_.MX = true;
+                this.Owner.SkinChanged = true;
             }
-            AppPrefs.Instance.SkinName = bn.MX;
+            AppPrefs.Instance.SkinName = selected.Key;
             return true;
         }
 
-        private void HN_HelpRequested(object sender, HelpEventArgs e)
+        private void SkinControl_HelpRequested(object sender, HelpEventArgs e)
         {
             try
             {
@@ -307,13 +307,13 @@ namespace A
             }
             catch
             {
-                DialogResult result = System.Windows.Forms.MessageBox.Show(this, StringTable.Get(0x27b2), StringTable.Get(0x2817));
+                System.Windows.Forms.MessageBox.Show(this, StringTable.Get(0x27b2), StringTable.Get(0x2817));
             }
             // Handled on both paths so the request does not reach parent controls.
             e.Handled = true;
         }
 
-        public class BN
+        public class SkinItem
         {
             private string key;
             private string displayName;
@@ -321,13 +321,13 @@ namespace A
             /// <summary>
             /// The display name is looked up once here; ToString makes the combo box show it.
             /// </summary>
-            public BN(string key)
+            public SkinItem(string key)
             {
                 this.key = key;
                 this.displayName = A.UH.Instance.MX(this.key);
             }
 
-            public string MX
+            public string Key
             {
                 get
                 {

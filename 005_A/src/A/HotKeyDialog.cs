@@ -9,7 +9,7 @@ namespace A
 	/// <summary>
 	/// Dialog that captures the key sequence used to select one persona.
 	/// </summary>
-	public class RN : System.Windows.Forms.Form
+	public class HotKeyDialog : System.Windows.Forms.Form
 	{
         private const string SHIFT = "SHIFT";
         private const string CONTROL = "CNTRL";
@@ -35,11 +35,11 @@ namespace A
 
 		private bool initDone = false;
 
-		private UX config = null;
+		private UX engine = null;
 
 		private string keyResult;
 
-		private static KeyCallback dlg = null;
+		private static KeyCallback hotKeyCallback = null;
 
 		/// <summary>
 		/// Required designer variable.
@@ -47,7 +47,7 @@ namespace A
 		private System.ComponentModel.Container components = null;
 
 	    // ---------------------------------------------------------
-		public RN()
+		public HotKeyDialog()
 		{
 			//
 			// Required for Windows Form Designer support
@@ -59,22 +59,22 @@ namespace A
 
 			keyResult = String.Empty;
 
-			dlg = new KeyCallback(this.onHotKeyChanged);
+			hotKeyCallback = new KeyCallback(this.onHotKeyChanged);
 		}
 
 		// -----------------------------------------------------------------
-		public UX Config
+		public UX Engine
 		{
 			set 
 			{
-				config = value;
-				config.NX();
+				engine = value;
+				engine.NX();
 
                 // registering available hotkeys
                 int i = FIRST_PRESET;
 				for (int j= 0;j < NUM_PRESETS; j++, i++)
                 {
-                    config.MX(this, i, string.Format(StringTable.Get(28758), j + 1), dlg);
+                    engine.MX(this, i, string.Format(StringTable.Get(28758), j + 1), hotKeyCallback);
 				}
 
 				// Only ids 202 to 207 are registered, labelled 3 to 8. The id is FIRST_AV + j and
@@ -83,12 +83,12 @@ namespace A
 				i = FIRST_AV + 2;
 				for (int j= 2;j < NUM_AV; j++)
                 {
-                    config.MX(this, i, string.Format(StringTable.Get(28771), j + 1), dlg);
+                    engine.MX(this, i, string.Format(StringTable.Get(28771), j + 1), hotKeyCallback);
                     i++;
                 }
 				this.selectedKeyTextbox.Focus();
                 // Set last so that key events raised while registering are ignored by
-                // onHotKeySelection and RN_KeyDown.
+                // onHotKeySelection and HotKeyDialog_KeyDown.
                 initDone = true;
             }
 		}
@@ -113,8 +113,8 @@ namespace A
 		{
 			if( disposing )
 			{
-                // Config must have been assigned before disposal, since clearHotKeys dereferences
-                // config.
+                // Engine must have been assigned before disposal, since clearHotKeys dereferences
+                // engine.
                 this.clearHotKeys();
                 this.updateTimer.Dispose();
                 if (components != null)
@@ -169,7 +169,7 @@ namespace A
 			this.selectedKeyTextbox.TabIndex = 5;
 			this.selectedKeyTextbox.Text = "";
 			this.selectedKeyTextbox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-			this.selectedKeyTextbox.KeyDown += new System.Windows.Forms.KeyEventHandler(this.RN_KeyDown);
+			this.selectedKeyTextbox.KeyDown += new System.Windows.Forms.KeyEventHandler(this.HotKeyDialog_KeyDown);
 			// 
 			// cancelButton
 			// 
@@ -205,7 +205,7 @@ namespace A
 			this.clearButton.Text = "Clear";
             this.clearButton.Click += new System.EventHandler(this.clearButton_Click);
 			// 
-			// RN
+			// HotKeyDialog
 			// 
 			this.AcceptButton = this.okButton;
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
@@ -221,15 +221,15 @@ namespace A
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
-			this.Name = "RN";
+			this.Name = "HotKeyDialog";
 			this.ShowInTaskbar = false;
             this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "Define Key Sequence to Select One Persona";
-			this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.RN_KeyDown);
-			this.Load += new System.EventHandler(this.RN_Load);
-            this.HelpRequested += new HelpEventHandler(GetKeyForm_HelpRequested);
-			this.Activated += new System.EventHandler(this.RN_Activated);
+			this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.HotKeyDialog_KeyDown);
+			this.Load += new System.EventHandler(this.HotKeyDialog_Load);
+            this.HelpRequested += new HelpEventHandler(HotKeyDialog_HelpRequested);
+			this.Activated += new System.EventHandler(this.HotKeyDialog_Activated);
 			((System.ComponentModel.ISupportInitialize)(this.updateTimer)).EndInit();
 			this.ResumeLayout(false);
 		}
@@ -261,11 +261,11 @@ namespace A
 		// -------------------------------------------------
 		private void clearHotKeys()
 		{
-			config.NX();
+			engine.NX();
 		}
 
 		// -------------------------------------------------
-		private void RN_Load(object sender, System.EventArgs e)
+		private void HotKeyDialog_Load(object sender, System.EventArgs e)
 		{
 		}
 
@@ -328,13 +328,13 @@ namespace A
 		{
 			keyResult = string.Empty;
 			selectedKeyTextbox.Text = string.Empty;
-			// Focus returns to the textbox so further presses reach RN_KeyDown through its KeyDown
+			// Focus returns to the textbox so further presses reach HotKeyDialog_KeyDown through its KeyDown
 			// handler.
 			selectedKeyTextbox.Focus();
 		}
 
 		// -------------------------------------------------
-		private void RN_Activated(object sender, System.EventArgs e)
+		private void HotKeyDialog_Activated(object sender, System.EventArgs e)
 		{
 			selectedKeyTextbox.Focus();
 		}
@@ -352,7 +352,7 @@ namespace A
 		}
 
 		// ---------------------------------------------------------
-		private void GetKeyForm_HelpRequested(object sender, HelpEventArgs hlpevent)
+		private void HotKeyDialog_HelpRequested(object sender, HelpEventArgs hlpevent)
 		{
 			try
 			{
@@ -374,7 +374,7 @@ namespace A
 		}
     
         // ---------------------------------------------------------
-        private void RN_KeyDown(object sender, KeyEventArgs e)
+        private void HotKeyDialog_KeyDown(object sender, KeyEventArgs e)
         {
             if (initDone)
                 onKeyDown(e.KeyCode, true);
