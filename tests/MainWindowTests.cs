@@ -17,9 +17,9 @@ namespace Tests
 			return target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
 		}
 
-		internal static HB List(AZ form)
+		internal static PresetListView List(MainForm form)
 		{
-			return (HB)Field(form, "presetList");
+			return (PresetListView)Field(form, "presetList");
 		}
 
 		internal static UserControl[] Pages(OptionsDialog dialog)
@@ -29,7 +29,7 @@ namespace Tests
 
 		static bool mainRun;
 
-		internal static AZ Open()
+		internal static MainForm Open()
 		{
 			// The program's Main runs once first, so the program is this domain's entry assembly
 			// (its resources are read through it); the instance held here makes Main return at once.
@@ -39,7 +39,7 @@ namespace Tests
 				ProcessUtil.IsOnlyInstance();
 				System.AppDomain.CurrentDomain.ExecuteAssembly(TestEnv.BinFile("MorphVOXJr.exe"));
 			}
-			AZ form = new AZ();
+			MainForm form = new MainForm();
 			form.Show();
 			Application.DoEvents();
 			return form;
@@ -48,11 +48,11 @@ namespace Tests
 		[Fact]
 		public void MainWindowShowsMenuBarRunsOnceAndExits()
 		{
-			AZ form = Open();
+			MainForm form = Open();
 			SkinMenuBar bar = (SkinMenuBar)form.Controls[0];
 			Assert.Equal(3, ((ArrayList)Field(bar, "menuTitles")).Count);
 			ProcessUtil.IsOnlyInstance();
-			AZ second = new AZ();
+			MainForm second = new MainForm();
 			Assert.False(ProcessUtil.AttemptApplicationStart(second));
 			Assert.False(second.Visible);
 			((ContextMenu)Field(bar, "titleMenu")).MenuItems[7].PerformClick();
@@ -62,10 +62,10 @@ namespace Tests
 		[Fact]
 		public void PreferencesAreSavedOnCloseAndReadBack()
 		{
-			AZ form = Open();
+			MainForm form = Open();
 			form.Location = new Point(40, 50);
 			form.Size = new Size(320, 450);
-			bool engineOn = form.acd();
+			bool engineOn = form.ToggleAudioEngine();
 			form.Close();
 			AppPrefs prefs = AppPrefs.Instance;
 			prefs.AppSize = Size.Empty;

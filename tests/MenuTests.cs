@@ -26,7 +26,7 @@ namespace Tests
 			return MainWindowTests.Field(target, name);
 		}
 
-		static void Item(AZ form, string name)
+		static void Item(MainForm form, string name)
 		{
 			((MenuItem)Field(form.Controls[0], name)).PerformClick();
 		}
@@ -89,10 +89,10 @@ namespace Tests
 		}
 
 		// Each test loads fresh presets.
-		static AZ OpenOnFirstPreset()
+		static MainForm OpenOnFirstPreset()
 		{
 			PresetManager.Instance.Load();
-			AZ form = MainWindowTests.Open();
+			MainForm form = MainWindowTests.Open();
 			form.SelectPreset((PresetItem)PresetManager.Instance.Presets[0]);
 			return form;
 		}
@@ -100,7 +100,7 @@ namespace Tests
 		[Fact]
 		public void HotKeySequenceIsStoredForThePresetAndSelectsIt()
 		{
-			AZ form = OpenOnFirstPreset();
+			MainForm form = OpenOnFirstPreset();
 			PresetItem first = PH.Instance.Current;
 			string reported = null;
 			When<HotKeyDialog>(keys =>
@@ -111,7 +111,7 @@ namespace Tests
 				Press(keys, Keys.A);
 				((Button)Field(keys, "okButton")).PerformClick();
 			});
-			Item(form, "playerToolsItem3");
+			Item(form, "playerHotKeyItem");
 			Assert.Equal(StringTable.Get(28771), reported);
 			Assert.Equal("A CNTRL", first.HotKey);
 			form.SelectPreset((PresetItem)PresetManager.Instance.Presets[1]);
@@ -146,7 +146,7 @@ namespace Tests
 		[Fact]
 		public void AboutBoxShowsSystemInfoWithDevicesAndCopiesIt()
 		{
-			AZ form = MainWindowTests.Open();
+			MainForm form = MainWindowTests.Open();
 			AppPrefs.Instance.RecordDevice = ((NamedId)UX.MX(false, false, true)[0]).Id;
 			AppPrefs.Instance.PlaybackDevice = ((NamedId)UX.MX(false, false)[1]).Id;
 			string info = null, copied = null, box = null;
@@ -163,7 +163,7 @@ namespace Tests
 				((Button)Field(about, "sysInfoButton")).PerformClick();
 				about.Close();
 			});
-			Item(form, "helpOpenItem");
+			Item(form, "helpAboutItem");
 			Assert.Contains(Environment.MachineName, info);
 			Assert.Contains(StringTable.Get(1116) + "1.0.0" + Environment.NewLine, info);
 			Assert.Contains("Microphone" + StringTable.Get(1875), info);
@@ -179,14 +179,14 @@ namespace Tests
 		public void HelpLinkF1RequestAndSupportMailReachTheOpener()
 		{
 			string log = Opener();
-			AZ form = OpenOnFirstPreset();
+			MainForm form = OpenOnFirstPreset();
 			Item(form, "helpLinkItem2");
 			When<HotKeyDialog>(keys =>
 			{
 				F1((Control)Field(keys, "selectedKeyTextbox"));
 				((Button)Field(keys, "cancelButton")).PerformClick();
 			});
-			Item(form, "playerToolsItem3");
+			Item(form, "playerHotKeyItem");
 			When<OptionsDialog>(dialog =>
 			{
 				string[] focused = { "skinComboBox", null, "qualityTrackBar", null, "tbbFade", "cmbMorphIn" };
@@ -215,21 +215,21 @@ namespace Tests
 		public void LockedFeatureShowsUpgradeThatOpensPurchasePageOrCancelsAndRestores()
 		{
 			string log = Opener();
-			AZ form = MainWindowTests.Open();
+			MainForm form = MainWindowTests.Open();
 			string feature = null, message = null;
 			When<UpgradeDialog>(notice =>
 			{
 				feature = ((Label)Field(notice, "featureLabel")).Text;
-				message = ((Label)Field(notice, "Label2")).Text;
+				message = ((Label)Field(notice, "messageLabel")).Text;
 				((Button)Field(notice, "upgradeButton")).PerformClick();
 			});
-			Item(form, "titleInfoItem1");
+			Item(form, "titleUpgradeItem1");
 			Assert.Equal(StringTable.Get(8851) + StringTable.Get(6530) + StringTable.Get(8851), feature);
 			Assert.Equal(StringTable.Get(6597), message);
 			Assert.Equal(new[] { StringTable.Get(6376) }, Opened(log, 1));
 			form.Opacity = 0.5;
 			When<UpgradeDialog>(notice => ((Button)Field(notice, "cancelButton")).PerformClick());
-			Item(form, "playerInfoItem1");
+			Item(form, "playerUpgradeItem1");
 			Assert.Equal(AppPrefs.Instance.MaxOpacity, form.Opacity, 2);
 			Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is UpgradeDialog && f.Visible);
 			form.Close();
@@ -240,7 +240,7 @@ namespace Tests
 		{
 			string keyName = StringTable.Get(7135);
 			TestEnv.DeleteKey(Registry.CurrentUser, keyName);
-			AZ form = MainWindowTests.Open();
+			MainForm form = MainWindowTests.Open();
 			List<string> boxes = new List<string>();
 			When<Form>(b => { boxes.Add(b.Text); b.Close(); }, "MessageBoxForm");
 			Item(form, "playerRegistryItem");

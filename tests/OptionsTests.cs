@@ -56,7 +56,7 @@ namespace Tests
 			Environment.SetEnvironmentVariable("MORPH_ENGINE_LOG", Path.Combine(dir, "engine.log"));
 			AppPrefs prefs = AppPrefs.Instance;
 			prefs.LoadOnStartup = false;
-			AZ form = MainWindowTests.Open();
+			MainForm form = MainWindowTests.Open();
 			object text = ((ArrayList)MainWindowTests.Field(form, "textElements"))[0];
 			MenuItem open = ((ContextMenu)MainWindowTests.Field(form.Controls[0], "titleMenu")).MenuItems[0];
 			WhenOpen<OptionsDialog>(delegate (OptionsDialog dialog)

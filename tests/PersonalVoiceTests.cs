@@ -109,7 +109,7 @@ namespace Tests
 			Environment.SetEnvironmentVariable("PATH", Path.Combine(dir, "bin") + ":" + Environment.GetEnvironmentVariable("PATH"));
 			MainWindowTests.Open().Close();
 			AppPrefs.Instance.TipOfDay = true;
-			AZ form = MainWindowTests.Open();
+			MainForm form = MainWindowTests.Open();
 			WelcomeDialog dialog = (WelcomeDialog)form.OwnedForms[0];
 			MorphController pages = Get<MorphController>(dialog, "m_morphController");
 			Get<Button>(pages, "next").PerformClick();
@@ -150,7 +150,7 @@ namespace Tests
 			Get<Button>(dialog, "m_closeButton").PerformClick();
 			Assert.True(dialog.IsDisposed);
 			form.Close();
-			AZ again = MainWindowTests.Open();
+			MainForm again = MainWindowTests.Open();
 			Assert.Empty(again.OwnedForms);
 			again.Close();
 		}

@@ -18,7 +18,7 @@ namespace Tests
 		{
 			// No skin chosen yet: the first one ("Plain") is shown; then "Sky" is picked in the options dialog.
 			AppPrefs.Instance.SkinName = "";
-			AZ form = MainWindowTests.Open();
+			MainForm form = MainWindowTests.Open();
 			SkinnedCaptionPanel caption = (SkinnedCaptionPanel)MainWindowTests.Field(form, "captionPanel");
 			SkinMenuBar bar = (SkinMenuBar)MainWindowTests.Field(form, "menuBar");
 			VerticalScrollBar scrollBar = (VerticalScrollBar)MainWindowTests.Field(form, "listScrollBar");
@@ -46,7 +46,7 @@ namespace Tests
 				((Button)MainWindowTests.Field(options, "okButton")).PerformClick();
 			};
 			timer.Start();
-			form.ZX();
+			form.ShowOptionsDialog();
 			Application.DoEvents();
 			Assert.Equal("Sky", UH.Instance.Current);
 			Assert.Equal(new Rectangle(4, 28, 292, 36), caption.Bounds);
@@ -58,7 +58,7 @@ namespace Tests
 
 			// The scroll bar's moves scroll the list.
 			for (int i = 0; i < 3; i++)
-				MainWindowTests.List(form).MX.Add(new ET(null, "row"));
+				MainWindowTests.List(form).Nodes.Add(new ET(null, "row"));
 			scrollBar.Maximum = 3;
 			scrollBar.LargeChange = 1;
 			typeof(VerticalScrollBar).GetMethod("scrollDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(scrollBar, null);

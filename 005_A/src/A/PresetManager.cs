@@ -264,10 +264,10 @@ namespace A
 		/// <summary>
 		/// Adds a node for prod under father unless a child already holds that same object.
 		/// </summary>
-		private void AddProductNode(HB father, BH prod)
+		private void AddProductNode(PresetListView father, BH prod)
 		{
 			bool found = false;
-			foreach(ET pNode in father.MX)
+			foreach(ET pNode in father.Nodes)
 			{
 				if (pNode.Tag == prod)
 				{
@@ -280,7 +280,7 @@ namespace A
 			{
 				ET node = new ET(null, prod.Name);
 				node.Tag = prod;
-				father.MX.Add(node);
+				father.Nodes.Add(node);
 			}
 		}
 
@@ -288,11 +288,11 @@ namespace A
 		/// The preset goes under the first product node whose ID matches its ProductID. If no node
 		/// matches, the preset is not added.
 		/// </summary>
-		private void AddPresetNode(HB father, PresetItem target)
+		private void AddPresetNode(PresetListView father, PresetItem target)
 		{
 			ET parent = null;
 
-			foreach(ET serviceNode in father.MX)
+			foreach(ET serviceNode in father.Nodes)
 			{
 				BH prod = serviceNode.Tag as BH;
 
@@ -315,7 +315,7 @@ namespace A
 		/// Adds a node for each product, in name order, with its presets under it, and sets the
 		/// presets' icons.
 		/// </summary>
-		public void AddPresetNodes(HB father)
+		public void AddPresetNodes(PresetListView father)
 		{
 			ArrayList products = new ArrayList(this.profiles.Products);
 			products.Sort(new ProductComparer());
@@ -330,13 +330,13 @@ namespace A
 			this.UpdateIcons(father);
 		}
 
-		public void RemovePresetNode(HB father, PresetItem target)
+		public void RemovePresetNode(PresetListView father, PresetItem target)
 		{
 			ET node = this.Node(father, target);
 
 			if (node != null)
 			{
-				father.XX(node);
+				father.RemoveNode(node);
 			}
 		}
 
@@ -344,11 +344,11 @@ namespace A
 		/// Searches only the first product node with a matching ID. Returns null when no preset
 		/// there has the same PresetID.
 		/// </summary>
-		private ET Node(HB father, PresetItem target)
+		private ET Node(PresetListView father, PresetItem target)
 		{
 			ET node = null;
 
-			foreach(ET serviceNode in father.MX)
+			foreach(ET serviceNode in father.Nodes)
 			{
 				BH prod = serviceNode.Tag as BH;
 
@@ -376,9 +376,9 @@ namespace A
 			return node;
 		}
 
-		public void UpdateIcons(HB father)
+		public void UpdateIcons(PresetListView father)
 		{
-			foreach(ET serviceNode in father.MX)
+			foreach(ET serviceNode in father.Nodes)
 			{
 				foreach(ET type in serviceNode.Nodes)
 				{
@@ -397,7 +397,7 @@ namespace A
 		/// missing, that icon size keeps its old image. An old image that is one of the product's
 		/// shared images is replaced without being disposed.
 		/// </summary>
-		public void SetPresetIcons(HB father, PresetItem uTarg)
+		public void SetPresetIcons(PresetListView father, PresetItem uTarg)
 		{
 			ET targNode = this.Node(father, uTarg);
 
@@ -412,17 +412,17 @@ namespace A
 				{
 					// if both custom icons are specified, then
 					// use the product values
-					if (father.f_ != null && father.g_ != null)
+					if (father.UserSmallIcon != null && father.UserLargeIcon != null)
 					{
-						targNode.SmallImage = father.f_;
-						targNode.LargeImage = father.g_;
+						targNode.SmallImage = father.UserSmallIcon;
+						targNode.LargeImage = father.UserLargeIcon;
 						return;
 					}
 
 					System.IO.Stream iconStream = assembly.GetManifestResourceStream("MorphVOXJr.UserPresetIcon.ico");
 					if (iconStream != null)
 					{
-						if (targNode.SmallImage != null && targNode.SmallImage != father.d_)
+						if (targNode.SmallImage != null && targNode.SmallImage != father.BuiltInSmallIcon)
 						{
 							targNode.SmallImage.Dispose();
 							targNode.SmallImage = null;
@@ -433,7 +433,7 @@ namespace A
 					iconStream = assembly.GetManifestResourceStream("MorphVOXJr.UserPresetIcon32.ico");
 					if (iconStream != null)
 					{
-						if (targNode.LargeImage != null && targNode.LargeImage != father.e_)
+						if (targNode.LargeImage != null && targNode.LargeImage != father.BuiltInLargeIcon)
 						{
 							targNode.LargeImage.Dispose();
 							targNode.LargeImage = null;
@@ -445,17 +445,17 @@ namespace A
 				{
 					// if both custom icons are specified, then
 					// use the product values
-					if (father.d_ != null && father.e_ != null)
+					if (father.BuiltInSmallIcon != null && father.BuiltInLargeIcon != null)
 					{
-						targNode.SmallImage = father.d_;
-						targNode.LargeImage = father.e_;
+						targNode.SmallImage = father.BuiltInSmallIcon;
+						targNode.LargeImage = father.BuiltInLargeIcon;
 						return;
 					}
 
 					System.IO.Stream iconStream = assembly.GetManifestResourceStream("MorphVOXJr.BuiltInPresetIcon.ico");
 					if (iconStream != null)
 					{
-						if (targNode.SmallImage != null && targNode.SmallImage != father.f_)
+						if (targNode.SmallImage != null && targNode.SmallImage != father.UserSmallIcon)
 						{
 							targNode.SmallImage.Dispose();
 							targNode.SmallImage = null;
@@ -466,7 +466,7 @@ namespace A
 					iconStream = assembly.GetManifestResourceStream("MorphVOXJr.BuiltInPresetIcon32.ico");
 					if (iconStream != null)
 					{
-						if (targNode.LargeImage != null && targNode.LargeImage != father.g_)
+						if (targNode.LargeImage != null && targNode.LargeImage != father.UserLargeIcon)
 						{
 							targNode.LargeImage.Dispose();
 							targNode.LargeImage = null;

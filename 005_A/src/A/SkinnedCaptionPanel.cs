@@ -111,18 +111,18 @@ namespace A {
 		/// 0.
 		/// </summary>
 		private void FitCaption () {
-            int num = middleBounds.Width;
+            int availableWidth = middleBounds.Width;
             using (Graphics graphics = CreateGraphics())
             {
-                SizeF sizeF = graphics.MeasureString(caption, font);
-                if (sizeF.Width > num)
+                SizeF textSize = graphics.MeasureString(caption, font);
+                if (textSize.Width > availableWidth)
                 {
                     displayedCaption = caption.Substring(0, caption.Length - 1);
-                    string str = displayedCaption + StringTable.Get(3164);
-                    for (sizeF = graphics.MeasureString(str, font); displayedCaption.Length > 0 && sizeF.Width > num; sizeF = graphics.MeasureString(str, font))
+                    string shortened = displayedCaption + StringTable.Get(3164);
+                    for (textSize = graphics.MeasureString(shortened, font); displayedCaption.Length > 0 && textSize.Width > availableWidth; textSize = graphics.MeasureString(shortened, font))
                     {
                         displayedCaption = displayedCaption.Substring(0, displayedCaption.Length - 1);
-                        str = displayedCaption + StringTable.Get(3164);
+                        shortened = displayedCaption + StringTable.Get(3164);
                     }
                     displayedCaption += StringTable.Get(3164);
                 }
@@ -130,7 +130,6 @@ namespace A {
                 {
                     displayedCaption = caption;
                 }
-                graphics.Dispose();
             }
         }
 
@@ -144,68 +143,68 @@ namespace A {
                 PA cabinet = UH.Instance.Archive;
                 if (skin.LeftImage != string.Empty)
                 {
-                    MemoryStream stream = cabinet.MX(skin.LeftImage);
+                    MemoryStream leftStream = cabinet.MX(skin.LeftImage);
                     if (leftImage != null)
                     {
                         leftImage.Dispose();
                         leftImage = null;
                     }
-                    leftImage = new Bitmap(stream);
+                    leftImage = new Bitmap(leftStream);
                 }
                 if (skin.MiddleImage != string.Empty)
                 {
-                    MemoryStream stream2 = cabinet.MX(skin.MiddleImage);
+                    MemoryStream middleStream = cabinet.MX(skin.MiddleImage);
                     if (middleImage != null)
                     {
                         middleImage.Dispose();
                         middleImage = null;
                     }
-                    middleImage = new Bitmap(stream2);
-                    stream2.Close();
+                    middleImage = new Bitmap(middleStream);
+                    middleStream.Close();
                 }
                 if (skin.RightImage != string.Empty)
                 {
-                    MemoryStream stream3 = cabinet.MX(skin.RightImage);
+                    MemoryStream rightStream = cabinet.MX(skin.RightImage);
                     if (rightImage != null)
                     {
                         rightImage.Dispose();
                         rightImage = null;
                     }
-                    rightImage = new Bitmap(stream3);
-                    stream3.Close();
+                    rightImage = new Bitmap(rightStream);
+                    rightStream.Close();
                 }
                 if (skin.LeftHoverImage != string.Empty)
                 {
-                    MemoryStream stream4 = cabinet.MX(skin.LeftHoverImage);
+                    MemoryStream leftHoverStream = cabinet.MX(skin.LeftHoverImage);
                     if (leftHoverImage != null)
                     {
                         leftHoverImage.Dispose();
                         leftHoverImage = null;
                     }
-                    leftHoverImage = new Bitmap(stream4);
-                    stream4.Close();
+                    leftHoverImage = new Bitmap(leftHoverStream);
+                    leftHoverStream.Close();
                 }
                 if (skin.MiddleHoverImage != string.Empty)
                 {
-                    MemoryStream stream5 = cabinet.MX(skin.MiddleHoverImage);
+                    MemoryStream middleHoverStream = cabinet.MX(skin.MiddleHoverImage);
                     if (middleHoverImage != null)
                     {
                         middleHoverImage.Dispose();
                         middleHoverImage = null;
                     }
-                    middleHoverImage = new Bitmap(stream5);
-                    stream5.Close();
+                    middleHoverImage = new Bitmap(middleHoverStream);
+                    middleHoverStream.Close();
                 }
                 if (skin.RightHoverImage != string.Empty)
                 {
-                    MemoryStream stream6 = cabinet.MX(skin.RightHoverImage);
+                    MemoryStream rightHoverStream = cabinet.MX(skin.RightHoverImage);
                     if (rightHoverImage != null)
                     {
                         rightHoverImage.Dispose();
                         rightHoverImage = null;
                     }
-                    rightHoverImage = new Bitmap(stream6);
-                    stream6.Close();
+                    rightHoverImage = new Bitmap(rightHoverStream);
+                    rightHoverStream.Close();
                 }
                 textLeft = skin.TextLeft;
                 textTop = skin.TextTop;
@@ -264,24 +263,24 @@ namespace A {
 		/// </summary>
 		protected override void OnPaint (PaintEventArgs pe)
 		{
-            Image image = leftImage;
-            Image image2 = rightImage;
-            Image image3 = middleImage;
+            Image left = leftImage;
+            Image right = rightImage;
+            Image middle = middleImage;
             Brush brush = textBrush;
             
 			if (hovered)
 			{
-				image = leftHoverImage;
-				image2 = rightHoverImage;
-				image3 = middleHoverImage;
+				left = leftHoverImage;
+				right = rightHoverImage;
+				middle = middleHoverImage;
 				brush = hoverTextBrush;
 			}
 
-            if (image != null && image2 != null && image3 != null)
+            if (left != null && right != null && middle != null)
             {
-                pe.Graphics.DrawImage(image, leftBounds);
-                pe.Graphics.DrawImage(image2, rightBounds);
-                pe.Graphics.DrawImage(image3, middleBounds);
+                pe.Graphics.DrawImage(left, leftBounds);
+                pe.Graphics.DrawImage(right, rightBounds);
+                pe.Graphics.DrawImage(middle, middleBounds);
                 pe.Graphics.DrawString(displayedCaption, font, brush, textLeft, textTop);
             }
 

@@ -368,42 +368,42 @@ namespace A
 			System.Drawing.Brush arrowInsideBrush = new SolidBrush(System.Drawing.Color.Black);
 
 			// top line up arrow
-			System.Drawing.Rectangle rect1 = new Rectangle(0, 0, this.ClientRectangle.Width, this.arrowHeight);
-			g.FillRectangle(arrowBrush, rect1);
+			System.Drawing.Rectangle topArrowRect = new Rectangle(0, 0, this.ClientRectangle.Width, this.arrowHeight);
+			g.FillRectangle(arrowBrush, topArrowRect);
 			// Shrinking by one keeps DrawRectangle, which covers Width+1 by Height+1 pixels,
 			// inside the box. The light edge is drawn one pixel up-left and the dark edge at the
 			// shrunk spot, giving a raised look before the fill covers the interior.
-			rect1.Inflate(-1, -1);
-			rect1.Offset(-1, -1);
-			g.DrawRectangle(topLeftPen, rect1);
-			rect1.Offset(1, 1);
-			g.DrawRectangle(bottomRightPen, rect1);
-			g.FillRectangle(arrowBrush, rect1);
+			topArrowRect.Inflate(-1, -1);
+			topArrowRect.Offset(-1, -1);
+			g.DrawRectangle(topLeftPen, topArrowRect);
+			topArrowRect.Offset(1, 1);
+			g.DrawRectangle(bottomRightPen, topArrowRect);
+			g.FillRectangle(arrowBrush, topArrowRect);
 
 			g.SmoothingMode = SmoothingMode.AntiAlias;
-			Point[] points1 = new Point[3];
-			points1[0] = new Point(rect1.Left + 2, rect1.Bottom - 5);
-			points1[1] = new Point((rect1.Width /2) + 1, rect1.Top + 4);
-			points1[2] = new Point(rect1.Right - 2, rect1.Bottom - 5);
-			g.FillPolygon(arrowInsideBrush, points1);
+			Point[] topArrowPoints = new Point[3];
+			topArrowPoints[0] = new Point(topArrowRect.Left + 2, topArrowRect.Bottom - 5);
+			topArrowPoints[1] = new Point((topArrowRect.Width /2) + 1, topArrowRect.Top + 4);
+			topArrowPoints[2] = new Point(topArrowRect.Right - 2, topArrowRect.Bottom - 5);
+			g.FillPolygon(arrowInsideBrush, topArrowPoints);
 			g.SmoothingMode = SmoothingMode.None;
 			
 			// bottom line down arrow
-			System.Drawing.Rectangle rect2 = new Rectangle(0, this.ClientRectangle.Height - this.arrowHeight, this.ClientRectangle.Width, this.arrowHeight);
-			g.FillRectangle(arrowBrush, rect2);
-			rect2.Inflate(-1, -1);
-			rect2.Offset(-1, -1);
-			g.DrawRectangle(topLeftPen, rect2);
-			rect2.Offset(1, 1);
-			g.DrawRectangle(bottomRightPen, rect2);
-			g.FillRectangle(arrowBrush, rect2);
+			System.Drawing.Rectangle bottomArrowRect = new Rectangle(0, this.ClientRectangle.Height - this.arrowHeight, this.ClientRectangle.Width, this.arrowHeight);
+			g.FillRectangle(arrowBrush, bottomArrowRect);
+			bottomArrowRect.Inflate(-1, -1);
+			bottomArrowRect.Offset(-1, -1);
+			g.DrawRectangle(topLeftPen, bottomArrowRect);
+			bottomArrowRect.Offset(1, 1);
+			g.DrawRectangle(bottomRightPen, bottomArrowRect);
+			g.FillRectangle(arrowBrush, bottomArrowRect);
 
 			g.SmoothingMode = SmoothingMode.AntiAlias;
-			Point[] points2 = new Point[3];
-			points2[0] = new Point(rect2.Left + 2, rect2.Top + 5);
-			points2[1] = new Point((rect2.Width /2) + 1, rect2.Bottom - 4);
-			points2[2] = new Point(rect2.Right - 2, rect2.Top + 5);
-			g.FillPolygon(arrowInsideBrush, points2);
+			Point[] bottomArrowPoints = new Point[3];
+			bottomArrowPoints[0] = new Point(bottomArrowRect.Left + 2, bottomArrowRect.Top + 5);
+			bottomArrowPoints[1] = new Point((bottomArrowRect.Width /2) + 1, bottomArrowRect.Bottom - 4);
+			bottomArrowPoints[2] = new Point(bottomArrowRect.Right - 2, bottomArrowRect.Top + 5);
+			g.FillPolygon(arrowInsideBrush, bottomArrowPoints);
 			g.SmoothingMode = SmoothingMode.None;
 
 			// the scroller
@@ -415,14 +415,14 @@ namespace A
 			int scrollerHeight = (int)(((float)this.largeChange / (float)this.maximum) * trackHeight)+1;
 			scrollerHeight = System.Math.Max(scrollerHeight, 6);
    
-			System.Drawing.Rectangle rect3 = new Rectangle(0, scrollerTop, this.ClientRectangle.Width, scrollerHeight);
-			g.FillRectangle(arrowBrush, rect3);
-			rect3.Inflate(-1, -1);
-			rect3.Offset(-1, -1);
-			g.DrawRectangle(topLeftPen, rect3);
-			rect3.Offset(1, 1);
-			g.DrawRectangle(bottomRightPen, rect3);
-			g.FillRectangle(arrowBrush, rect3);
+			System.Drawing.Rectangle scrollerRect = new Rectangle(0, scrollerTop, this.ClientRectangle.Width, scrollerHeight);
+			g.FillRectangle(arrowBrush, scrollerRect);
+			scrollerRect.Inflate(-1, -1);
+			scrollerRect.Offset(-1, -1);
+			g.DrawRectangle(topLeftPen, scrollerRect);
+			scrollerRect.Offset(1, 1);
+			g.DrawRectangle(bottomRightPen, scrollerRect);
+			g.FillRectangle(arrowBrush, scrollerRect);
 
 			// cleanup
 			backBrush.Dispose();
@@ -579,7 +579,7 @@ namespace A
 			scrollerHeight = Math.Max(scrollerHeight, 6);
 			// Centres the thumb on y. Example: track 168, thumb 51, Maximum 100 and y 100 give
 			// (100-25-16)*100/168 = 35 with integer division.
-			int newValue = (int)(((y - scrollerHeight/2 - this.arrowHeight)* this.maximum)/trackHeight);
+			int newValue = ((y - scrollerHeight/2 - this.arrowHeight)* this.maximum)/trackHeight;
 			if(newValue < 0) newValue = 0;
 			if(newValue > this.maximum - this.largeChange) newValue = this.maximum - this.largeChange;
 			this.scrollValue = newValue;

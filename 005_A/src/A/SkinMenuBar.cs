@@ -20,7 +20,7 @@ namespace A
 		private System.Collections.ArrayList menuTitles = null;
 		private SkinMenuTitle hoverTitle = null;
 		private bool outlineHighlight = false;
-		private AZ mainForm = null;
+		private MainForm mainForm = null;
 		private Image barImage = null;
 		private Point menuOffset = Point.Empty;
 		private Color highlightColor = Color.FromArgb( 100, 100, 200, 255 );
@@ -30,36 +30,36 @@ namespace A
 		private ContextMenu playerMenu = null;
 		private ContextMenu helpMenu = null;
 		private MenuItem titleSeparator3 = null;
-		private MenuItem playerOption1Item = null;
-		private MenuItem playerOption2Item = null;
-		private MenuItem helpOpenItem = null;
-		private MenuItem playerToolsItem1 = null;
-		private MenuItem titleOpenItem = null;
+		private MenuItem playerAudioEngineItem = null;
+		private MenuItem playerDuplexItem = null;
+		private MenuItem helpAboutItem = null;
+		private MenuItem playerAddPresetItem = null;
+		private MenuItem titleOptionsItem = null;
 		private MenuItem helpLinkItem4 = null;
 		private MenuItem helpLinkItem2 = null;
 		private MenuItem helpSeparator1 = null;
 		private MenuItem helpSeparator2 = null;
-		private MenuItem playerOption3Item = null;
-		private MenuItem playerToolsItem3 = null;
+		private MenuItem playerMuteMicrophoneItem = null;
+		private MenuItem playerHotKeyItem = null;
 		private MenuItem playerSeparator2 = null;
-		private MenuItem playerToolsItem4 = null;
-		private MenuItem playerToolsItem2 = null;
-		private MenuItem helpInfoItem1 = null;
+		private MenuItem playerDeletePresetItem = null;
+		private MenuItem playerTrainPresetItem = null;
+		private MenuItem helpUpgradeItem1 = null;
 		private MenuItem helpSeparator3 = null;
-		private MenuItem helpInfoItem2 = null;
-		private MenuItem helpInfoItem3 = null;
+		private MenuItem helpUpgradeItem2 = null;
+		private MenuItem helpUpgradeItem3 = null;
 		private MenuItem helpLinkItem3 = null;
 		private MenuItem playerSeparator1 = null;
 		private MenuItem helpSystemInfoItem = null;
-		private MenuItem playerInfoItem1 = null;
+		private MenuItem playerUpgradeItem1 = null;
 		private MenuItem playerToolsItem = null;
-		private MenuItem playerInfoItem2 = null;
+		private MenuItem playerUpgradeItem2 = null;
 		private MenuItem helpLinkItem1 = null;
 		private MenuItem titleSeparator1 = null;
-		private MenuItem titleInfoItem3 = null;
-		private MenuItem titleInfoItem1 = null;
+		private MenuItem titleUpgradeItem3 = null;
+		private MenuItem titleUpgradeItem1 = null;
 		private MenuItem titleSeparator2 = null;
-		private MenuItem titleInfoItem2 = null;
+		private MenuItem titleUpgradeItem2 = null;
 		private MenuItem playerRegistryItem = null;
 		// Required designer variable
 		private System.ComponentModel.Container components = null;
@@ -88,9 +88,9 @@ namespace A
 			SkinMenuTitle helpItem = new SkinMenuTitle( StringTable.Get(7743), helpMenu );
 			// Add order is screen order, because Paint lays the titles out left to right from x =
 			// 0.
-			int titleIndex = menuTitles.Add( titleItem );
-			int playerIndex = menuTitles.Add( playerItem );
-			int helpIndex = menuTitles.Add( helpItem );
+			menuTitles.Add( titleItem );
+			menuTitles.Add( playerItem );
+			menuTitles.Add( helpItem );
 			// Set default values
 			mainForm = null;
 			outlineHighlight = false;
@@ -123,7 +123,7 @@ namespace A
 			}
 		}
 
-		public AZ MainForm
+		public MainForm MainForm
 		{
 			get { return mainForm; }
 			set { mainForm = value; }
@@ -189,38 +189,38 @@ namespace A
 		private void InitializeComponent()
 		{
 			this.titleMenu = new System.Windows.Forms.ContextMenu();
-			this.titleOpenItem = new System.Windows.Forms.MenuItem();
+			this.titleOptionsItem = new System.Windows.Forms.MenuItem();
 			this.titleSeparator1 = new System.Windows.Forms.MenuItem();
-			this.titleInfoItem1 = new System.Windows.Forms.MenuItem();
+			this.titleUpgradeItem1 = new System.Windows.Forms.MenuItem();
 			this.titleSeparator2 = new System.Windows.Forms.MenuItem();
-			this.titleInfoItem2 = new System.Windows.Forms.MenuItem();
-			this.titleInfoItem3 = new System.Windows.Forms.MenuItem();
+			this.titleUpgradeItem2 = new System.Windows.Forms.MenuItem();
+			this.titleUpgradeItem3 = new System.Windows.Forms.MenuItem();
 			this.titleSeparator3 = new System.Windows.Forms.MenuItem();
 			this.titleExitItem = new System.Windows.Forms.MenuItem();
 
 			this.playerMenu = new System.Windows.Forms.ContextMenu();
-			this.playerOption1Item = new System.Windows.Forms.MenuItem();
-			this.playerOption2Item = new System.Windows.Forms.MenuItem();
-			this.playerOption3Item = new System.Windows.Forms.MenuItem();
+			this.playerAudioEngineItem = new System.Windows.Forms.MenuItem();
+			this.playerDuplexItem = new System.Windows.Forms.MenuItem();
+			this.playerMuteMicrophoneItem = new System.Windows.Forms.MenuItem();
 			this.playerSeparator1 = new System.Windows.Forms.MenuItem();
 			this.playerToolsItem = new System.Windows.Forms.MenuItem();
-			this.playerToolsItem1 = new System.Windows.Forms.MenuItem();
-			this.playerToolsItem2 = new System.Windows.Forms.MenuItem();
-			this.playerToolsItem3 = new System.Windows.Forms.MenuItem();
-			this.playerToolsItem4 = new System.Windows.Forms.MenuItem();
+			this.playerAddPresetItem = new System.Windows.Forms.MenuItem();
+			this.playerTrainPresetItem = new System.Windows.Forms.MenuItem();
+			this.playerHotKeyItem = new System.Windows.Forms.MenuItem();
+			this.playerDeletePresetItem = new System.Windows.Forms.MenuItem();
 			this.playerSeparator2 = new System.Windows.Forms.MenuItem();
-			this.playerInfoItem1 = new System.Windows.Forms.MenuItem();
-			this.playerInfoItem2 = new System.Windows.Forms.MenuItem();
+			this.playerUpgradeItem1 = new System.Windows.Forms.MenuItem();
+			this.playerUpgradeItem2 = new System.Windows.Forms.MenuItem();
 			
 			this.helpMenu = new System.Windows.Forms.ContextMenu();
-			this.helpOpenItem = new System.Windows.Forms.MenuItem();
+			this.helpAboutItem = new System.Windows.Forms.MenuItem();
 			this.helpSeparator1 = new System.Windows.Forms.MenuItem();
 			this.helpLinkItem1 = new System.Windows.Forms.MenuItem();
 			this.helpSeparator2 = new System.Windows.Forms.MenuItem();
 			this.helpLinkItem2 = new System.Windows.Forms.MenuItem();
-			this.helpInfoItem1 = new System.Windows.Forms.MenuItem();
-			this.helpInfoItem2 = new System.Windows.Forms.MenuItem();
-			this.helpInfoItem3 = new System.Windows.Forms.MenuItem();
+			this.helpUpgradeItem1 = new System.Windows.Forms.MenuItem();
+			this.helpUpgradeItem2 = new System.Windows.Forms.MenuItem();
+			this.helpUpgradeItem3 = new System.Windows.Forms.MenuItem();
 			this.helpSeparator3 = new System.Windows.Forms.MenuItem();
 			this.helpLinkItem3 = new System.Windows.Forms.MenuItem();
 			this.helpSystemInfoItem = new System.Windows.Forms.MenuItem();
@@ -231,36 +231,36 @@ namespace A
 
 			// Title menu
 			this.titleMenu.MenuItems.AddRange( new System.Windows.Forms.MenuItem[] {
-																				this.titleOpenItem,
+																				this.titleOptionsItem,
 																				this.titleSeparator1,
-																				this.titleInfoItem1,
+																				this.titleUpgradeItem1,
 																				this.titleSeparator2,
-																				this.titleInfoItem2,
-																				this.titleInfoItem3,
+																				this.titleUpgradeItem2,
+																				this.titleUpgradeItem3,
 																				this.titleSeparator3,
 																				this.titleExitItem} );
 
-			this.titleOpenItem.Index = 0;
-			this.titleOpenItem.Text = StringTable.Get(3171);
-			this.titleOpenItem.Click += new System.EventHandler(this.titleOpenItem_Click);
+			this.titleOptionsItem.Index = 0;
+			this.titleOptionsItem.Text = StringTable.Get(3171);
+			this.titleOptionsItem.Click += new System.EventHandler(this.titleOptionsItem_Click);
 
 			this.titleSeparator1.Index = 1;
 			this.titleSeparator1.Text = StringTable.Get(3202);
 
-			this.titleInfoItem1.Index = 2;
-			this.titleInfoItem1.Text = StringTable.Get(3205);
-			this.titleInfoItem1.Click += new System.EventHandler(this.titleInfoItem1_Click);
+			this.titleUpgradeItem1.Index = 2;
+			this.titleUpgradeItem1.Text = StringTable.Get(3205);
+			this.titleUpgradeItem1.Click += new System.EventHandler(this.titleUpgradeItem1_Click);
 
 			this.titleSeparator2.Index = 3;
 			this.titleSeparator2.Text = StringTable.Get(3202);
 
-			this.titleInfoItem2.Index = 4;
-			this.titleInfoItem2.Text = StringTable.Get(3226);
-			this.titleInfoItem2.Click += new System.EventHandler(this.titleInfoItem2_Click);
+			this.titleUpgradeItem2.Index = 4;
+			this.titleUpgradeItem2.Text = StringTable.Get(3226);
+			this.titleUpgradeItem2.Click += new System.EventHandler(this.titleUpgradeItem2_Click);
 
-			this.titleInfoItem3.Index = 5;
-			this.titleInfoItem3.Text = StringTable.Get(3259);
-			this.titleInfoItem3.Click += new System.EventHandler(this.titleInfoItem3_Click);
+			this.titleUpgradeItem3.Index = 5;
+			this.titleUpgradeItem3.Text = StringTable.Get(3259);
+			this.titleUpgradeItem3.Click += new System.EventHandler(this.titleUpgradeItem3_Click);
 
 			this.titleSeparator3.Index = 6;
 			this.titleSeparator3.Text = StringTable.Get(3202);
@@ -271,87 +271,87 @@ namespace A
 
 			// Player menu
 			this.playerMenu.MenuItems.AddRange( new System.Windows.Forms.MenuItem[] {
-																				this.playerOption1Item,
-																				this.playerOption2Item,
-																				this.playerOption3Item,
+																				this.playerAudioEngineItem,
+																				this.playerDuplexItem,
+																				this.playerMuteMicrophoneItem,
 																				this.playerRegistryItem,
 																				this.playerSeparator1,
 																				this.playerToolsItem,
 																				this.playerSeparator2,
-																				this.playerInfoItem1,
-																				this.playerInfoItem2} );
+																				this.playerUpgradeItem1,
+																				this.playerUpgradeItem2} );
 			this.playerMenu.Popup += new System.EventHandler(this.playerMenu_Popup);
 
-			this.playerOption1Item.Checked = true;
-			this.playerOption1Item.Index = 0;
-			this.playerOption1Item.Text = StringTable.Get(3313);
-			this.playerOption1Item.Click += new System.EventHandler(this.playerOption1Item_Click);
+			this.playerAudioEngineItem.Checked = true;
+			this.playerAudioEngineItem.Index = 0;
+			this.playerAudioEngineItem.Text = StringTable.Get(3313);
+			this.playerAudioEngineItem.Click += new System.EventHandler(this.playerAudioEngineItem_Click);
 
-			this.playerOption2Item.Checked = true;
-			this.playerOption2Item.Index = 1;
-			this.playerOption2Item.Text = StringTable.Get(3332);
-			this.playerOption2Item.Click += new System.EventHandler(this.playerOption2Item_Click);
+			this.playerDuplexItem.Checked = true;
+			this.playerDuplexItem.Index = 1;
+			this.playerDuplexItem.Text = StringTable.Get(3332);
+			this.playerDuplexItem.Click += new System.EventHandler(this.playerDuplexItem_Click);
 
-			this.playerOption3Item.Index = 2;
-			this.playerOption3Item.Text = StringTable.Get(3347);
-			this.playerOption3Item.Click += new System.EventHandler(this.playerOption3Item_Click);
+			this.playerMuteMicrophoneItem.Index = 2;
+			this.playerMuteMicrophoneItem.Text = StringTable.Get(3347);
+			this.playerMuteMicrophoneItem.Click += new System.EventHandler(this.playerMuteMicrophoneItem_Click);
 
 			this.playerSeparator1.Index = 4;
 			this.playerSeparator1.Text = StringTable.Get(3202);
 
 			this.playerToolsItem.Index = 5;
 			this.playerToolsItem.MenuItems.AddRange( new System.Windows.Forms.MenuItem[] {
-																				this.playerToolsItem1,
-																				this.playerToolsItem2,
-																				this.playerToolsItem3,
-																				this.playerToolsItem4} );
+																				this.playerAddPresetItem,
+																				this.playerTrainPresetItem,
+																				this.playerHotKeyItem,
+																				this.playerDeletePresetItem} );
 			this.playerToolsItem.Text = StringTable.Get(3380);
 
-			this.playerToolsItem1.Index = 0;
-			this.playerToolsItem1.Text = StringTable.Get(3411);
-			this.playerToolsItem1.Click += new System.EventHandler(this.playerToolsItem1_Click);
+			this.playerAddPresetItem.Index = 0;
+			this.playerAddPresetItem.Text = StringTable.Get(3411);
+			this.playerAddPresetItem.Click += new System.EventHandler(this.playerAddPresetItem_Click);
 
-			this.playerToolsItem2.Index = 1;
-			this.playerToolsItem2.Text = StringTable.Get(3452);
-			this.playerToolsItem2.Click += new System.EventHandler(this.playerToolsItem2_Click);
+			this.playerTrainPresetItem.Index = 1;
+			this.playerTrainPresetItem.Text = StringTable.Get(3452);
+			this.playerTrainPresetItem.Click += new System.EventHandler(this.playerTrainPresetItem_Click);
 
-			this.playerToolsItem3.Index = 2;
-			this.playerToolsItem3.Text = StringTable.Get(3501);
-			this.playerToolsItem3.Click += new System.EventHandler(this.playerToolsItem3_Click);
+			this.playerHotKeyItem.Index = 2;
+			this.playerHotKeyItem.Text = StringTable.Get(3501);
+			this.playerHotKeyItem.Click += new System.EventHandler(this.playerHotKeyItem_Click);
 
-			this.playerToolsItem4.Index = 3;
-			this.playerToolsItem4.Text = StringTable.Get(3540);
-			this.playerToolsItem4.Click += new System.EventHandler(this.playerToolsItem4_Click);
+			this.playerDeletePresetItem.Index = 3;
+			this.playerDeletePresetItem.Text = StringTable.Get(3540);
+			this.playerDeletePresetItem.Click += new System.EventHandler(this.playerDeletePresetItem_Click);
 
 			this.playerSeparator2.Index = 6;
 			this.playerSeparator2.Text = StringTable.Get(3202);
 
-			this.playerInfoItem1.Index = 7;
-			this.playerInfoItem1.Text = StringTable.Get(3571);
-			this.playerInfoItem1.Click += new System.EventHandler(this.playerInfoItem1_Click);
+			this.playerUpgradeItem1.Index = 7;
+			this.playerUpgradeItem1.Text = StringTable.Get(3571);
+			this.playerUpgradeItem1.Click += new System.EventHandler(this.playerUpgradeItem1_Click);
 
-			this.playerInfoItem2.Index = 8;
-			this.playerInfoItem2.Text = StringTable.Get(3620);
-			this.playerInfoItem2.Click += new System.EventHandler(this.playerInfoItem2_Click);
+			this.playerUpgradeItem2.Index = 8;
+			this.playerUpgradeItem2.Text = StringTable.Get(3620);
+			this.playerUpgradeItem2.Click += new System.EventHandler(this.playerUpgradeItem2_Click);
 
 			// Popup menu
 			this.helpMenu.MenuItems.AddRange( new System.Windows.Forms.MenuItem[] {
-																				this.helpOpenItem,
+																				this.helpAboutItem,
 																				this.helpSeparator1,
 																				this.helpLinkItem1,
 																				this.helpSeparator2,
 																				this.helpLinkItem2,
-																				this.helpInfoItem1,
-																				this.helpInfoItem2,
-																				this.helpInfoItem3,
+																				this.helpUpgradeItem1,
+																				this.helpUpgradeItem2,
+																				this.helpUpgradeItem3,
 																				this.helpSeparator3,
 																				this.helpLinkItem3,
 																				this.helpSystemInfoItem,
 																				this.helpLinkItem4} );
 
-			this.helpOpenItem.Index = 0;
-			this.helpOpenItem.Text = StringTable.Get(3641);
-			this.helpOpenItem.Click += new System.EventHandler(this.helpOpenItem_Click);
+			this.helpAboutItem.Index = 0;
+			this.helpAboutItem.Text = StringTable.Get(3641);
+			this.helpAboutItem.Click += new System.EventHandler(this.helpAboutItem_Click);
 
 			this.helpSeparator1.Index = 1;
 			this.helpSeparator1.Text = StringTable.Get(3202);
@@ -367,17 +367,17 @@ namespace A
 			this.helpLinkItem2.Text = StringTable.Get(3719);
 			this.helpLinkItem2.Click += new System.EventHandler(this.helpLinkItem2_Click);
 
-			this.helpInfoItem1.Index = 5;
-			this.helpInfoItem1.Text = StringTable.Get(3774);
-			this.helpInfoItem1.Click += new System.EventHandler(this.helpInfoItem1_Click);
+			this.helpUpgradeItem1.Index = 5;
+			this.helpUpgradeItem1.Text = StringTable.Get(3774);
+			this.helpUpgradeItem1.Click += new System.EventHandler(this.helpUpgradeItem1_Click);
 
-			this.helpInfoItem2.Index = 6;
-			this.helpInfoItem2.Text = StringTable.Get(3821);
-			this.helpInfoItem2.Click += new System.EventHandler(this.helpInfoItem2_Click);
+			this.helpUpgradeItem2.Index = 6;
+			this.helpUpgradeItem2.Text = StringTable.Get(3821);
+			this.helpUpgradeItem2.Click += new System.EventHandler(this.helpUpgradeItem2_Click);
 
-			this.helpInfoItem3.Index = 7;
-			this.helpInfoItem3.Text = StringTable.Get(3872);
-			this.helpInfoItem3.Click += new System.EventHandler(this.helpInfoItem3_Click);
+			this.helpUpgradeItem3.Index = 7;
+			this.helpUpgradeItem3.Text = StringTable.Get(3872);
+			this.helpUpgradeItem3.Click += new System.EventHandler(this.helpUpgradeItem3_Click);
 
 			this.helpSeparator3.Index = 8;
 			this.helpSeparator3.Text = StringTable.Get(3202);
@@ -520,9 +520,8 @@ namespace A
 
 		private void SkinMenuBar_Move( object sender, System.EventArgs e )
 		{
-			Point location = this.Location;
 			// This keeps the menu position in step with the bar when it moves.
-			menuOffset = location;
+			menuOffset = this.Location;
 		}
 
 		private void SkinMenuBar_Load( object sender, System.EventArgs e )
@@ -554,21 +553,21 @@ namespace A
 			}
 		}
 
-		private void playerToolsItem1_Click( object sender, System.EventArgs e )
+		private void playerAddPresetItem_Click( object sender, System.EventArgs e )
 		{
-			mainForm.LX( false );
+			mainForm.AddUserPreset( false );
 		}
 
-		private void helpOpenItem_Click( object sender, System.EventArgs e )
+		private void helpAboutItem_Click( object sender, System.EventArgs e )
 		{
-			mainForm.HX();
-			mainForm.DX();
+			mainForm.ShowAboutBox();
+			mainForm.RestoreAfterDialog();
 		}
 
-		private void titleOpenItem_Click( object sender, System.EventArgs e )
+		private void titleOptionsItem_Click( object sender, System.EventArgs e )
 		{
-			mainForm.ZX();
-			mainForm.DX();
+			mainForm.ShowOptionsDialog();
+			mainForm.RestoreAfterDialog();
 		}
 
 		private void SkinMenuBar_VisibleChanged( object sender, System.EventArgs e )
@@ -583,120 +582,120 @@ namespace A
 		{
 			// The checks are re-read from AppPrefs each time the menu opens, so they follow changes
 			// made elsewhere.
-			playerOption1Item.Checked = AppPrefs.Instance.AudioEngineOn;
-			playerOption2Item.Checked = AppPrefs.Instance.DuplexOn;
-			playerOption3Item.Checked = AppPrefs.Instance.MuteMicrophone;
+			playerAudioEngineItem.Checked = AppPrefs.Instance.AudioEngineOn;
+			playerDuplexItem.Checked = AppPrefs.Instance.DuplexOn;
+			playerMuteMicrophoneItem.Checked = AppPrefs.Instance.MuteMicrophone;
 			// Prepare menu
-			mainForm.acj();
-			// Everything is enabled first and then narrowed. With no current PH item, tools items 2, 3
-			// and 4 are off. Otherwise items 2 and 4 are off when mainForm.aci() returns false.
-			// Tools item 1 is never disabled here.
-			playerToolsItem2.Enabled = true;
-			playerToolsItem4.Enabled = true;
-			playerToolsItem3.Enabled = true;
+			mainForm.MakeSelectedPresetCurrent();
+			// Everything is enabled first and then narrowed. With no current PH item, the train, hot key
+			// and delete items are off. Otherwise the train and delete items are off when
+			// mainForm.IsCurrentUserPreset() returns false. The add item is never disabled here.
+			playerTrainPresetItem.Enabled = true;
+			playerDeletePresetItem.Enabled = true;
+			playerHotKeyItem.Enabled = true;
 			if( PH.Instance.Current != null )
 			{
-				playerToolsItem2.Enabled = true;
-				if( mainForm.aci() == false )
+				playerTrainPresetItem.Enabled = true;
+				if( mainForm.IsCurrentUserPreset() == false )
 				{
-					playerToolsItem2.Enabled = false;
-					playerToolsItem4.Enabled = false;
+					playerTrainPresetItem.Enabled = false;
+					playerDeletePresetItem.Enabled = false;
 				}
 			}
 			else
 			{
-				playerToolsItem2.Enabled = false;
-				playerToolsItem4.Enabled = false;
-				playerToolsItem3.Enabled = false;
+				playerTrainPresetItem.Enabled = false;
+				playerDeletePresetItem.Enabled = false;
+				playerHotKeyItem.Enabled = false;
 			}
 			// This is read from the registry on every popup, not cached.
 			playerRegistryItem.Checked = IsRegistryOptionSet();
 		}
 
-		private void playerOption1Item_Click( object sender, System.EventArgs e )
+		private void playerAudioEngineItem_Click( object sender, System.EventArgs e )
 		{
-			// The check takes the state mainForm.acd() returns rather than being flipped here.
-			playerOption1Item.Checked = mainForm.acd();
+			// The check takes the state mainForm.ToggleAudioEngine() returns rather than being flipped here.
+			playerAudioEngineItem.Checked = mainForm.ToggleAudioEngine();
 		}
 
-		private void playerOption2Item_Click( object sender, System.EventArgs e )
+		private void playerDuplexItem_Click( object sender, System.EventArgs e )
 		{
-			playerOption2Item.Checked = mainForm.acg();
+			playerDuplexItem.Checked = mainForm.ToggleDuplex();
 		}
 
 		private void helpLinkItem3_Click( object sender, System.EventArgs e )
 		{
-			int version = UpgradePrompt.ProductCode;
-			string browser = AT.bf;
-			// Placeholder {0} takes the browser string and {1} the version number.
-			string url = string.Format( StringTable.Get(4090), browser, version );
+			int productCode = UpgradePrompt.ProductCode;
+			string productName = AT.bf;
+			// Placeholder {0} takes the product name and {1} the product code.
+			string url = string.Format( StringTable.Get(4090), productName, productCode );
 			FB.MX( this, url );
 		}
 
 		private void helpLinkItem4_Click( object sender, System.EventArgs e )
 		{
-			int version = UpgradePrompt.ProductCode;
-			string browser = AT.bf;
-			string url = string.Format( StringTable.Get(4220), browser, version );
+			int productCode = UpgradePrompt.ProductCode;
+			string productName = AT.bf;
+			string url = string.Format( StringTable.Get(4220), productName, productCode );
 			FB.MX( mainForm, url );
 		}
 
 		private void helpLinkItem2_Click( object sender, System.EventArgs e )
 		{
-			int version = UpgradePrompt.ProductCode;
-			string browser = AT.bf;
-			string url = string.Format( StringTable.Get(4378), browser, version );
+			int productCode = UpgradePrompt.ProductCode;
+			string productName = AT.bf;
+			string url = string.Format( StringTable.Get(4378), productName, productCode );
 			FB.MX( mainForm, url );
 		}
 
-		private void playerOption3Item_Click( object sender, System.EventArgs e )
+		private void playerMuteMicrophoneItem_Click( object sender, System.EventArgs e )
 		{
-			// Unlike options 1 and 2, this toggles the check locally and passes the new state to
+			// Unlike the audio engine and duplex items, this toggles the check locally and passes the new state to
 			// mainForm.
-			playerOption3Item.Checked = !playerOption3Item.Checked;
-			mainForm.TX( playerOption3Item.Checked );
+			playerMuteMicrophoneItem.Checked = !playerMuteMicrophoneItem.Checked;
+			mainForm.SetMicrophoneMute( playerMuteMicrophoneItem.Checked );
 		}
 
-		private void playerToolsItem3_Click( object sender, System.EventArgs e )
+		private void playerHotKeyItem_Click( object sender, System.EventArgs e )
 		{
-			mainForm.GX();
+			mainForm.EditPresetHotKey();
 		}
 
-		private void playerToolsItem4_Click( object sender, System.EventArgs e )
+		private void playerDeletePresetItem_Click( object sender, System.EventArgs e )
 		{
-			mainForm.AX();
+			mainForm.DeleteCurrentUserPreset();
 		}
 
-		private void playerToolsItem2_Click( object sender, System.EventArgs e )
+		private void playerTrainPresetItem_Click( object sender, System.EventArgs e )
 		{
-			mainForm.SX();
+			mainForm.TrainCurrentPreset();
 		}
 
-		private void helpInfoItem1_Click( object sender, System.EventArgs e )
+		private void helpUpgradeItem1_Click( object sender, System.EventArgs e )
 		{
 			UpgradeDialog IUDialog = new UpgradeDialog();
 			IUDialog.FeatureName = StringTable.Get(4473);
 			IUDialog.Message = StringTable.Get(4508);
 			IUDialog.Host = mainForm;
-			DialogResult res = IUDialog.ShowDialog();
+			IUDialog.ShowDialog();
 		}
 
-		private void helpInfoItem2_Click( object sender, System.EventArgs e )
+		private void helpUpgradeItem2_Click( object sender, System.EventArgs e )
 		{
 			UpgradeDialog IUDialog = new UpgradeDialog();
 			IUDialog.FeatureName = StringTable.Get(4810);
 			IUDialog.Message = StringTable.Get(4859);
 			IUDialog.Host = mainForm;
-			DialogResult res = IUDialog.ShowDialog();
+			IUDialog.ShowDialog();
 		}
 
-		private void helpInfoItem3_Click( object sender, System.EventArgs e )
+		private void helpUpgradeItem3_Click( object sender, System.EventArgs e )
 		{
 			UpgradeDialog IUDialog = new UpgradeDialog();
 			IUDialog.FeatureName = StringTable.Get(5103);
 			IUDialog.Message = StringTable.Get(5136);
 			IUDialog.Host = mainForm;
-			DialogResult res = IUDialog.ShowDialog();
+			IUDialog.ShowDialog();
 		}
 
 		private void helpSystemInfoItem_Click( object sender, System.EventArgs e )
@@ -723,33 +722,33 @@ namespace A
 			Util.XX( StringTable.Get(5571), sb.ToString() );
 		}
 
-		private void playerInfoItem1_Click( object sender, System.EventArgs e )
+		private void playerUpgradeItem1_Click( object sender, System.EventArgs e )
 		{
 			UpgradeDialog IUDialog = new UpgradeDialog();
 			IUDialog.FeatureName = StringTable.Get(5620);
 			IUDialog.Message = StringTable.Get(5661);
 			IUDialog.Host = mainForm;
-			DialogResult res = IUDialog.ShowDialog();
+			IUDialog.ShowDialog();
 		}
 
-		private void playerInfoItem2_Click( object sender, System.EventArgs e )
+		private void playerUpgradeItem2_Click( object sender, System.EventArgs e )
 		{
 			UpgradeDialog IUDialog = new UpgradeDialog();
 			IUDialog.FeatureName = StringTable.Get(6031);
 			IUDialog.Message = StringTable.Get(6056);
 			IUDialog.Host = mainForm;
-			DialogResult res = IUDialog.ShowDialog();
+			IUDialog.ShowDialog();
 		}
 
 		private void helpLinkItem1_Click( object sender, System.EventArgs e )
 		{
-			int version = UpgradePrompt.ProductCode;
-			string browser = AT.bf;
-			string url = string.Format( StringTable.Get(6376), browser, version );
+			int productCode = UpgradePrompt.ProductCode;
+			string productName = AT.bf;
+			string url = string.Format( StringTable.Get(6376), productName, productCode );
 			FB.MX( mainForm, url );
 		}
 
-		private void titleInfoItem1_Click( object sender, System.EventArgs e )
+		private void titleUpgradeItem1_Click( object sender, System.EventArgs e )
 		{
 			UpgradeDialog IUDialog = new UpgradeDialog();
 			IUDialog.FeatureName = StringTable.Get(6530);
@@ -758,7 +757,7 @@ namespace A
 			IUDialog.ShowDialog();
 		}
 
-		private void titleInfoItem2_Click( object sender, System.EventArgs e )
+		private void titleUpgradeItem2_Click( object sender, System.EventArgs e )
 		{
 			UpgradeDialog IUDialog = new UpgradeDialog();
 			IUDialog.FeatureName = StringTable.Get(6722);
@@ -767,13 +766,13 @@ namespace A
 			IUDialog.ShowDialog();
 		}
 
-		private void titleInfoItem3_Click( object sender, System.EventArgs e )
+		private void titleUpgradeItem3_Click( object sender, System.EventArgs e )
 		{
 			UpgradeDialog IUDialog = new UpgradeDialog();
 			IUDialog.FeatureName = StringTable.Get(6914);
 			IUDialog.Message = StringTable.Get(6967);
 			IUDialog.Host = mainForm;
-			DialogResult res = IUDialog.ShowDialog();
+			IUDialog.ShowDialog();
 		}
 
 		private void playerRegistryItem_Click(object sender, System.EventArgs e)
@@ -815,11 +814,11 @@ namespace A
 				// other.
 				if( Environment.OSVersion.Version.Major > 5 ) 	// If newer than or equal to Windows Vista
 				{
-					Process myProcess = Process.Start(StringTable.Get(7419), StringTable.Get(7434));
+					Process.Start(StringTable.Get(7419), StringTable.Get(7434));
 				}
 				else
 				{
-					Process myProcess = Process.Start(StringTable.Get(7419), StringTable.Get(7459));
+					Process.Start(StringTable.Get(7419), StringTable.Get(7459));
 				}
 				// The check is re-read from the registry instead of flipped, so it matches what
 				// was actually stored. After an exception this line is skipped.
@@ -981,7 +980,7 @@ namespace A
 			format.Alignment = StringAlignment.Center;
 			format.LineAlignment = StringAlignment.Center;
 			Brush textBrush = new SolidBrush( foreColor );
-			graphics.DrawString( text, font, textBrush, (RectangleF)bounds, format );
+			graphics.DrawString( text, font, textBrush, bounds, format );
 			textBrush.Dispose();
 			format.Dispose();
 			// Returning the right edge lets the caller chain the titles, each starting where the

@@ -7,11 +7,11 @@ namespace A
 {
 	public class UpgradeDialog : Form
 	{
-		private AZ host = null;
+		private MainForm host = null;
 		private System.Windows.Forms.Label featureLabel;
 		private System.Windows.Forms.Button upgradeButton;
 		private System.Windows.Forms.GroupBox separatorBox;
-		private System.Windows.Forms.Label Label2;
+		private System.Windows.Forms.Label messageLabel;
 		private System.Windows.Forms.PictureBox Picture;
 		private System.Windows.Forms.Button cancelButton;
 		/// <summary> 
@@ -41,11 +41,11 @@ namespace A
 		{
 			set
 			{
-				Label2.Text = value;
+				messageLabel.Text = value;
 			}
 		}
 
-		public AZ Host
+		public MainForm Host
 		{
 			set
 			{
@@ -77,7 +77,7 @@ namespace A
 		{
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(UpgradeDialog));
 			this.featureLabel = new System.Windows.Forms.Label();
-			this.Label2 = new System.Windows.Forms.Label();
+			this.messageLabel = new System.Windows.Forms.Label();
 			this.upgradeButton = new System.Windows.Forms.Button();
 			this.separatorBox = new System.Windows.Forms.GroupBox();
 			this.Picture = new System.Windows.Forms.PictureBox();
@@ -96,15 +96,15 @@ namespace A
 			this.featureLabel.Text = StringTable.Get(17826);
 			this.featureLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 			// 
-			// Label2
+			// messageLabel
 			// 
-			this.Label2.Font = new System.Drawing.Font(StringTable.Get(92), 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
-			this.Label2.ForeColor = System.Drawing.Color.Navy;
-			this.Label2.Location = new System.Drawing.Point(8, 128);
-			this.Label2.Name = StringTable.Get(17845);
-			this.Label2.Size = new System.Drawing.Size(368, 72);
-			this.Label2.TabIndex = 3;
-			this.Label2.Text = StringTable.Get(17870);
+			this.messageLabel.Font = new System.Drawing.Font(StringTable.Get(92), 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			this.messageLabel.ForeColor = System.Drawing.Color.Navy;
+			this.messageLabel.Location = new System.Drawing.Point(8, 128);
+			this.messageLabel.Name = StringTable.Get(17845);
+			this.messageLabel.Size = new System.Drawing.Size(368, 72);
+			this.messageLabel.TabIndex = 3;
+			this.messageLabel.Text = StringTable.Get(17870);
 			// 
 			// upgradeButton
 			// 
@@ -158,7 +158,7 @@ namespace A
 			this.Controls.Add(this.Picture);
 			this.Controls.Add(this.separatorBox);
 			this.Controls.Add(this.upgradeButton);
-			this.Controls.Add(this.Label2);
+			this.Controls.Add(this.messageLabel);
 			this.Controls.Add(this.featureLabel);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false;
@@ -181,9 +181,9 @@ namespace A
 				// Static value shared by every prompt; it stays 0 until set or until an
 				// UpgradePrompt is constructed.
 				int productCode = UpgradePrompt.ProductCode;
-				string edition = AT.bf;
+				string productName = AT.bf;
 
-				string url = String.Format(StringTable.Get(6376),edition,productCode);
+				string url = String.Format(StringTable.Get(6376),productName,productCode);
 								
 				FB.MX(this,url);
 			}
@@ -194,7 +194,7 @@ namespace A
 			if( host != null )
 			{
 				host.SendToBack();
-				host.DX();
+				host.RestoreAfterDialog();
 			}
 			Close();
 		}
@@ -203,7 +203,7 @@ namespace A
 		{
 			if( host != null )
 			{
-				host.DX();
+				host.RestoreAfterDialog();
 			}
 
 			Close();

@@ -13,11 +13,11 @@ namespace A
 	/// list with its scroll bar, and the text elements of the skin. It owns the engine and hands
 	/// it on.
 	/// </summary>
-	public class AZ : Form
+	public class MainForm : Form
 	{
 		private SkinMenuBar menuBar;
 		private SkinnedCaptionPanel captionPanel;
-		private HB presetList;
+		private PresetListView presetList;
 		private VerticalScrollBar listScrollBar;
 		private ArrayList textElements = new ArrayList();
 		private UX engine = new UX();
@@ -43,10 +43,10 @@ namespace A
 			new UpgradePrompt();
 			PresetManager.Instance.Load();
 			Application.EnableVisualStyles();
-			ProcessUtil.AttemptApplicationStart(new AZ());
+			ProcessUtil.AttemptApplicationStart(new MainForm());
 		}
 
-		public AZ()
+		public MainForm()
 		{
 			InitializeComponent();
 			InitializeViews();
@@ -64,7 +64,7 @@ namespace A
 		{
 			this.menuBar = new SkinMenuBar();
 			this.captionPanel = new SkinnedCaptionPanel();
-			this.presetList = new HB();
+			this.presetList = new PresetListView();
 			this.listScrollBar = new VerticalScrollBar();
 			this.SuspendLayout();
 			this.menuBar.Location = new Point(0, 0);
@@ -82,12 +82,12 @@ namespace A
 			this.Controls.Add(this.presetList);
 			this.Controls.Add(this.listScrollBar);
 			this.Text = Application.ProductName;
-			this.Load += new EventHandler(this.AZ_Load);
-			this.Closing += new System.ComponentModel.CancelEventHandler(this.AZ_Closing);
+			this.Load += new EventHandler(this.MainForm_Load);
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.MainForm_Closing);
 			this.ResumeLayout(false);
 		}
 
-		private void AZ_Load(object sender, EventArgs e)
+		private void MainForm_Load(object sender, EventArgs e)
 		{
 			UIEvents.Instance.CloseRequested += new UB(this.OnCloseRequested);
 			UIEvents.Instance.ResetRequested += new AB(this.OnResetRequested);
@@ -113,7 +113,7 @@ namespace A
 				new WelcomeDialog(engine).Show(this);
 		}
 
-		private void AZ_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+		private void MainForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			AppPrefs prefs = AppPrefs.Instance;
 			prefs.AppWindowState = this.WindowState == FormWindowState.Minimized ? FormWindowState.Normal : this.WindowState;
@@ -182,7 +182,7 @@ namespace A
 
 		private void FillPresetList()
 		{
-			presetList.MX.Clear();
+			presetList.Nodes.Clear();
 			PresetManager.Instance.AddPresetNodes(presetList);
 			listScrollBar.Maximum = Math.Max(presetList.RowCount, 1);
 			listScrollBar.LargeChange = Math.Min(presetList.VisibleRowCount, listScrollBar.Maximum);
@@ -193,7 +193,7 @@ namespace A
 
 		private ET FindNode(PresetItem preset)
 		{
-			foreach (ET product in presetList.MX)
+			foreach (ET product in presetList.Nodes)
 			{
 				foreach (ET node in product.Nodes)
 				{
@@ -261,7 +261,7 @@ namespace A
 		/// <summary>
 		/// Opens the options dialog; a changed skin is loaded after OK.
 		/// </summary>
-		public void ZX()
+		public void ShowOptionsDialog()
 		{
 			using (OptionsDialog options = new OptionsDialog(engine))
 			{
@@ -273,7 +273,7 @@ namespace A
 		/// <summary>
 		/// Opens the about box.
 		/// </summary>
-		public void HX()
+		public void ShowAboutBox()
 		{
 			using (AboutDialog about = new AboutDialog())
 				about.ShowDialog(this);
@@ -282,7 +282,7 @@ namespace A
 		/// <summary>
 		/// Restores the window after a dialog.
 		/// </summary>
-		public void DX()
+		public void RestoreAfterDialog()
 		{
 			this.Opacity = AppPrefs.Instance.MaxOpacity;
 			Invalidate(true);
@@ -291,7 +291,7 @@ namespace A
 		/// <summary>
 		/// Turns the engine on or off; returns the new state.
 		/// </summary>
-		public bool acd()
+		public bool ToggleAudioEngine()
 		{
 			bool on = !AppPrefs.Instance.AudioEngineOn;
 			AppPrefs.Instance.AudioEngineOn = on;
@@ -302,7 +302,7 @@ namespace A
 		/// <summary>
 		/// Turns listening (full duplex) on or off; returns the new state.
 		/// </summary>
-		public bool acg()
+		public bool ToggleDuplex()
 		{
 			bool on = !AppPrefs.Instance.DuplexOn;
 			AppPrefs.Instance.DuplexOn = on;
@@ -313,7 +313,7 @@ namespace A
 		/// <summary>
 		/// Mutes or unmutes the microphone.
 		/// </summary>
-		public void TX(bool mute)
+		public void SetMicrophoneMute(bool mute)
 		{
 			AppPrefs.Instance.MuteMicrophone = mute;
 			engine.SetMute(mute);
@@ -322,7 +322,7 @@ namespace A
 		/// <summary>
 		/// Prepares the player menu: the selected preset is the current one.
 		/// </summary>
-		public void acj()
+		public void MakeSelectedPresetCurrent()
 		{
 			ET node = presetList.SelectedItem;
 			PH.Instance.Current = node == null ? null : node.Tag as PresetItem;
@@ -331,7 +331,7 @@ namespace A
 		/// <summary>
 		/// Whether the current preset is a user preset.
 		/// </summary>
-		public bool aci()
+		public bool IsCurrentUserPreset()
 		{
 			return PH.Instance.Current != null && PH.Instance.MX(PH.Instance.Current) != null;
 		}
@@ -339,7 +339,7 @@ namespace A
 		/// <summary>
 		/// Adds a user preset from the stored voice values, or from the current preset's.
 		/// </summary>
-		public void LX(bool fromCurrent)
+		public void AddUserPreset(bool fromCurrent)
 		{
 			AppPrefs prefs = AppPrefs.Instance;
 			PresetItem source = fromCurrent ? PH.Instance.Current : null;
@@ -360,7 +360,7 @@ namespace A
 		/// <summary>
 		/// Deletes the current user preset.
 		/// </summary>
-		public void AX()
+		public void DeleteCurrentUserPreset()
 		{
 			PresetItem preset = PH.Instance.Current;
 			if (preset == null || PH.Instance.MX(preset) == null)
@@ -375,7 +375,7 @@ namespace A
 		/// <summary>
 		/// Defines the hot key sequence of the current preset.
 		/// </summary>
-		public void GX()
+		public void EditPresetHotKey()
 		{
 			PresetItem preset = PH.Instance.Current;
 			using (HotKeyDialog keys = new HotKeyDialog())
@@ -415,7 +415,7 @@ namespace A
 		/// Trains the current user preset: a window shows the training's progress, and the voice
 		/// learned becomes the preset's learned item.
 		/// </summary>
-		public void SX()
+		public void TrainCurrentPreset()
 		{
 			ProgressMonitor monitor = new ProgressMonitor();
 			monitor.Profile = new LearningProfile();

@@ -9,27 +9,27 @@ namespace A
 	/// The preset list: product nodes with their presets under them, drawn one row each from
 	/// TopIndex on. Clicking a preset selects it.
 	/// </summary>
-	public class HB : Control
+	public class PresetListView : Control
 	{
 		private const int RowHeight = 18;
 		private ItemCollection nodes = new ItemCollection();
 		private ET selectedItem;
 		private int topIndex;
 
-		// Product icons for built-in (d_, e_) and learned (f_, g_) presets, small and large.
-		public Image d_;
-		public Image e_;
-		public Image f_;
-		public Image g_;
+		// Product icons for built-in and user presets, small and large.
+		public Image BuiltInSmallIcon;
+		public Image BuiltInLargeIcon;
+		public Image UserSmallIcon;
+		public Image UserLargeIcon;
 
 		public event LB ItemSelected;
 
-		public HB()
+		public PresetListView()
 		{
 			SetStyle(ControlStyles.DoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.ResizeRedraw, true);
 		}
 
-		public ItemCollection MX
+		public ItemCollection Nodes
 		{
 			get { return nodes; }
 		}
@@ -37,7 +37,7 @@ namespace A
 		/// <summary>
 		/// Removes a node from wherever it is in the list.
 		/// </summary>
-		public void XX(ET node)
+		public void RemoveNode(ET node)
 		{
 			if (node.Parent != null)
 				node.Parent.Nodes.Remove(node);
