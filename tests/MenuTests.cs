@@ -101,7 +101,7 @@ namespace Tests
 		public void HotKeySequenceIsStoredForThePresetAndSelectsIt()
 		{
 			MainForm form = OpenOnFirstPreset();
-			PresetItem first = PH.Instance.Current;
+			PresetItem first = LearningRegistry.Instance.Current;
 			string reported = null;
 			When<HotKeyDialog>(keys =>
 			{
@@ -117,7 +117,7 @@ namespace Tests
 			form.SelectPreset((PresetItem)PresetManager.Instance.Presets[1]);
 			Assert.Equal(1, StubPressKey((int)Keys.A, 0, 1));
 			Application.DoEvents();
-			Assert.Same(first, PH.Instance.Current);
+			Assert.Same(first, LearningRegistry.Instance.Current);
 			form.Close();
 		}
 

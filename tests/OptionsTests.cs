@@ -81,7 +81,7 @@ namespace Tests
 			Assert.NotSame(text, ((ArrayList)MainWindowTests.Field(form, "textElements"))[0]);
 			Assert.Contains("MorphThreshold 700", File.ReadAllText(Path.Combine(dir, "engine.log")));
 			prefs.Load();
-			Assert.Equal(new object[] { UH.Instance.Current, 1024, 4, 700, 5f, true, dir, 0.6f, true, true, true, true },
+			Assert.Equal(new object[] { SkinLibrary.Instance.Current, 1024, 4, 700, 5f, true, dir, 0.6f, true, true, true, true },
 				new object[] { prefs.SkinName, prefs.FFTFrame, prefs.STFT, prefs.MorphThreshold, prefs.FullDuplexDelay,
 					prefs.EchoCancel, prefs.TempDir, prefs.MaxOpacity, prefs.Shuffle, prefs.AutoPlay, prefs.LoadOnStartup,
 					File.Exists(Path.Combine(dir, StringTable.Get(10310))) });

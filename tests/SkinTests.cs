@@ -28,7 +28,7 @@ namespace Tests
 			Assert.Equal("Plain", ((TextElement)texts[0]).Caption);
 			Assert.Equal(Color.FromArgb(200, 200, 200), ((Bitmap)bar.BarImage).GetPixel(0, 0));
 			Assert.Equal(16, scrollBar.ArrowHeight);
-			ET preset = new ET(null, "Deep");
+			PresetListNode preset = new PresetListNode(null, "Deep");
 			preset.Tag = new PresetItem("Deep", Guid.NewGuid(), 0, "Runtime");
 			MainWindowTests.List(form).SelectedItem = preset;
 			Assert.Equal("Deep", caption.Caption);
@@ -48,7 +48,7 @@ namespace Tests
 			timer.Start();
 			form.ShowOptionsDialog();
 			Application.DoEvents();
-			Assert.Equal("Sky", UH.Instance.Current);
+			Assert.Equal("Sky", SkinLibrary.Instance.Current);
 			Assert.Equal(new Rectangle(4, 28, 292, 36), caption.Bounds);
 			Assert.Equal(14, MainWindowTests.Field(caption, "textLeft"));
 			Assert.Equal("Sky", ((TextElement)texts[0]).Caption);
@@ -58,7 +58,7 @@ namespace Tests
 
 			// The scroll bar's moves scroll the list.
 			for (int i = 0; i < 3; i++)
-				MainWindowTests.List(form).Nodes.Add(new ET(null, "row"));
+				MainWindowTests.List(form).Nodes.Add(new PresetListNode(null, "row"));
 			scrollBar.Maximum = 3;
 			scrollBar.LargeChange = 1;
 			typeof(VerticalScrollBar).GetMethod("scrollDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(scrollBar, null);
@@ -69,9 +69,9 @@ namespace Tests
 		[Fact]
 		public void CaptionPanelShortensLongCaptionWithEllipsis()
 		{
-			UH.Instance.Open("Plain");
+			SkinLibrary.Instance.Open("Plain");
 			SkinnedCaptionPanel panel = new SkinnedCaptionPanel();
-			panel.Skin = UH.Instance.Caption;
+			panel.Skin = SkinLibrary.Instance.Caption;
 			string ellipsis = StringTable.Get(3164);
 			string longCaption = new string('W', 80);
 			panel.Caption = longCaption;
@@ -92,7 +92,7 @@ namespace Tests
 			definition.SetAttribute("margin", "2");
 			definition.SetAttribute("anchorRight", "true");
 			definition.SetAttribute("anchorBottom", "true");
-			TextElement element = new TextElement(new DL(definition));
+			TextElement element = new TextElement(new TextDefinition(definition));
 			using (Bitmap bitmap = new Bitmap(200, 100))
 			{
 				using (Graphics graphics = Graphics.FromImage(bitmap))

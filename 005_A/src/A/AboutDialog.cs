@@ -199,11 +199,11 @@ namespace A {
         private void OnWebLinkClicked(object sender,
             System.Windows.Forms.LinkLabelLinkClickedEventArgs e) {
             int versionCode = UpgradePrompt.ProductCode;
-            string productId = AT.bf;
+            string productId = AppInfo.ProductName;
             // The address is formatted from webAddressBase, the product id and the version code,
             // in that argument order.
             string address = string.Format(StringTable.Get(1069), this.webAddressBase, productId, versionCode);
-            FB.MX(this, address);
+            LinkOpener.OpenLink(this, address);
         }
         /// <summary>
         /// Shows ProductVersion unsplit, including any fourth part the constructor drops.
@@ -214,7 +214,7 @@ namespace A {
         }
         private void OnContactLinkClicked(object sender,
             System.Windows.Forms.LinkLabelLinkClickedEventArgs e) {
-            FB.XX(this, StringTable.Get(964));
+            LinkOpener.OpenMail(this, StringTable.Get(964));
         }
     }
 }

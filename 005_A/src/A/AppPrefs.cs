@@ -145,7 +145,7 @@ namespace A
 				}
 				return shift;
 			}
-			set { SetValue(PrefKey.PitchShift, (double) value); }
+			set { SetValue(PrefKey.PitchShift, value); }
 		}
 		
 		public int FFTFrame
@@ -165,13 +165,13 @@ namespace A
 		public float TimbreShift
 		{
 			get { return (float) GetDouble(PrefKey.TimbreShift); }
-			set { SetValue(PrefKey.TimbreShift, (double) value); }
+			set { SetValue(PrefKey.TimbreShift, value); }
 		}
 		
 		public float TimbreStrength
 		{
 			get { return (float) GetDouble(PrefKey.TimbreStrength); }
-			set { SetValue(PrefKey.TimbreStrength, (double) value); }
+			set { SetValue(PrefKey.TimbreStrength, value); }
 		}
 		
 		public ViewModeType ViewMode
@@ -225,7 +225,7 @@ namespace A
 				}
 				return opacity;
 			}
-			set { SetValue(PrefKey.MaxOpacity, (double) value); }
+			set { SetValue(PrefKey.MaxOpacity, value); }
 		}
 		
 		public int EQBand30
@@ -387,7 +387,7 @@ namespace A
 		public float FullDuplexDelay
 		{
 			get { return (float) GetDouble(PrefKey.FullDuplexDelay, 1d); }
-			set { SetValue(PrefKey.FullDuplexDelay, (double) value); }
+			set { SetValue(PrefKey.FullDuplexDelay, value); }
 		}
 		
 		public string TalkKeyValue
@@ -508,7 +508,7 @@ namespace A
 				if (text != string.Empty) { return new Guid(text); }
 				return Guid.Empty;
 			}
-			set { Guid preset = value; SetValue(PrefKey.LastPreset, preset.ToString()); }
+			set { SetValue(PrefKey.LastPreset, value.ToString()); }
 		}
 		
 		public int MorphThreshold
@@ -869,7 +869,7 @@ namespace A
 			// StreamWriter does not create folders, so the folder must exist before the file is
 			// opened.
 			if (!Directory.Exists(this.PrefsFolder)) {
-				DirectoryInfo info = Directory.CreateDirectory(this.PrefsFolder);
+				Directory.CreateDirectory(this.PrefsFolder);
 			}
 
 			PrefsItem[] items = new PrefsItem[prefs.Count];

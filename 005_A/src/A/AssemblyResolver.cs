@@ -25,33 +25,33 @@ namespace A {
         internal static void Initialize () {
             // Every character of this table is stored bitwise inverted, and the loop below
             // restores it.
-            String cs1 = "ﾲﾐﾍﾏﾗﾸﾓﾊﾚￓ\uFFDFﾩﾚﾍﾌﾖﾐﾑￂￋ\uFFD1ￋ\uFFD1ￍￎ\uFFD1ￍￏￋￌￇￓ\uFFDFﾼﾊﾓﾋﾊﾍﾚￂﾑﾚﾊﾋﾍﾞﾓￓ\uFFDFﾯﾊﾝﾓﾖﾜﾴﾚﾆﾫﾐﾔﾚﾑￂￎￋﾞￇￆﾙￍￎﾚﾙﾚￆﾜￎￌￋﾟﾶﾘￔﾉￎ\uFFD0ﾜﾈﾷﾋￏﾹﾱ\uFFD0ﾲﾔￎﾨﾺﾾﾦﾘￂￂﾟﾲﾐﾍﾏﾗﾬﾔﾖﾑﾫﾆﾏﾚﾌￓ\uFFDFﾩﾚﾍﾌﾖﾐﾑￂￋ\uFFD1ￋ\uFFD1ￍￎ\uFFD1ￍￏￋￌￆￓ\uFFDFﾼﾊﾓﾋﾊﾍﾚￂﾑﾚﾊﾋﾍﾞﾓￓ\uFFDFﾯﾊﾝﾓﾖﾜﾴﾚﾆﾫﾐﾔﾚﾑￂￎￋﾞￇￆﾙￍￎﾚﾙﾚￆﾜￎￌￋﾟￌﾗﾐﾞﾗﾫￏￋﾵﾝﾞﾞ\uFFC8ﾐﾆﾖﾾﾖﾇ\uFFC9ﾫﾾￂￂﾟﾰﾘﾘﾩﾐﾍﾝﾖﾌﾸﾓﾊﾚￓ\uFFDFﾩﾚﾍﾌﾖﾐﾑￂￋ\uFFD1ￋ\uFFD1ￍￎ\uFFD1ￍￏￋￌￆￓ\uFFDFﾼﾊﾓﾋﾊﾍﾚￂﾑﾚﾊﾋﾍﾞﾓￓ\uFFDFﾯﾊﾝﾓﾖﾜﾴﾚﾆﾫﾐﾔﾚﾑￂￎￋﾞￇￆﾙￍￎﾚﾙﾚￆﾜￎￌￋﾟﾰￇﾍﾭﾽￔﾭﾋﾦﾒﾑﾖﾓﾖﾔﾔﾞﾑￎﾈﾅﾾￂￂﾟﾬﾽﾼﾐﾑﾋﾍﾐﾓﾌￓ\uFFDFﾩﾚﾍﾌﾖﾐﾑￂￋ\uFFD1ￋ\uFFD1ￍￎ\uFFD1ￍￏￋￌￆￓ\uFFDFﾼﾊﾓﾋﾊﾍﾚￂﾑﾚﾊﾋﾍﾞﾓￓ\uFFDFﾯﾊﾝﾓﾖﾜﾴﾚﾆﾫﾐﾔﾚﾑￂￎￋﾞￇￆﾙￍￎﾚﾙﾚￆﾜￎￌￋﾟﾐﾬﾹﾷﾲﾘ\uFFC9ﾪﾹﾑﾇﾇﾧﾩﾙﾵﾗﾕﾅﾻﾭﾮￂￂﾟﾬﾽﾥﾖﾏﾪﾋﾖﾓￓ\uFFDFﾩﾚﾍﾌﾖﾐﾑￂￋ\uFFD1ￋ\uFFD1ￍￎ\uFFD1ￍￏￋￌￇￓ\uFFDFﾼﾊﾓﾋﾊﾍﾚￂﾑﾚﾊﾋﾍﾞﾓￓ\uFFDFﾯﾊﾝﾓﾖﾜﾴﾚﾆﾫﾐﾔﾚﾑￂￎￋﾞￇￆﾙￍￎﾚﾙﾚￆﾜￎￌￋﾟﾋﾮﾝﾇﾒﾌﾧﾴﾰￋￏￊﾐﾖￆﾘￔﾫﾒﾎﾏﾮￂￂﾟﾶﾼﾬﾗﾞﾍﾏﾼﾐﾛﾚ\uFFD1ﾬﾗﾞﾍﾏﾥﾖﾏﾳﾖﾝￓ\uFFDFﾩﾚﾍﾌﾖﾐﾑￂￏ\uFFD1ￇￊ\uFFD1ￊ\uFFD1ￋￊￍￓ\uFFDFﾼﾊﾓﾋﾊﾍﾚￂﾑﾚﾊﾋﾍﾞﾓￓ\uFFDFﾯﾊﾝﾓﾖﾜﾴﾚﾆﾫﾐﾔﾚﾑￂￎﾝￏￌﾚ\uFFC9ﾞﾜﾙￎￎ\uFFC9ￋﾙ\uFFC8ￌﾟﾅￆﾛ\uFFD0ﾳﾵﾅ\uFFC9ﾓￆﾪﾘﾺﾫﾰￔￊﾲￍﾫﾊﾘￂￂ";
-            char[] CS1 = cs1.ToCharArray();
+            String table = "ﾲﾐﾍﾏﾗﾸﾓﾊﾚￓ\uFFDFﾩﾚﾍﾌﾖﾐﾑￂￋ\uFFD1ￋ\uFFD1ￍￎ\uFFD1ￍￏￋￌￇￓ\uFFDFﾼﾊﾓﾋﾊﾍﾚￂﾑﾚﾊﾋﾍﾞﾓￓ\uFFDFﾯﾊﾝﾓﾖﾜﾴﾚﾆﾫﾐﾔﾚﾑￂￎￋﾞￇￆﾙￍￎﾚﾙﾚￆﾜￎￌￋﾟﾶﾘￔﾉￎ\uFFD0ﾜﾈﾷﾋￏﾹﾱ\uFFD0ﾲﾔￎﾨﾺﾾﾦﾘￂￂﾟﾲﾐﾍﾏﾗﾬﾔﾖﾑﾫﾆﾏﾚﾌￓ\uFFDFﾩﾚﾍﾌﾖﾐﾑￂￋ\uFFD1ￋ\uFFD1ￍￎ\uFFD1ￍￏￋￌￆￓ\uFFDFﾼﾊﾓﾋﾊﾍﾚￂﾑﾚﾊﾋﾍﾞﾓￓ\uFFDFﾯﾊﾝﾓﾖﾜﾴﾚﾆﾫﾐﾔﾚﾑￂￎￋﾞￇￆﾙￍￎﾚﾙﾚￆﾜￎￌￋﾟￌﾗﾐﾞﾗﾫￏￋﾵﾝﾞﾞ\uFFC8ﾐﾆﾖﾾﾖﾇ\uFFC9ﾫﾾￂￂﾟﾰﾘﾘﾩﾐﾍﾝﾖﾌﾸﾓﾊﾚￓ\uFFDFﾩﾚﾍﾌﾖﾐﾑￂￋ\uFFD1ￋ\uFFD1ￍￎ\uFFD1ￍￏￋￌￆￓ\uFFDFﾼﾊﾓﾋﾊﾍﾚￂﾑﾚﾊﾋﾍﾞﾓￓ\uFFDFﾯﾊﾝﾓﾖﾜﾴﾚﾆﾫﾐﾔﾚﾑￂￎￋﾞￇￆﾙￍￎﾚﾙﾚￆﾜￎￌￋﾟﾰￇﾍﾭﾽￔﾭﾋﾦﾒﾑﾖﾓﾖﾔﾔﾞﾑￎﾈﾅﾾￂￂﾟﾬﾽﾼﾐﾑﾋﾍﾐﾓﾌￓ\uFFDFﾩﾚﾍﾌﾖﾐﾑￂￋ\uFFD1ￋ\uFFD1ￍￎ\uFFD1ￍￏￋￌￆￓ\uFFDFﾼﾊﾓﾋﾊﾍﾚￂﾑﾚﾊﾋﾍﾞﾓￓ\uFFDFﾯﾊﾝﾓﾖﾜﾴﾚﾆﾫﾐﾔﾚﾑￂￎￋﾞￇￆﾙￍￎﾚﾙﾚￆﾜￎￌￋﾟﾐﾬﾹﾷﾲﾘ\uFFC9ﾪﾹﾑﾇﾇﾧﾩﾙﾵﾗﾕﾅﾻﾭﾮￂￂﾟﾬﾽﾥﾖﾏﾪﾋﾖﾓￓ\uFFDFﾩﾚﾍﾌﾖﾐﾑￂￋ\uFFD1ￋ\uFFD1ￍￎ\uFFD1ￍￏￋￌￇￓ\uFFDFﾼﾊﾓﾋﾊﾍﾚￂﾑﾚﾊﾋﾍﾞﾓￓ\uFFDFﾯﾊﾝﾓﾖﾜﾴﾚﾆﾫﾐﾔﾚﾑￂￎￋﾞￇￆﾙￍￎﾚﾙﾚￆﾜￎￌￋﾟﾋﾮﾝﾇﾒﾌﾧﾴﾰￋￏￊﾐﾖￆﾘￔﾫﾒﾎﾏﾮￂￂﾟﾶﾼﾬﾗﾞﾍﾏﾼﾐﾛﾚ\uFFD1ﾬﾗﾞﾍﾏﾥﾖﾏﾳﾖﾝￓ\uFFDFﾩﾚﾍﾌﾖﾐﾑￂￏ\uFFD1ￇￊ\uFFD1ￊ\uFFD1ￋￊￍￓ\uFFDFﾼﾊﾓﾋﾊﾍﾚￂﾑﾚﾊﾋﾍﾞﾓￓ\uFFDFﾯﾊﾝﾓﾖﾜﾴﾚﾆﾫﾐﾔﾚﾑￂￎﾝￏￌﾚ\uFFC9ﾞﾜﾙￎￎ\uFFC9ￋﾙ\uFFC8ￌﾟﾅￆﾛ\uFFD0ﾳﾵﾅ\uFFC9ﾓￆﾪﾘﾺﾫﾰￔￊﾲￍﾫﾊﾘￂￂ";
+            char[] chars = table.ToCharArray();
             int i;
-            for (i = 0; i < CS1.Length; ++i)
+            for (i = 0; i < chars.Length; ++i)
             {
-                CS1[i] = (char)~CS1[i];
+                chars[i] = (char)~chars[i];
             }
-            cs1 = new String(CS1);
+            table = new String(chars);
 
             // The restored text is a flat list split on backquotes and read in pairs: an even
             // element is a name, and the element after it is a resource name.
-            string[] cs2 = cs1.Split('`');
+            string[] entries = table.Split('`');
 
-            if (cs2 != null && cs2.Length >= 0)
+            if (entries != null && entries.Length >= 0)
             {
-                for (i = 0; i < cs2.Length; i += 2)
+                for (i = 0; i < entries.Length; i += 2)
                 {
                     // A pair whose resource name has this prefix is written out as a file next to
                     // the executable instead of being registered for resolution.
-                    if (cs2[i + 1].StartsWith(StringTable.Get(29951)))
+                    if (entries[i + 1].StartsWith(StringTable.Get(29951)))
                     {
                         // Any failure while writing this file is swallowed, so startup continues
                         // and the remaining pairs are still processed.
                         try
                         {
                             Assembly principalAssembly = Assembly.GetExecutingAssembly();
-                            string path = Path.Combine(Path.GetDirectoryName(principalAssembly.Location), cs2[i]);
+                            string path = Path.Combine(Path.GetDirectoryName(principalAssembly.Location), entries[i]);
                             // An existing file is never overwritten, so a file already on disk is
                             // used instead of the embedded copy.
                             if (!File.Exists(path))
@@ -59,13 +59,13 @@ namespace A {
                                 string[] manifestResources = principalAssembly.GetManifestResourceNames();
                                 for (int j = 0; j < manifestResources.Length; ++j)
                                 {
-                                    if (manifestResources[j] == cs2[i + 1])
+                                    if (manifestResources[j] == entries[i + 1])
                                     {
                                         using (Stream stream = principalAssembly.GetManifestResourceStream(manifestResources[j]))
                                         {
-                                            // The resource bytes go through JN.MX before they are
-                                            // written.
-                                            byte[] buffer = JN.MX(97, stream);
+                                            // The resource bytes go through ResourceDecoder.Decode
+                                            // before they are written.
+                                            byte[] buffer = ResourceDecoder.Decode(97, stream);
                                             using (FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.Write))
                                             {
                                                 fileStream.Write(buffer, 0, buffer.Length);
@@ -82,7 +82,7 @@ namespace A {
                     else
                     {
                         // If the same name appears again, the later pair replaces the earlier one.
-                        resourceNames[cs2[i]] = cs2[i + 1];
+                        resourceNames[entries[i]] = entries[i + 1];
                     }
                 }
             }
@@ -99,15 +99,15 @@ namespace A {
         private static string WriteTempFile(byte[] data, string folder, string name, string extension)
         {
             folder = Path.Combine(Path.GetTempPath(), folder);
-            string text = Path.Combine(folder, name + extension);
-            if (!File.Exists(text))
+            string path = Path.Combine(folder, name + extension);
+            if (!File.Exists(path))
             {
-                DirectoryInfo directoryInfo = Directory.CreateDirectory(folder);
-                FileStream fileStream = new FileStream(text, FileMode.Create, FileAccess.Write);
+                Directory.CreateDirectory(folder);
+                FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.Write);
                 fileStream.Write(data, 0, data.Length);
                 fileStream.Close();
             }
-            return text;
+            return path;
         }
 
         /// <summary>
@@ -118,47 +118,43 @@ namespace A {
         /// </summary>
         private static bool NamesMatch(string requested, string candidate)
         {
-            bool result;
             try
             {
-                string[] array = requested.Split(new char[]
+                string[] requestedParts = requested.Split(new char[]
 				{
 					','
 				});
-                string[] array2 = candidate.Split(new char[]
+                string[] candidateParts = candidate.Split(new char[]
 				{
 					','
 				});
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < requestedParts.Length; i++)
                 {
-                    array[i] = array[i].Trim();
+                    requestedParts[i] = requestedParts[i].Trim();
                 }
 			    
-                for (int j = 0; j < array2.Length; j++)
+                for (int j = 0; j < candidateParts.Length; j++)
                 {
-                    array2[j] = array2[j].Trim();
+                    candidateParts[j] = candidateParts[j].Trim();
                 }
-                string[] array3 = array;
-                for (int k = 0; k < array3.Length; k++)
+                for (int k = 0; k < requestedParts.Length; k++)
                 {
-                    string value = array3[k];
-                    bool flag = false;
-                    for (int l = 0; l < array2.Length; l++)
+                    string value = requestedParts[k];
+                    bool found = false;
+                    for (int l = 0; l < candidateParts.Length; l++)
                     {
-                        if (string.Equals(value, array2[l], StringComparison.OrdinalIgnoreCase))
+                        if (string.Equals(value, candidateParts[l], StringComparison.OrdinalIgnoreCase))
                         {
-                            flag = true;
+                            found = true;
                             break;
                         }
                     }
-                    if (!flag)
+                    if (!found)
                     {
-                        result = false;
-                        return result;
+                        return false;
                     }
                 }
-                result = true;
-                return result;
+                return true;
             }
             catch
             {
@@ -176,29 +172,28 @@ namespace A {
             lock (loadedAssemblies)
             {
                 assembly = null;
-                string text = args.Name;
-                string a = string.Empty;
+                string requestedName = args.Name;
+                string resourceName = string.Empty;
                 string key = string.Empty;
                 IEnumerator enumerator = resourceNames.Keys.GetEnumerator();
                 try
                 {
                     while (enumerator.MoveNext())
                     {
-                        string text2 = (string)enumerator.Current;
+                        string registeredName = (string)enumerator.Current;
                         // The first match in Hashtable enumeration order wins, and that order is
                         // not defined when several keys match.
-                        if (NamesMatch(text, text2))
+                        if (NamesMatch(requestedName, registeredName))
                         {
                             // Entries are stored under the registered key, so any requested name
                             // that matches it finds the assembly loaded once.
-                            assembly = (loadedAssemblies[text2] as Assembly);
+                            assembly = (loadedAssemblies[registeredName] as Assembly);
                             if (assembly != null)
                             {
-                                Assembly result = assembly;
-                                return result;
+                                return assembly;
                             }
-                            a = (resourceNames[text2] as string);
-                            key = text2;
+                            resourceName = (resourceNames[registeredName] as string);
+                            key = registeredName;
                             break;
                         }
                     }
@@ -211,8 +206,8 @@ namespace A {
                         disposable.Dispose();
                     }
                 }
-                // a is still empty when no registered key matched.
-                if (a.Length == 0)
+                // resourceName is still empty when no registered key matched.
+                if (resourceName.Length == 0)
                 {
                     assembly = null;
                 }
@@ -222,11 +217,11 @@ namespace A {
                     string[] manifestResourceNames = executingAssembly.GetManifestResourceNames();
                     for (int i = 0; i < manifestResourceNames.Length; i++)
                     {
-                        string text3 = manifestResourceNames[i];
-                        if (text3 == a)
+                        string manifestName = manifestResourceNames[i];
+                        if (manifestName == resourceName)
                         {
-                            Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(text3);
-                            byte[] array = JN.MX(97, manifestResourceStream);
+                            Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(manifestName);
+                            byte[] assemblyBytes = ResourceDecoder.Decode(97, manifestResourceStream);
                             byte[] rawSymbolStore = null;
                             try
                             {
@@ -234,28 +229,28 @@ namespace A {
                                 // name plus this suffix. If it is absent or unreadable,
                                 // rawSymbolStore stays null and the assembly loads without
                                 // symbols.
-                                a += StringTable.Get(9369);
+                                resourceName += StringTable.Get(9369);
                                 string[] manifestResourceNames2 = executingAssembly.GetManifestResourceNames();
                                 for (int j = 0; j < manifestResourceNames2.Length; j++)
                                 {
-                                    string text4 = manifestResourceNames2[j];
-                                    if (text4 == a)
+                                    string symbolManifestName = manifestResourceNames2[j];
+                                    if (symbolManifestName == resourceName)
                                     {
-                                        Stream manifestResourceStream2 = executingAssembly.GetManifestResourceStream(text4);
-                                        rawSymbolStore = JN.MX(97, manifestResourceStream2);
+                                        Stream manifestResourceStream2 = executingAssembly.GetManifestResourceStream(symbolManifestName);
+                                        rawSymbolStore = ResourceDecoder.Decode(97, manifestResourceStream2);
                                     }
                                 }
                             }
                             catch
                             {
                             }
-                            bool flag = false;
-                            Assembly assembly2 = null;
+                            bool loadFailed = false;
+                            Assembly loadedAssembly = null;
                             try
                             {
                                 if (rawSymbolStore == null)
                                 {
-                                    assembly2 = Assembly.Load(array);
+                                    loadedAssembly = Assembly.Load(assemblyBytes);
                                 }
                                 else
                                 {
@@ -263,38 +258,38 @@ namespace A {
                                     {
                                         // If loading together with symbols fails, the load is
                                         // retried without them.
-                                        assembly2 = Assembly.Load(array, rawSymbolStore);
+                                        loadedAssembly = Assembly.Load(assemblyBytes, rawSymbolStore);
                                     }
                                     catch
                                     {
-                                        assembly2 = Assembly.Load(array);
+                                        loadedAssembly = Assembly.Load(assemblyBytes);
                                     }
                                 }
                             }
                             catch (FileLoadException)
                             {
-                                flag = true;
+                                loadFailed = true;
                             }
                             catch (BadImageFormatException)
                             {
-                                flag = true;
+                                loadFailed = true;
                             }
                             // An image that cannot be loaded from a byte array is written to a
                             // temp folder and loaded from disk instead.
-                            if (flag)
+                            if (loadFailed)
                             {
-                                string shortName = GetShortName(text);
+                                string shortName = GetShortName(requestedName);
                                 // The temp folder is named after the resource name plus the symbol
                                 // suffix, and the file after the simple assembly name.
-                                string assemblyPath = WriteTempFile(array, a, shortName, StringTable.Get(29954));
+                                string assemblyPath = WriteTempFile(assemblyBytes, resourceName, shortName, StringTable.Get(29954));
                                 if (rawSymbolStore != null)
                                 {
-                                    WriteTempFile(rawSymbolStore, a, shortName, StringTable.Get(29963));
+                                    WriteTempFile(rawSymbolStore, resourceName, shortName, StringTable.Get(29963));
                                 }
-                                assembly2 = Assembly.LoadFile(assemblyPath);
+                                loadedAssembly = Assembly.LoadFile(assemblyPath);
                             }
-                            loadedAssemblies[key] = assembly2;
-                            assembly = assembly2;
+                            loadedAssemblies[key] = loadedAssembly;
+                            assembly = loadedAssembly;
                             return assembly;
                         }
                     }
@@ -310,10 +305,10 @@ namespace A {
         /// </summary>
         private static string GetShortName(string name)
         {
-            int num = name.IndexOf(',');
-            if (num >= 0)
+            int comma = name.IndexOf(',');
+            if (comma >= 0)
             {
-                name = name.Substring(0, num);
+                name = name.Substring(0, comma);
             }
             return name;
         }

@@ -301,9 +301,9 @@ namespace A
             try
             {
                 int helpId = UpgradePrompt.ProductCode;
-                string helpBase = AT.bf;
+                string helpBase = AppInfo.ProductName;
                 string text = string.Format(StringTable.Get(0x6dcd), helpBase, helpId);
-                FB.MX(this, text);
+                LinkOpener.OpenLink(this, text);
             }
             catch
             {

@@ -52,7 +52,7 @@ namespace A {
         /// <summary>
         /// form a key from a package and filename
         /// </summary>
-        private int MakeKey(string fileName, PA package) {
+        private int MakeKey(string fileName, DataArchive package) {
             // Keys are hash codes of the concatenation, so the split point does not matter: "ab" +
             // "c" and "a" + "bc" give the same key.
             return (fileName + package.Name).GetHashCode();
@@ -69,14 +69,14 @@ namespace A {
         /// <param name="id"></param>
         /// <param name="fileName"></param>
         /// <param name="package"></param>
-        public void Load(Guid id, string fileName, PA package) {
+        public void Load(Guid id, string fileName, DataArchive package) {
             // An id already in the cache is never reloaded, even with a different file or package.
             if (this.IsCached(id) == false) {
                 Stream str = null;
                 if (package != null) {
                     // A null stream from the package leaves str null, so nothing is cached and no
                     // error is raised.
-                    MemoryStream stream = package.MX(fileName);
+                    MemoryStream stream = package.GetStream(fileName);
                     if (stream != null) {
                         if (XR.MX(stream) == true) {
                             str = XR.MX((Stream)stream);
@@ -156,7 +156,7 @@ namespace A {
         /// <param name="fileName"></param>
         /// <param name="package"></param>
         /// <param name="volume"></param>
-        public void Play(Guid id, string fileName, PA package,
+        public void Play(Guid id, string fileName, DataArchive package,
             double volume) {
             // Loads on demand. If loading leaves the id uncached, nothing plays and no error is
             // raised.
@@ -177,7 +177,7 @@ namespace A {
         /// <param name="package"></param>
         /// <param name="prefixId"></param>
         /// <param name="prefixFileName"></param>
-        public void PlayCombined(Guid id, string fileName, PA package,
+        public void PlayCombined(Guid id, string fileName, DataArchive package,
             Guid prefixId, string prefixFileName) {
             this.Load(id, fileName, package);
             // The prefix always comes from a file path, never from the package.
@@ -208,8 +208,8 @@ namespace A {
             if (soundItem != null) {
                 // load the effects preview if needed
                 if (!this.IsCached(soundItem.MX)) {
-                    PA soundEntry =
-                        new PA(soundItem.TX);
+                    DataArchive soundEntry =
+                        new DataArchive(soundItem.TX);
                     this.Load(soundItem.MX,
                         soundItem.LX, soundEntry);
                 }

@@ -357,10 +357,10 @@ namespace A
 			try
 			{
 				int objTypeId = UpgradePrompt.ProductCode;
-				string topic = AT.bf;
+				string topic = AppInfo.ProductName;
 
                 string cmd = string.Format(StringTable.Get(26217), topic, objTypeId);
-                FB.MX(this, cmd);
+                LinkOpener.OpenLink(this, cmd);
             }
 			catch
 			{

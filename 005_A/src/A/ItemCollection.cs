@@ -4,8 +4,8 @@ using System.Collections;
 namespace A
 {
 	/// <summary>
-	/// A typed wrapper over CollectionBase.List, so values added through these members are ET, and
-	/// CollectionBase's validation hooks still run.
+	/// A typed wrapper over CollectionBase.List, so values added through these members are
+	/// PresetListNode, and CollectionBase's validation hooks still run.
 	/// </summary>
 	public class ItemCollection : System.Collections.CollectionBase
 	{
@@ -16,49 +16,49 @@ namespace A
 		/// <summary>
 		/// Returns the index at which the value was stored.
 		/// </summary>
-		public int Add(ET value)
+		public int Add(PresetListNode value)
 		{
 			// Invokes the Add method of the List class 
 			return List.Add(value);
 		}
 
-		public void Insert(int index, ET value)
+		public void Insert(int index, PresetListNode value)
 		{
 			// Invokes the Insert method of the List class.
 			List.Insert(index, value);
 		}
 
-		public void Remove(ET value)
+		public void Remove(PresetListNode value)
 		{
 			// Invokes the Remove method of the List class.
 			List.Remove(value);
 		} 
 
-		public bool Contains(ET value)
+		public bool Contains(PresetListNode value)
 		{
 			// Invokes the Contains method of the List class.
 			return List.Contains(value);
 		}
 
-		public int IndexOf(ET value)
+		public int IndexOf(PresetListNode value)
 		{
 			// Invokes the IndexOf method of the List class.
 			return List.IndexOf(value);
 		}
 
-		public void CopyTo(ET[] array, int index)
+		public void CopyTo(PresetListNode[] array, int index)
 		{
 			// Invokes the CopyTo method of the List class.
 			List.CopyTo(array, index);
 		}
 
 		// Indexer
- 		public ET this[int index]
+ 		public PresetListNode this[int index]
 		{
 			get
 			{
 				// The appropriate copy of the implementation is called.
-				return (ET)List[index];
+				return (PresetListNode)List[index];
 			} 
 			set
 			{

@@ -51,8 +51,8 @@ namespace A
 			InitializeComponent();
 			InitializeViews();
 			this.menuBar.MainForm = this;
-			this.presetList.ItemSelected += new LB(this.presetList_ItemSelected);
-			this.listScrollBar.Scroll += new FT(this.listScrollBar_Scroll);
+			this.presetList.ItemSelected += new ItemSelectedHandler(this.presetList_ItemSelected);
+			this.listScrollBar.Scroll += new ScrollActionHandler(this.listScrollBar_Scroll);
 		}
 
 		public UX Engine
@@ -89,10 +89,10 @@ namespace A
 
 		private void MainForm_Load(object sender, EventArgs e)
 		{
-			UIEvents.Instance.CloseRequested += new UB(this.OnCloseRequested);
-			UIEvents.Instance.ResetRequested += new AB(this.OnResetRequested);
-			UIEvents.Instance.PresetsChanged += new DB(this.OnPresetsChanged);
-			UIEvents.Instance.PresetSelected += new CB(this.OnPresetSelected);
+			UIEvents.Instance.CloseRequested += new CloseRequestedHandler(this.OnCloseRequested);
+			UIEvents.Instance.ResetRequested += new ResetRequestedHandler(this.OnResetRequested);
+			UIEvents.Instance.PresetsChanged += new PresetsChangedHandler(this.OnPresetsChanged);
+			UIEvents.Instance.PresetSelected += new PresetSelectedHandler(this.OnPresetSelected);
 			AppPrefs prefs = AppPrefs.Instance;
 			if (!prefs.AppSize.IsEmpty)
 			{
@@ -128,10 +128,10 @@ namespace A
 
 		protected override void OnClosed(EventArgs e)
 		{
-			UIEvents.Instance.CloseRequested -= new UB(this.OnCloseRequested);
-			UIEvents.Instance.ResetRequested -= new AB(this.OnResetRequested);
-			UIEvents.Instance.PresetsChanged -= new DB(this.OnPresetsChanged);
-			UIEvents.Instance.PresetSelected -= new CB(this.OnPresetSelected);
+			UIEvents.Instance.CloseRequested -= new CloseRequestedHandler(this.OnCloseRequested);
+			UIEvents.Instance.ResetRequested -= new ResetRequestedHandler(this.OnResetRequested);
+			UIEvents.Instance.PresetsChanged -= new PresetsChangedHandler(this.OnPresetsChanged);
+			UIEvents.Instance.PresetSelected -= new PresetSelectedHandler(this.OnPresetSelected);
 			base.OnClosed(e);
 		}
 
@@ -140,14 +140,14 @@ namespace A
 		/// </summary>
 		private void LoadSkin()
 		{
-			UH skin = UH.Instance;
+			SkinLibrary skin = SkinLibrary.Instance;
 			if (!skin.Open(AppPrefs.Instance.SkinName))
 				return;
 			// The skin in use is the one the options dialog compares a new choice with.
 			AppPrefs.Instance.SkinName = skin.Current;
 			captionPanel.Skin = skin.Caption;
 			textElements.Clear();
-			foreach (DL definition in skin.Texts)
+			foreach (TextDefinition definition in skin.Texts)
 				textElements.Add(new TextElement(definition));
 			menuBar.BarImage = skin.Image("MenuBar", "image");
 			string color = skin.Value("MenuBar", "color");
@@ -191,11 +191,11 @@ namespace A
 			presetList.Invalidate();
 		}
 
-		private ET FindNode(PresetItem preset)
+		private PresetListNode FindNode(PresetItem preset)
 		{
-			foreach (ET product in presetList.Nodes)
+			foreach (PresetListNode product in presetList.Nodes)
 			{
-				foreach (ET node in product.Nodes)
+				foreach (PresetListNode node in product.Nodes)
 				{
 					if (node.Tag == preset)
 						return node;
@@ -209,15 +209,15 @@ namespace A
 		/// </summary>
 		public void SelectPreset(PresetItem preset)
 		{
-			ET node = preset == null ? null : FindNode(preset);
+			PresetListNode node = preset == null ? null : FindNode(preset);
 			if (node != null)
 				presetList.SelectedItem = node;
 		}
 
-		private void presetList_ItemSelected(object sender, ET item)
+		private void presetList_ItemSelected(object sender, PresetListNode item)
 		{
 			PresetItem preset = item == null ? null : item.Tag as PresetItem;
-			PH.Instance.Current = preset;
+			LearningRegistry.Instance.Current = preset;
 			if (preset != null)
 			{
 				AppPrefs.Instance.LastPreset = preset.PresetID;
@@ -227,7 +227,7 @@ namespace A
 			}
 		}
 
-		private void listScrollBar_Scroll(object sender, KT action)
+		private void listScrollBar_Scroll(object sender, ScrollAction action)
 		{
 			presetList.TopIndex = listScrollBar.Value;
 		}
@@ -241,19 +241,19 @@ namespace A
 		{
 			engine.Close();
 			engine.Open(this);
-			if (PH.Instance.Current != null)
-				engine.SetVoice(PH.Instance.Current);
+			if (LearningRegistry.Instance.Current != null)
+				engine.SetVoice(LearningRegistry.Instance.Current);
 		}
 
 		private void OnPresetsChanged(object sender)
 		{
 			FillPresetList();
-			SelectPreset(PH.Instance.Current);
+			SelectPreset(LearningRegistry.Instance.Current);
 		}
 
 		private void OnPresetSelected(object sender, PresetItem preset)
 		{
-			PH.Instance.Current = preset;
+			LearningRegistry.Instance.Current = preset;
 		}
 
 		// ---- called by the menu bar and the locked-feature dialog ----
@@ -324,8 +324,8 @@ namespace A
 		/// </summary>
 		public void MakeSelectedPresetCurrent()
 		{
-			ET node = presetList.SelectedItem;
-			PH.Instance.Current = node == null ? null : node.Tag as PresetItem;
+			PresetListNode node = presetList.SelectedItem;
+			LearningRegistry.Instance.Current = node == null ? null : node.Tag as PresetItem;
 		}
 
 		/// <summary>
@@ -333,7 +333,7 @@ namespace A
 		/// </summary>
 		public bool IsCurrentUserPreset()
 		{
-			return PH.Instance.Current != null && PH.Instance.MX(PH.Instance.Current) != null;
+			return LearningRegistry.Instance.Current != null && LearningRegistry.Instance.GetItem(LearningRegistry.Instance.Current) != null;
 		}
 
 		/// <summary>
@@ -342,7 +342,7 @@ namespace A
 		public void AddUserPreset(bool fromCurrent)
 		{
 			AppPrefs prefs = AppPrefs.Instance;
-			PresetItem source = fromCurrent ? PH.Instance.Current : null;
+			PresetItem source = fromCurrent ? LearningRegistry.Instance.Current : null;
 			EqualizerItem eq = source != null ? source.EQ : new EqualizerItem();
 			if (source == null)
 				eq.CopyFromEqualizer();
@@ -352,8 +352,8 @@ namespace A
 				source != null ? source.TimbreStrength : prefs.TimbreStrength,
 				string.Empty, string.Empty, string.Empty, eq.GetBandTable(), new ArrayList());
 			PresetItem preset = PresetManager.Instance.GetPreset(id);
-			PH.Instance.Add(new LearningItem(preset));
-			PH.Instance.Current = preset;
+			LearningRegistry.Instance.Add(new LearningItem(preset));
+			LearningRegistry.Instance.Current = preset;
 			PresetManager.Instance.SetModified();
 		}
 
@@ -362,13 +362,13 @@ namespace A
 		/// </summary>
 		public void DeleteCurrentUserPreset()
 		{
-			PresetItem preset = PH.Instance.Current;
-			if (preset == null || PH.Instance.MX(preset) == null)
+			PresetItem preset = LearningRegistry.Instance.Current;
+			if (preset == null || LearningRegistry.Instance.GetItem(preset) == null)
 				return;
 			PresetManager.Instance.RemovePresetNode(presetList, preset);
 			PresetManager.Instance.Presets.Remove(preset);
-			PH.Instance.Remove(preset);
-			PH.Instance.Current = null;
+			LearningRegistry.Instance.Remove(preset);
+			LearningRegistry.Instance.Current = null;
 			PresetManager.Instance.SetModified();
 		}
 
@@ -377,7 +377,7 @@ namespace A
 		/// </summary>
 		public void EditPresetHotKey()
 		{
-			PresetItem preset = PH.Instance.Current;
+			PresetItem preset = LearningRegistry.Instance.Current;
 			using (HotKeyDialog keys = new HotKeyDialog())
 			{
 				keys.Engine = engine;
@@ -419,12 +419,12 @@ namespace A
 		{
 			ProgressMonitor monitor = new ProgressMonitor();
 			monitor.Profile = new LearningProfile();
-			monitor.Phrases = new ArrayList(new object[] { PH.Instance.Current });
+			monitor.Phrases = new ArrayList(new object[] { LearningRegistry.Instance.Current });
 			monitor.Target = engine;
 			TrainingWindow(monitor).ShowDialog(this);
 			monitor.StopNow();
 			foreach (LearningItem item in monitor.Profile.LearnedItems)
-				PH.Instance.Add(item);
+				LearningRegistry.Instance.Add(item);
 		}
 
 		/// <summary>

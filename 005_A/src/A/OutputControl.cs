@@ -266,12 +266,12 @@ namespace A
 			{
 				int version = UpgradePrompt.ProductCode;
 
-				String exeName = AT.bf;
+				String exeName = AppInfo.ProductName;
 				String message = String.Format(
 					StringTable.Get(25031),
 					exeName, version);
 
-				FB.MX(this, message);
+				LinkOpener.OpenLink(this, message);
 			}
 			catch
 			{

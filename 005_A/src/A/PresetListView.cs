@@ -13,7 +13,7 @@ namespace A
 	{
 		private const int RowHeight = 18;
 		private ItemCollection nodes = new ItemCollection();
-		private ET selectedItem;
+		private PresetListNode selectedItem;
 		private int topIndex;
 
 		// Product icons for built-in and user presets, small and large.
@@ -22,7 +22,7 @@ namespace A
 		public Image UserSmallIcon;
 		public Image UserLargeIcon;
 
-		public event LB ItemSelected;
+		public event ItemSelectedHandler ItemSelected;
 
 		public PresetListView()
 		{
@@ -37,7 +37,7 @@ namespace A
 		/// <summary>
 		/// Removes a node from wherever it is in the list.
 		/// </summary>
-		public void RemoveNode(ET node)
+		public void RemoveNode(PresetListNode node)
 		{
 			if (node.Parent != null)
 				node.Parent.Nodes.Remove(node);
@@ -48,7 +48,7 @@ namespace A
 			Invalidate();
 		}
 
-		public ET SelectedItem
+		public PresetListNode SelectedItem
 		{
 			get { return selectedItem; }
 			set
@@ -83,10 +83,10 @@ namespace A
 		private ArrayList Rows()
 		{
 			ArrayList rows = new ArrayList();
-			foreach (ET product in nodes)
+			foreach (PresetListNode product in nodes)
 			{
 				rows.Add(product);
-				foreach (ET preset in product.Nodes)
+				foreach (PresetListNode preset in product.Nodes)
 					rows.Add(preset);
 			}
 			return rows;
@@ -101,7 +101,7 @@ namespace A
 			{
 				for (int i = topIndex; i < rows.Count && (i - topIndex) * RowHeight < ClientSize.Height; i++)
 				{
-					ET node = (ET)rows[i];
+					PresetListNode node = (PresetListNode)rows[i];
 					int top = (i - topIndex) * RowHeight;
 					int left = node.Parent == null ? 2 : 20;
 					if (node == selectedItem)
@@ -118,8 +118,8 @@ namespace A
 		{
 			ArrayList rows = Rows();
 			int row = topIndex + e.Y / RowHeight;
-			if (row < rows.Count && ((ET)rows[row]).Parent != null)
-				SelectedItem = (ET)rows[row];
+			if (row < rows.Count && ((PresetListNode)rows[row]).Parent != null)
+				SelectedItem = (PresetListNode)rows[row];
 			base.OnMouseDown(e);
 		}
 	}

@@ -19,8 +19,8 @@ namespace A
 	public class PresetManager
     {
         /// <summary>
-        /// Orders BH entries by MX, ignoring case. An argument that is not a BH becomes null, and
-        /// the comparison then throws.
+        /// Orders Product entries by Name, ignoring case. An argument that is not a Product becomes
+        /// null, and the comparison then throws.
         /// </summary>
         public class ProductComparer : IComparer
         {
@@ -33,8 +33,8 @@ namespace A
 
             int IComparer.Compare(object a, object b)
             {
-                BH svc1 = a as BH;
-                BH svc2 = b as BH;
+                Product svc1 = a as Product;
+                Product svc2 = b as Product;
 
                 CaseInsensitiveComparer c = new CaseInsensitiveComparer();
 
@@ -44,7 +44,7 @@ namespace A
             #endregion
         }
 
-		TH profiles;
+		PresetLibrary library;
 		bool modified;
 
 		const string USER_MODE_OFF = "User";
@@ -67,13 +67,13 @@ namespace A
 
 		private PresetManager()
 		{
-            this.profiles = new TH();
+            this.library = new PresetLibrary();
 			this.modified = false;
 		}
 
         public ArrayList Presets
         {
-            get { return this.profiles.n_; }
+            get { return this.library.Presets; }
         }
 
         public static PresetManager Instance
@@ -93,21 +93,21 @@ namespace A
 
 			if(!Directory.Exists(path))
 			{
-				DirectoryInfo info = Directory.CreateDirectory(path);
+				Directory.CreateDirectory(path);
 			}
 
 			string p = path + "\\" + System.Windows.Forms.Application.ProductName;
 
 			if(!Directory.Exists(p))
 			{
-				DirectoryInfo info = Directory.CreateDirectory(p);
+				Directory.CreateDirectory(p);
 			}
 
 			p = p + "\\Presets";
 
 			if(!Directory.Exists(p))
 			{
-				DirectoryInfo info = Directory.CreateDirectory(p);
+				Directory.CreateDirectory(p);
 			}
 
 			return p;
@@ -118,7 +118,7 @@ namespace A
 			string dir = GetPresetDirectory();
 
 			// Any extension already in name is replaced, so "Robot.v2" becomes "Robot.sbpreset".
-			string fileName = Path.ChangeExtension(name, ".sbpreset");
+			string fileName = Path.ChangeExtension(name, USER_TARGET_EXT);
 
 			string fullName = Path.Combine(dir, fileName);
 
@@ -128,7 +128,7 @@ namespace A
 			// After 100 tries the last candidate is returned even if it exists.
 			while(counter < 100 && File.Exists(fullName))
 			{
-				fileName = Path.ChangeExtension(name, null) + " " + counter++ + ".sbpreset";
+				fileName = Path.ChangeExtension(name, null) + " " + counter++ + USER_TARGET_EXT;
 
 				fullName = Path.Combine(dir, fileName);
 			}
@@ -141,7 +141,7 @@ namespace A
 		/// </summary>
 		public void Load()
 		{
-			this.profiles.MX();
+			this.library.Clear();
 			this.modified = false;
 
 			// load runtime configurations
@@ -179,9 +179,8 @@ namespace A
 					}
 				}
 			}
-			catch(Exception e)
+			catch(Exception)
 			{
-				string s = e.Message;
 			}
 		}
 
@@ -216,14 +215,14 @@ namespace A
 					}
 
 					// query for builtin presets
-					XmlNodeList userList = node.SelectNodes("BuiltInPreset");
-					foreach(XmlNode user in userList)
+					XmlNodeList productList = node.SelectNodes("BuiltInPreset");
+					foreach(XmlNode productNode in productList)
 					{
-						BH prod = new BH();
-						prod.MX(user);
+						Product prod = new Product();
+						prod.ReadXml(productNode);
 
-						if (this.profiles.MX(prod.ID) == false)
-							this.profiles.MX(prod);
+						if (this.library.HasProduct(prod.ID) == false)
+							this.library.AddProduct(prod);
 					}
 				}
 			}
@@ -236,9 +235,9 @@ namespace A
 		{
 			PresetItem target = new PresetItem(folder);
 
-			target.MX(node);
+			target.ReadXml(node);
 
-			this.profiles.MX(target);
+			this.library.AddPreset(target);
 		}
 
         /// <summary>
@@ -248,26 +247,26 @@ namespace A
         /// <returns></returns>
         public bool HasService(string serviceName)
         {
-            return this.profiles.MX(serviceName);
+            return this.library.HasProduct(serviceName);
         }
 
-		private void AddProduct(BH prod)
+		private void AddProduct(Product prod)
 		{
-			this.profiles.MX(prod);
+			this.library.AddProduct(prod);
 		}
 
 		private void AddPreset(PresetItem target)
 		{
-			this.profiles.MX(target);
+			this.library.AddPreset(target);
 		}
 
 		/// <summary>
 		/// Adds a node for prod under father unless a child already holds that same object.
 		/// </summary>
-		private void AddProductNode(PresetListView father, BH prod)
+		private void AddProductNode(PresetListView father, Product prod)
 		{
 			bool found = false;
-			foreach(ET pNode in father.Nodes)
+			foreach(PresetListNode pNode in father.Nodes)
 			{
 				if (pNode.Tag == prod)
 				{
@@ -278,7 +277,7 @@ namespace A
 
 			if (!found)
 			{
-				ET node = new ET(null, prod.Name);
+				PresetListNode node = new PresetListNode(null, prod.Name);
 				node.Tag = prod;
 				father.Nodes.Add(node);
 			}
@@ -290,11 +289,11 @@ namespace A
 		/// </summary>
 		private void AddPresetNode(PresetListView father, PresetItem target)
 		{
-			ET parent = null;
+			PresetListNode parent = null;
 
-			foreach(ET serviceNode in father.Nodes)
+			foreach(PresetListNode serviceNode in father.Nodes)
 			{
-				BH prod = serviceNode.Tag as BH;
+				Product prod = serviceNode.Tag as Product;
 
 				if (prod.ID == target.ProductID)
 				{
@@ -305,7 +304,7 @@ namespace A
 
 			if (parent != null)
 			{
-				ET node = new ET(parent, target.PresetName);
+				PresetListNode node = new PresetListNode(parent, target.PresetName);
 				node.Tag = target;
 				parent.Nodes.Add(node);
 			}
@@ -317,9 +316,9 @@ namespace A
 		/// </summary>
 		public void AddPresetNodes(PresetListView father)
 		{
-			ArrayList products = new ArrayList(this.profiles.Products);
+			ArrayList products = new ArrayList(this.library.Products);
 			products.Sort(new ProductComparer());
-			foreach(BH prod in products)
+			foreach(Product prod in products)
 			{
 				this.AddProductNode(father, prod);
 			}
@@ -332,7 +331,7 @@ namespace A
 
 		public void RemovePresetNode(PresetListView father, PresetItem target)
 		{
-			ET node = this.Node(father, target);
+			PresetListNode node = this.Node(father, target);
 
 			if (node != null)
 			{
@@ -344,25 +343,25 @@ namespace A
 		/// Searches only the first product node with a matching ID. Returns null when no preset
 		/// there has the same PresetID.
 		/// </summary>
-		private ET Node(PresetListView father, PresetItem target)
+		private PresetListNode Node(PresetListView father, PresetItem target)
 		{
-			ET node = null;
+			PresetListNode node = null;
 
-			foreach(ET serviceNode in father.Nodes)
+			foreach(PresetListNode serviceNode in father.Nodes)
 			{
-				BH prod = serviceNode.Tag as BH;
+				Product prod = serviceNode.Tag as Product;
 
 				if (prod.ID == target.ProductID)
 				{
-					foreach(ET type in serviceNode.Nodes)
+					foreach(PresetListNode presetNode in serviceNode.Nodes)
 					{
-						PresetItem uTarg = type.Tag as PresetItem;
+						PresetItem uTarg = presetNode.Tag as PresetItem;
 
 						if (uTarg != null)
 						{
 							if (uTarg.PresetID == target.PresetID)
 							{
-								node = type;
+								node = presetNode;
 								break;
 							}
 						}
@@ -378,11 +377,11 @@ namespace A
 
 		public void UpdateIcons(PresetListView father)
 		{
-			foreach(ET serviceNode in father.Nodes)
+			foreach(PresetListNode serviceNode in father.Nodes)
 			{
-				foreach(ET type in serviceNode.Nodes)
+				foreach(PresetListNode presetNode in serviceNode.Nodes)
 				{
-					PresetItem uTarg = type.Tag as PresetItem;
+					PresetItem uTarg = presetNode.Tag as PresetItem;
 
 					if (uTarg != null)
 					{
@@ -399,14 +398,14 @@ namespace A
 		/// </summary>
 		public void SetPresetIcons(PresetListView father, PresetItem uTarg)
 		{
-			ET targNode = this.Node(father, uTarg);
+			PresetListNode targNode = this.Node(father, uTarg);
 
 			if (targNode != null)
 			{
 
 				System.Reflection.Assembly assembly = System.Reflection.Assembly.GetEntryAssembly();
 
-				LearningItem userTarget = PH.Instance.MX(uTarg);
+				LearningItem userTarget = LearningRegistry.Instance.GetItem(uTarg);
 
 				if (userTarget != null)
 				{
@@ -547,12 +546,12 @@ namespace A
 		/// </summary>
 		public Guid AddUserPreset(string presetName, float pitch, float timbre, float timbreStrength, string sampleFile, string targetFile, string icon, Hashtable eqSettings, ArrayList effects)
 		{
-			if (this.profiles.MX(PRODUCT_ID) == false)
+			if (this.library.HasProduct(PRODUCT_ID) == false)
 			{
-				BH pNode = new BH(USER_PRODUCT_NAME, PRODUCT_ID);
-				pNode.ServiceID = PRODUCT_ID;
-				pNode.ServiceName = USER_PRODUCT_NAME;
-				this.profiles.MX(pNode);
+				Product userProduct = new Product(USER_PRODUCT_NAME, PRODUCT_ID);
+				userProduct.ServiceID = PRODUCT_ID;
+				userProduct.ServiceName = USER_PRODUCT_NAME;
+				this.library.AddProduct(userProduct);
 			}
 
 			// A new Guid is made on each call, so adding the same name twice yields two separate
@@ -580,14 +579,14 @@ namespace A
 			target.EQ = eq;
 			target.Effects = effects;
 
-			this.profiles.MX(target);
+			this.library.AddPreset(target);
 
 			return baseID;
 		}
 
 		public PresetItem GetPreset(Guid presetID)
 		{
-			return this.profiles.XX(presetID);
+			return this.library.FindPreset(presetID);
 		}
 	}
 }

@@ -14,7 +14,7 @@ namespace A
 	/// </summary>
 	public class ProgressMonitor : System.Windows.Forms.UserControl
 	{
-		SH blGenerator;
+		PhraseTrainer blGenerator;
 		LearningProfile morphTarget;
 		ArrayList learnStream;
         UX target;
@@ -197,15 +197,15 @@ namespace A
             // clear the current target double-buffer, if any
             UIEvents.Instance.RaisePresetSelected(this, null);
 
-			blGenerator = new SH(this.morphTarget, this.learnStream, this.target);
-			blGenerator.Progress += new SB(this.UpdateUI);
-			blGeneratorThread = new Thread( new ThreadStart(blGenerator.MX) );
+			blGenerator = new PhraseTrainer(this.morphTarget, this.learnStream, this.target);
+			blGenerator.Progress += new TrainingProgressHandler(this.UpdateUI);
+			blGeneratorThread = new Thread( new ThreadStart(blGenerator.Run) );
 			blGeneratorThread.Start();
 		}
 
 		public void StopNow()
 		{
-			blGenerator.XX();
+			blGenerator.Stop();
 		}
 
 		private void ProgressMonitor_Load(object sender, System.EventArgs e)
@@ -220,7 +220,7 @@ namespace A
 			// BeginInvoke, which does not wait.
 			if(this.InvokeRequired)
 			{
-				SB del = new SB(this.UpdateUI);
+				TrainingProgressHandler del = new TrainingProgressHandler(this.UpdateUI);
 				this.BeginInvoke(del, new object[] {sender, item, phraseNumber, phraseCount, percentComplete,text});
 				return;
 			}
@@ -272,7 +272,7 @@ namespace A
 			{
 				if (this.blGenerator != null)
 				{
-					this.blGenerator.XX();
+					this.blGenerator.Stop();
 				}
 				// Waits at most 500 ms. The reference is dropped even if the thread is still
 				// running.

@@ -203,9 +203,9 @@ namespace A
 			try
 			{
 				int productCode = UpgradePrompt.ProductCode;
-				string productId = AT.bf;
+				string productId = AppInfo.ProductName;
 				string url = string.Format("http://www.zalridor.com/helpfiles/1.0/index.html", productId, productCode);
-				FB.MX(this, url);
+				LinkOpener.OpenLink(this, url);
 			}
 			catch
 			{

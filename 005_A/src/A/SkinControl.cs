@@ -185,7 +185,7 @@ namespace A
             {
                 // A stored key that matches is preselected. With duplicate keys, the last match
                 // wins.
-                foreach (string key in UH.Instance.Skins)
+                foreach (string key in SkinLibrary.Instance.Skins)
                 {
                     SkinItem item = new SkinItem(key);
                     this.skinComboBox.Items.Add(item);
@@ -203,10 +203,10 @@ namespace A
                         this.skinComboBox.SelectedIndex = 0;
                     }
                     string skinKey = (this.skinComboBox.SelectedItem as SkinItem).Key;
-                    this.descriptionTextBox.Text = UH.Instance.XX(skinKey);
-                    this.authorTextBox.Text = UH.Instance.LX(skinKey);
-                    this.dateTextBox.Text = UH.Instance.abr(skinKey).ToShortDateString();
-                    Image image = this.CreateThumbnail(UH.Instance.abq(skinKey));
+                    this.descriptionTextBox.Text = SkinLibrary.Instance.GetDescription(skinKey);
+                    this.authorTextBox.Text = SkinLibrary.Instance.GetAuthor(skinKey);
+                    this.dateTextBox.Text = SkinLibrary.Instance.GetDate(skinKey).ToShortDateString();
+                    Image image = this.CreateThumbnail(SkinLibrary.Instance.GetPicture(skinKey));
                     // The old image is disposed before being replaced, so repeated loads do not
                     // keep old bitmaps alive.
                     if (this.skinPictureBox.Image != null)
@@ -215,7 +215,7 @@ namespace A
                         this.skinPictureBox.Image = null;
                     }
                     this.skinPictureBox.Image = image;
-                    this.versionTextBox.Text = UH.Instance.TX(skinKey);
+                    this.versionTextBox.Text = SkinLibrary.Instance.GetVersion(skinKey);
                 }
             }
         }
@@ -227,10 +227,10 @@ namespace A
         private void skinComboBox_SelectionChangeCommitted(object sender, EventArgs e)
         {
             string skinKey = (this.skinComboBox.SelectedItem as SkinItem).Key;
-            this.descriptionTextBox.Text = UH.Instance.XX(skinKey);
-            this.authorTextBox.Text = UH.Instance.LX(skinKey);
-            this.dateTextBox.Text = UH.Instance.abr(skinKey).ToShortDateString();
-            Image image = this.CreateThumbnail(UH.Instance.abq(skinKey));
+            this.descriptionTextBox.Text = SkinLibrary.Instance.GetDescription(skinKey);
+            this.authorTextBox.Text = SkinLibrary.Instance.GetAuthor(skinKey);
+            this.dateTextBox.Text = SkinLibrary.Instance.GetDate(skinKey).ToShortDateString();
+            Image image = this.CreateThumbnail(SkinLibrary.Instance.GetPicture(skinKey));
             if (this.skinPictureBox.Image != null)
             {
                 this.skinPictureBox.Image.Dispose();
@@ -241,7 +241,7 @@ namespace A
             {
                 this.skinPictureBox.Image = image;
             }
-            this.versionTextBox.Text = UH.Instance.TX(skinKey);
+            this.versionTextBox.Text = SkinLibrary.Instance.GetVersion(skinKey);
         }
 
         /// <summary>
@@ -301,9 +301,9 @@ namespace A
             try
             {
                 int helpId = UpgradePrompt.ProductCode;
-                string helpBase = AT.bf;
+                string helpBase = AppInfo.ProductName;
                 string text = string.Format(StringTable.Get(0x68b0), helpBase, helpId);
-                FB.MX(this, text);
+                LinkOpener.OpenLink(this, text);
             }
             catch
             {
@@ -324,7 +324,7 @@ namespace A
             public SkinItem(string key)
             {
                 this.key = key;
-                this.displayName = A.UH.Instance.MX(this.key);
+                this.displayName = A.SkinLibrary.Instance.GetDisplayName(this.key);
             }
 
             public string Key

@@ -587,13 +587,14 @@ namespace A
 			playerMuteMicrophoneItem.Checked = AppPrefs.Instance.MuteMicrophone;
 			// Prepare menu
 			mainForm.MakeSelectedPresetCurrent();
-			// Everything is enabled first and then narrowed. With no current PH item, the train, hot key
-			// and delete items are off. Otherwise the train and delete items are off when
-			// mainForm.IsCurrentUserPreset() returns false. The add item is never disabled here.
+			// Everything is enabled first and then narrowed. With no current LearningRegistry item,
+			// the train, hot key and delete items are off. Otherwise the train and delete items are
+			// off when mainForm.IsCurrentUserPreset() returns false. The add item is never disabled
+			// here.
 			playerTrainPresetItem.Enabled = true;
 			playerDeletePresetItem.Enabled = true;
 			playerHotKeyItem.Enabled = true;
-			if( PH.Instance.Current != null )
+			if( LearningRegistry.Instance.Current != null )
 			{
 				playerTrainPresetItem.Enabled = true;
 				if( mainForm.IsCurrentUserPreset() == false )
@@ -626,26 +627,26 @@ namespace A
 		private void helpLinkItem3_Click( object sender, System.EventArgs e )
 		{
 			int productCode = UpgradePrompt.ProductCode;
-			string productName = AT.bf;
+			string productName = AppInfo.ProductName;
 			// Placeholder {0} takes the product name and {1} the product code.
 			string url = string.Format( StringTable.Get(4090), productName, productCode );
-			FB.MX( this, url );
+			LinkOpener.OpenLink( this, url );
 		}
 
 		private void helpLinkItem4_Click( object sender, System.EventArgs e )
 		{
 			int productCode = UpgradePrompt.ProductCode;
-			string productName = AT.bf;
+			string productName = AppInfo.ProductName;
 			string url = string.Format( StringTable.Get(4220), productName, productCode );
-			FB.MX( mainForm, url );
+			LinkOpener.OpenLink( mainForm, url );
 		}
 
 		private void helpLinkItem2_Click( object sender, System.EventArgs e )
 		{
 			int productCode = UpgradePrompt.ProductCode;
-			string productName = AT.bf;
+			string productName = AppInfo.ProductName;
 			string url = string.Format( StringTable.Get(4378), productName, productCode );
-			FB.MX( mainForm, url );
+			LinkOpener.OpenLink( mainForm, url );
 		}
 
 		private void playerMuteMicrophoneItem_Click( object sender, System.EventArgs e )
@@ -700,8 +701,8 @@ namespace A
 
 		private void helpSystemInfoItem_Click( object sender, System.EventArgs e )
 		{
-			GH Util = new GH();
-			Util.MX( StringTable.Get( 964 ), StringTable.Get( 964 ), false );
+			MailComposer Util = new MailComposer();
+			Util.SetRecipient( StringTable.Get( 964 ), StringTable.Get( 964 ), false );
 			string dot = StringTable.Get(5472);
 			StringBuilder sb = new StringBuilder();
 			sb.Append( Environment.NewLine );
@@ -719,7 +720,7 @@ namespace A
 			sb.Append( Environment.NewLine );
 			sb.Append( StringTable.Get(5558) );
 			sb.Append( dot );
-			Util.XX( StringTable.Get(5571), sb.ToString() );
+			Util.Compose( StringTable.Get(5571), sb.ToString() );
 		}
 
 		private void playerUpgradeItem1_Click( object sender, System.EventArgs e )
@@ -743,9 +744,9 @@ namespace A
 		private void helpLinkItem1_Click( object sender, System.EventArgs e )
 		{
 			int productCode = UpgradePrompt.ProductCode;
-			string productName = AT.bf;
+			string productName = AppInfo.ProductName;
 			string url = string.Format( StringTable.Get(6376), productName, productCode );
-			FB.MX( mainForm, url );
+			LinkOpener.OpenLink( mainForm, url );
 		}
 
 		private void titleUpgradeItem1_Click( object sender, System.EventArgs e )

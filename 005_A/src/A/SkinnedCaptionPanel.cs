@@ -9,7 +9,7 @@ namespace A {
 	/// set used while the mouse is over it. The caption is shortened to fit the middle.
 	/// </summary>
 	public class SkinnedCaptionPanel : Panel {
-        private NL skin;
+        private CaptionDefinition skin;
         private Image leftImage;
         private Image middleImage;
         private Image rightImage;
@@ -77,7 +77,7 @@ namespace A {
             }
         }
 
-		public NL Skin {
+		public CaptionDefinition Skin {
 			get {
 				return skin;
             }
@@ -140,10 +140,10 @@ namespace A {
 		private void LoadSkin () {
             if (skin != null)
             {
-                PA cabinet = UH.Instance.Archive;
+                DataArchive cabinet = SkinLibrary.Instance.Archive;
                 if (skin.LeftImage != string.Empty)
                 {
-                    MemoryStream leftStream = cabinet.MX(skin.LeftImage);
+                    MemoryStream leftStream = cabinet.GetStream(skin.LeftImage);
                     if (leftImage != null)
                     {
                         leftImage.Dispose();
@@ -153,7 +153,7 @@ namespace A {
                 }
                 if (skin.MiddleImage != string.Empty)
                 {
-                    MemoryStream middleStream = cabinet.MX(skin.MiddleImage);
+                    MemoryStream middleStream = cabinet.GetStream(skin.MiddleImage);
                     if (middleImage != null)
                     {
                         middleImage.Dispose();
@@ -164,7 +164,7 @@ namespace A {
                 }
                 if (skin.RightImage != string.Empty)
                 {
-                    MemoryStream rightStream = cabinet.MX(skin.RightImage);
+                    MemoryStream rightStream = cabinet.GetStream(skin.RightImage);
                     if (rightImage != null)
                     {
                         rightImage.Dispose();
@@ -175,7 +175,7 @@ namespace A {
                 }
                 if (skin.LeftHoverImage != string.Empty)
                 {
-                    MemoryStream leftHoverStream = cabinet.MX(skin.LeftHoverImage);
+                    MemoryStream leftHoverStream = cabinet.GetStream(skin.LeftHoverImage);
                     if (leftHoverImage != null)
                     {
                         leftHoverImage.Dispose();
@@ -186,7 +186,7 @@ namespace A {
                 }
                 if (skin.MiddleHoverImage != string.Empty)
                 {
-                    MemoryStream middleHoverStream = cabinet.MX(skin.MiddleHoverImage);
+                    MemoryStream middleHoverStream = cabinet.GetStream(skin.MiddleHoverImage);
                     if (middleHoverImage != null)
                     {
                         middleHoverImage.Dispose();
@@ -197,7 +197,7 @@ namespace A {
                 }
                 if (skin.RightHoverImage != string.Empty)
                 {
-                    MemoryStream rightHoverStream = cabinet.MX(skin.RightHoverImage);
+                    MemoryStream rightHoverStream = cabinet.GetStream(skin.RightHoverImage);
                     if (rightHoverImage != null)
                     {
                         rightHoverImage.Dispose();
@@ -220,8 +220,8 @@ namespace A {
                 }
                 hoverTextBrush = new SolidBrush(skin.HoverColor);
                 textColor = skin.TextColor;
-                // Skin coordinates are shifted by SL.MX on both axes.
-                Location = new Point(skin.Location.X - SL.MX, skin.Location.Y - SL.MX);
+                // Skin coordinates are shifted by SkinFrame.Offset on both axes.
+                Location = new Point(skin.Location.X - SkinFrame.Offset, skin.Location.Y - SkinFrame.Offset);
                 Size = new Size(skin.Width, skin.Height);
                 // Setting Size raises Resize, which already calls UpdateLayout. This call covers
                 // the case where Size did not change.

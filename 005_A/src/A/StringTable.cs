@@ -19,7 +19,7 @@ namespace A {
                 byte[] inArray = Convert.FromBase64String(str);
                 str = System.Text.Encoding.UTF8.GetString(inArray, 0, inArray.Length);
                 Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(str);
-                data = JN.MX(97, manifestResourceStream);
+                data = ResourceDecoder.Decode(97, manifestResourceStream);
             }
         }
 
@@ -37,34 +37,34 @@ namespace A {
                 return "S" + offset;
             }
 
-            int num = 0;
+            int length = 0;
             if ((data[offset] & 0x80) == 0)
             {
-                num = data[offset];
+                length = data[offset];
                 offset++;
             }
             else if ((data[offset] & 0x40) == 0)
             {
-                num = (data[offset] & 0x7f) << 8;
-                num |= data[offset + 1];
+                length = (data[offset] & 0x7f) << 8;
+                length |= data[offset + 1];
                 offset += 2;
             }
             else
             {
-                num = (data[offset] & 0x3f) << 24;
-                num |= data[offset + 1] << 0x10;
-                num |= data[offset + 2] << 8;
-                num |= data[offset + 3];
+                length = (data[offset] & 0x3f) << 24;
+                length |= data[offset + 1] << 0x10;
+                length |= data[offset + 2] << 8;
+                length |= data[offset + 3];
                 offset += 4;
             }
 
             // A length below 1 returns an empty string without reading any text.
-            if (num < 1)
+            if (length < 1)
             {
                 return String.Empty;
             }
 
-            string text = System.Text.Encoding.Unicode.GetString(data, offset, num);
+            string text = System.Text.Encoding.Unicode.GetString(data, offset, length);
             // The result is interned, so repeated calls with one offset return the same instance.
             return String.Intern(text);
         }

@@ -27,7 +27,7 @@ namespace A {
 
         private System.Windows.Forms.RichTextBox infoTextBox;
         private System.Windows.Forms.Button okButton;
-        private HR copyPictureBox;
+        private PictureButton copyPictureBox;
         private System.ComponentModel.Container components;
         private string newLine = System.Environment.NewLine;
         public SystemInfoDialog() {
@@ -165,7 +165,7 @@ namespace A {
                new System.ComponentModel.ComponentResourceManager(typeof(SystemInfoDialog));
             infoTextBox = new System.Windows.Forms.RichTextBox();
             okButton = new System.Windows.Forms.Button();
-            copyPictureBox = new HR();
+            copyPictureBox = new PictureButton();
             ((System.ComponentModel.ISupportInitialize)copyPictureBox).BeginInit();
             this.SuspendLayout();
             infoTextBox.Anchor = ((System.Windows.Forms.AnchorStyles)

@@ -5,16 +5,16 @@ namespace A {
         private string text;
         private Font font;
         private Color color;
-        private DL definition;
+        private TextDefinition definition;
 
-	    public TextElement (DL definition) : base (definition.Name)
+	    public TextElement (TextDefinition definition) : base (definition.Name)
 	    {
             this.text = definition.Text;
             this.font = definition.Font;
             this.color = definition.Color;
 
-            // Shifted by SL.MX on both axes, the same as SkinnedCaptionPanel.
-            elementLocation = new Point (definition.Location.X - SL.MX, definition.Location.Y - SL.MX);
+            // Shifted by SkinFrame.Offset on both axes, the same as SkinnedCaptionPanel.
+            elementLocation = new Point (definition.Location.X - SkinFrame.Offset, definition.Location.Y - SkinFrame.Offset);
 		    elementSize = new Size (definition.Width, definition.Height);
 
             this.definition = definition;

@@ -24,29 +24,29 @@ public class UIEvents
   }
  }
 
- public event ZB LevelChanged;
+ public event LevelChangedHandler LevelChanged;
 
- public event NB PitchTimbreChanged;
+ public event PitchTimbreChangedHandler PitchTimbreChanged;
 
- public event RB UpdateRequested;
+ public event UpdateRequestedHandler UpdateRequested;
 
- public event GB MessageSent;
+ public event MessageSentHandler MessageSent;
 
- public event AB ResetRequested;
+ public event ResetRequestedHandler ResetRequested;
 
- public event PB MorphToggled;
+ public event MorphToggledHandler MorphToggled;
 
- public event SB PresetEdited;
+ public event TrainingProgressHandler PresetEdited;
 
- public event VB ListenToggled;
+ public event ListenToggledHandler ListenToggled;
 
- public event CB PresetSelected;
+ public event PresetSelectedHandler PresetSelected;
 
- public event UB CloseRequested;
+ public event CloseRequestedHandler CloseRequested;
 
- public event IB EffectsToggled;
+ public event EffectsToggledHandler EffectsToggled;
 
- public event DB PresetsChanged;
+ public event PresetsChangedHandler PresetsChanged;
 
  /// <summary>
  /// Each Raise method does nothing when nobody is subscribed. Handlers run synchronously on the
@@ -101,11 +101,11 @@ public class UIEvents
   }
  }
 
- public void RaisePresetEdited(object sender, ZalriDor.VoiceMorph.PresetItem preset, int first, int second, int third, string text)
+ public void RaisePresetEdited(object sender, ZalriDor.VoiceMorph.PresetItem preset, int task, int taskTotal, int progress, string text)
  {
   if (this.PresetEdited != null)
   {
-   this.PresetEdited(sender, preset, first, second, third, text);
+   this.PresetEdited(sender, preset, task, taskTotal, progress, text);
   }
  }
 

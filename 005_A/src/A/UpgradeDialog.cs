@@ -181,11 +181,11 @@ namespace A
 				// Static value shared by every prompt; it stays 0 until set or until an
 				// UpgradePrompt is constructed.
 				int productCode = UpgradePrompt.ProductCode;
-				string productName = AT.bf;
+				string productName = AppInfo.ProductName;
 
 				string url = String.Format(StringTable.Get(6376),productName,productCode);
 								
-				FB.MX(this,url);
+				LinkOpener.OpenLink(this,url);
 			}
 			catch
 			{}
@@ -215,7 +215,7 @@ namespace A
 		public UpgradePrompt()
 		{
 			// Each new instance overwrites the shared product code.
-			productCode = AT.LX;
+			productCode = AppInfo.ProductCode;
 		}
 
 		static private int productCode = 0;

@@ -14,7 +14,7 @@ namespace A
     /// </summary>
     public class VerticalScrollBar : System.Windows.Forms.Control
 	{
-		public event FT Scroll;
+		public event ScrollActionHandler Scroll;
 
 		private int scrollValue = 0;		
 		
@@ -245,7 +245,7 @@ namespace A
 		/// The last scroll kind. Timer ticks repeat it, and mouse moves check it to decide whether
 		/// the thumb follows the cursor.
 		/// </summary>
-		private KT scrollType = KT.None;
+		private ScrollAction scrollType = ScrollAction.None;
 		private System.Timers.Timer scrollTimer;
 		private System.ComponentModel.Container components = null;
 
@@ -296,7 +296,7 @@ namespace A
 			this.thumbHotImage = null;
 			this.thumbPressedImage = null;
 
-			this.scrollType = KT.None;
+			this.scrollType = ScrollAction.None;
 		}
 
 		/// Clean up any resources being used.
@@ -529,7 +529,7 @@ namespace A
 				// A thumb press neither scrolls nor starts the timer. Moves with the left button
 				// held then follow the cursor until MouseUp resets the kind.
 				this.thumbPressed = true;
-				this.scrollType = KT.Next;
+				this.scrollType = ScrollAction.Next;
 			}
 			else if(e.Y < scrollerRect.Top)
 			{
@@ -554,7 +554,7 @@ namespace A
 		private void scrollUp()
 		{
 			// Set before Scroll is raised so that timer ticks repeat this kind.
-			this.scrollType = KT.Start;
+			this.scrollType = ScrollAction.Start;
 			this.scrollValue -= 5;
 			if(this.scrollValue < 0) this.scrollValue = 0;
 			if(this.Scroll != null) this.Scroll(this, this.scrollType);
@@ -564,7 +564,7 @@ namespace A
 
 		private void scrollDown()
 		{
-			this.scrollType = KT.Stop;
+			this.scrollType = ScrollAction.Stop;
 			this.scrollValue += 5;
 			if(this.scrollValue > this.maximum - this.largeChange) this.scrollValue = this.maximum - this.largeChange;
 			if(this.Scroll != null) this.Scroll(this, this.scrollType);
@@ -584,7 +584,7 @@ namespace A
 			if(newValue > this.maximum - this.largeChange) newValue = this.maximum - this.largeChange;
 			this.scrollValue = newValue;
 
-			if(this.Scroll != null) this.Scroll(this, KT.Next);
+			if(this.Scroll != null) this.Scroll(this, ScrollAction.Next);
 
 			Invalidate();
 		}
@@ -614,7 +614,7 @@ namespace A
 			{
 				// Clamped only here, since scrollTo sets its own clamped value.
 				if(this.scrollValue < 0) this.scrollValue = 0;
-				this.scrollType = KT.Pause;
+				this.scrollType = ScrollAction.Pause;
 				if(this.Scroll != null) this.Scroll(this, this.scrollType);
 
 				Invalidate();
@@ -640,7 +640,7 @@ namespace A
 			else
 			{
 				if(this.scrollValue > this.maximum - this.largeChange) this.scrollValue = this.maximum - this.largeChange;
-				this.scrollType = KT.Resume;
+				this.scrollType = ScrollAction.Resume;
 				if(this.Scroll != null) this.Scroll(this, this.scrollType);
 
 				Invalidate();
@@ -652,16 +652,16 @@ namespace A
 			// Kinds not listed here, including the one set by a thumb press, do nothing on a tick.
 			switch(this.scrollType)
 			{
-				case KT.Start:
+				case ScrollAction.Start:
 					scrollUp();
 					break;
-				case KT.Stop:
+				case ScrollAction.Stop:
 					scrollDown();
 					break;
-				case KT.Pause:
+				case ScrollAction.Pause:
 					pageUp();
 					break;
-				case KT.Resume:
+				case ScrollAction.Resume:
 					pageDown();
 					break;
 				default:
@@ -682,7 +682,7 @@ namespace A
 			this.scrollTimer.Enabled = false;
 			// Resetting the kind ends thumb following, even if a later move has the left button
 			// down.
-			this.scrollType = KT.None;
+			this.scrollType = ScrollAction.None;
 		}
 
 		private void VerticalScrollBar_MouseMove(object sender, MouseEventArgs e)
@@ -693,7 +693,7 @@ namespace A
 
 			// Requires exactly the left button alone. While following, the hover flags stay
 			// cleared, so no part draws hot.
-			if(Control.MouseButtons == MouseButtons.Left && this.scrollType == KT.Next)
+			if(Control.MouseButtons == MouseButtons.Left && this.scrollType == ScrollAction.Next)
 			{
 				scrollTo(e.Y);
 				return;

@@ -3,32 +3,32 @@ using ZalriDor.VoiceMorph;
 
 namespace A
 {
-    public delegate void AB(object sender);
+    public delegate void ResetRequestedHandler(object sender);
 
     public delegate void BB(object sender, object item);
 
-    public delegate void CB(object sender, PresetItem item);
+    public delegate void PresetSelectedHandler(object sender, PresetItem item);
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.6.1586.0")]
     public delegate void CZ(object sender, UZ e);
 
-    public delegate void DB(object sender);
+    public delegate void PresetsChangedHandler(object sender);
 
     public interface IOptionsPage
     {
         bool Check();
     }
 
-    public delegate void FT(object sender, KT action);
+    public delegate void ScrollActionHandler(object sender, ScrollAction action);
 
-    public delegate void GB(object sender, string skinName);
+    public delegate void MessageSentHandler(object sender, string skinName);
 
-    public delegate void IB(object sender, bool prefs);
+    public delegate void EffectsToggledHandler(object sender, bool prefs);
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.6.1586.0")]
     public delegate void IZ(object sender, DZ e);
 
-    public enum KT
+    public enum ScrollAction
     {
         None = 0,
         Start = 1,
@@ -40,7 +40,7 @@ namespace A
         Cancel = 7,
     }
 
-    public delegate void LB(object sender, ET item);
+    public delegate void ItemSelectedHandler(object sender, PresetListNode item);
 
     public enum MB
     {
@@ -50,16 +50,16 @@ namespace A
         High = 3,
     }
 
-    public delegate void NB(object sender, float shift, float strength);
+    public delegate void PitchTimbreChangedHandler(object sender, float shift, float strength);
 
     public delegate void OT(object sender, int pos);
 
-    public delegate void PB(object sender, bool on);
+    public delegate void MorphToggledHandler(object sender, bool on);
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.6.1586.0")]
     public delegate void QZ(object sender, AsyncCompletedEventArgs e);
 
-    public delegate void RB(object sender);
+    public delegate void UpdateRequestedHandler(object sender);
 
     internal enum RT
     {
@@ -74,7 +74,7 @@ namespace A
         Closed = 12,
     }
 
-    public delegate void SB(object sender, PresetItem item, int task, int taskTotal, int progress, string message);
+    public delegate void TrainingProgressHandler(object sender, PresetItem item, int task, int taskTotal, int progress, string message);
 
     public enum SZ
     {
@@ -84,9 +84,9 @@ namespace A
 
     public delegate void TB(object sender, object item);
 
-    public delegate void UB(object sender);
+    public delegate void CloseRequestedHandler(object sender);
 
-    public delegate void VB(object sender, bool cancelled); // preview complete/cancelled
+    public delegate void ListenToggledHandler(object sender, bool cancelled); // preview complete/cancelled
 
-    public delegate void ZB(object sender, float pitch); // pitch visualizer change
+    public delegate void LevelChangedHandler(object sender, float pitch); // pitch visualizer change
 }

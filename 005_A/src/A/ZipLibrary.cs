@@ -13,14 +13,14 @@ namespace A
         /// <summary>
         /// Every method delegates to this archive object, which is created once per instance.
         /// </summary>
-        PA zipFile;
+        DataArchive zipFile;
 
-		public ZipLibrary(string s)
+		public ZipLibrary(string archiveName)
 		{
-			zipFile = new PA(s);
+			zipFile = new DataArchive(archiveName);
 		}
 
-        public PA Archive
+        public DataArchive Archive
         {
             get { return this.zipFile; }
         }
@@ -33,7 +33,7 @@ namespace A
         /// <returns></returns>
         public MemoryStream GetStream(string fileName)
         {
-            return zipFile.MX(fileName);
+            return zipFile.GetStream(fileName);
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ using ZalriDor.VoiceMorph;
 namespace ZalriDor.PersonalVoice
 {
 	/// <summary>
-	/// Trains a voice profile from its recording on a worker thread (SH learns the recording
+	/// Trains a voice profile from its recording on a worker thread (PhraseTrainer learns the recording
 	/// towards the presets the mode names) and shows the progress.
 	/// </summary>
 	public class ProfileTrainer : UserControl
@@ -18,7 +18,7 @@ namespace ZalriDor.PersonalVoice
 		private LearningProfile profile;
 		private LearningMode mode;
 		private VoiceMorphEngine voiceMorph;
-		private SH trainer;
+		private PhraseTrainer trainer;
 
 		public ProfileTrainer()
 		{
@@ -60,10 +60,10 @@ namespace ZalriDor.PersonalVoice
 
 		public void Start()
 		{
-			ArrayList phrases = mode == LearningMode.Current ? new ArrayList(new object[] { PH.Instance.Current }) : PresetManager.Instance.Presets;
+			ArrayList phrases = mode == LearningMode.Current ? new ArrayList(new object[] { LearningRegistry.Instance.Current }) : PresetManager.Instance.Presets;
 			voiceMorph.BeginTraining();
-			trainer = new SH(profile, phrases, voiceMorph.Engine);
-			trainer.Progress += new SB(this.UpdateProgress);
+			trainer = new PhraseTrainer(profile, phrases, voiceMorph.Engine);
+			trainer.Progress += new TrainingProgressHandler(this.UpdateProgress);
 			Thread thread = new Thread(new ThreadStart(this.Train));
 			thread.IsBackground = true;
 			thread.Start();
@@ -71,7 +71,7 @@ namespace ZalriDor.PersonalVoice
 
 		private void Train()
 		{
-			trainer.MX();
+			trainer.Run();
 			voiceMorph.EndTraining(profile);
 		}
 
@@ -79,7 +79,7 @@ namespace ZalriDor.PersonalVoice
 		{
 			if (this.InvokeRequired)
 			{
-				this.BeginInvoke(new SB(this.UpdateProgress), new object[] { sender, item, phraseNumber, phraseCount, percentComplete, text });
+				this.BeginInvoke(new TrainingProgressHandler(this.UpdateProgress), new object[] { sender, item, phraseNumber, phraseCount, percentComplete, text });
 				return;
 			}
 			this.progress.Value = ((phraseNumber - 1) * 100 + percentComplete) / phraseCount;

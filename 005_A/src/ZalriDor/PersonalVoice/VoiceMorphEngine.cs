@@ -88,7 +88,7 @@ namespace ZalriDor.PersonalVoice
 			learned = null;
 			foreach (LearningItem item in profile.LearnedItems)
 			{
-				if (learned == null || item.Preset == PH.Instance.Current)
+				if (learned == null || item.Preset == LearningRegistry.Instance.Current)
 					learned = item;
 			}
 			if (StatusChanged != null)

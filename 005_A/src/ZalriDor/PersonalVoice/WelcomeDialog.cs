@@ -684,7 +684,7 @@ namespace ZalriDor.PersonalVoice
         // The help address is formatted with the current hint id.
         int tag = HelpState.m_hintId;
         string url = String.Format(A.StringTable.Get(15067), tag);
-        A.FB.MX(this, url);
+        A.LinkOpener.OpenLink(this, url);
       }  
       catch 
       {
@@ -698,7 +698,7 @@ namespace ZalriDor.PersonalVoice
       {
         int tag = HelpState.m_hintId;
         string url = String.Format(A.StringTable.Get(15211), tag);
-        A.FB.MX(this, url);
+        A.LinkOpener.OpenLink(this, url);
       }  
       catch 
       {
@@ -990,7 +990,7 @@ namespace ZalriDor.PersonalVoice
     {
       int tag = HelpState.m_hintId;
       string url = String.Format(A.StringTable.Get(15794), tag);
-      A.FB.MX(this, url);
+      A.LinkOpener.OpenLink(this, url);
     }
   }
 }

@@ -42,7 +42,7 @@ namespace ZalriDor.VoiceMorph
 		/// Reads a PresetItem node: its attributes PresetID, ProductID, PresetName, SampleFile,
 		/// Icon, PitchShift, Timbre and TimbreStrength, and its equalizer bands.
 		/// </summary>
-		public void MX(XmlNode node)
+		public void ReadXml(XmlNode node)
 		{
 			XmlElement element = (XmlElement)node;
 			this.presetID = new Guid(element.GetAttribute("PresetID"));

@@ -7,13 +7,13 @@ namespace A {
     /// <summary>
     /// class to resolve appdomain and assembly load problems
     /// </summary>
-    internal class FN {
+    internal class ResourceAssemblyResolver {
         // the one and only appdomain resource loader
         private static readonly Assembly resourceAssembly = null;
         /// <summary>
         /// initialize the resolver
         /// </summary>
-        static FN() {
+        static ResourceAssemblyResolver() {
             // Handlers are attached before the Assembly.Load below, because that load asks for the
             // name ending in '&', which OnAssemblyResolve serves from the embedded resource. If
             // that load fails, the type initializer fails.
@@ -23,8 +23,8 @@ namespace A {
             currentDomain.AssemblyResolve +=
                 new ResolveEventHandler(OnAssemblyResolve);
             Assembly assembly = Assembly.GetExecutingAssembly();
-            string str = GetAppNameFromAssembly(assembly);
-            resourceAssembly = Assembly.Load(str);
+            string embeddedName = GetAppNameFromAssembly(assembly);
+            resourceAssembly = Assembly.Load(embeddedName);
         }
         /// <summary>
         /// initialize resolver
@@ -45,7 +45,7 @@ namespace A {
             // manifest name equals the prefix.
             if (args.Name.StartsWith(embeddedName)) {
                 Stream stream = assembly.GetManifestResourceStream(embeddedName);
-                byte[] buffer = JN.MX(97L, stream);
+                byte[] buffer = ResourceDecoder.Decode(97L, stream);
                 return Assembly.Load(buffer);
             }
             // we dont know this one

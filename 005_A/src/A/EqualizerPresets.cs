@@ -446,7 +446,7 @@ namespace ZalriDor.VoiceMorph
 		}
 		public int Bands
 		{
-			get{ return (10); }
+			get{ return BandCount; }
 		}
 		/// <summary>
 		/// Index order matches GetBandValues: index 5 is 1000 Hz in both. Each call returns a new

@@ -11,23 +11,23 @@ namespace A
 	/// phrase spoken by text-to-speech, towards the phrase's sample. Each learned voice is added to
 	/// the profile, and Progress reports every phrase.
 	/// </summary>
-	public class SH
+	public class PhraseTrainer
 	{
 		private LearningProfile profile;
 		private ArrayList phrases;
 		private UX engine;
 		private volatile bool stop;
 
-		public event SB Progress;
+		public event TrainingProgressHandler Progress;
 
-		public SH(LearningProfile profile, ArrayList phrases, UX engine)
+		public PhraseTrainer(LearningProfile profile, ArrayList phrases, UX engine)
 		{
 			this.profile = profile;
 			this.phrases = phrases;
 			this.engine = engine;
 		}
 
-		public void MX()
+		public void Run()
 		{
 			byte[] recording = profile.FilePath == null ? null : UX.ReadSamples(profile.FilePath);
 			for (int i = 0; i < phrases.Count && !stop; i++)
@@ -36,7 +36,7 @@ namespace A
 				Report(phrase, i + 1, 0);
 				byte[] source = recording != null ? recording : Speak(phrase.PresetName);
 				Report(phrase, i + 1, 50);
-				MemoryStream sample = new PA(phrase.PresetFile).MX(phrase.SampleFile);
+				MemoryStream sample = new DataArchive(phrase.PresetFile).GetStream(phrase.SampleFile);
 				LearningItem item = new LearningItem(phrase);
 				item.Voice = engine.Learn(source, sample == null ? null : HT.StripWaveHeader(sample.ToArray()));
 				profile.LearnedItems.Add(item);
@@ -47,7 +47,7 @@ namespace A
 		/// <summary>
 		/// Asks the run to stop; it ends after the phrase in hand, without reporting it.
 		/// </summary>
-		public void XX()
+		public void Stop()
 		{
 			stop = true;
 		}

@@ -10,12 +10,12 @@ namespace A
 	/// A zip archive of program data. A bare name is looked up as given, then beside the program,
 	/// each with and without ".zip". An archive that cannot be found reads as empty.
 	/// </summary>
-	public class PA
+	public class DataArchive
 	{
 		private string name;
 		private string path;
 
-		public PA(string name)
+		public DataArchive(string name)
 		{
 			this.name = name;
 			for (int i = 0; i < 2 && name.Length > 0 && this.path == null; i++)
@@ -37,7 +37,7 @@ namespace A
 		/// <summary>
 		/// The entry's contents, or null when the archive has no such entry.
 		/// </summary>
-		public MemoryStream MX(string entryName)
+		public MemoryStream GetStream(string entryName)
 		{
 			if (path == null || entryName == null)
 				return null;
@@ -81,7 +81,7 @@ namespace A
 
 		public bool Contains(string entryName)
 		{
-			MemoryStream stream = MX(entryName);
+			MemoryStream stream = GetStream(entryName);
 			if (stream != null)
 				stream.Close();
 			return stream != null;

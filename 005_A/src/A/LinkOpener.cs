@@ -9,14 +9,14 @@ namespace A
 	/// <summary>
 	/// Opens web and help addresses, and mail addresses, with the system's opener.
 	/// </summary>
-	public class FB
+	public class LinkOpener
 	{
-		public static void MX(Control owner, string address)
+		public static void OpenLink(Control owner, string address)
 		{
 			Open(address);
 		}
 
-		public static void XX(Control owner, string address)
+		public static void OpenMail(Control owner, string address)
 		{
 			Open("mailto:" + address);
 		}
@@ -68,21 +68,21 @@ namespace A
 	/// <summary>
 	/// Writes a mail to a recipient in the system's mail program.
 	/// </summary>
-	public class GH
+	public class MailComposer
 	{
 		private string address = string.Empty;
 
-		public void MX(string address, string name, bool flag)
+		public void SetRecipient(string address, string name, bool flag)
 		{
 			this.address = address;
 		}
 
-		public void XX(string subject, string body)
+		public void Compose(string subject, string body)
 		{
 			StringBuilder mail = new StringBuilder(address);
 			mail.Append("?subject=").Append(System.Uri.EscapeDataString(subject));
 			mail.Append("&body=").Append(System.Uri.EscapeDataString(body));
-			FB.XX(null, mail.ToString());
+			LinkOpener.OpenMail(null, mail.ToString());
 		}
 	}
 
@@ -90,10 +90,10 @@ namespace A
 	/// The program's product values: its product name, which every web and help address
 	/// starts from, and its product code.
 	/// </summary>
-	public class AT
+	public class AppInfo
 	{
-		public static string bf = Application.ProductName;
-		public static int LX = PitchSettings.PrimaryId;
+		public static string ProductName = Application.ProductName;
+		public static int ProductCode = PitchSettings.PrimaryId;
 	}
 
 	/// <summary>

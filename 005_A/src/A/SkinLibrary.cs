@@ -12,20 +12,20 @@ namespace A
 	/// The skin library. Each "*.skin" archive beside the program holds a Skin.xml definition
 	/// and the images it names; the skin's key is the archive's file name without extension.
 	/// </summary>
-	public class UH
+	public class SkinLibrary
 	{
 		private const string DefinitionFile = "Skin.xml";
-		private static UH instance = new UH();
+		private static SkinLibrary instance = new SkinLibrary();
 		private SortedList skins = new SortedList(StringComparer.OrdinalIgnoreCase);
 		private string current;
-		private PA archive;
+		private DataArchive archive;
 		private XmlElement definition;
 
-		private UH()
+		private SkinLibrary()
 		{
 			foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.skin"))
 			{
-				MemoryStream stream = new PA(file).MX(DefinitionFile);
+				MemoryStream stream = new DataArchive(file).GetStream(DefinitionFile);
 				if (stream != null)
 				{
 					XmlDocument document = new XmlDocument();
@@ -36,7 +36,7 @@ namespace A
 			}
 		}
 
-		public static UH Instance
+		public static SkinLibrary Instance
 		{
 			get { return instance; }
 		}
@@ -60,7 +60,7 @@ namespace A
 		/// <summary>
 		/// The archive of the open skin.
 		/// </summary>
-		public PA Archive
+		public DataArchive Archive
 		{
 			get { return archive; }
 		}
@@ -76,18 +76,18 @@ namespace A
 			if (key == null || !skins.ContainsKey(key))
 				key = (string)skins.GetKey(0);
 			current = key;
-			archive = new PA((string)skins[key]);
+			archive = new DataArchive((string)skins[key]);
 			definition = Definition(key);
-			SL.MX = Int(definition, "offset");
+			SkinFrame.Offset = Int(definition, "offset");
 			return true;
 		}
 
 		/// <summary>
 		/// The caption panel's definition in the open skin.
 		/// </summary>
-		public NL Caption
+		public CaptionDefinition Caption
 		{
-			get { return new NL((XmlElement)definition.SelectSingleNode("Caption")); }
+			get { return new CaptionDefinition((XmlElement)definition.SelectSingleNode("Caption")); }
 		}
 
 		/// <summary>
@@ -99,7 +99,7 @@ namespace A
 			{
 				ArrayList texts = new ArrayList();
 				foreach (XmlElement element in definition.SelectNodes("Text"))
-					texts.Add(new DL(element));
+					texts.Add(new TextDefinition(element));
 				return texts;
 			}
 		}
@@ -118,37 +118,37 @@ namespace A
 		/// </summary>
 		public Image Image(string element, string attribute)
 		{
-			MemoryStream stream = archive.MX(Value(element, attribute));
+			MemoryStream stream = archive.GetStream(Value(element, attribute));
 			return stream == null ? null : new Bitmap(stream);
 		}
 
-		public string MX(string key)
+		public string GetDisplayName(string key)
 		{
 			return Definition(key).GetAttribute("name");
 		}
 
-		public string XX(string key)
+		public string GetDescription(string key)
 		{
 			return Definition(key).GetAttribute("description");
 		}
 
-		public string LX(string key)
+		public string GetAuthor(string key)
 		{
 			return Definition(key).GetAttribute("author");
 		}
 
-		public DateTime abr(string key)
+		public DateTime GetDate(string key)
 		{
 			return DateTime.Parse(Definition(key).GetAttribute("date"), CultureInfo.InvariantCulture);
 		}
 
-		public Image abq(string key)
+		public Image GetPicture(string key)
 		{
-			MemoryStream stream = new PA((string)skins[key]).MX(Definition(key).GetAttribute("picture"));
+			MemoryStream stream = new DataArchive((string)skins[key]).GetStream(Definition(key).GetAttribute("picture"));
 			return stream == null ? null : new Bitmap(stream);
 		}
 
-		public string TX(string key)
+		public string GetVersion(string key)
 		{
 			return Definition(key).GetAttribute("version");
 		}
@@ -157,7 +157,7 @@ namespace A
 		{
 			XmlDocument document = new XmlDocument();
 			document.XmlResolver = null;
-			document.Load(new PA((string)skins[key]).MX(DefinitionFile));
+			document.Load(new DataArchive((string)skins[key]).GetStream(DefinitionFile));
 			return document.DocumentElement;
 		}
 
@@ -172,15 +172,15 @@ namespace A
 	/// A text element's definition: where it stands, its text, font, colour and alignment, the
 	/// container edges it keeps its distance to, and its margin.
 	/// </summary>
-	public class DL
+	public class TextDefinition
 	{
-		public DL(XmlElement element)
+		public TextDefinition(XmlElement element)
 		{
 			Name = element.GetAttribute("name");
 			Text = element.GetAttribute("text");
-			Location = new Point(UH.Int(element, "x"), UH.Int(element, "y"));
-			Width = UH.Int(element, "width");
-			Height = UH.Int(element, "height");
+			Location = new Point(SkinLibrary.Int(element, "x"), SkinLibrary.Int(element, "y"));
+			Width = SkinLibrary.Int(element, "width");
+			Height = SkinLibrary.Int(element, "height");
 			string size = element.GetAttribute("size");
 			Font = new Font(element.GetAttribute("font"), size.Length > 0 ? float.Parse(size, CultureInfo.InvariantCulture) : 8f);
 			Color = Colour(element, "color");
@@ -188,7 +188,7 @@ namespace A
 			AnchorBottom = element.GetAttribute("anchorBottom") == "true";
 			string alignment = element.GetAttribute("align");
 			Alignment = alignment.Length > 0 ? (StringAlignment)Enum.Parse(typeof(StringAlignment), alignment, true) : StringAlignment.Near;
-			Margin = UH.Int(element, "margin");
+			Margin = SkinLibrary.Int(element, "margin");
 		}
 
 		internal static Color Colour(XmlElement element, string attribute)
@@ -214,9 +214,9 @@ namespace A
 	/// The caption panel's definition: a text element's plus the left, middle and right images
 	/// for the normal and the hover state, the caption's offset in the panel and its hover colour.
 	/// </summary>
-	public class NL : DL
+	public class CaptionDefinition : TextDefinition
 	{
-		public NL(XmlElement element) : base(element)
+		public CaptionDefinition(XmlElement element) : base(element)
 		{
 			LeftImage = element.GetAttribute("left");
 			MiddleImage = element.GetAttribute("middle");
@@ -224,8 +224,8 @@ namespace A
 			LeftHoverImage = element.GetAttribute("leftHover");
 			MiddleHoverImage = element.GetAttribute("middleHover");
 			RightHoverImage = element.GetAttribute("rightHover");
-			TextLeft = UH.Int(element, "textLeft");
-			TextTop = UH.Int(element, "textTop");
+			TextLeft = SkinLibrary.Int(element, "textLeft");
+			TextTop = SkinLibrary.Int(element, "textTop");
 			HoverColor = Colour(element, "hoverColor");
 			TextColor = Colour(element, "textColor");
 		}
@@ -245,16 +245,16 @@ namespace A
 	/// <summary>
 	/// The skin's frame offset: subtracted from every skin position.
 	/// </summary>
-	public class SL
+	public class SkinFrame
 	{
-		public static int MX;
+		public static int Offset;
 	}
 
 	/// <summary>
 	/// A picture button with a tool tip; when hot tracking it shows HotImage while the mouse is
 	/// over it, and with Highlight it frames itself then.
 	/// </summary>
-	public class HR : PictureBox
+	public class PictureButton : PictureBox
 	{
 		private ToolTip toolTip = new ToolTip();
 		private Image normalImage;

@@ -8,12 +8,12 @@ namespace A
 	/// <summary>
 	/// The loaded products and presets.
 	/// </summary>
-	public class TH
+	public class PresetLibrary
 	{
 		private ArrayList products = new ArrayList();
 		private ArrayList presets = new ArrayList();
 
-		public ArrayList n_
+		public ArrayList Presets
 		{
 			get { return presets; }
 		}
@@ -23,7 +23,7 @@ namespace A
 			get { return products; }
 		}
 
-		public void MX()
+		public void Clear()
 		{
 			products.Clear();
 			presets.Clear();
@@ -32,9 +32,9 @@ namespace A
 		/// <summary>
 		/// Whether a product of that name (any case) is loaded.
 		/// </summary>
-		public bool MX(string name)
+		public bool HasProduct(string name)
 		{
-			foreach (BH product in products)
+			foreach (Product product in products)
 			{
 				if (String.Compare(product.Name, name, true) == 0)
 					return true;
@@ -42,9 +42,9 @@ namespace A
 			return false;
 		}
 
-		public bool MX(int id)
+		public bool HasProduct(int id)
 		{
-			foreach (BH product in products)
+			foreach (Product product in products)
 			{
 				if (product.ID == id)
 					return true;
@@ -52,17 +52,17 @@ namespace A
 			return false;
 		}
 
-		public void MX(BH product)
+		public void AddProduct(Product product)
 		{
 			products.Add(product);
 		}
 
-		public void MX(PresetItem preset)
+		public void AddPreset(PresetItem preset)
 		{
 			presets.Add(preset);
 		}
 
-		public PresetItem XX(Guid id)
+		public PresetItem FindPreset(Guid id)
 		{
 			foreach (PresetItem preset in presets)
 			{
@@ -76,13 +76,13 @@ namespace A
 	/// <summary>
 	/// A product: a named group of presets.
 	/// </summary>
-	public class BH
+	public class Product
 	{
-		public BH()
+		public Product()
 		{
 		}
 
-		public BH(string name, int id)
+		public Product(string name, int id)
 		{
 			Name = name;
 			ID = id;
@@ -96,7 +96,7 @@ namespace A
 		/// <summary>
 		/// Reads a BuiltInPreset node: its attributes Name and ID.
 		/// </summary>
-		public void MX(XmlNode node)
+		public void ReadXml(XmlNode node)
 		{
 			XmlElement element = (XmlElement)node;
 			Name = element.GetAttribute("Name");
@@ -108,19 +108,19 @@ namespace A
 	/// A node of the preset list: its text, the object it stands for, its child nodes and its
 	/// small and large icons.
 	/// </summary>
-	public class ET
+	public class PresetListNode
 	{
-		private ET parent;
+		private PresetListNode parent;
 		private string text;
 		private ItemCollection nodes = new ItemCollection();
 
-		public ET(ET parent, string text)
+		public PresetListNode(PresetListNode parent, string text)
 		{
 			this.parent = parent;
 			this.text = text;
 		}
 
-		public ET Parent
+		public PresetListNode Parent
 		{
 			get { return parent; }
 		}
@@ -143,12 +143,12 @@ namespace A
 	/// <summary>
 	/// The learned items of the presets and the preset the user works on.
 	/// </summary>
-	public class PH
+	public class LearningRegistry
 	{
-		private static PH instance = new PH();
+		private static LearningRegistry instance = new LearningRegistry();
 		private Hashtable learned = new Hashtable();
 
-		public static PH Instance
+		public static LearningRegistry Instance
 		{
 			get { return instance; }
 		}
@@ -158,7 +158,7 @@ namespace A
 		/// <summary>
 		/// The item learned for a preset; null for a preset nothing was learned for.
 		/// </summary>
-		public LearningItem MX(PresetItem preset)
+		public LearningItem GetItem(PresetItem preset)
 		{
 			return learned[preset.PresetID] as LearningItem;
 		}
