@@ -292,7 +292,7 @@ namespace A
         /// Two 32-bit floats passed by value.
         /// </summary>
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "ChangeTimbre")]
-        public extern static void ChangeTimbre(Single firstValue, Single secondValue);
+        public extern static void ChangeTimbre(Single timbre, Single strength);
 
         /// <summary>
         /// The float array is pinned for the call and count tells native code how many values to
@@ -310,7 +310,7 @@ namespace A
 
         // Voice Recording
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "StartRecordFromMic")]
-        public extern static int StartRecordFromMic(String fileName, Guid deviceId, ref MorphData settings, int format, bool flag, Single volume, int firstValue, int secondValue);
+        public extern static int StartRecordFromMic(String fileName, Guid deviceId, ref MorphData settings, int seconds, bool flag, Single sampleRate, int bitsPerSample, int channels);
 
         /// <summary>
         /// Returns an int status, unlike most setters here. MorphData is passed by reference, so native
@@ -318,7 +318,7 @@ namespace A
         /// constants below.
         /// </summary>
         [DllImport("MorphSupport.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl, EntryPoint = "StartRecordFromMicDS")]
-        public extern static int StartRecordFromMicDS(String fileName, String device, ref MorphData settings, int format, bool flag, Single volume, int firstValue, int secondValue, bool secondFlag);
+        public extern static int StartRecordFromMicDS(String fileName, String device, ref MorphData settings, int seconds, bool flag, Single sampleRate, int bitsPerSample, int channels, bool secondFlag);
 
         /// <summary>
         /// Ends the recording that either StartRecordFromMic variant began.

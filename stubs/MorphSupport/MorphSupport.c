@@ -35,15 +35,15 @@ typedef struct { guid_t id; const char *name; } device_t;
 typedef struct {
 	float overallMorph, vowelMorph, consonantMorph, pitch, loPitch, hiPitch;
 	int32_t pitchOrder, morphEnabled, morphFilter, smoothOctaves, smoothPitch;
-} bx_t;
-typedef struct { int32_t keyCode, shift, control; } rx_t;
+} morph_data_t;
+typedef struct { int32_t keyCode, shift, control; } key_data_t;
 typedef struct {
 	int32_t effectType;
 	float decayTime, delayTime, distortionLevel, dryLevel, mix, reverbFactor, wetLevel;
 	BOOL32 on, playBackground;
-} nx_t;
-typedef void (*xx_t)(int32_t index, int32_t press);
-typedef void (*lx_t)(void);
+} post_effect_data_t;
+typedef void (*key_callback_t)(int32_t index, int32_t press);
+typedef void (*done_callback_t)(void);
 typedef struct { uint16_t format, channels; uint32_t rate, byteRate; uint16_t blockAlign, bits; } wavfmt_t;
 
 #define G(n) { { n, 0, 0, 0, 0, 0, 0, 0x40, 0x80, 0, 0, 0, 0, 0, 0, n } }
@@ -52,15 +52,15 @@ static device_t playbackDevices[] = { { G(0x21), "Speakers" }, { G(0x22), "Headp
 
 static struct {
 	guid_t capture, playback;
-	bx_t settings;
+	morph_data_t settings;
 	BOOL32 firstOption, secondOption, initialised, running, muted, fullDuplex;
 	float level, pitch, timbre, timbreStrength, eq[32];
 	int32_t firstValue, secondValue, threshold, eqCount, effectCount;
-	nx_t effects[32];
+	post_effect_data_t effects[32];
 	double fxVolume, asyncEnd;
 } engine;
 
-static struct { int32_t id; rx_t key; xx_t callback; } keys[64];
+static struct { int32_t id; key_data_t key; key_callback_t callback; } keys[64];
 static int keyCount;
 
 static void note(const char *format, ...)
@@ -105,7 +105,7 @@ static char *guidText(guid_t g, char *out)
 	return out;
 }
 
-static char *bxText(const bx_t *s, char *out)
+static char *morphDataText(const morph_data_t *s, char *out)
 {
 	sprintf(out, "%g %g %g %g %g %g %d %d %d %d %d", s->overallMorph, s->vowelMorph, s->consonantMorph,
 		s->pitch, s->loPitch, s->hiPitch, s->pitchOrder, s->morphEnabled, s->morphFilter,
@@ -223,7 +223,7 @@ void GetPlaybackDrivers(BOOL32 flag, device_t **drivers, int32_t *count)
 
 /* ---- engine ---- */
 
-void InitializeMorphEngine(void *handle, guid_t capture, guid_t playback, const bx_t *settings,
+void InitializeMorphEngine(void *handle, guid_t capture, guid_t playback, const morph_data_t *settings,
 	BOOL32 firstOption, BOOL32 secondOption, float level, int32_t firstValue, int32_t secondValue)
 {
 	char a[40], b[40], s[200];
@@ -237,7 +237,7 @@ void InitializeMorphEngine(void *handle, guid_t capture, guid_t playback, const 
 	engine.secondValue = secondValue;
 	engine.initialised = 1;
 	note("InitializeMorphEngine %s %s %s %d %d %g %d %d", guidText(capture, a), guidText(playback, b),
-		bxText(settings, s), firstOption, secondOption, level, firstValue, secondValue);
+		morphDataText(settings, s), firstOption, secondOption, level, firstValue, secondValue);
 }
 
 void ShutDownMorphEngine(void)
@@ -310,7 +310,7 @@ void ClearPostEffectsList(void)
 	note("ClearPostEffectsList");
 }
 
-void AddPostEffect(const nx_t *e)
+void AddPostEffect(const post_effect_data_t *e)
 {
 	if (engine.effectCount < 32)
 		engine.effects[engine.effectCount++] = *e;
@@ -326,7 +326,7 @@ void FXAdjustVolume(double volume)
 
 /* ---- hot keys ---- */
 
-void SetKeyCallback(void *handle, int32_t id, const rx_t *key, xx_t callback)
+void SetKeyCallback(void *handle, int32_t id, const key_data_t *key, key_callback_t callback)
 {
 	int i = 0;
 	while (i < keyCount && keys[i].id != id)
@@ -350,7 +350,7 @@ void ClearWatchKeys(void)
 int32_t StubPressKey(int32_t keyCode, int32_t shift, int32_t control)
 {
 	int32_t ids[64];
-	xx_t callbacks[64];
+	key_callback_t callbacks[64];
 	int i, n = 0;
 	for (i = 0; i < keyCount; i++)
 		if (keys[i].key.keyCode == keyCode && !keys[i].key.shift == !shift && !keys[i].key.control == !control) {
@@ -405,7 +405,7 @@ BOOL32 IsPlayingAsync(void)
 }
 
 static volatile int effectRun;
-typedef struct { int run; double seconds; BOOL32 loop; lx_t done; } effect_t;
+typedef struct { int run; double seconds; BOOL32 loop; done_callback_t done; } effect_t;
 
 static void *playEffect(void *arg)
 {
@@ -423,7 +423,7 @@ static void *playEffect(void *arg)
 	return NULL;
 }
 
-void PlaySoundEffect(const uint8_t *buffer, int32_t length, BOOL32 loop, lx_t callback)
+void PlaySoundEffect(const uint8_t *buffer, int32_t length, BOOL32 loop, done_callback_t callback)
 {
 	effect_t *e = malloc(sizeof *e);
 	pthread_t thread;
@@ -480,7 +480,7 @@ static void stopMic(void)
 	}
 }
 
-int32_t StartRecordFromMic(const uint16_t *fileName, guid_t device, const bx_t *settings, int32_t seconds,
+int32_t StartRecordFromMic(const uint16_t *fileName, guid_t device, const morph_data_t *settings, int32_t seconds,
 	BOOL32 flag, float sampleRate, int32_t bits, int32_t channels)
 {
 	const char *source = getenv("MORPH_MIC_WAV");
@@ -488,7 +488,7 @@ int32_t StartRecordFromMic(const uint16_t *fileName, guid_t device, const bx_t *
 	uint32_t length;
 	stopMic();
 	note("StartRecordFromMic %s %s %s %d %d %g %d %d", utf8(fileName, path), guidText(device, g),
-		bxText(settings, s), seconds, flag, sampleRate, bits, channels);
+		morphDataText(settings, s), seconds, flag, sampleRate, bits, channels);
 	if (source == NULL || (mic.in = wavOpen(source, &mic.fmt, &length)) == NULL)
 		return 1;
 	if ((mic.out = fopen(path, "wb")) == NULL) {
@@ -518,7 +518,7 @@ float GetCurrentRecordFromMicVolume(void)
 
 /* ---- learning ---- */
 
-static struct { double source, target; bx_t settings; int32_t iteration; } learning;
+static struct { double source, target; morph_data_t settings; int32_t iteration; } learning;
 
 /* Zero crossings per sample of 16-bit mono samples. */
 static double crossings(const uint8_t *buffer, int32_t length)
@@ -530,7 +530,7 @@ static double crossings(const uint8_t *buffer, int32_t length)
 	return n > 1 ? (double)c / (n - 1) : 0;
 }
 
-static void preset(bx_t *out)
+static void preset(morph_data_t *out)
 {
 	double ratio = learning.source > 0 && learning.target > 0 ? learning.target / learning.source : 1;
 	*out = learning.settings;
@@ -539,7 +539,7 @@ static void preset(bx_t *out)
 	out->pitch = 1 + (ratio - 1) * learning.iteration / ITERATIONS;
 }
 
-BOOL32 StartLearning(const uint8_t *source, int32_t sourceLength, const bx_t *settings, const uint8_t *target,
+BOOL32 StartLearning(const uint8_t *source, int32_t sourceLength, const morph_data_t *settings, const uint8_t *target,
 	int32_t targetLength, void *handle)
 {
 	char s[200];
@@ -547,17 +547,17 @@ BOOL32 StartLearning(const uint8_t *source, int32_t sourceLength, const bx_t *se
 	learning.target = crossings(target, targetLength);
 	learning.settings = *settings;
 	learning.iteration = 0;
-	note("StartLearning %d %s %d", sourceLength, bxText(settings, s), targetLength);
+	note("StartLearning %d %s %d", sourceLength, morphDataText(settings, s), targetLength);
 	return 1;
 }
 
-BOOL32 StartLearning2(const uint8_t *source, int32_t sourceLength, const bx_t *settings)
+BOOL32 StartLearning2(const uint8_t *source, int32_t sourceLength, const morph_data_t *settings)
 {
 	char s[200];
 	learning.source = crossings(source, sourceLength);
 	learning.settings = *settings;
 	learning.iteration = 0;
-	note("StartLearning2 %d %s", sourceLength, bxText(settings, s));
+	note("StartLearning2 %d %s", sourceLength, morphDataText(settings, s));
 	return 1;
 }
 
@@ -569,11 +569,11 @@ BOOL32 DoIteration(void *state)
 	return 1;
 }
 
-void GetLearningPreset(void *state, bx_t *settings)
+void GetLearningPreset(void *state, morph_data_t *settings)
 {
 	char s[200];
 	preset(settings);
-	note("GetLearningPreset %s", bxText(settings, s));
+	note("GetLearningPreset %s", morphDataText(settings, s));
 }
 
 void FreePresetLearning(void *state)
@@ -584,7 +584,7 @@ void FreePresetLearning(void *state)
 
 /* ---- OffsetRender ---- */
 
-typedef struct { bx_t voice; float volume; char source[PATH], target[PATH]; int64_t position; } renderer_t;
+typedef struct { morph_data_t voice; float volume; char source[PATH], target[PATH]; int64_t position; } renderer_t;
 
 void *OffsetRenderInit(void)
 {
@@ -612,11 +612,11 @@ int64_t OffsetRenderSetVolume(renderer_t *r, float volume)
 	return 0;
 }
 
-BOOL32 OffsetRenderSetVoice(renderer_t *r, const bx_t *voice)
+BOOL32 OffsetRenderSetVoice(renderer_t *r, const morph_data_t *voice)
 {
 	char s[200];
 	r->voice = *voice;
-	note("OffsetRenderSetVoice %s", bxText(voice, s));
+	note("OffsetRenderSetVoice %s", morphDataText(voice, s));
 	return 1;
 }
 
@@ -632,7 +632,7 @@ void OffsetRenderInitRenderToFile(renderer_t *r, const uint16_t *sourceFile, con
 }
 
 void OffsetRenderSegment(renderer_t *r, const uint16_t *file, int64_t start, int64_t end, BOOL32 flag,
-	lx_t callback)
+	done_callback_t callback)
 {
 	char path[PATH];
 	wavfmt_t fmt;
