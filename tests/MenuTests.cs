@@ -126,7 +126,7 @@ namespace Tests
 		{
 			using (HotKeyDialog keys = new HotKeyDialog())
 			{
-				keys.Engine = new UX();
+				keys.Engine = new MorphEngine();
 				keys.Show();
 				Press(keys, Keys.ShiftKey);
 				Press(keys, Keys.A);
@@ -147,8 +147,8 @@ namespace Tests
 		public void AboutBoxShowsSystemInfoWithDevicesAndCopiesIt()
 		{
 			MainForm form = MainWindowTests.Open();
-			AppPrefs.Instance.RecordDevice = ((NamedId)UX.MX(false, false, true)[0]).Id;
-			AppPrefs.Instance.PlaybackDevice = ((NamedId)UX.MX(false, false)[1]).Id;
+			AppPrefs.Instance.RecordDevice = ((NamedId)MorphEngine.GetCaptureDevices(false, false, true)[0]).Id;
+			AppPrefs.Instance.PlaybackDevice = ((NamedId)MorphEngine.GetPlaybackDevices(false, false)[1]).Id;
 			string info = null, copied = null, box = null;
 			When<AboutDialog>(about =>
 			{

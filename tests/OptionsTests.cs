@@ -85,8 +85,8 @@ namespace Tests
 				new object[] { prefs.SkinName, prefs.FFTFrame, prefs.STFT, prefs.MorphThreshold, prefs.FullDuplexDelay,
 					prefs.EchoCancel, prefs.TempDir, prefs.MaxOpacity, prefs.Shuffle, prefs.AutoPlay, prefs.LoadOnStartup,
 					File.Exists(Path.Combine(dir, StringTable.Get(10310))) });
-			Assert.Equal(((NamedId)UX.MX(false, false, false)[1]).Id, prefs.RecordDevice);
-			Assert.Equal(((NamedId)UX.MX(false, false)[1]).Id, prefs.PlaybackDevice);
+			Assert.Equal(((NamedId)MorphEngine.GetCaptureDevices(false, false, false)[1]).Id, prefs.RecordDevice);
+			Assert.Equal(((NamedId)MorphEngine.GetPlaybackDevices(false, false)[1]).Id, prefs.PlaybackDevice);
 
 			WhenOpen<OptionsDialog>(delegate (OptionsDialog dialog)
 			{

@@ -167,7 +167,7 @@ namespace Tests
 			host.Show();
 			monitor.Profile = new LearningProfile();
 			monitor.Phrases = new ArrayList(new[] { low, high });
-			monitor.Target = new UX();
+			monitor.Target = new MorphEngine();
 			Label phrase = Get<Label>(monitor, "lblPhraseNum");
 			ArrayList shown = new ArrayList();
 			phrase.TextChanged += delegate { shown.Add(phrase.Text + " " + ((Bitmap)Get<PictureBox>(monitor, "picIcon").Image).GetPixel(0, 0).Name); };
@@ -192,7 +192,7 @@ namespace Tests
 		public void MicrophoneTestSortsLevelsByThresholdAndStopsAfterFifteenSeconds()
 		{
 			string dir = TestEnv.NewFolder();
-			WelcomeDialog dialog = new WelcomeDialog(new UX());
+			WelcomeDialog dialog = new WelcomeDialog(new MorphEngine());
 			dialog.Show();
 			Button test = Get<Button>(dialog, "m_testButton");
 			RichTextBox script = Get<RichTextBox>(dialog, "m_scriptControl");

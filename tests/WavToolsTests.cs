@@ -7,10 +7,11 @@ using Xunit;
 
 namespace Tests
 {
-	// J18: the WAV tools (DN, UN, CN) read, convert and trim recordings, reading through GN and the winmm stand-in.
+	// The WAV tools (WaveConverter, SampleTrimmer, Resampler) read, convert and trim recordings,
+	// reading through WaveReader and the winmm stand-in.
 	public class WavToolsTests
 	{
-		// GN finds the form type and chunks by the FOURCCs of its own strings: the first four bytes, space-padded.
+		// WaveReader finds the form type and chunks by the FOURCCs of its own strings: the first four bytes, space-padded.
 		static void Id(BinaryWriter w, int n)
 		{
 			w.Write(Encoding.UTF8.GetBytes(StringTable.Get(n).PadRight(4)), 0, 4);
@@ -48,15 +49,15 @@ namespace Tests
 		[Fact]
 		public void VerifyAcceptsOnly16BitPcmAt8To48k()
 		{
-			Assert.True(DN.verify(Wav(22050, 2, 16, new short[100])));
-			Assert.False(DN.verify(Wav(22050, 2, 8, new short[100])));
-			Assert.False(DN.verify(Wav(96000, 1, 16, new short[100])));
+			Assert.True(WaveConverter.verify(Wav(22050, 2, 16, new short[100])));
+			Assert.False(WaveConverter.verify(Wav(22050, 2, 8, new short[100])));
+			Assert.False(WaveConverter.verify(Wav(96000, 1, 16, new short[100])));
 		}
 
 		[Fact]
 		public void GetLengthGivesSeconds()
 		{
-			Assert.Equal(0.1, DN.GetLength(Wav(22050, 2, 16, new short[2 * 2205])), 4);
+			Assert.Equal(0.1, WaveConverter.GetLength(Wav(22050, 2, 16, new short[2 * 2205])), 4);
 		}
 
 		[Fact]
@@ -64,13 +65,13 @@ namespace Tests
 		{
 			// 0.1 s of 22.05 kHz stereo, left 1000 and right 3000: 4410 samples of 2000 (a few fewer: the
 			// resampler holds back its last sample at each 8192-byte buffer).
-			DN.ConvertWavFile(Wav(22050, 2, 16, Samples(2 * 2205, i => i % 2 == 0 ? 1000 : 3000)), "out.raw");
+			WaveConverter.ConvertWavFile(Wav(22050, 2, 16, Samples(2 * 2205, i => i % 2 == 0 ? 1000 : 3000)), "out.raw");
 			byte[] raw = File.ReadAllBytes("out.raw");
 			Assert.InRange(raw.Length / 2, 4400, 4410);
 			for (int i = 0; i < raw.Length; i += 2)
 				Assert.Equal(2000, BitConverter.ToInt16(raw, i));
 			// A stereo file cut after a left sample: the last one has no partner.
-			DN.ConvertWavFile(Wav(22050, 2, 16, new short[3]), "odd.raw");
+			WaveConverter.ConvertWavFile(Wav(22050, 2, 16, new short[3]), "odd.raw");
 			Assert.True(File.Exists("odd.raw"));
 		}
 
@@ -80,23 +81,23 @@ namespace Tests
 			// Samples 1 to 4 followed by another chunk.
 			string path = Wav(22050, 1, 16, Samples(4, i => i + 1));
 			File.AppendAllText(path, "LIST\u0004\0\0\0abcd");
-			GN r = new GN(path);
-			Assert.Equal(0, r.Seek(0, SeekOrigin.Begin));
+			WaveReader reader = new WaveReader(path);
+			Assert.Equal(0, reader.Seek(0, SeekOrigin.Begin));
 			byte[] buffer = new byte[6];
-			Assert.Equal(4, r.Read(buffer, 2, 4));
+			Assert.Equal(4, reader.Read(buffer, 2, 4));
 			Assert.Equal(new byte[] { 0, 0, 1, 0, 2, 0 }, buffer);
-			Assert.Equal(6, r.Seek(-2, SeekOrigin.End));
-			Assert.Equal(2, r.Read(buffer, 0, 2));
+			Assert.Equal(6, reader.Seek(-2, SeekOrigin.End));
+			Assert.Equal(2, reader.Read(buffer, 0, 2));
 			Assert.Equal(4, buffer[0]);
-			r.Close();
+			reader.Close();
 		}
 
 		[Fact]
-		public void ConvertFileToMonoKeepsTheLoudPart()
+		public void TrimFileKeepsTheLoudPart()
 		{
-			// 1 s quiet lead-in, 1 s loud, 1 s quiet tail at 44.1 kHz, made raw by DN as the program does.
-			DN.ConvertWavFile(Wav(44100, 1, 16, Samples(3 * 44100, i => i / 44100 == 1 ? (i % 2 == 0 ? 8000 : -8000) : 50)), "rec.raw");
-			int kept = UN.convertFileToMono("rec.raw", 0);
+			// 1 s quiet lead-in, 1 s loud, 1 s quiet tail at 44.1 kHz, made raw by WaveConverter as the program does.
+			WaveConverter.ConvertWavFile(Wav(44100, 1, 16, Samples(3 * 44100, i => i / 44100 == 1 ? (i % 2 == 0 ? 8000 : -8000) : 50)), "rec.raw");
+			int kept = SampleTrimmer.trimFile("rec.raw", 0);
 			byte[] raw = File.ReadAllBytes("rec.raw");
 			Assert.InRange(kept, 44100 - 441, 44100 + 441);
 			Assert.Equal(2 * kept, raw.Length);
@@ -104,10 +105,10 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ConvertFileToMonoEmptiesARecordingThatNeverPassesTheThreshold()
+		public void TrimFileEmptiesARecordingThatNeverPassesTheThreshold()
 		{
 			File.WriteAllBytes(Path.Combine(TestEnv.NewFolder(), "quiet.raw"), new byte[2 * 44100]);
-			Assert.Equal(0, UN.convertFileToMono("quiet.raw", 100));
+			Assert.Equal(0, SampleTrimmer.trimFile("quiet.raw", 100));
 			Assert.Equal(0, new FileInfo("quiet.raw").Length);
 		}
 
@@ -116,7 +117,7 @@ namespace Tests
 		[InlineData(48000)]
 		public void ResampleScalesTheCountByTheRatio(int rate)
 		{
-			CN cn = new CN();
+			Resampler cn = new Resampler();
 			cn.setup(rate, 44100);
 			short[] dest = new short[8000];
 			// 2000 * 44100 / rate samples, less up to two input samples' worth held back for the next buffer.

@@ -15,7 +15,7 @@ namespace SpeechLib
 			this.waveFile = waveFile;
 		}
 
-		public int Speak(string Text, SpeechVoiceSpeakFlags Flags = SpeechVoiceSpeakFlags.MX)
+		public int Speak(string Text, SpeechVoiceSpeakFlags Flags = SpeechVoiceSpeakFlags.SVSFDefault)
 		{
 			ProcessStartInfo info = new ProcessStartInfo("espeak-ng", "--stdin -w \"" + waveFile + "\"");
 			info.UseShellExecute = false;

@@ -1,5 +1,5 @@
 /* Stand-in for the multimedia file (mmio) functions of Windows' winmm.dll, which Linux lacks: only
-   those the WAV reader GN calls. It really reads RIFF files, through stdio: mmioOpen opens read-only
+   those the WAV reader (WaveReader) calls. It really reads RIFF files, through stdio: mmioOpen opens read-only
    (no MMIOINFO, no I/O procedures), mmioDescend finds a RIFF form (MMIO_FINDRIFF) or a chunk by id
    (MMIO_FINDCHUNK) from the current position, mmioAscend leaves a chunk. Strings arrive as UTF-8
    under Mono; LONG, UINT and MMRESULT are 32-bit; FOURCCs are little-endian (first char low). */

@@ -9,7 +9,7 @@ namespace A
     {
         private int initialQuality;
         private int initialSensitivity;
-        private UX engine;
+        private MorphEngine engine;
         private Label titleLabel;
         private GroupBox groupBox;
         private Label qualityLabel;
@@ -65,7 +65,7 @@ namespace A
             this.optionCheckBox.Checked = AppPrefs.Instance.EchoCancel;
         }
 
-        public UX Engine
+        public MorphEngine Engine
         {
             set
             {

@@ -35,7 +35,7 @@ namespace A
 
 		private bool initDone = false;
 
-		private UX engine = null;
+		private MorphEngine engine = null;
 
 		private string keyResult;
 
@@ -63,18 +63,18 @@ namespace A
 		}
 
 		// -----------------------------------------------------------------
-		public UX Engine
+		public MorphEngine Engine
 		{
 			set 
 			{
 				engine = value;
-				engine.NX();
+				engine.ClearHotKeys();
 
                 // registering available hotkeys
                 int i = FIRST_PRESET;
 				for (int j= 0;j < NUM_PRESETS; j++, i++)
                 {
-                    engine.MX(this, i, string.Format(StringTable.Get(28758), j + 1), hotKeyCallback);
+                    engine.RegisterHotKey(this, i, string.Format(StringTable.Get(28758), j + 1), hotKeyCallback);
 				}
 
 				// Only ids 202 to 207 are registered, labelled 3 to 8. The id is FIRST_AV + j and
@@ -83,7 +83,7 @@ namespace A
 				i = FIRST_AV + 2;
 				for (int j= 2;j < NUM_AV; j++)
                 {
-                    engine.MX(this, i, string.Format(StringTable.Get(28771), j + 1), hotKeyCallback);
+                    engine.RegisterHotKey(this, i, string.Format(StringTable.Get(28771), j + 1), hotKeyCallback);
                     i++;
                 }
 				this.selectedKeyTextbox.Focus();
@@ -261,7 +261,7 @@ namespace A
 		// -------------------------------------------------
 		private void clearHotKeys()
 		{
-			engine.NX();
+			engine.ClearHotKeys();
 		}
 
 		// -------------------------------------------------

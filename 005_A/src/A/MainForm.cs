@@ -20,7 +20,7 @@ namespace A
 		private PresetListView presetList;
 		private VerticalScrollBar listScrollBar;
 		private ArrayList textElements = new ArrayList();
-		private UX engine = new UX();
+		private MorphEngine engine = new MorphEngine();
 		private TabControl views;
 		private TrackBar[] eqBands = new TrackBar[10];
 		private ComboBox eqPresetList;
@@ -55,7 +55,7 @@ namespace A
 			this.listScrollBar.Scroll += new ScrollActionHandler(this.listScrollBar_Scroll);
 		}
 
-		public UX Engine
+		public MorphEngine Engine
 		{
 			get { return engine; }
 		}
@@ -104,8 +104,8 @@ namespace A
 			this.Opacity = prefs.MaxOpacity;
 			LoadSkin();
 			engine.Open(this);
-			HT.Instance.Engine = engine;
-			HT.Instance.TargetControl = this;
+			WaveCache.Instance.Engine = engine;
+			WaveCache.Instance.TargetControl = this;
 			FillPresetList();
 			SelectPreset(PresetManager.Instance.GetPreset(prefs.LastPreset));
 			// The personal-voice guide shows beside the main window while the stored setting asks for it.
@@ -407,7 +407,7 @@ namespace A
 			{
 				string keys = ((PresetItem)presets[i]).HotKey;
 				if (keys.Length > 0)
-					engine.MX(this, i, keys, hotKeyPressed);
+					engine.RegisterHotKey(this, i, keys, hotKeyPressed);
 			}
 		}
 
@@ -496,7 +496,7 @@ namespace A
 			soundList = new ListBox();
 			soundList.Dock = DockStyle.Fill;
 			foreach (string entry in new ZipLibrary("Runtime").GetFileNames("*.wav"))
-				soundList.Items.Add(new FH(Guid.NewGuid(), Path.GetFileNameWithoutExtension(entry), "Runtime", entry));
+				soundList.Items.Add(new SoundItem(Guid.NewGuid(), Path.GetFileNameWithoutExtension(entry), "Runtime", entry));
 			soundList.SelectedIndexChanged += new EventHandler(this.soundList_SelectedIndexChanged);
 			AddView(ViewModeType.SOUNDFX).Controls.Add(soundList);
 
@@ -588,7 +588,7 @@ namespace A
 
 		private void soundList_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			HT.Instance.Queue(engine, soundList.SelectedItem as FH);
+			WaveCache.Instance.Queue(engine, soundList.SelectedItem as SoundItem);
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace A
 	/// The morph engine as the program uses it: a thin layer over MorphSupport that starts the
 	/// engine from the stored preferences and passes voice values, sounds and hot keys on to it.
 	/// </summary>
-	public class UX
+	public class MorphEngine
 	{
 		// Callbacks handed to native code must stay referenced while it may call them.
 		private DoneCallback effectDone;
@@ -20,7 +20,7 @@ namespace A
 		/// Playback devices, as NamedId items. drivers lists the playback drivers instead, with
 		/// flag handed on to the engine.
 		/// </summary>
-		public static ArrayList MX(bool drivers, bool flag)
+		public static ArrayList GetPlaybackDevices(bool drivers, bool flag)
 		{
 			IntPtr list;
 			int count;
@@ -35,7 +35,7 @@ namespace A
 		/// Capture devices (or capture drivers), followed by the WDM capture drivers when wdm is
 		/// set.
 		/// </summary>
-		public static ArrayList MX(bool drivers, bool flag, bool wdm)
+		public static ArrayList GetCaptureDevices(bool drivers, bool flag, bool wdm)
 		{
 			IntPtr list;
 			int count;
@@ -151,7 +151,7 @@ namespace A
 		/// <summary>
 		/// Plays header-less samples on a playback device.
 		/// </summary>
-		public void MX(Control owner, Guid device, byte[] samples, double volume)
+		public void PlayBuffer(Control owner, Guid device, byte[] samples, double volume)
 		{
 			MorphSupport.PlayBufferAsync(owner.Handle, device, samples, samples.Length, volume);
 		}
@@ -159,7 +159,7 @@ namespace A
 		/// <summary>
 		/// Plays samples as a sound effect; done is called when it ends.
 		/// </summary>
-		public void MX(byte[] samples, bool loop, double volume, DoneCallback done)
+		public void PlaySoundEffect(byte[] samples, bool loop, double volume, DoneCallback done)
 		{
 			effectDone = done;
 			MorphSupport.FXAdjustVolume(volume);
@@ -169,7 +169,7 @@ namespace A
 		/// <summary>
 		/// Stops every sound started by the buffer playback.
 		/// </summary>
-		public void PX()
+		public void StopPlayback()
 		{
 			MorphSupport.StopAllAsync();
 		}
@@ -177,7 +177,7 @@ namespace A
 		/// <summary>
 		/// Clears every registered hot key.
 		/// </summary>
-		public void NX()
+		public void ClearHotKeys()
 		{
 			MorphSupport.ClearWatchKeys();
 		}
@@ -186,7 +186,7 @@ namespace A
 		/// Registers a hot key. keys is a key sequence as HotKeyDialog builds it: one key (a letter, a
 		/// digit, a function key or another key name) plus SHIFT and CNTRL.
 		/// </summary>
-		public void MX(Control owner, int id, string keys, KeyCallback callback)
+		public void RegisterHotKey(Control owner, int id, string keys, KeyCallback callback)
 		{
 			KeyData key = new KeyData();
 			foreach (string part in keys.Split(' '))
@@ -229,7 +229,7 @@ namespace A
 		}
 
 		/// <summary>
-		/// Plays a sound file on a playback device; PX() stops it.
+		/// Plays a sound file on a playback device; StopPlayback() stops it.
 		/// </summary>
 		public void PlayFile(Control owner, Guid device, string file, double volume)
 		{
@@ -272,20 +272,21 @@ namespace A
 
 		/// <summary>
 		/// A recording's samples as the learning calls take them: made 44.1 kHz mono by the WAV
-		/// tools (DN) and trimmed to the loud part (UN). DN reads through GN, which finds the RIFF
-		/// chunks by string-table ids; while those are placeholders it refuses every standard WAV,
-		/// and then the samples of the file's data chunk are taken as they are (HT.StripWaveHeader).
-		/// A trim that keeps nothing leaves them untrimmed.
+		/// tools (WaveConverter) and trimmed to the loud part (SampleTrimmer). WaveConverter reads
+		/// through WaveReader, which finds the RIFF chunks by string-table ids; while those are
+		/// placeholders it refuses every standard WAV, and then the samples of the file's data
+		/// chunk are taken as they are (WaveCache.StripWaveHeader). A trim that keeps nothing
+		/// leaves them untrimmed.
 		/// </summary>
 		public static byte[] ReadSamples(string wavFile)
 		{
 			string raw = System.IO.Path.GetTempFileName();
-			if (DN.verify(wavFile))
-				DN.ConvertWavFile(wavFile, raw);
+			if (WaveConverter.verify(wavFile))
+				WaveConverter.ConvertWavFile(wavFile, raw);
 			else
-				System.IO.File.WriteAllBytes(raw, HT.StripWaveHeader(System.IO.File.ReadAllBytes(wavFile)));
+				System.IO.File.WriteAllBytes(raw, WaveCache.StripWaveHeader(System.IO.File.ReadAllBytes(wavFile)));
 			byte[] samples = System.IO.File.ReadAllBytes(raw);
-			if (UN.convertFileToMono(raw, 0) > 0)
+			if (SampleTrimmer.trimFile(raw, 0) > 0)
 				samples = System.IO.File.ReadAllBytes(raw);
 			System.IO.File.Delete(raw);
 			return samples;

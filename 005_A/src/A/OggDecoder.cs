@@ -7,9 +7,9 @@ namespace A
 	/// <summary>
 	/// Compressed samples: an Ogg Vorbis stream is decoded to 16-bit PCM samples.
 	/// </summary>
-	public class XR
+	public class OggDecoder
 	{
-		public static bool MX(MemoryStream stream)
+		public static bool IsOgg(MemoryStream stream)
 		{
 			long position = stream.Position;
 			byte[] head = new byte[4];
@@ -19,7 +19,7 @@ namespace A
 			return count == 4 && head[0] == 'O' && head[1] == 'g' && head[2] == 'g' && head[3] == 'S';
 		}
 
-		public static Stream MX(Stream stream)
+		public static Stream Decode(Stream stream)
 		{
 			MemoryStream samples = new MemoryStream();
 			using (VorbisReader reader = new VorbisReader(stream, false))

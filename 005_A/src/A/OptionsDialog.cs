@@ -19,7 +19,7 @@ namespace A
 		private bool skinChanged;
 		private bool runAtStart;
 
-		public OptionsDialog(UX engine)
+		public OptionsDialog(MorphEngine engine)
 		{
 			InitializeComponent();
 			runAtStart = AppPrefs.Instance.LoadOnStartup;

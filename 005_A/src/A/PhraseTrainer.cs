@@ -15,12 +15,12 @@ namespace A
 	{
 		private LearningProfile profile;
 		private ArrayList phrases;
-		private UX engine;
+		private MorphEngine engine;
 		private volatile bool stop;
 
 		public event TrainingProgressHandler Progress;
 
-		public PhraseTrainer(LearningProfile profile, ArrayList phrases, UX engine)
+		public PhraseTrainer(LearningProfile profile, ArrayList phrases, MorphEngine engine)
 		{
 			this.profile = profile;
 			this.phrases = phrases;
@@ -29,7 +29,7 @@ namespace A
 
 		public void Run()
 		{
-			byte[] recording = profile.FilePath == null ? null : UX.ReadSamples(profile.FilePath);
+			byte[] recording = profile.FilePath == null ? null : MorphEngine.ReadSamples(profile.FilePath);
 			for (int i = 0; i < phrases.Count && !stop; i++)
 			{
 				PresetItem phrase = (PresetItem)phrases[i];
@@ -38,7 +38,7 @@ namespace A
 				Report(phrase, i + 1, 50);
 				MemoryStream sample = new DataArchive(phrase.PresetFile).GetStream(phrase.SampleFile);
 				LearningItem item = new LearningItem(phrase);
-				item.Voice = engine.Learn(source, sample == null ? null : HT.StripWaveHeader(sample.ToArray()));
+				item.Voice = engine.Learn(source, sample == null ? null : WaveCache.StripWaveHeader(sample.ToArray()));
 				profile.LearnedItems.Add(item);
 				Report(phrase, i + 1, 100);
 			}
@@ -57,7 +57,7 @@ namespace A
 			string file = Path.GetTempFileName();
 			ISpeechVoice voice = new SpFileVoice(file);
 			voice.Speak(text);
-			byte[] samples = UX.ReadSamples(file);
+			byte[] samples = MorphEngine.ReadSamples(file);
 			File.Delete(file);
 			return samples;
 		}

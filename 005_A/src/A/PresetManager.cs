@@ -512,13 +512,13 @@ namespace A
 		public void PlaySample(PresetItem target, double v)
 		{
 			ZipLibrary zip = new ZipLibrary(target.PresetFile);
-			HT.Instance.Play(target.PresetID, target.SampleFile, zip.Archive, v);
+			WaveCache.Instance.Play(target.PresetID, target.SampleFile, zip.Archive, v);
 		}
 
 		public void TrainPreset(Guid id, string name, PresetItem sTarget)
 		{
 			ZipLibrary zip = new ZipLibrary(sTarget.PresetFile);
-			HT.Instance.PlayCombined(sTarget.PresetID, sTarget.SampleFile, zip.Archive, id, name);
+			WaveCache.Instance.PlayCombined(sTarget.PresetID, sTarget.SampleFile, zip.Archive, id, name);
 		}
 
 		public bool Modified

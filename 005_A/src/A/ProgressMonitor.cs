@@ -17,7 +17,7 @@ namespace A
 		PhraseTrainer blGenerator;
 		LearningProfile morphTarget;
 		ArrayList learnStream;
-        UX target;
+        MorphEngine target;
 
 		Thread blGeneratorThread;
 
@@ -68,7 +68,7 @@ namespace A
 			}
 		}
 
-        public UX Target
+        public MorphEngine Target
         {
             set { this.target = value; }
             get { return this.target; }

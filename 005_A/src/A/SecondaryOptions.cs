@@ -11,7 +11,7 @@ namespace A
 	/// </summary>
 	public class SecondaryOptions : UserControl, IOptionsPage
 	{
-        UX target;
+        MorphEngine target;
 		private GroupBox groupBox;
 		private System.Windows.Forms.Label lblMorphIn;
 		private System.Windows.Forms.Label lblMorphOut;
@@ -26,18 +26,18 @@ namespace A
 			InitializeComponent();
 		}
 
-        public UX Target
+        public MorphEngine Target
         {
             set
             {
                 this.target = value;
 
-                foreach (NamedId inputDevice in UX.MX(false, false, false))
+                foreach (NamedId inputDevice in MorphEngine.GetCaptureDevices(false, false, false))
                 {
                     this.cmbMorphIn.Items.Add(inputDevice);
                 }
 
-                foreach (NamedId outputDevice in UX.MX(false, false))
+                foreach (NamedId outputDevice in MorphEngine.GetPlaybackDevices(false, false))
                 {
                     this.cmbMorphOut.Items.Add(outputDevice);
                 }

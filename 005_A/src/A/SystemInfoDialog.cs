@@ -115,7 +115,7 @@ namespace A {
             this.infoTextBox.AppendText(StringTable.Get(1850) + this.newLine);
             Guid currentId = AppPrefs.Instance.RecordDevice;
             // The entry whose Id equals the current id gets StringTable.Get(1875) appended.
-            foreach (NamedId item in UX.MX(false,
+            foreach (NamedId item in MorphEngine.GetCaptureDevices(false,
                 false, true)) {
                 this.infoTextBox.AppendText(item.Name);
                 if (item.Id == currentId) {
@@ -127,8 +127,8 @@ namespace A {
             this.infoTextBox.AppendText(StringTable.Get(1902) +
                 this.newLine);
             currentId = AppPrefs.Instance.PlaybackDevice;
-            foreach (NamedId item in UX.
-                MX(false, false)) {
+            foreach (NamedId item in MorphEngine.
+                GetPlaybackDevices(false, false)) {
                 this.infoTextBox.AppendText(item.Name);
                 if (item.Id == currentId) {
                     this.infoTextBox.AppendText(

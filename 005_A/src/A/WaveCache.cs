@@ -8,27 +8,27 @@ namespace A {
     /// This class is a wave cache that keeps loaded sounds
     /// and plays them through the rendering engine.
     /// </summary>
-    public class HT {
+    public class WaveCache {
         // The control the sounds are played for
         private Control control;
-        private UX engine;
+        private MorphEngine engine;
         // maps ids to cached sounds
         private Hashtable cache = new Hashtable();
         // The one and only wave cache
-        private static HT instance;
+        private static WaveCache instance;
         /// <summary>
         /// Only the static constructor creates an instance. Engine must be set before Play,
         /// PlayCombined or Stop, or the engine call throws NullReferenceException.
         /// </summary>
-        private HT() {
+        private WaveCache() {
         }
-        static HT() {
-            instance = new HT();
+        static WaveCache() {
+            instance = new WaveCache();
         }
         /// <summary>
         /// Gets singleton instance
         /// </summary>
-        public static HT Instance {
+        public static WaveCache Instance {
             get {
                 return instance;
             }
@@ -44,7 +44,7 @@ namespace A {
         /// <summary>
         /// sets the rendering engine to use
         /// </summary>
-        public UX Engine {
+        public MorphEngine Engine {
             set {
                 engine = value;
             }
@@ -78,8 +78,8 @@ namespace A {
                     // error is raised.
                     MemoryStream stream = package.GetStream(fileName);
                     if (stream != null) {
-                        if (XR.MX(stream) == true) {
-                            str = XR.MX((Stream)stream);
+                        if (OggDecoder.IsOgg(stream) == true) {
+                            str = OggDecoder.Decode(stream);
                         } else {
                             str = stream;
                         }
@@ -91,13 +91,13 @@ namespace A {
                     FileStream fileStream = new FileStream(fileName, FileMode.
                         Open, FileAccess.Read);
                     byte[] bytes = new byte[fileStream.Length];
-                    int numRead = fileStream.Read(bytes, 0,
+                    fileStream.Read(bytes, 0,
                         (int)fileStream.Length);
                     fileStream.Close();
                     MemoryStream mstr = new MemoryStream(bytes);
-                    if (XR.MX(mstr) == true) {
+                    if (OggDecoder.IsOgg(mstr) == true) {
                         mstr.Seek(0, System.IO.SeekOrigin.Begin);
-                        str = XR.MX((Stream)mstr);
+                        str = OggDecoder.Decode(mstr);
                     } else {
                         str = mstr;
                     }
@@ -105,10 +105,10 @@ namespace A {
                 }
                 if (str != null) {
                     byte[] dataBytes = new byte[str.Length];
-                    int numRead = str.Read(dataBytes, 0, (int)str.Length);
+                    str.Read(dataBytes, 0, (int)str.Length);
                     // The entry holds the header-stripped samples but the length of the whole
                     // stream, header included.
-                    DH entry = new DH(fileName, HT.StripWaveHeader(
+                    WaveCacheEntry entry = new WaveCacheEntry(fileName, WaveCache.StripWaveHeader(
                         dataBytes), (int)str.Length);
                     str.Close();
                     // Add throws on a duplicate key; the IsCached check above prevents that.
@@ -118,23 +118,23 @@ namespace A {
                         // Past ten entries, the entry with the smallest Length is evicted, and that
                         // can be the one just added. Ties go to whichever the Hashtable enumerates
                         // first, which has no defined order.
-                        DH oldestEntry = null;
-                        object oldestKey = null;
+                        WaveCacheEntry smallestEntry = null;
+                        object smallestKey = null;
                         IDictionaryEnumerator e =
                             this.cache.GetEnumerator();
                         while (e.MoveNext()) {
-                            DH value = e.Value as DH;
-                            if (oldestEntry == null) {
-                                oldestEntry = value;
-                                oldestKey = e.Key;
+                            WaveCacheEntry value = e.Value as WaveCacheEntry;
+                            if (smallestEntry == null) {
+                                smallestEntry = value;
+                                smallestKey = e.Key;
                             } else if (value.Length <
-                                oldestEntry.Length) {
-                                oldestEntry = value;
-                                oldestKey = e.Key;
+                                smallestEntry.Length) {
+                                smallestEntry = value;
+                                smallestKey = e.Key;
                             }
                         }
-                        if (oldestKey != null) {
-                            this.cache.Remove(oldestKey);
+                        if (smallestKey != null) {
+                            this.cache.Remove(smallestKey);
                         }
                         str.Close();
                     }
@@ -162,9 +162,9 @@ namespace A {
             // raised.
             this.Load(id, fileName, package);
             if (this.IsCached(id) == true) {
-                DH entry =
-                    this.cache[id] as DH;
-                this.engine.MX(this.control, AppPrefs.Instance.PlaybackDevice, entry.Data,
+                WaveCacheEntry entry =
+                    this.cache[id] as WaveCacheEntry;
+                this.engine.PlayBuffer(this.control, AppPrefs.Instance.PlaybackDevice, entry.Data,
                     volume);
             }
         }
@@ -184,10 +184,10 @@ namespace A {
             this.Load(prefixId, prefixFileName, null /* load from file */);
             // Loading one can evict the other, so both are checked.
             if (this.IsCached(id) == true && this.IsCached(prefixId) == true) {
-                DH prefixEntry;
-                DH mainEntry;
-                prefixEntry = this.cache[prefixId] as DH;
-                mainEntry = this.cache[id] as DH;
+                WaveCacheEntry prefixEntry;
+                WaveCacheEntry mainEntry;
+                prefixEntry = this.cache[prefixId] as WaveCacheEntry;
+                mainEntry = this.cache[id] as WaveCacheEntry;
                 // Prefix bytes come first: a 1,000-byte prefix and a 4,000-byte main sound give
                 // 5,000 bytes, with the main part at offset 1,000. The joined buffer is built per
                 // call and not cached, and the volume is fixed at 1.0.
@@ -195,7 +195,7 @@ namespace A {
                     mainEntry.Data.Length];
                 prefixEntry.Data.CopyTo(newBytes, 0);
                 mainEntry.Data.CopyTo(newBytes, prefixEntry.Data.Length);
-                this.engine.MX(this.control, AppPrefs.Instance.PlaybackDevice, newBytes, 1.0);
+                this.engine.PlayBuffer(this.control, AppPrefs.Instance.PlaybackDevice, newBytes, 1.0);
             }
         }
         /// <summary>
@@ -203,22 +203,22 @@ namespace A {
         /// </summary>
         /// <param name="channel"></param>
         /// <param name="soundItem"></param>
-        public void Queue(UX channel, FH soundItem) {
+        public void Queue(MorphEngine channel, SoundItem soundItem) {
             // A null item is ignored.
             if (soundItem != null) {
                 // load the effects preview if needed
-                if (!this.IsCached(soundItem.MX)) {
+                if (!this.IsCached(soundItem.Id)) {
                     DataArchive soundEntry =
-                        new DataArchive(soundItem.TX);
-                    this.Load(soundItem.MX,
-                        soundItem.LX, soundEntry);
+                        new DataArchive(soundItem.Archive);
+                    this.Load(soundItem.Id,
+                        soundItem.Entry, soundEntry);
                 }
 
                 // Checked again because Load can leave the id uncached.
-                if (this.IsCached(soundItem.MX) == true) {
-                    DH chunk =
-                        this.cache[soundItem.MX] as DH;
-                    channel.MX(chunk.Data,
+                if (this.IsCached(soundItem.Id) == true) {
+                    WaveCacheEntry chunk =
+                        this.cache[soundItem.Id] as WaveCacheEntry;
+                    channel.PlaySoundEffect(chunk.Data,
                         false, 1.0, null);
                 }
             }
@@ -227,7 +227,7 @@ namespace A {
         /// stop sounds
         /// </summary>
         public void Stop() {
-            this.engine.PX();
+            this.engine.StopPlayback();
         }
         /// <summary>
         /// remove RIFF wave header from sound if present
@@ -240,10 +240,10 @@ namespace A {
             // check for RIFF header
             if ((data[0] == 'R' && data[1] == 'I' &&
                 data[2] == 'F' && data[3] == 'F')) {
-                int covptr = 0;
-                ArrayList cov =
+                int index = 0;
+                ArrayList byteList =
                     new ArrayList();
-                cov.AddRange(data);
+                byteList.AddRange(data);
                 // We hunt for the "data" chunk header
                 // then use that to tell us the data is valid,
                 // and where it begins
@@ -252,32 +252,32 @@ namespace A {
                 // exists, the index runs past the end and ArrayList throws
                 // ArgumentOutOfRangeException.
                 while (!datafound) {
-                    if ((byte)cov[covptr] == 'd') {
-                        byte dChunk = (byte)cov[covptr + 1];
-                        byte aChunk = (byte)cov[covptr + 2];
-                        byte tChunk = (byte)cov[covptr + 3];
+                    if ((byte)byteList[index] == 'd') {
+                        byte dChunk = (byte)byteList[index + 1];
+                        byte aChunk = (byte)byteList[index + 2];
+                        byte tChunk = (byte)byteList[index + 3];
                         if ((dChunk == 'a' && aChunk == 't' && tChunk ==
                             'a')) {
                             datafound = true;
                             break;
                         }
                     }
-                    covptr++;
+                    index++;
                 }
                 // Skips the four tag bytes to reach the chunk length.
-                covptr = covptr + 4;
+                index = index + 4;
                 // The length is little-endian: bytes 10 27 00 00 (hex) give 0x2710 = 10,000. A
                 // declared length past the end of the data makes GetRange throw.
-                byte byte01 = (byte)cov[covptr++];
-                byte byte10 = (byte)cov[covptr++];
-                byte byte20 = (byte)cov[covptr++];
-                byte byte30 = (byte)cov[covptr++];
+                byte byte01 = (byte)byteList[index++];
+                byte byte10 = (byte)byteList[index++];
+                byte byte20 = (byte)byteList[index++];
+                byte byte30 = (byte)byteList[index++];
                 // Convert the 4 bytes into a length
                 uint chunklength = ((uint)byte30 << 24) + ((uint)byte20 << 16) +
                     ((uint)byte10 << 8) + byte01;
                 // Copy the sound data out and return it
                 byteArray =
-                (byte[])cov.GetRange(covptr, (int)chunklength).ToArray(typeof(byte));
+                (byte[])byteList.GetRange(index, (int)chunklength).ToArray(typeof(byte));
             } else {
                 byteArray = data;
             }

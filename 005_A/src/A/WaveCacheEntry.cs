@@ -4,13 +4,13 @@ namespace A
 	/// One sound in the wave cache: its file name, its samples without the wave header, and the
 	/// length of the whole stream it was read from.
 	/// </summary>
-	public class DH
+	public class WaveCacheEntry
 	{
 		private string fileName;
 		private byte[] data;
 		private int length;
 
-		public DH(string fileName, byte[] data, int length)
+		public WaveCacheEntry(string fileName, byte[] data, int length)
 		{
 			this.fileName = fileName;
 			this.data = data;
@@ -34,16 +34,16 @@ namespace A
 	}
 
 	/// <summary>
-	/// A sound effect: its cache id, its name, and the archive (TX) and entry (LX) that hold it.
+	/// A sound effect: its cache id, its name, and the archive and entry that hold it.
 	/// </summary>
-	public class FH
+	public class SoundItem
 	{
 		private System.Guid id;
 		private string name;
 		private string entry;
 		private string archive;
 
-		public FH(System.Guid id, string name, string archive, string entry)
+		public SoundItem(System.Guid id, string name, string archive, string entry)
 		{
 			this.id = id;
 			this.name = name;
@@ -51,7 +51,7 @@ namespace A
 			this.entry = entry;
 		}
 
-		public System.Guid MX
+		public System.Guid Id
 		{
 			get { return id; }
 		}
@@ -61,12 +61,12 @@ namespace A
 			get { return name; }
 		}
 
-		public string LX
+		public string Entry
 		{
 			get { return entry; }
 		}
 
-		public string TX
+		public string Archive
 		{
 			get { return archive; }
 		}

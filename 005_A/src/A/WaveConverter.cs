@@ -8,9 +8,9 @@ namespace A
      * A simple resampler: a box filter for decimating by whole ratios,
      * followed by linear interpolation for the fractional ratio.
      */
-    public class CN
+    public class Resampler
     {
-        private IN r;		// the resampling context
+        private ResamplerState state;		// the resampling context
 
         /// <summary>
         /// Positions and weights use 16.16 fixed point: the high 16 bits count whole samples and
@@ -21,9 +21,9 @@ namespace A
         // The format of the resampler is sfix<16>, so a value of 0x10000 = 1
         private const int UNITY = 0x10000;
 
-        public CN()
+        public Resampler()
         {
-            r = new IN();
+            state = new ResamplerState();
         }
 
         // Set up variables for resampling ratio SrcF -> DstF
@@ -32,32 +32,32 @@ namespace A
         {
             double ratio, intpart;
             // Calculate the resampling ratio
-            double fraction = (double)DstF / (double)SrcF;
+            double fraction = (double)DstF / SrcF;
 
             // ratio is input samples per output sample: 22050 to 44100 gives 0.5, and 48000 to
             // 44100 gives about 1.0884.
-            ratio = (double)1.0 / fraction;
+            ratio = 1.0 / fraction;
 
             // Keep the integer part for decimating by whole ratios
             intpart = Math.Floor(ratio);
-            r.ratioint = (int)intpart;
-            if (0 == r.ratioint)
+            state.ratioint = (int)intpart;
+            if (0 == state.ratioint)
             {
                 // When upsampling, floor gives 0, which would divide by zero in incr, so it is
                 // raised to 1 and interpolation does all the work.
-                r.ratioint = 1;
+                state.ratioint = 1;
             }
             // Now we're left with the fractional part
-            r.ratio = (uint)((ratio / r.ratioint) * UNITY);
+            state.ratio = (uint)((ratio / state.ratioint) * UNITY);
 
             // Initialise variables for resampling
-            r.DDAcc = UNITY;		// start the interpolation DDA at the first sample
-            r.x1 = 0;			// no previous sample yet
-            r.intCount = r.ratioint;	// used for decimating by large ratios
-            r.intState = 0;		// box filter accumulator
+            state.DDAcc = UNITY;		// start the interpolation DDA at the first sample
+            state.x1 = 0;			// no previous sample yet
+            state.intCount = state.ratioint;	// used for decimating by large ratios
+            state.intState = 0;		// box filter accumulator
             // Averaging scale: ratioint 3 gives 21845, so a three-sample sum times 21845 shifted
             // right 16 is about their mean.
-            r.incr = (int)(UNITY / r.ratioint);	// box filter scale
+            state.incr = UNITY / state.ratioint;	// box filter scale
             // Note that decimation comes into effect when ratio > 1 and interpolation when < 1
         }
 
@@ -65,8 +65,8 @@ namespace A
         private int interpolate(short[] dest, short[] src, int nsamps)
         {
             // The output count is about nsamps * 65536 / r.ratio, and dest must hold that many.
-            uint Accum = r.DDAcc;
-            int xl = r.x1;
+            uint Accum = state.DDAcc;
+            int xl = state.x1;
             int xh;
             int dest0 = 0;
 
@@ -82,7 +82,7 @@ namespace A
                 dest[dest0++] = (short)((int)(xl * (long)(UNITY - Accum) + xh * (long)Accum) >> FRACTION_BITS);	// limiting has to be done elsewhere!
                 // Each output advances r.ratio / 65536 input samples, so 32768 gives two outputs
                 // per input.
-                Accum += r.ratio;	// increment accumulator
+                Accum += state.ratio;	// increment accumulator
                 while (Accum >= UNITY)
                 {
                     Accum -= UNITY;
@@ -95,8 +95,8 @@ namespace A
                 }
             }
             // Remember to save the state for the next buffer iteration
-            r.x1 = xh;
-            r.DDAcc = Accum;
+            state.x1 = xh;
+            state.DDAcc = Accum;
             return dest0;
         }
 
@@ -108,8 +108,8 @@ namespace A
 
             // A group of ratioint samples can straddle buffers, so the partial sum and the
             // remaining count carry over to the next call.
-            int count = r.intCount;
-            int sum = r.intState;
+            int count = state.intCount;
+            int sum = state.intState;
 
             while (x < nsamps)
             {
@@ -118,8 +118,8 @@ namespace A
                 {
                     // The product stays in int range: ratioint * 32767 * (65536 / ratioint) is at
                     // most 32767 * 65536.
-                    dest[destCntr++] = (short)(sum * r.incr >> FRACTION_BITS);
-                    count = r.ratioint;
+                    dest[destCntr++] = (short)(sum * state.incr >> FRACTION_BITS);
+                    count = state.ratioint;
                     sum = 0;
                 }
                 if (x >= nsamps)
@@ -128,14 +128,14 @@ namespace A
                 }
             }
             // Remember to save the state for the next buffer iteration
-            r.intState = sum;
-            r.intCount = count;
+            state.intState = sum;
+            state.intCount = count;
             return destCntr;
         }
 
         /// <summary>
-        /// State carries across calls, so one stream must be fed in order through one CN, and setup
-        /// must run again before a new stream.
+        /// State carries across calls, so one stream must be fed in order through one Resampler,
+        /// and setup must run again before a new stream.
         /// </summary>
         public int Resample(short[] dest, short[] src, int nsamps)
         {
@@ -143,7 +143,7 @@ namespace A
             short[] tmp = new short[nsamps];
 
             short[] swapHolder;
-            if (r.ratioint > 1)
+            if (state.ratioint > 1)
             {
                 swapHolder = tmp;
                 nsamps = this.decimate(swapHolder, src, nsamps);
@@ -153,7 +153,7 @@ namespace A
                 swapHolder = src;
             }
 
-            if (r.ratio != UNITY)
+            if (state.ratio != UNITY)
             {
                 nsamps = this.interpolate(dest, swapHolder, nsamps);
             }
@@ -169,9 +169,9 @@ namespace A
     }
 
 
-    public class UN
+    public class SampleTrimmer
     {
-        public UN()
+        public SampleTrimmer()
         {
         }
 
@@ -192,7 +192,7 @@ namespace A
             try
             {
                 // we're assuming all values are > 0 so this makes us safe
-                minTail = (int)Math.Max(peakFind(samp) / 2, minTail);
+                minTail = Math.Max(peakFind(samp) / 2, minTail);
 
                 // 22050 samples is half a second at 44.1 kHz. An array of 22050 samples or fewer
                 // never yields an average, so the result is empty.
@@ -334,14 +334,14 @@ namespace A
          * Trims the raw 16bit samples stored in the file in place and
          * returns the number of samples kept.
          */
-        static public int convertFileToMono(string fileName, int minTail)
+        static public int trimFile(string fileName, int minTail)
         {
             // The whole file is read as raw 16-bit samples in machine byte order, so any header
             // bytes are treated as samples too.
             FileStream info = File.OpenRead(fileName);
 
             byte[] rawSamp = new byte[(int)info.Length];
-            int ret = info.Read(rawSamp, 0, (int)info.Length);
+            info.Read(rawSamp, 0, (int)info.Length);
 
             short[] monoSamp = peakScan(makeShorts(rawSamp), minTail);
             rawSamp = makeBytes(monoSamp);
@@ -397,7 +397,7 @@ namespace A
     /**
      * State of the resampler
      **/
-    public class IN
+    public class ResamplerState
     {
         public uint ratio;		// Fractional increment operator
         public uint DDAcc;             // Internal fast DDA
@@ -407,7 +407,7 @@ namespace A
         public int intState;              // accumulator state
         public int incr;
 
-        public IN()
+        public ResamplerState()
         {
         }
     }
@@ -415,9 +415,9 @@ namespace A
     /**
      * Converts 16bit PCM wave files to 44.1k mono
      */
-    public class DN
+    public class WaveConverter
     {
-        public DN()
+        public WaveConverter()
         {
         }
 
@@ -426,10 +426,10 @@ namespace A
             bool ret = false;
             try
             {
-                GN r = new GN(fileName);
+                WaveReader reader = new WaveReader(fileName);
                 // Any failure, including an unreadable file, returns false instead of throwing.
-                ret = verify(r);
-                r.Close();
+                ret = verify(reader);
+                reader.Close();
             }
             catch
             {
@@ -445,17 +445,17 @@ namespace A
 
         static public void ConvertWavFile(string src, string dest, float minLengthInSecs)
         {
-            GN r = new GN(src);
-            if (!verify(r))
+            WaveReader reader = new WaveReader(src);
+            if (!verify(reader))
             {
-                r.Close();
+                reader.Close();
                 throw new Exception("Invalid Wave File - need Mono 16bit PCM 8 - 48k");
             }
 
-            FileStream x = File.Create(dest, 8192);
+            FileStream output = File.Create(dest, 8192);
 
-            bool convert = (44100 != r.SamplesPerSec);
-            bool mono = (1 != r.Channels);
+            bool convert = (44100 != reader.SamplesPerSec);
+            bool mono = (1 != reader.Channels);
 
             long minBytes = -1;
             if (minLengthInSecs != -1)
@@ -471,29 +471,29 @@ namespace A
                 byte[] inBuffer = new byte[8192];
 
                 long bytes = 0;
-                while (bytes < r.Length)
+                while (bytes < reader.Length)
                 {
-                    int bytesToCopy = (int)Math.Min(8192, r.Length - bytes);
-                    bytesToCopy = r.Read(inBuffer, 0, bytesToCopy);
+                    int bytesToCopy = (int)Math.Min(8192, reader.Length - bytes);
+                    bytesToCopy = reader.Read(inBuffer, 0, bytesToCopy);
                     if (bytesToCopy < 0)
                     {
                         break;
                     }
-                    x.Write(inBuffer, 0, bytesToCopy);
+                    output.Write(inBuffer, 0, bytesToCopy);
                     bytes += bytesToCopy;
                 }
             }
             else
             {
-                CN cnvrt = null;
+                Resampler resampler = null;
                 short[] convBuffer = null;
                 if (convert)
                 {
-                    cnvrt = new CN();
+                    resampler = new Resampler();
                     // Within verify's 8000 to 48000 Hz range the ratio stays below 2, so ratioint
                     // is always 1 and only interpolation runs.
-                    cnvrt.setup(r.SamplesPerSec, 44100);
-                    double convertRatio = (double)44100 / r.SamplesPerSec;
+                    resampler.setup(reader.SamplesPerSec, 44100);
+                    double convertRatio = (double)44100 / reader.SamplesPerSec;
 
                     // Each read gives at most 4096 samples. At 8000 Hz the ratio is 5.5125, so
                     // about 22579 samples come out against a buffer of 90316.
@@ -503,11 +503,11 @@ namespace A
                 long bytesOut = 0;
                 long bytesRead = 0;
                 bool done = false;
-                while (bytesRead < r.Length && !done)
+                while (bytesRead < reader.Length && !done)
                 {
                     byte[] inBuffer = new byte[8192];
-                    int bytesToCopy = (int)Math.Min(8192, r.Length - bytesRead);
-                    bytesToCopy = r.Read(inBuffer, 0, bytesToCopy);
+                    int bytesToCopy = (int)Math.Min(8192, reader.Length - bytesRead);
+                    bytesToCopy = reader.Read(inBuffer, 0, bytesToCopy);
                     // Zero or a negative count from Read ends the conversion.
                     if (bytesToCopy <= 0)
                     {
@@ -527,7 +527,7 @@ namespace A
                         {
                             short val = sInBuffer[readPos++];
                             short val2 = sInBuffer[readPos++];
-                            short val3 = (short)(((double)val + (double)val2) / 2.0 + 0.5);   // avg
+                            short val3 = (short)((val + val2) / 2.0 + 0.5);   // avg
                             sInBuffer[writePos++] = val3;
                         }
                         sBytesToCopy = writePos;
@@ -539,7 +539,7 @@ namespace A
                     {
                         // cnvrt keeps its state between reads, so interpolation continues across
                         // the 8192-byte buffers.
-                        sBytesToCopy = cnvrt.Resample(convBuffer, sInBuffer, sBytesToCopy);
+                        sBytesToCopy = resampler.Resample(convBuffer, sInBuffer, sBytesToCopy);
                         outBuffer = makeBytes(convBuffer, sBytesToCopy);
                     }
                     else
@@ -548,7 +548,7 @@ namespace A
                     }
 
                     bytesToCopy = outBuffer.Length;
-                    x.Write(outBuffer, 0, bytesToCopy);
+                    output.Write(outBuffer, 0, bytesToCopy);
                     bytesOut += bytesToCopy;
 
                     if (minBytes != -1 && bytesOut > minBytes)
@@ -558,22 +558,22 @@ namespace A
                 }
             }
 
-            x.Flush();
-            x.Close();
-            r.Close();
+            output.Flush();
+            output.Close();
+            reader.Close();
         }
 
         static public float GetLength(string fileName)
         {
-            GN r = new GN(fileName);
-            if (!verify(r))
+            WaveReader reader = new WaveReader(fileName);
+            if (!verify(reader))
             {
-                r.Close();
+                reader.Close();
                 throw new Exception("Invalid Wave File - need Mono 16bit PCM 8 - 48k");
             }
 
-            float seconds = (float)(r.Length) / (float)(r.BytesPerSample);
-            r.Close();
+            float seconds = (float)reader.Length / reader.BytesPerSec;
+            reader.Close();
             return seconds;
         }
 
@@ -605,7 +605,7 @@ namespace A
             return ret;
         }
 
-        static private bool verify(GN sample)
+        static private bool verify(WaveReader sample)
         {
             // 16bit PCM at 8k - 48k
             bool ret = (16 == sample.BitsPerSample);

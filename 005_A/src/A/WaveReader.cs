@@ -10,25 +10,25 @@ namespace A
     /// SeekOrigin.Begin are relative to the first sample byte, and Length is the size of the sample
     /// data only.
     /// </summary>
-    public class GN : Stream, IDisposable
+    public class WaveReader : Stream, IDisposable
     {
 	    private string m_filename;
 	    private bool m_disposed;
-	    private VN.AN m_format;
+	    private WinMM.WAVEFORMATEX m_format;
 	    private int m_datastart;
 	    private int m_datalen;
 	    private IntPtr m_handle=IntPtr.Zero;
 
-	    public GN()
+	    public WaveReader()
 	    {
 	    }
 
-	    public GN(string filename):this()
+	    public WaveReader(string filename):this()
 	    {
 		    FileName=filename;
 	    }
 
-	    ~GN()
+	    ~WaveReader()
 	    {
 		    Dispose(false);
 	    }
@@ -87,7 +87,7 @@ namespace A
 	    {
 		    get
 		    {
-			    return m_format.XX;
+			    return m_format.nChannels;
 		    }
 	    }
 		
@@ -95,7 +95,7 @@ namespace A
 	    {
 		    get
 		    {
-			    return m_format.aaa;
+			    return m_format.nSamplesPerSec;
 		    }
 	    }
 
@@ -103,15 +103,15 @@ namespace A
 	    {
 		    get
 		    {
-			    return m_format.TX;
+			    return m_format.wBitsPerSample;
 		    }
 	    }
 
-	    public int BytesPerSample
+	    public int BytesPerSec
 	    {
 		    get
 		    {
-			    return m_format.aab;
+			    return m_format.nAvgBytesPerSec;
 		    }
 	    }
 
@@ -157,7 +157,7 @@ namespace A
 		    {
 			    // Counts frames, not single values. For example, 1000 bytes of 16-bit stereo gives
 			    // 1000/2/2 = 250.
-			    return m_datalen/(m_format.TX/8)/m_format.XX;
+			    return m_datalen/(m_format.wBitsPerSample/8)/m_format.nChannels;
 		    }
 	    }
 
@@ -174,7 +174,7 @@ namespace A
 		    }
 		    set
 		    {
-			    long ret=this.Seek(value,SeekOrigin.Begin);
+			    this.Seek(value,SeekOrigin.Begin);
 		    }
 	    }
 
@@ -197,14 +197,14 @@ namespace A
 
 		    // Seeking 0 from the current position returns the current absolute offset. For
 		    // example, with data at 44 and 1000 bytes long, a position of 144 leaves 900 bytes.
-		    int remainingsamples=(int)(m_datastart+m_datalen-VN.MX(m_handle,0,1));
+		    int remainingsamples=(int)(m_datastart+m_datalen-WinMM.mmioSeek(m_handle,0,WinMM.SEEK_CUR));
 		    int got=0;
 		    // The read is clamped to the bytes left in the data chunk, so trailing chunks are
 		    // never returned. At the end it returns 0.
 		    if(count<remainingsamples)
-			    got=VN.MX(m_handle,buf,count);
+			    got=WinMM.mmioRead(m_handle,buf,count);
 		    else if(remainingsamples>0)
-			    got=VN.MX(m_handle,buf,remainingsamples);
+			    got=WinMM.mmioRead(m_handle,buf,remainingsamples);
 
 		    if(h.IsAllocated)
 			    h.Free();
@@ -243,7 +243,7 @@ namespace A
 
 		    if(offset!=0)
 		    {
-			    long ret=Seek(offset/2, SeekOrigin.Current);
+			    Seek(offset/2, SeekOrigin.Current);
 		    }
 
 		    GCHandle h=GCHandle.Alloc(buffer, GCHandleType.Pinned);
@@ -251,12 +251,12 @@ namespace A
 
 		    // Same clamp counted in 16-bit samples. In the example above, 900 bytes give 450
 		    // samples, so count is doubled to bytes for the native read.
-		    int remainingsamples=(int)((m_datastart+m_datalen-VN.MX(m_handle,0,1))/2);
+		    int remainingsamples=(int)((m_datastart+m_datalen-WinMM.mmioSeek(m_handle,0,WinMM.SEEK_CUR))/2);
 		    int got=0;
 		    if(count<remainingsamples)
-			    got=VN.MX(m_handle,buf,count*2);
+			    got=WinMM.mmioRead(m_handle,buf,count*2);
 		    else if(remainingsamples>0)
-			    got=VN.MX(m_handle,buf,remainingsamples*2);
+			    got=WinMM.mmioRead(m_handle,buf,remainingsamples*2);
 
 		    if(h.IsAllocated)
 			    h.Free();
@@ -288,21 +288,21 @@ namespace A
                 throw new InvalidOperationException(StringTable.Get(29115));
 		    }
 		    int offset=(int)position;
-		    int ori=1;//SEEK_CUR
+		    int ori=WinMM.SEEK_CUR;
 		    if(origin==SeekOrigin.Begin)
 		    {
 			    // Begin is shifted past the header and End is taken from the end of the sample
 			    // data, not of the file. Current passes through unchanged, and the value returned
 			    // is relative to the first sample byte.
 			    offset+=m_datastart;
-			    ori=0;//SEEK_SET
+			    ori=WinMM.SEEK_SET;
 		    }
 		    else if (origin == SeekOrigin.End)
 		    {
 			    offset+=m_datastart+m_datalen;
-			    ori=0;//SEEK_SET
+			    ori=WinMM.SEEK_SET;
 		    }
-		    int pos=VN.MX(m_handle,offset,ori);
+		    int pos=WinMM.mmioSeek(m_handle,offset,ori);
 		    if(pos==-1)
 		    {
                 throw new Exception(string.Format(StringTable.Get(29326), position));
@@ -321,7 +321,7 @@ namespace A
 		    }
 		    // A zero handle means the open failed. The handle stays zero, so CanRead and CanSeek
 		    // report false.
-		    m_handle=VN.MX(m_filename,IntPtr.Zero,0);
+		    m_handle=WinMM.mmioOpen(m_filename,IntPtr.Zero,WinMM.MMIO_READ);
 		    if(m_handle==IntPtr.Zero)
 		    {
                 throw new IOException(string.Format(StringTable.Get(29458), m_filename));
@@ -333,49 +333,49 @@ namespace A
 	    private void readFormat()
 	    {
 		    //1. find the RIFF chunk
-		    VN.SN rewind=new VN.SN();
-            rewind.LX = VN.MX(StringTable.Get(29505), 0);
-		    if(VN.MX(m_handle,ref rewind,0,32)!=0)
+		    WinMM.MMCKINFO riffChunk=new WinMM.MMCKINFO();
+            riffChunk.fccType = WinMM.mmioStringToFOURCC(StringTable.Get(29505), 0);
+		    if(WinMM.mmioDescend(m_handle,ref riffChunk,0,WinMM.MMIO_FINDRIFF)!=0)
 		    {
 			    // Each failed step releases the handle so no half-read format is left open.
 			    release();
                 throw new Exception(string.Format(StringTable.Get(29514), m_filename));
 		    }
 		    //2. find the format chunk
-		    VN.SN waveblock=new VN.SN();
-            waveblock.MX = VN.MX(StringTable.Get(29577), 0);
-		    if(VN.XX(m_handle, ref waveblock, ref rewind, 16)!=0)
+		    WinMM.MMCKINFO waveblock=new WinMM.MMCKINFO();
+            waveblock.ckid = WinMM.mmioStringToFOURCC(StringTable.Get(29577), 0);
+		    if(WinMM.mmioDescend(m_handle, ref waveblock, ref riffChunk, WinMM.MMIO_FINDCHUNK)!=0)
 		    {
 			    release();
                 throw new Exception(string.Format(StringTable.Get(29584), m_filename));
 		    }
 
 		    //3. read the format
-		    m_format=new VN.AN();
-		    if(VN.MX(m_handle, ref m_format, waveblock.XX)==-1)
+		    m_format=new WinMM.WAVEFORMATEX();
+		    if(WinMM.mmioRead(m_handle, ref m_format, waveblock.cksize)==-1)
 		    {
 			    release();
                 throw new Exception(string.Format(StringTable.Get(29675), m_filename));
 		    }
 		    //4. leave the format chunk and find the sample data
-		    int ret=VN.MX(m_handle, ref waveblock, 0);
-            waveblock.MX = VN.MX(StringTable.Get(29764), 0);
-		    if(VN.XX(m_handle, ref waveblock, ref rewind, 16)!=0)
+		    WinMM.mmioAscend(m_handle, ref waveblock, 0);
+            waveblock.ckid = WinMM.mmioStringToFOURCC(StringTable.Get(29764), 0);
+		    if(WinMM.mmioDescend(m_handle, ref waveblock, ref riffChunk, WinMM.MMIO_FINDCHUNK)!=0)
 		    {
 			    release();
                 throw new Exception(string.Format(StringTable.Get(29773), m_filename));
 		    }
 		    // Read right after entering the data chunk, so this is the file offset of the first
 		    // sample.
-		    m_datastart=VN.MX(m_handle,0,1);
-		    m_datalen=waveblock.XX;
+		    m_datastart=WinMM.mmioSeek(m_handle,0,WinMM.SEEK_CUR);
+		    m_datalen=waveblock.cksize;
 	    }
 
 	    private void release()
 	    {
 		    if(m_handle!=IntPtr.Zero)
 		    {
-			    VN.MX(m_handle, 0);
+			    WinMM.mmioClose(m_handle, 0);
 			    m_handle=IntPtr.Zero;
                 m_datalen = 0;
             }

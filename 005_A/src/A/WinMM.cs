@@ -7,7 +7,7 @@ namespace A
     /// <summary>
     /// Holds only constants, winmm entry points and their structures.
     /// </summary>
-    internal class VN
+    internal class WinMM
     {
         /* mmioSeek origins */
         public const int SEEK_SET = 0;
@@ -77,8 +77,8 @@ namespace A
         public static extern int mmioDescend(
             IntPtr hmmio,
             ref MMCKINFO pmmcki,
-            int fuDescend,
-            int quack);
+            int pmmckiParent,
+            int fuDescend);
 
 
         /*
@@ -89,9 +89,9 @@ namespace A
          */
         [DllImport("winmm", CharSet = System.Runtime.InteropServices.CharSet.Auto)]
         public static extern IntPtr mmioOpen(
-            string boogify,
-            IntPtr foogy,
-            int doogify);
+            string pszFileName,
+            IntPtr pmmioinfo,
+            int fdwOpen);
 
         /* [Win32] MMIOAPI LONG WINAPI mmioRead(HMMIO hmmio, HPSTR pch, LONG cch); */
         [DllImport("winmm")]
@@ -104,9 +104,9 @@ namespace A
         /* [Win32] MMIOAPI LONG WINAPI mmioWrite (HMMIO hmmio, const char Huge *pch,  LONG cch); */
         [DllImport("winmm")]
         public static extern int mmioWrite(
-            IntPtr doo,
-            IntPtr bee,
-            int wah
+            IntPtr hmmio,
+            IntPtr pch,
+            int cch
             );
 
         /* [Win32] MMIOAPI LONG WINAPI mmioRead(HMMIO hmmio, HPSTR pch, LONG cch); */
@@ -120,9 +120,9 @@ namespace A
         /* [Win32] MMIOAPI LONG WINAPI mmioWrite (HMMIO hmmio, const char Huge *pch,  LONG cch); */
         [DllImport("winmm")]
         public static extern int mmioWrite(
-            IntPtr adr,
-            ref WAVEFORMATEX wah,
-            int bothsides
+            IntPtr hmmio,
+            ref WAVEFORMATEX pch,
+            int cch
             );
 
         /*
@@ -187,7 +187,7 @@ namespace A
         /// <summary>
         /// Private so the class is never instantiated.
         /// </summary>
-        private VN()
+        private WinMM()
         {
         }
 
@@ -268,40 +268,5 @@ namespace A
             public int dwDataOffset;	// offset of data portion of chunk
             public int dwFlags;		// flags used by MMIO functions
         }
-
-        /* WAVEFORMATEX and MMCKINFO under the short field names GN uses */
-        [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Pack = 2)]
-        public struct AN
-        {
-            public short MX, XX;		// wFormatTag, nChannels
-            public int aaa, aab;		// nSamplesPerSec, nAvgBytesPerSec
-            public short LX, TX, BX;	// nBlockAlign, wBitsPerSample, cbSize
-        }
-
-        [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
-        public struct SN
-        {
-            public int MX, XX, LX, TX, BX;	// ckid, cksize, fccType, dwDataOffset, dwFlags
-        }
-
-        /* The short names GN calls, bound to the functions above */
-        [DllImport("winmm", EntryPoint = "mmioClose")]
-        public static extern int MX(IntPtr hmmio, int fuClose);
-        [DllImport("winmm", EntryPoint = "mmioDescend")]
-        public static extern int MX(IntPtr hmmio, ref SN pmmcki, int pmmckiParent, int fuDescend);
-        [DllImport("winmm", EntryPoint = "mmioDescend")]
-        public static extern int XX(IntPtr hmmio, ref SN pmmcki, ref SN pmmckiParent, int fuDescend);
-        [DllImport("winmm", EntryPoint = "mmioOpen", CharSet = System.Runtime.InteropServices.CharSet.Auto)]
-        public static extern IntPtr MX(string pszFileName, IntPtr pmmioinfo, int fdwOpen);
-        [DllImport("winmm", EntryPoint = "mmioRead")]
-        public static extern int MX(IntPtr hmmio, IntPtr pch, int cch);
-        [DllImport("winmm", EntryPoint = "mmioRead")]
-        public static extern int MX(IntPtr hmmio, ref AN pch, int cch);
-        [DllImport("winmm", EntryPoint = "mmioSeek")]
-        public static extern int MX(IntPtr hmmio, int lOffset, int nOrigin);
-        [DllImport("winmm", EntryPoint = "mmioStringToFOURCC", CharSet = System.Runtime.InteropServices.CharSet.Auto)]
-        public static extern int MX([ MarshalAs(UnmanagedType.LPTStr) ] string sz, int wFlags);
-        [DllImport("winmm", EntryPoint = "mmioAscend")]
-        public static extern int MX(IntPtr hmmio, ref SN pmmcki, int wFlags);
     }
 }

@@ -10,29 +10,30 @@ namespace SpeechLib
 	public interface ISpeechVoice
 	{
 		/// <summary>
-		/// Flags defaults to MX (0), so Speak(text) passes no flags.
+		/// Flags defaults to SVSFDefault (0), so Speak(text) passes no flags.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(12)]
-		int Speak([In][MarshalAs(UnmanagedType.BStr)] string Text, [In] SpeechVoiceSpeakFlags Flags = SpeechVoiceSpeakFlags.MX);
+		int Speak([In][MarshalAs(UnmanagedType.BStr)] string Text, [In] SpeechVoiceSpeakFlags Flags = SpeechVoiceSpeakFlags.SVSFDefault);
 	}
 	
 		[TypeIdentifier("c866ca3a-32f7-11d2-9602-00c04f8ee628", "SpeechLib.SpeechVoiceSpeakFlags")]
 	public enum SpeechVoiceSpeakFlags
 	{
-		MX = 0,
-		XX = 1,
-		LX = 2,
-		TX = 4,
-		BX = 8,
-		HX = 16,
-		ZX = 32,
-		NX = 64,
+		SVSFDefault = 0,
+		SVSFlagsAsync = 1,
+		SVSFPurgeBeforeSpeak = 2,
+		SVSFIsFilename = 4,
+		SVSFIsXML = 8,
+		SVSFIsNotXML = 16,
+		SVSFPersistXML = 32,
+		SVSFNLPSpeakPunc = 64,
 		/// <summary>
-		/// RX has the same value as NX, 64, so either name passes the same flag.
+		/// SVSFNLPMask has the same value as SVSFNLPSpeakPunc, 64, so either name passes the same
+		/// flag.
 		/// </summary>
-		RX = 64,
-		GX = 127,
-		AX = -128
+		SVSFNLPMask = 64,
+		SVSFVoiceMask = 127,
+		SVSFUnusedFlags = -128
 	}
 }

@@ -101,7 +101,7 @@ namespace ZalriDor.PersonalVoice
 
 		public void StartPlay(MorphSample sample)
 		{
-			voiceMorph.Play(sample.FileName, host, MorphSettings.MainSettings.m_driver, 1.0);
+			voiceMorph.Play(sample.FileName, host, MorphSettings.MainSettings.PlaybackDevice, 1.0);
 		}
 
 		private void Back_Click(object sender, EventArgs e)

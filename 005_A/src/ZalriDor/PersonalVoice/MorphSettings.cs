@@ -13,13 +13,13 @@ namespace ZalriDor.PersonalVoice
 	{
 		public static readonly MorphSettings MainSettings = new MorphSettings();
 
-		public bool m_showWelcomeDialog
+		public bool ShowWelcomeDialog
 		{
 			get { return AppPrefs.Instance.TipOfDay; }
 			set { AppPrefs.Instance.TipOfDay = value; }
 		}
 
-		public Guid m_driver
+		public Guid PlaybackDevice
 		{
 			get { return AppPrefs.Instance.PlaybackDevice; }
 		}

@@ -19,7 +19,7 @@ namespace ZalriDor.PersonalVoice
     static extern int IsIconic(IntPtr hWnd);
 
     // win32 constants
-    private const int SW_MINIMIZED = 9;	
+    private const int SW_RESTORE = 9;	
 
     private static Mutex mutex;
     
@@ -56,8 +56,8 @@ namespace ZalriDor.PersonalVoice
       {
         // restore window...
         if ( IsIconic(HWND) != 0)
-          ShowWindow(HWND, SW_MINIMIZED);
-        int ret = SetForegroundWindow(HWND);
+          ShowWindow(HWND, SW_RESTORE);
+        SetForegroundWindow(HWND);
       }
     }
 

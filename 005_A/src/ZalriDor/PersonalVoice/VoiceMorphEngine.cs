@@ -22,7 +22,7 @@ namespace ZalriDor.PersonalVoice
 	/// </summary>
 	public class VoiceMorphEngine
 	{
-		private UX engine;
+		private MorphEngine engine;
 		private LearningItem learned;
 
 		/// <summary>
@@ -38,12 +38,12 @@ namespace ZalriDor.PersonalVoice
 
 		public event MorphStatusHandler StatusChanged;
 
-		public VoiceMorphEngine(UX engine)
+		public VoiceMorphEngine(MorphEngine engine)
 		{
 			this.engine = engine;
 		}
 
-		public UX Engine
+		public MorphEngine Engine
 		{
 			get { return engine; }
 		}
@@ -63,14 +63,14 @@ namespace ZalriDor.PersonalVoice
 			return engine.RecordLevel;
 		}
 
-		public void Play(string file, Control owner, Guid driver, double volume)
+		public void Play(string file, Control owner, Guid device, double volume)
 		{
-			engine.PlayFile(owner, driver, file, volume);
+			engine.PlayFile(owner, device, file, volume);
 		}
 
 		public void StopPlay()
 		{
-			engine.PX();
+			engine.StopPlayback();
 		}
 
 		public void BeginTraining()

@@ -13,7 +13,7 @@ namespace ZalriDor.PersonalVoice
   public class WelcomeDialog : System.Windows.Forms.Form
   {
     private VoiceMorphEngine m_voiceMorph;
-    private System.Guid m_internalIterator;
+    private System.Guid m_recordDevice;
     private string m_wordFile;
     private bool m_testCompleted;
     private const int TEST_IMPULSE_MAX = 15000;
@@ -75,10 +75,10 @@ namespace ZalriDor.PersonalVoice
     private System.Windows.Forms.Label m_jrHelpLabel;
     private System.ComponentModel.IContainer components;
 
-    public WelcomeDialog(A.UX engine)
+    public WelcomeDialog(A.MorphEngine engine)
     {
       m_voiceMorph = new VoiceMorphEngine(engine);
-      m_internalIterator = A.AppPrefs.Instance.RecordDevice;
+      m_recordDevice = A.AppPrefs.Instance.RecordDevice;
       m_wordFile = Path.Combine(A.AppPrefs.Instance.TempDir, Guid.NewGuid().ToString("N") + ".wav");
       m_origAudio = new MorphSample(m_wordFile);
       m_morphedAudio = new MorphSample(Path.ChangeExtension(m_wordFile, ".morphed.wav"));
@@ -521,7 +521,7 @@ namespace ZalriDor.PersonalVoice
 
     private void ShowCheckbox_CheckedChanged(object sender, System.EventArgs e)
     {
-      MorphSettings.MainSettings.m_showWelcomeDialog = m_showCheckbox.Checked;
+      MorphSettings.MainSettings.ShowWelcomeDialog = m_showCheckbox.Checked;
     }
 
     protected override void Dispose(bool disposing)
@@ -546,11 +546,11 @@ namespace ZalriDor.PersonalVoice
       {
         if (s.Length > 0)
         {
-          int r = g_scriptWordArray.Add(s);
+          g_scriptWordArray.Add(s);
         }
       }
 
-      m_showCheckbox.Checked = MorphSettings.MainSettings.m_showWelcomeDialog;
+      m_showCheckbox.Checked = MorphSettings.MainSettings.ShowWelcomeDialog;
       m_scriptControl.SelectionAlignment = HorizontalAlignment.Center;
 
       if (Environment.OSVersion.Version.Major > 5)
@@ -569,7 +569,7 @@ namespace ZalriDor.PersonalVoice
       if (this.InvokeRequired)
       {
         MorphStatusHandler outerCallback = new MorphStatusHandler(MorphStatusCallback);
-        IAsyncResult r = this.BeginInvoke(outerCallback, new object[] {source, isReady});
+        this.BeginInvoke(outerCallback, new object[] {source, isReady});
         return;
       }
 
@@ -669,7 +669,7 @@ namespace ZalriDor.PersonalVoice
         return;
       }
 
-      DialogResult r = MessageBox.Show(A.StringTable.Get(15006));
+      MessageBox.Show(A.StringTable.Get(15006));
       m_morphController.GoBack();
     }
 
@@ -702,7 +702,7 @@ namespace ZalriDor.PersonalVoice
       }  
       catch 
       {
-        DialogResult r = MessageBox.Show(this, A.StringTable.Get(10162), A.StringTable.Get(10263));
+        MessageBox.Show(this, A.StringTable.Get(10162), A.StringTable.Get(10263));
       }
 
       // Marks the help request handled, so WinForms does not pass it on to parent controls.
@@ -825,7 +825,7 @@ namespace ZalriDor.PersonalVoice
       {
         if (System.IO.File.Exists(m_wordFile))
         {
-          m_voiceMorph.Play(m_wordFile, this, MorphSettings.MainSettings.m_driver, 1.0);
+          m_voiceMorph.Play(m_wordFile, this, MorphSettings.MainSettings.PlaybackDevice, 1.0);
           m_replayButton.Text = A.StringTable.Get(15439);
           System.IO.FileInfo fi = new System.IO.FileInfo(m_wordFile);
           // Sets the replay length to the file size divided by 88200 bytes per second (44.1 kHz
@@ -855,7 +855,7 @@ namespace ZalriDor.PersonalVoice
         fragData.m_morphFilter = 0;
         fragData.m_smoothOctaves = false;
         fragData.m_smoothPitch = false;
-        m_voiceMorph.VoiceMorphStart(m_wordFile, m_internalIterator, fragData,
+        m_voiceMorph.VoiceMorphStart(m_wordFile, m_recordDevice, fragData,
             15 /*captureSeconds*/, false, 44100.0F, 16, 1);
         // The elapsed counter is reset before the timer is enabled, so the 15000 ms cap counts
         // from this start.
@@ -880,22 +880,22 @@ namespace ZalriDor.PersonalVoice
       }
     }
 
-    void UpdateText(int a_isCity)
+    void UpdateText(int level)
     {
       // The text is selected (up to 32000 characters) before the color is set and again after Text
       // is replaced, so the color and centering apply to the whole script.
       m_scriptControl.SelectionStart = 0;
       m_scriptControl.SelectionLength = 32000;
 
-      if (a_isCity == 3)
+      if (level == 3)
       {
         m_scriptControl.SelectionColor = Color.FromArgb(255,0,0);
       }
-      else if (a_isCity == 2)
+      else if (level == 2)
       {
         m_scriptControl.SelectionColor = Color.FromArgb(100,255,100);
       }
-      else if (a_isCity == 1)
+      else if (level == 1)
       {
         m_scriptControl.SelectionColor = Color.FromArgb(150,150,70);
       }
@@ -924,14 +924,13 @@ namespace ZalriDor.PersonalVoice
       {
         // If the first launch fails, a second target is tried, and only if both fail is a message
         // shown.
-        System.Diagnostics.Process p;        
-        p = System.Diagnostics.Process.Start(A.StringTable.Get(15448), A.StringTable.Get(15473));
+        System.Diagnostics.Process.Start(A.StringTable.Get(15448), A.StringTable.Get(15473));
       }
       catch
       {
         try
         {
-          System.Diagnostics.Process p = System.Diagnostics.Process.Start(A.StringTable.Get(15486));
+          System.Diagnostics.Process.Start(A.StringTable.Get(15486));
         }
         catch
         {
@@ -971,13 +970,11 @@ namespace ZalriDor.PersonalVoice
         // check that hides this button on load.
         if (Environment.OSVersion.Version.Major > 5)
         {
-          System.Diagnostics.Process p;        
-          p = System.Diagnostics.Process.Start(A.StringTable.Get(7419), A.StringTable.Get(7434));
+          System.Diagnostics.Process.Start(A.StringTable.Get(7419), A.StringTable.Get(7434));
         }
         else
         {
-          System.Diagnostics.Process p;        
-          p = System.Diagnostics.Process.Start(A.StringTable.Get(7419), A.StringTable.Get(7459));
+          System.Diagnostics.Process.Start(A.StringTable.Get(7419), A.StringTable.Get(7459));
         }
       }
       catch(Exception exc)
