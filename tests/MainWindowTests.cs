@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-	// J6, J7: the main window starts with its menu bar, runs once, closes from Exit, and its preferences persist.
+	// The main window starts with its menu bar, runs once, closes from Exit, and its preferences persist.
 	public class MainWindowTests
 	{
 		internal static object Field(object target, string name)

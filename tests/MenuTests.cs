@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Tests
 {
-	// J12-J16: the menu bar's hot key, about/system info, help and mail, locked-feature and registry items.
+	// The menu bar's hot key, about/system info, help and mail, locked-feature and registry items.
 	public class MenuTests
 	{
 		[DllImport("MorphSupport.dll")]

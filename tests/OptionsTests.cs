@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-	// J8: the options dialog from the main window's first menu stores each page's values; then the pages' rules.
+	// The options dialog from the main window's first menu stores each page's values; then the pages' rules.
 	public class OptionsTests
 	{
 		// Acts on the first shown form of type T once a modal loop runs.

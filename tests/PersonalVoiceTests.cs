@@ -16,8 +16,8 @@ using Xunit;
 
 namespace Tests
 {
-	// J19: the welcome dialog (microphone test, replay, training, help links, close) shown by the main window;
-	// J20: ProgressMonitor shows PhraseTrainer's training phrase by phrase, and StopNow stops it.
+	// The welcome dialog (microphone test, replay, training, help links, close) shown by the main window;
+	// ProgressMonitor shows PhraseTrainer's training phrase by phrase, and StopNow stops it.
 	public class PersonalVoiceTests
 	{
 		// A 44.1 kHz 16-bit mono square wave of the given amplitude and half period (in samples).

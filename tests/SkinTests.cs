@@ -10,7 +10,7 @@ using ZalriDor.VoiceMorph;
 
 namespace Tests
 {
-	// J17: the main window is drawn from the chosen skin and redrawn from the one picked in the options dialog.
+	// The main window is drawn from the chosen skin and redrawn from the one picked in the options dialog.
 	public class SkinTests
 	{
 		[Fact]
